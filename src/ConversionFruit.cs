@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+using Object = UnityEngine.Object;
+/// <summary>
+/// Has no behaviour of its own.
+/// </summary>
+public class ConversionFruit : Item
+{
+    public ConversionFruit()
+    {
+
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// 弯曲板
+/// </summary>
+public class ElasticPlate : Item
+{
+}

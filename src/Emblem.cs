@@ -1,0 +1,6 @@
+/// <summary>
+/// 进化纹章
+/// </summary>
+public class Emblem : Item
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// 杀虫剂
+/// </summary>
+public class Extinguisher : Item
+{
+}
