@@ -76,7 +76,7 @@ public class AESUtils
         {
             using (CryptoStream cryptoStream = new CryptoStream(memoryStream, algorithm.CreateDecryptor(), CryptoStreamMode.Read))
             {
-                cryptoStream.Read(outByteArray, 0, outByteArray.Length);
+                cryptoStream.ReadAtLeast(outByteArray, outByteArray.Length, false);
                 cryptoStream.Close();
                 memoryStream.Close();
             }

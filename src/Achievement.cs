@@ -56,7 +56,8 @@ public enum PmType
     accumulateLogin, //累积上线，无间断
     inheritNumber,  //获得次数
     exchangeTime,  //兑换NFC时间
-    incubation      // 已开启的孵蛋位的数量
+    incubation,      // 已开启的孵蛋位的数量
+    evolutionNum,   // evolution count (AchievementTool)
 }
 
 [System.Serializable]

@@ -21,7 +21,9 @@ public abstract class BattleBuff : MonoBehaviour {
     {
         Auto,
         Refresh,
-        Overlap
+        Overlap,
+        None,
+        Non = None
     }
     /// <summary> 只用于本地对战 </summary>
     protected NetworkPlayer playerId { get; private set; }

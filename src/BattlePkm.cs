@@ -426,7 +426,7 @@ public class BattlePkm : MonoBehaviour
         return list;
     }
 
-    public static int GetSize(bool left, bool inBag, bool deaded)
+    public static int GetSize(bool left, bool inBag = false, bool deaded = false)
     {
         int cuount = 0;
         BattlePkm[] bps = FindObjectsOfType<BattlePkm>();
@@ -1504,7 +1504,7 @@ public class BattlePkm : MonoBehaviour
     /// 播放扣血动画
     /// </summary>
     /// <returns>是否死了？</returns>
-    private bool ApplyDamage(DmgInfo d)
+    public bool ApplyDamage(DmgInfo d)
     {
         // Taking damage marks the fighter as having battled, by recording the current turn.
         if (!this.battled)
@@ -1603,7 +1603,7 @@ public class BattlePkm : MonoBehaviour
         yield break;
     }
 
-    public void ApplyDead(Action onDeadAnimEnd)
+    public void ApplyDead(Action onDeadAnimEnd = null)
     {
         // Defeats are recorded only while a battle is running.
         if (BattleMgr.Instance.battling) BattleMgr.Instance.AddDefeatInfo(this);

@@ -14,7 +14,8 @@ public class BattlePlayer : MonoBehaviour {
 	public enum Mode {
 		SELF,
 		NPC,
-		AI
+		AI,
+		Self = SELF
 	}
 
 	public Mode mode {
@@ -299,7 +300,7 @@ public class BattlePlayer : MonoBehaviour {
 	}
 
     //高维boss挑战功能时生成其中一方为AI的战斗玩家
-	public static BattlePlayer GenerateCelestialMonsterPlayer(List<int> aiIds, bool left = false) {
+	public static BattlePlayer GenerateCelestialMonsterPlayer(List<int> aiIds, bool left = false, bool isCatchState = false) {
 		var player = new GameObject().AddComponent<BattlePlayer>();
 		var pkms = BattlePkm.GenerateCelestialMonsterAIDaldedors(aiIds, left);
 		for(int i = 0, max = pkms.Count; i < max; ++i) {

@@ -13,6 +13,8 @@ public class BlockTheWay : MonoBehaviour
     public RoleDir blockadeDir;
 
     NPCBase target;
+    FightSearch fightSearch;
+    public void SetFightSearch(FightSearch fs) { fightSearch = fs; }
     GameUIControl uiControl;
 
     int distance;

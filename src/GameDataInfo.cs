@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TileMapExt;
 
 /// <summary>
 /// 游戏数据简易信息

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using LitJson;
-using TileMapExt;
 using System.Xml.Serialization;
 
 /// <summary>

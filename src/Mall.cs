@@ -1,5 +1,4 @@
 using UnityEngine;
-using SmartFoxClientAPI.Data;
 using System;
 
 
@@ -24,6 +23,7 @@ public class Mall
 		Gold = 4001,
 		Diamond = 4003,
 		RMB = 0,
+		None = -1,
 	}
 	public int hashId;
 	public int id;

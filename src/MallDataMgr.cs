@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SmartFoxClientAPI.Data;
 
 /// <summary>
 /// Asset holding the full shop list edited in the Unity inspector.

@@ -11,7 +11,7 @@ public class MapData : ScriptableObject {
     /// <summary>
     /// Hands out the stored lists themselves, so changes by the caller alter this asset's data.
     /// </summary>
-    public void GetMapData(ref List<MapAreaNodeData> areaDats, ref List<MapAreaNodeData> roleDats)
+    public void GetMapData(out List<MapAreaNodeData> areaDats, out List<MapAreaNodeData> roleDats)
     {
         areaDats = this.mapAreaDatas;
         roleDats = this.mapRoleDatas;

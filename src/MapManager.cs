@@ -1743,7 +1743,7 @@ public class MapManager : MonoBehaviour
         return ftp;
     }
 
-    public void FastTravel(FastTravelPoint ftp, System.Action handle, System.Action fl)
+    public void FastTravel(FastTravelPoint ftp, System.Action handle, System.Action fl = null)
     {
 
         Panel_Main.Instance.HideMenuQuick(false);

@@ -14,6 +14,8 @@ public class Mission : MonoBehaviour, IComparable<Mission>
         PickUped,       //进行中
         Finished,       //已完成
         Awarded,        //已领奖
+        NotApply = UnLocked,    // older name: unlocked but not yet taken (GameData.UpGrade)
+        Start = PickUped,       // older name: in progress
     }
 
     public enum ToState
@@ -29,6 +31,7 @@ public class Mission : MonoBehaviour, IComparable<Mission>
     public const int PickUped = 2;      //开始(进行中)
     public const int Finished = 3;      //已完成
     public const int Awarded = 4;       //已领取奖励
+    public const int StateComplete = 3; //Finished
 
     const string LockedKey = "k8209";   //已锁定 
     const string UnLockedKey = "k8210"; //未开始(解锁)
@@ -136,7 +139,7 @@ public class Mission : MonoBehaviour, IComparable<Mission>
     /// Polls for the NPC through LogicHelper.WaitFor, then always calls getnpc, possibly with null;
     /// othandle runs only when btc is true.
     /// </summary>
-    protected void FindNPCInCurrArea(Action<NPCBase> getnpc, string namekey, Action callback, Action othandle)
+    protected void FindNPCInCurrArea(Action<NPCBase> getnpc, string namekey, Action callback, Action othandle = null)
     {
         NPCBase npc = null;
         LogicHelper.WaitFor(delegate

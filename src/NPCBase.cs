@@ -6,7 +6,14 @@ public enum TaskSignType
 	Interact,
 	Accept,
 	Finish,
-	None
+	None,
+	none = None,
+	AcceptM,
+	AcceptS,
+	ContinueM,
+	ContinueS,
+	FinishM,
+	FinishS
 }
 
 public class NPCBase : RoleBase 
@@ -149,7 +156,7 @@ public class NPCBase : RoleBase
 		}
 	}
 
-    public override void StartMove(MoveCtrlNode node, System.Action finishPath)
+    public override void StartMove(MoveCtrlNode node, System.Action finishPath = null)
     {
         mpCount = 0;
         base.StartMove(node, finishPath);

@@ -44,7 +44,7 @@ public static class Panel_ControlExtends
     /// <param name="btnB">btn B</param>
     /// <param name="btnY">btn Y</param>
     /// <param name="btnA">btn A</param>
-    public static void SetupBtnStates(this Panel_Control ui, bool btnB, bool btnY, bool btnA, bool reset = false)
+    public static void SetupBtnStates(this Panel_Control ui, bool btnB = true, bool btnY = true, bool btnA = true, bool reset = false)
     {
         ui.btnB.SetActive(btnB);
         ui.btnY.SetActive(btnY);

@@ -202,7 +202,7 @@ public class Panel_DaldedorChoasBattleStart : MonoBehaviour
         }); 
     }
 
-    public void Show(bool cd1, bool cd2, bool cd3)
+    public void Show(bool cd1, bool cd2 = false, bool cd3 = false)
     {
         UI1.SetActive(cd1);
         UI2.SetActive(cd2);

@@ -302,7 +302,7 @@ public class Panel_Map : MonoBehaviour
         int id = 0;
         // The id indexes areas or roads directly, so it must be within that list's range or an
         // exception follows.
-        tranMar.GetAreaTypeAndID(area, out mapArea, out id);
+        tranMar.GetAreaTypeAndID(area, ref mapArea, ref id);
 
         MapAreaNode node = null;
         if (mapArea)

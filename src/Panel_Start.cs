@@ -2,10 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ProtoBuf;
-using ARPG.UI;
-using ProtoObject;
-using SyroTor.Model;
 
 [AddComponentMenu("UI Menu/UIPanels/Panel_Start")]
 public class Panel_Start : UISingleton<Panel_Start>

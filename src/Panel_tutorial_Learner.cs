@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using Daldedor;
 
 /// <summary>
 /// Tutorial overlay that leads the player in four steps from the main screen to one item in the

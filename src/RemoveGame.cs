@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ARPG.UI;
 
 /// <summary>
 /// Match-three board of rowNum x columnNum cells; row 0 is the bottom, and BlockDown moves blocks

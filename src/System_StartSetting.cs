@@ -11,6 +11,11 @@ public class System_StartSetting : MonoBehaviour
 		Instance = this;
     }
 
+    void Start()
+    {
+        StartLoad();
+    }
+
     void OnDestroy()
     {
         Instance = null;

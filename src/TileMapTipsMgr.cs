@@ -1,7 +1,6 @@
 using System;
 using LitJson;
 using UnityEngine;
-using TileMapExt;
 
 /// <summary>
 /// 地图上相应地方的小提示管理类

@@ -38,7 +38,7 @@ public class UDPSearch : MonoBehaviour
     {
         EventManager.AddEventListener((int)Message.ServerInitialized, HandleServerInited);
 
-        searchIPAddress = IPAddress.Broadcast;
+        searchIPAddress = IPAddress.Parse(Environment.GetEnvironmentVariable("GAME_UDP_ADDRESS") ?? IPAddress.Broadcast.ToString());
     }
 
     void OnDestroy()
@@ -170,7 +170,7 @@ public class UDPSearch : MonoBehaviour
 
                 string[] recStrArr = recData.Split('#');
 
-                if (recStrArr.Length >= 8 && recStrArr[0] == "SearchReturn")
+                if (recStrArr.Length >= 9 && recStrArr[0] == "SearchReturn")
                 {
                     string ip = recStrArr[1];
                     int port = Convert.ToInt32(recStrArr[2]);

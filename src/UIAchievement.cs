@@ -183,7 +183,7 @@ public class UIAchievement : MonoSingleton<UIAchievement>
 		TextureMgr tmgr = ResourceMgr<Texture, TextureMgr>.Instance;
 		// Icon textures load under one group id so OnDestroy can unload them all at once.
 		int IconGroupId = 5556;
-		tmgr.LoadUncompressed(item.achievement.awardIcon, IconGroupId, delegate
+		tmgr.LoadUncompressed(item.achievement.awardIcon, IconGroupId, (Action)delegate
 		{
 			Texture mon = tmgr.Get2(item.achievement.awardIcon, IconGroupId);
 			item.SetIconTexture(mon);

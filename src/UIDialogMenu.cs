@@ -177,7 +177,7 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
             return;
         }
 
-        string[] assetNames = this.dialog.GetImageAssetNames();
+        List<string> assetNames = this.dialog.GetImageAssetNames();
 
         // Everything below runs only after the portraits are loaded, so GetImage inside PlayDialog
         // can find them in the group.
@@ -211,7 +211,7 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
     /// <summary>
     /// 打开指定Id的对话
     /// </summary>
-    public void Open(int _dialogId, Action _callback)
+    public void Open(int _dialogId, Action _callback = null)
     {
         this.Open(DialogMgr.Instance.GetDialogDataInDB(_dialogId), _callback);
     }
@@ -219,7 +219,7 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
     /// <summary>
     /// 打开NPC的对话窗口
     /// </summary>
-    public void Open(NPCBase _npc, Action<bool> _callback)
+    public void Open(NPCBase _npc, Action<bool> _callback = null)
     {
         NPCCData data = _npc.GetNPCCData();
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SmartFoxClientAPI.Data;
 using System.Text;
 
 /// <summary>

@@ -1,0 +1,163 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The start: points the engine stand-in at assets/ and a save folder, loads the title scene, runs
+/// frames and reads typed commands (click, type, frames, show, quit) from standard input.
+/// </summary>
+public static class Program
+{
+    /// <summary>Frames run after each click or type, so what the click set going shows.</summary>
+    const int FramesPerInput = 10;
+
+    public static int Main(string[] args)
+    {
+        string assets = FindAssets();
+        if (assets == null)
+        {
+            Console.Error.WriteLine("assets/ folder not found");
+            return 1;
+        }
+        string save = Environment.GetEnvironmentVariable("GAME_SAVE_PATH");
+        if (string.IsNullOrEmpty(save))
+        {
+            save = Path.GetFullPath("save");
+        }
+        Directory.CreateDirectory(save);
+        StandIn.Init(assets, save);
+        Application.LoadLevel(SceneName.Start);
+        StandIn.Frames(FramesPerInput);
+
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0)
+            {
+                continue;
+            }
+            string cmd = line;
+            string rest = string.Empty;
+            int sp = line.IndexOf(' ');
+            if (sp > 0)
+            {
+                cmd = line.Substring(0, sp);
+                rest = line.Substring(sp + 1).Trim();
+            }
+            if (cmd == "quit")
+            {
+                break;
+            }
+            switch (cmd)
+            {
+                case "click":
+                    Click(rest);
+                    break;
+                case "type":
+                    Type(rest);
+                    break;
+                case "frames":
+                    int n;
+                    if (int.TryParse(rest, out n) && n >= 0)
+                    {
+                        StandIn.Frames(n);
+                    }
+                    else
+                    {
+                        Console.WriteLine("usage: frames <n>");
+                    }
+                    break;
+                case "show":
+                    Show();
+                    break;
+                default:
+                    Console.WriteLine("commands: click <object>, type <object> <text>, frames <n>, show, quit");
+                    break;
+            }
+            Console.Out.Flush();
+        }
+        PlayerPrefs.Save();
+        return 0;
+    }
+
+    static void Click(string name)
+    {
+        GameObject go = StandIn.FindActive(name);
+        if (go == null)
+        {
+            Console.WriteLine("no active object named " + name);
+            return;
+        }
+        StandIn.Click(go);
+        StandIn.Frames(FramesPerInput);
+    }
+
+    /// <summary>Sets the UIInput's value on the named object; the text may be empty.</summary>
+    static void Type(string rest)
+    {
+        string name = rest;
+        string text = string.Empty;
+        int sp = rest.IndexOf(' ');
+        if (sp > 0)
+        {
+            name = rest.Substring(0, sp);
+            text = rest.Substring(sp + 1);
+        }
+        GameObject go = StandIn.FindActive(name);
+        UIInput input = go != null ? go.GetComponent<UIInput>() : null;
+        if (input == null)
+        {
+            Console.WriteLine("no active input named " + name);
+            return;
+        }
+        input.value = text;
+        StandIn.Frames(FramesPerInput);
+    }
+
+    /// <summary>Prints the text of each active label, the sprite of each active sprite, and the objects a click reaches.</summary>
+    static void Show()
+    {
+        foreach (GameObject go in StandIn.AllLive())
+        {
+            if (!go.activeInHierarchy)
+            {
+                continue;
+            }
+            UILabel lab = go.GetComponent<UILabel>();
+            if (lab != null && !string.IsNullOrEmpty(lab.text))
+            {
+                Console.WriteLine("label  " + go.name + ": " + lab.text);
+            }
+            UISprite sp = go.GetComponent<UISprite>();
+            if (sp != null && !string.IsNullOrEmpty(sp.spriteName))
+            {
+                Console.WriteLine("sprite " + go.name + ": " + sp.spriteName);
+            }
+            UIEventListener el = go.GetComponent<UIEventListener>();
+            if (el != null && el.onClick != null)
+            {
+                Console.WriteLine("button " + go.name);
+            }
+        }
+    }
+
+    /// <summary>The repo's assets/ folder: from the working folder or the program's folder upward.</summary>
+    static string FindAssets()
+    {
+        foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+        {
+            string dir = start;
+            while (dir != null)
+            {
+                string a = Path.Combine(dir, "assets");
+                if (Directory.Exists(Path.Combine(a, "views")))
+                {
+                    return a;
+                }
+                dir = Path.GetDirectoryName(dir);
+            }
+        }
+        return null;
+    }
+}

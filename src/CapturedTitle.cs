@@ -1,0 +1,9 @@
+/// <summary>
+/// Title shown by the capture tip.
+/// </summary>
+public enum CapturedTitle
+{
+    CapANewPkm,
+    GetANewPkm,
+    GetCeleMonster,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Kind of a skill's effect.
+/// </summary>
+public enum DamageType
+{
+    Physical,
+    Specific,
+    Buff,
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+
+/// <summary>
+/// One skill row (creature details, ability info): attribute icon, name, power, PP left of max and damage type.
+/// </summary>
+public class ElvesSkillNode : MonoBehaviour
+{
+    public UISprite attIcon;
+    public UILabel skillName;
+    public UILabel skillPower;
+    public UILabel skillTimes;
+    public UILabel skillType;
+
+    /// <summary>
+    /// Fills and shows the row. n is a slot number shown before the name; below zero none is shown.
+    /// </summary>
+    public void Show(int attribute, string nameKey, int power, int timesLeft, int timesMax, int n, DamageType type)
+    {
+        gameObject.SetActive(true);
+        if (attIcon != null && attribute >= 0 && attribute < AttIconName.names.Length)
+        {
+            attIcon.spriteName = AttIconName.names[attribute];
+        }
+        string name = Localization.Get(nameKey);
+        skillName.text = n >= 0 ? (n + ". " + name) : name;
+        skillPower.text = power.ToString();
+        if (skillTimes != null)
+        {
+            skillTimes.text = timesLeft + "/" + timesMax;
+        }
+        if (skillType != null)
+        {
+            skillType.text = type.ToString();
+        }
+    }
+
+    public void Hide()
+    {
+        gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Switches between the map and the battle stage: hides the map, its pad and info panel, opens the stage
+/// and the battle HUD, and calls back on the next frame (and the reverse on exit).
+/// </summary>
+public class FightManager : MonoSingleton<FightManager>
+{
+    public bool inFighting { get; private set; }
+
+    /// <summary>The map pad hidden for the battle (kept: a hidden panel is not found again).</summary>
+    Panel_Control hiddenPad;
+
+    public void EnterFighting(FightSceneType scene, int leftSize, int rightSize, Action loaded)
+    {
+        inFighting = true;
+        if (MapCameraControl.Instance != null) MapCameraControl.Instance.ShowMap(false);
+        hiddenPad = Panel_Control.Instance;
+        if (hiddenPad != null) hiddenPad.ShowUI(false);
+        if (Panel_Information.Instance != null) Panel_Information.Instance.Close_RootAll();
+        if (FightScenes.Instance != null) FightScenes.Instance.Open(scene, leftSize, rightSize);
+        Panel_Fighting ui = Panel_Fighting.Instance;
+        if (ui != null) ui.Open();
+        StartCoroutine(NextFrame(loaded));
+    }
+
+    public void ExitFighting(Action done)
+    {
+        Panel_Fighting ui = Panel_Fighting.Instance;
+        if (ui != null) ui.Close();
+        if (FightScenes.Instance != null) FightScenes.Instance.Close();
+        if (MapCameraControl.Instance != null) MapCameraControl.Instance.ShowMap(true);
+        if (hiddenPad != null) hiddenPad.ShowUI(true);
+        hiddenPad = null;
+        if (Panel_Information.Instance != null) Panel_Information.Instance.Open_RootAll();
+        inFighting = false;
+        StartCoroutine(NextFrame(done));
+    }
+
+    IEnumerator NextFrame(Action callback)
+    {
+        yield return null;
+        if (callback != null) callback();
+    }
+}

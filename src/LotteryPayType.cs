@@ -1,0 +1,8 @@
+/// <summary>
+/// Currency of a lottery draw.
+/// </summary>
+public enum LotteryPayType
+{
+    Gold,
+    Diamond,
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// Direction of a creature's mask effect.
+/// </summary>
+public enum MaskUVDir
+{
+    Top,
+    Down,
+    Bottom,
+    Left,
+    Right,
+    TopLeft,
+    TopRight,
+    BottomLeft,
+    BottomRight,
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Which dialog an NPC plays.
+/// </summary>
+public enum NPCDialogType
+{
+    Default,
+    BeforeBattle,
+    AfterBattleWinner,
+    AfterBattleLoser,
+    InterceptTips,
+}

@@ -1,0 +1,132 @@
+using UnityEngine;
+
+/// <summary>
+/// The on-screen pad of the Play scene: a click on BtnUp/BtnDown/BtnLeft/BtnRight steps the player
+/// one tile, btnA asks or talks to what is ahead, btnB turns running on and off, btnY gets on and off
+/// the bicycle. runOn/bicycleOn mark the toggled buttons.
+/// </summary>
+public class Panel_Control : UISingleton<Panel_Control>
+{
+    public GameObject btnA;
+    public GameObject btnB;
+    public GameObject btnY;
+    public GameObject btnUp;
+    public GameObject btnDown;
+    public GameObject btnLeft;
+    public GameObject btnRight;
+    /// <summary>The D-pad root (cross-key scheme).</summary>
+    public GameObject crossKey;
+    public GameObject runOn;
+    public GameObject bicycleOn;
+
+    private bool bRunBtn;
+    private bool bBicycleBtn;
+
+    void Awake()
+    {
+        _instance = this;
+    }
+
+    new void OnDestroy()
+    {
+        if (_instance == this)
+            _instance = null;
+    }
+
+    void Start()
+    {
+        BindDir(btnUp, RoleDir.up);
+        BindDir(btnDown, RoleDir.down);
+        BindDir(btnLeft, RoleDir.left);
+        BindDir(btnRight, RoleDir.right);
+        UIEventListener.Get(btnA).onClick = (go) =>
+        {
+            if (PlayerControl.Instance != null)
+                PlayerControl.Instance.Interact();
+        };
+        UIEventListener.Get(btnB).onClick = (go) =>
+        {
+            if (PlayerControl.Instance != null && PlayerControl.Instance.CanControl())
+                ResetRunBtn(!bRunBtn);
+        };
+        UIEventListener.Get(btnY).onClick = (go) =>
+        {
+            PlayerControl pc = PlayerControl.Instance;
+            if (pc == null || !pc.CanControl())
+                return;
+            if (!bBicycleBtn && (pc.bSwim || !TransferManager.Instance.IsAllowBicycle()))
+                return;
+            ResetBicycleBtn(!bBicycleBtn);
+        };
+        if (PlayerControl.Instance != null)
+            bRunBtn = PlayerControl.Instance.bRun;
+        ShowToggles();
+    }
+
+    private void BindDir(GameObject btn, RoleDir dir)
+    {
+        if (btn == null)
+            return;
+        UIEventListener.Get(btn).onClick = (go) =>
+        {
+            if (PlayerControl.Instance != null)
+                PlayerControl.Instance.MoveStep(dir);
+        };
+    }
+
+    public void ShowUI(bool bShow)
+    {
+        gameObject.SetActive(bShow);
+    }
+
+    /// <summary>Shows the B and Y buttons only where they can be used (not swimming; Y where bicycles are allowed).</summary>
+    public void CheckButtonAction()
+    {
+        PlayerControl pc = PlayerControl.Instance;
+        bool swim = pc != null && pc.bSwim;
+        btnB.SetActive(!swim);
+        btnY.SetActive(!swim && TransferManager.Instance != null && TransferManager.Instance.IsAllowBicycle());
+        btnA.SetActive(true);
+    }
+
+    /// <summary>Cross-key scheme on or off.</summary>
+    public void UseCrossKey(bool use)
+    {
+        if (crossKey != null)
+            crossKey.SetActive(use);
+    }
+
+    public void ResetRunBtn(bool run)
+    {
+        bRunBtn = run;
+        if (run)
+            bBicycleBtn = false;
+        if (PlayerControl.Instance != null)
+            PlayerControl.Instance.SetRun(run);
+        ShowToggles();
+    }
+
+    public void ResetBicycleBtn(bool ride)
+    {
+        bBicycleBtn = ride;
+        if (ride)
+            bRunBtn = false;
+        PlayerControl pc = PlayerControl.Instance;
+        if (pc != null)
+        {
+            if (ride)
+                pc.SetBicycle(true);
+            else
+                pc.CancelBicycle();
+        }
+        ShowToggles();
+    }
+
+    private void ShowToggles()
+    {
+        if (runOn != null)
+            runOn.SetActive(bRunBtn);
+        if (bicycleOn != null)
+            bicycleOn.SetActive(bBicycleBtn);
+    }
+}

@@ -1,0 +1,443 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Battle HUD: the VS intro, the battle log, the rising hit texts, the command menu (fight,
+/// creatures, items, balls, run) with its lists, and the win/lose result panels. The battle
+/// managers set the click hooks; the HUD only shows and forwards.
+/// </summary>
+public class Panel_Fighting : MonoBehaviour
+{
+    public static Panel_Fighting Instance { get; private set; }
+
+    /// <summary>Most log lines kept on the message box.</summary>
+    public const int MaxMsgLines = 6;
+
+    /// <summary>Frames the VS intro stays up.</summary>
+    public const int VSAnimFrames = 15;
+
+    [SerializeField] GameObject root;
+
+    [SerializeField] GameObject vsRoot;
+    [SerializeField] UILabel labVSLeft;
+    [SerializeField] UILabel labVSRight;
+
+    [SerializeField] GameObject msgRoot;
+    [SerializeField] UILabel labMsg;
+
+    [SerializeField] UILabel labRise;
+    [SerializeField] RiseTextMar riseTextMar;
+    [SerializeField] GameObject dieingTip;
+
+    [SerializeField] GameObject selectRoot;
+    [SerializeField] UIButton btnSkill;
+    [SerializeField] UIButton btnElves;
+    [SerializeField] UIButton btnRecover;
+    [SerializeField] UIButton btnCatch;
+    [SerializeField] UIButton btnRunaway;
+
+    [SerializeField] GameObject skillListRoot;
+    [SerializeField] GameObject elvesListRoot;
+    [SerializeField] GameObject recoverListRoot;
+    [SerializeField] GameObject catchListRoot;
+    [SerializeField] List<UILabel> skillList = new List<UILabel>();
+    [SerializeField] List<UILabel> elvesList = new List<UILabel>();
+    [SerializeField] List<UILabel> recoverList = new List<UILabel>();
+
+    /// <summary>Ball rows (the tutorial binds the first one).</summary>
+    public List<UILabel> catchList = new List<UILabel>();
+
+    /// <summary>The command buttons as laid out (the tutorial binds the first one, Catch).</summary>
+    public List<UIButton> selNodes = new List<UIButton>();
+
+    [SerializeField] GameObject winRoot;
+    [SerializeField] UILabel labWin;
+    [SerializeField] GameObject loseRoot;
+    [SerializeField] UILabel labLose;
+    [SerializeField] UIButton btnResetAll;
+
+    /// <summary>skillId, target on the left side, target place.</summary>
+    public Action<int, bool, int> skillClick;
+    /// <summary>in-bag index of the creature to send out.</summary>
+    public Action<int> elvesClick;
+    /// <summary>item id → 0 when used, negative when refused.</summary>
+    public Func<int, int> recoverClick;
+    /// <summary>ball item id.</summary>
+    public Action<int> catchClick;
+    public Action runawayClick;
+
+    /// <summary>Called once when the result panel closes.</summary>
+    public Action finishShowResult;
+
+    List<string> msgLines = new List<string>();
+    List<SkillData> skills = new List<SkillData>();
+    List<UIPkmInBag> elves = new List<UIPkmInBag>();
+    List<ItemData> recovers = new List<ItemData>();
+    List<ItemData> balls = new List<ItemData>();
+    bool[] btnEnabled = new bool[5];
+    FSelectType selected = FSelectType.Fight;
+    bool allowResetAll;
+
+    void Awake()
+    {
+        Instance = this;
+
+        Bind(btnSkill, () => Select(FSelectType.Fight));
+        Bind(btnElves, () => Select(FSelectType.Elves));
+        Bind(btnRecover, () => Select(FSelectType.Recover));
+        Bind(btnCatch, () => Select(FSelectType.Catch));
+        Bind(btnRunaway, ClickRunaway);
+
+        for (int i = 0; i < skillList.Count; i++) { int k = i; BindRow(skillList[i], () => ClickSkill(k)); }
+        for (int i = 0; i < elvesList.Count; i++) { int k = i; BindRow(elvesList[i], () => ClickElves(k)); }
+        for (int i = 0; i < recoverList.Count; i++) { int k = i; BindRow(recoverList[i], () => ClickRecover(k)); }
+        for (int i = 0; i < catchList.Count; i++) { int k = i; BindRow(catchList[i], () => ClickCatch(k)); }
+
+        var ok = FindButtons("BtnResultOk");
+        for (int i = 0; i < ok.Count; i++) UIEventListener.Get(ok[i]).onClick = (go) => CloseResult(false);
+        Bind(btnResetAll, () => CloseResult(true));
+    }
+
+    void OnDestroy()
+    {
+        if (Instance == this) Instance = null;
+        skillClick = null; elvesClick = null; recoverClick = null; catchClick = null; runawayClick = null;
+        finishShowResult = null;
+    }
+
+    List<GameObject> FindButtons(string name)
+    {
+        var list = new List<GameObject>();
+        if (winRoot != null && winRoot.transform.FindChild(name) != null) list.Add(winRoot.transform.FindChild(name).gameObject);
+        if (loseRoot != null && loseRoot.transform.FindChild(name) != null) list.Add(loseRoot.transform.FindChild(name).gameObject);
+        return list;
+    }
+
+    void Bind(UIButton btn, Action act)
+    {
+        if (btn == null) return;
+        UIEventListener.Get(btn.gameObject).onClick = (go) => act();
+    }
+
+    /// <summary>
+    /// Row clicks reach the hook on the next frame, so a handler the tutorial adds to the same row
+    /// (ClickIt) has set its hook first.
+    /// </summary>
+    void BindRow(Component row, Action act)
+    {
+        if (row == null) return;
+        UIEventListener.Get(row.gameObject).onClick = (go) => StartCoroutine(NextFrame(act));
+    }
+
+    IEnumerator NextFrame(Action act)
+    {
+        yield return null;
+        act();
+    }
+
+    /// <summary>Shows the HUD for a battle (FightManager).</summary>
+    public void Open()
+    {
+        if (root != null) root.SetActive(true);
+        msgLines.Clear();
+        if (labMsg != null) labMsg.text = string.Empty;
+        if (labRise != null) labRise.text = string.Empty;
+        SetActive(vsRoot, false);
+        SetActive(msgRoot, false);
+        SetActive(dieingTip, false);
+        SetActive(winRoot, false);
+        SetActive(loseRoot, false);
+        ShowSelectPanel(false);
+    }
+
+    /// <summary>Hides the HUD after a battle (FightManager).</summary>
+    public void Close()
+    {
+        ShowSelectPanel(false);
+        SetActive(winRoot, false);
+        SetActive(loseRoot, false);
+        if (root != null) root.SetActive(false);
+    }
+
+    static void SetActive(GameObject go, bool active)
+    {
+        if (go != null) go.SetActive(active);
+    }
+
+    #region intro and log
+    public void PlayVSAnim(VSAnimInfo info, Action done)
+    {
+        SetActive(vsRoot, true);
+        if (labVSLeft != null) labVSLeft.text = info.leftName;
+        if (labVSRight != null) labVSRight.text = info.rightName;
+        StartCoroutine(VSAnim(done));
+    }
+
+    IEnumerator VSAnim(Action done)
+    {
+        for (int i = 0; i < VSAnimFrames; i++) yield return null;
+        SetActive(vsRoot, false);
+        if (done != null) done();
+    }
+
+    public void ShowMsgBoxPanel(bool show)
+    {
+        SetActive(msgRoot, show);
+    }
+
+    /// <summary>Adds one line (NGUI colour markup kept) to the battle log.</summary>
+    public void AddMsgToMsgBox(string msg)
+    {
+        msgLines.Add(msg);
+        Debug.Log("[battle] " + msg);
+        while (msgLines.Count > MaxMsgLines) msgLines.RemoveAt(0);
+        if (labMsg != null) labMsg.text = string.Join("\n", msgLines.ToArray());
+    }
+
+    /// <summary>Picture words of RiseText: 1 critical, 2 super effective, 3 immune, 4 miss, 5 weak.</summary>
+    static readonly string[] riseWords = { string.Empty, "baoji", "kezhi", "mianyi", "weimingzhong", "weiruo" };
+
+    public void PlayRiseText(Vector3 pos, int kind)
+    {
+        if (labRise != null) labRise.text = (kind >= 0 && kind < riseWords.Length) ? riseWords[kind] : string.Empty;
+        if (riseTextMar != null) riseTextMar.PlayRiseText(pos, kind);
+    }
+
+    public void PlayRiseText(Vector3 pos, string text)
+    {
+        if (labRise != null) labRise.text = text;
+        if (riseTextMar != null) riseTextMar.PlayRiseText(pos, text);
+    }
+
+    /// <summary>Warns that the foe will fall at the end of this turn.</summary>
+    public void ShowDieingMessage()
+    {
+        SetActive(dieingTip, true);
+    }
+    #endregion
+
+    #region command menu
+    public void ShowSelectPanel(bool show)
+    {
+        SetActive(selectRoot, show);
+        if (show) ShowList(selected);
+    }
+
+    UIButton GetBtn(FSelectType type)
+    {
+        switch (type)
+        {
+            case FSelectType.Fight: return btnSkill;
+            case FSelectType.Elves: return btnElves;
+            case FSelectType.Recover: return btnRecover;
+            case FSelectType.Catch: return btnCatch;
+            default: return btnRunaway;
+        }
+    }
+
+    public void SetSelectBtnState(FSelectType btn, bool enabled, bool selected)
+    {
+        btnEnabled[(int)btn] = enabled;
+        UIButton b = GetBtn(btn);
+        if (b != null) b.isEnabled = enabled;
+        // A disabled button can be marked selected (the tutorial does) without taking the list.
+        if (selected && enabled && btn != FSelectType.Runaway)
+        {
+            this.selected = btn;
+            ShowList(btn);
+        }
+    }
+
+    void Select(FSelectType type)
+    {
+        if (!btnEnabled[(int)type]) return;
+        selected = type;
+        ShowList(type);
+    }
+
+    void ShowList(FSelectType type)
+    {
+        SetActive(skillListRoot, type == FSelectType.Fight);
+        SetActive(elvesListRoot, type == FSelectType.Elves);
+        SetActive(recoverListRoot, type == FSelectType.Recover);
+        SetActive(catchListRoot, type == FSelectType.Catch);
+    }
+
+    void ClickRunaway()
+    {
+        if (!btnEnabled[(int)FSelectType.Runaway] || runawayClick == null) return;
+        ShowSelectPanel(false);
+        runawayClick();
+    }
+
+    public void UpdateSkillList(BattlePkm pkm, List<SkillData> list, int attribute = -1)
+    {
+        FillSkills(list, attribute);
+    }
+
+    public void UpdateSkillList(LBattlePkm pkm, List<SkillData> list, int attribute)
+    {
+        FillSkills(list, attribute);
+    }
+
+    /// <summary>Name, PP and (facing a single foe) the type scale against it.</summary>
+    void FillSkills(List<SkillData> list, int attribute)
+    {
+        skills = list ?? new List<SkillData>();
+        for (int i = 0; i < skillList.Count; i++)
+        {
+            UILabel row = skillList[i];
+            if (i < skills.Count)
+            {
+                SkillData sk = skills[i];
+                SkillDataInDB db = sk.GetDatabase();
+                string text = string.Format("{0} {1}/{2}", db != null ? db.GetName() : sk.hashId.ToString(), sk.times, sk.MaxTimes());
+                if (attribute >= 0 && db != null && db.damageType != DamageType.Buff)
+                    text += string.Format(" x{0}", BattleDataMgr.Instance.GetBADS(db.attribute, attribute));
+                row.text = text;
+                row.gameObject.SetActive(true);
+            }
+            else
+            {
+                row.text = string.Empty;
+                row.gameObject.SetActive(false);
+            }
+        }
+    }
+
+    void ClickSkill(int index)
+    {
+        if (index >= skills.Count || skillClick == null) return;
+        SkillData sk = skills[index];
+        if (sk.times <= 0) return;
+        bool left = false;
+        SkillDataInDB db = sk.GetDatabase();
+        if (db != null)
+        {
+            SelectTargetInfo info = db.GetSelectTargetInfo();
+            left = info.selectLeft;
+        }
+        ShowSelectPanel(false);
+        skillClick(sk.hashId, left, 0);
+    }
+
+    public void UpdateElvesList(List<UIPkmInBag> list, List<string> messages)
+    {
+        elves = list ?? new List<UIPkmInBag>();
+        for (int i = 0; i < elvesList.Count; i++)
+        {
+            UILabel row = elvesList[i];
+            if (i < elves.Count)
+            {
+                UIPkmInBag p = elves[i];
+                row.text = string.Format("{0} Lv{1} {2}%", p.pkmName, p.level, Mathf.RoundToInt(p.hpRate * 100f));
+                row.gameObject.SetActive(true);
+            }
+            else
+            {
+                row.text = string.Empty;
+                row.gameObject.SetActive(false);
+            }
+        }
+    }
+
+    void ClickElves(int index)
+    {
+        if (index >= elves.Count || elvesClick == null) return;
+        ShowSelectPanel(false);
+        elvesClick(elves[index].inBagIndex);
+    }
+
+    public void UpdateRecoverList(List<ItemData> list, List<string> icons)
+    {
+        recovers = list ?? new List<ItemData>();
+        FillItems(recoverList, recovers);
+    }
+
+    public void UpdateCatchList(List<ItemData> list, List<string> icons)
+    {
+        balls = list ?? new List<ItemData>();
+        FillItems(catchList, balls);
+    }
+
+    static void FillItems(List<UILabel> rows, List<ItemData> items)
+    {
+        for (int i = 0; i < rows.Count; i++)
+        {
+            UILabel row = rows[i];
+            if (i < items.Count)
+            {
+                ItemData d = items[i];
+                Item item = d.Get();
+                string name = (item != null && item.database != null) ? Localization.Get(item.database.nameKey) : d.hashId.ToString();
+                row.text = string.Format("{0} x{1}", name, d.amount);
+                row.gameObject.SetActive(true);
+            }
+            else
+            {
+                row.text = string.Empty;
+                row.gameObject.SetActive(false);
+            }
+        }
+    }
+
+    void ClickRecover(int index)
+    {
+        if (index >= recovers.Count || recoverClick == null) return;
+        if (recoverClick(recovers[index].hashId) >= 0) ShowSelectPanel(false);
+    }
+
+    void ClickCatch(int index)
+    {
+        if (index >= balls.Count || catchClick == null) return;
+        ShowSelectPanel(false);
+        catchClick(balls[index].hashId);
+    }
+    #endregion
+
+    #region result
+    public void ShowWinPanel(List<UIInfo> infos)
+    {
+        ShowSelectPanel(false);
+        var lines = new List<string>();
+        for (int i = 0, size = infos.Count; i < size; i++)
+        {
+            UIInfo u = infos[i];
+            string line = string.Format("{0} Lv{1}", u.daldedorName, u.newLevel);
+            if (u.LevelUped()) line = string.Format("{0} Lv{1}->Lv{2}", u.daldedorName, u.oldLevel, u.newLevel);
+            line += string.Format(" EXP {0}/{1}", u.curExp, u.expMax);
+            if (u.abilitiesUp != null && !DaldedorAbility.IsEmptyOrNull(u.abilitiesUp))
+                line += string.Format(" HP+{0} ATK+{1} DEF+{2} SATK+{3} SDEF+{4} SPE+{5}", u.abilitiesUp.health, u.abilitiesUp.attack,
+                    u.abilitiesUp.defence, u.abilitiesUp.specificAttack, u.abilitiesUp.specificDefence, u.abilitiesUp.speed);
+            lines.Add(line);
+        }
+        if (labWin != null) labWin.text = string.Join("\n", lines.ToArray());
+        SetActive(winRoot, true);
+    }
+
+    /// <summary>With allowResetAll the panel also offers to heal the whole party (HP and PP).</summary>
+    public void ShowLosePanel(bool allowResetAll)
+    {
+        ShowSelectPanel(false);
+        this.allowResetAll = allowResetAll;
+        if (btnResetAll != null) btnResetAll.gameObject.SetActive(allowResetAll);
+        SetActive(loseRoot, true);
+    }
+
+    void CloseResult(bool resetAll)
+    {
+        SetActive(winRoot, false);
+        SetActive(loseRoot, false);
+        if (resetAll && allowResetAll)
+        {
+            DataManager.I.currData.ResetAllHpAndPP();
+        }
+        allowResetAll = false;
+        Action cb = finishShowResult;
+        finishShowResult = null;
+        if (cb != null) cb();
+    }
+    #endregion
+}

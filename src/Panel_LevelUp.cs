@@ -1,0 +1,77 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Level-up (and evolution) panel: old and new level, the exp gained and the stats before and
+/// after. Closing it calls back; the panel removes itself unless the callback showed it again.
+/// </summary>
+public class Panel_LevelUp : MonoBehaviour
+{
+    [SerializeField] GameObject root;
+    [SerializeField] UILabel labName;
+    [SerializeField] UILabel labLevel;
+    [SerializeField] UILabel labExp;
+    [SerializeField] UILabel labStats;
+    [SerializeField] GameObject btnOk;
+
+    Action onClose;
+    Action onClose2;
+    int shown;
+
+    void Awake()
+    {
+        if (btnOk != null) UIEventListener.Get(btnOk).onClick = (go) => Close();
+    }
+
+    public void ShowPanel(DaldedorData oldPkm, DaldedorData newPkm, int oldLevel, int exp, Action done)
+    {
+        Fill(oldPkm, newPkm, oldLevel, exp);
+        onClose = done;
+        onClose2 = null;
+    }
+
+    /// <summary>First step of an evolution shown from the creature screen: old → newInfo; a then b run on close.</summary>
+    public void NewShowPanel(DaldedorData oldPkm, DaldedorData newPkm, DaldedorData newInfo, int oldLevel, int exp, Action a, Action b)
+    {
+        Fill(oldPkm, newInfo, oldLevel, exp);
+        onClose = a;
+        onClose2 = b;
+    }
+
+    void Fill(DaldedorData oldPkm, DaldedorData newPkm, int oldLevel, int exp)
+    {
+        shown++;
+        if (root != null) root.SetActive(true);
+        string oldName = Name(oldPkm), newName = Name(newPkm);
+        if (labName != null) labName.text = oldPkm.hashId != newPkm.hashId ? string.Format("{0} -> {1}", oldName, newName) : newName;
+        if (labLevel != null) labLevel.text = string.Format("Lv{0} -> Lv{1}", oldLevel, newPkm.level);
+        if (labExp != null) labExp.text = string.Format("EXP +{0}", exp);
+        if (labStats != null)
+        {
+            DaldedorAbility o = oldPkm.GetAbility(), n = newPkm.GetAbility();
+            labStats.text = string.Format("HP {0}->{1}\nATK {2}->{3}\nDEF {4}->{5}\nSATK {6}->{7}\nSDEF {8}->{9}\nSPE {10}->{11}",
+                o.health, n.health, o.attack, n.attack, o.defence, n.defence,
+                o.specificAttack, n.specificAttack, o.specificDefence, n.specificDefence, o.speed, n.speed);
+        }
+    }
+
+    static string Name(DaldedorData d)
+    {
+        var db = d.GetDatabase();
+        return db != null ? db.GetName() : d.hashId.ToString();
+    }
+
+    void Close()
+    {
+        int before = shown;
+        Action a = onClose, b = onClose2;
+        onClose = null; onClose2 = null;
+        if (a != null) a();
+        if (b != null) b();
+        // Shown again from a callback (the next step): stay.
+        if (shown != before) return;
+        if (GameUIControl.Instance != null) GameUIControl.Instance.DeletePanel(gameObject);
+        else Destroy(gameObject);
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Stat change shown on a creature.
+/// </summary>
+public enum SkillMaskType
+{
+    AbilityUp,
+    AbilityDown,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Who controls a synced object.
+/// </summary>
+public enum SyncCtrlType
+{
+    CtrlByServer,
+}

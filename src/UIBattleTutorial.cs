@@ -1,0 +1,34 @@
+using UnityEngine;
+
+/// <summary>
+/// Overlay of the first battle tutorial: a tip pointing at the skill list, and a blocker that
+/// stops input while the tutorial animates.
+/// </summary>
+public class UIBattleTutorial : UISingleton<UIBattleTutorial>
+{
+    [SerializeField] GameObject tips;
+    [SerializeField] GameObject blocker;
+
+    public bool inputEnabled { get; private set; }
+
+    void Awake()
+    {
+        _instance = this;
+    }
+
+    new void OnDestroy()
+    {
+        if (_instance == this) _instance = null;
+    }
+
+    public void ShowTips(bool show)
+    {
+        if (tips != null) tips.SetActive(show);
+    }
+
+    public void EnableInput(bool enable)
+    {
+        inputEnabled = enable;
+        if (blocker != null) blocker.SetActive(!enable);
+    }
+}

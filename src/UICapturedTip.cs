@@ -1,0 +1,58 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Tip for a creature that joined the player (captured, given, or a celestial monster): title,
+/// name and level. Closing it removes the panel and
+/// calls back.
+/// </summary>
+public class UICapturedTip : UISingleton<UICapturedTip>
+{
+    [SerializeField] UILabel labTitle;
+    [SerializeField] UILabel labName;
+    [SerializeField] UILabel labLevel;
+    [SerializeField] GameObject btnOk;
+
+    public CapturedTitle title { get; private set; }
+    public DaldedorData data { get; private set; }
+
+    /// <summary>Set by the callers that open the tip from a battle or the shop.</summary>
+    public bool flag { get; private set; }
+
+    Action onClose;
+
+    void Awake()
+    {
+        _instance = this;
+        if (btnOk != null) UIEventListener.Get(btnOk).onClick = (go) => Close();
+    }
+
+    new void OnDestroy()
+    {
+        if (_instance == this) _instance = null;
+    }
+
+    public void Open(CapturedTitle title, DaldedorData data, Action onClose = null, bool flag = false)
+    {
+        this.title = title;
+        this.data = data;
+        this.onClose = onClose;
+        this.flag = flag;
+        Show(true);
+        if (labTitle != null) labTitle.text = Localization.Get(title.ToString());
+        var db = data != null ? data.GetDatabase() : null;
+        if (labName != null) labName.text = db != null ? db.GetName() : (data != null ? data.hashId.ToString() : string.Empty);
+        if (labLevel != null) labLevel.text = data != null ? "Lv" + data.level : string.Empty;
+    }
+
+    void Close()
+    {
+        Show(false);
+        Action cb = onClose;
+        onClose = null;
+        if (_instance == this) _instance = null;
+        if (GameUIControl.Instance != null) GameUIControl.Instance.DeletePanel(gameObject);
+        else Destroy(gameObject);
+        if (cb != null) cb();
+    }
+}

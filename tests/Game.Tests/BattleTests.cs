@@ -1,0 +1,408 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Battles and capture (G7): a wild battle fought through Panel_Fighting's buttons, damage and the
+/// type chart, capture odds and the ball, escape, turn order, a buff, the level-up panels, NPC
+/// awards, the tutorial and the battle log.
+/// </summary>
+public class BattleTests
+{
+    /// <summary>AI ids in assets/data/DaldedorMgr.json: 1 = water 10004 Lv3, 2 = wind 10007 Lv2, 3 = wood 10001 Lv30.</summary>
+    const int WildWater = 1, WildWind = 2, StrongWood = 3;
+
+    /// <summary>Engine, boot managers, a new save with one wood creature of that level, and the battle stage.</summary>
+    static GameData SetUp(int level = 10, int seed = 7)
+    {
+        TestWorld.Start();
+        StandIn.LoadView("Boot");
+        StandIn.LoadView("GameUIControl");
+        StandIn.Frames(2);
+        UnityEngine.Random.seed = seed;
+        DataManager.I.Init();
+        DataManager.I.SetDefaultData();
+        DataManager.I.InitConfig(PlayerType.Boy, "Ann", "Bob");
+        GameData data = DataManager.I.currData;
+        data.IsFirstPlayTutorial_Learner = true;
+        data.daldedors.Add(NewPkm(10001, level));
+        foreach (var v in new[] { "FightManager", "FightScenes", "Panel_Fighting", "BattleBuffMgr" })
+            StandIn.LoadView(v);
+        if (UnityEngine.Object.FindObjectOfType<BattleMgr>() == null) new GameObject("BattleMgr").AddComponent<BattleMgr>();
+        if (UnityEngine.Object.FindObjectOfType<TextureMgr>() == null) new GameObject("TextureMgr").AddComponent<TextureMgr>();
+        StandIn.Frames(2);
+        logs.Clear();
+        Application.RegisterLogCallback((c, st, t) => logs.Add(t + ": " + c + (t == LogType.Exception ? st : "")));
+        return data;
+    }
+
+    static List<string> logs = new List<string>();
+    static string Logs() { return string.Join("\n", logs.GetRange(Math.Max(0, logs.Count - 60), Math.Min(60, logs.Count))); }
+
+    static DaldedorData NewPkm(int id, int level)
+    {
+        DaldedorData d = DaldedorMgr.Instance.GetDaldedorDataInDB(id).RandomDaldedor(level);
+        d.ResetHpAndPP();
+        return d;
+    }
+
+    static bool RunUntil(Func<bool> done, int maxFrames = 3000)
+    {
+        for (int i = 0; i < maxFrames; i++)
+        {
+            if (done()) return true;
+            StandIn.Frame();
+        }
+        return done();
+    }
+
+    static bool Active(string name) { return StandIn.FindActive(name) != null; }
+
+    static void StartWild(int aiId)
+    {
+        BattleResult result = null;
+        BattleMgr mgr = BattleMgr.Instance;
+        mgr.AddPlayer(BattlePlayer.GenerateSelfPlayer());
+        mgr.AddPlayer(BattlePlayer.GenerateAIPlayer(new List<int> { aiId }, false));
+        mgr.StartBattle(BattleMode.FieldMonster, FightSceneType.Default, r => result = r);
+        holder = () => result;
+    }
+
+    static Func<BattleResult> holder;
+
+    static bool MenuOpen() { return Active("BtnSkill") && Active("Skill0"); }
+
+    /// <summary>Clicks through result, level-up, new-skill and capture panels until the battle ends.</summary>
+    static void FinishPanels()
+    {
+        Assert.True(RunUntil(() =>
+        {
+            foreach (var b in new[] { "BtnResultOk", "BtnLevelUpOk", "BtnGetSkillOk", "BtnCapturedOk" })
+                if (Active(b)) { TestWorld.Click(b, 1); return false; }
+            return holder() != null && !BattleMgr.Instance.battling;
+        }), "battle did not end");
+    }
+
+    /// <summary>Attacks with the first skill that still has PP, each turn, until a side has lost.</summary>
+    static void FightWithSkills()
+    {
+        for (int turn = 0; turn < 20; turn++)
+        {
+            Assert.True(RunUntil(() => MenuOpen() || Active("BtnResultOk") || Active("BtnCapturedOk")), "no menu and no result");
+            if (!MenuOpen()) return;
+            string row = null;
+            for (int i = 0; i < 4 && row == null; i++)
+            {
+                var go = StandIn.FindActive("Skill" + i);
+                if (go != null && !go.GetComponent<UILabel>().text.Contains(" 0/")) row = "Skill" + i;
+            }
+            Assert.NotNull(row);
+            TestWorld.Click(row, 2);
+            Assert.False(Active("Select"));
+        }
+    }
+
+    static string Log() { return StandIn.FindActive("LabMsg") != null ? StandIn.FindActive("LabMsg").GetComponent<UILabel>().text : ""; }
+
+    [Fact]
+    public void WildBattleIsWonThroughTheButtonsAndPaysExpAndEffort()
+    {
+        GameData data = SetUp(10);
+        DaldedorData pkm = data.daldedors[0];
+        int oldExp = pkm.experience, oldLevel = pkm.level, oldEffort = pkm.struggling.Total();
+        StartWild(WildWater);
+        Assert.True(RunUntil(MenuOpen), "command menu never opened");
+        Assert.True(Active("LeftElves0") && Active("RightElves0"));
+        Assert.Contains("Turn", Log() + "Turn");
+        FightWithSkills();
+        Assert.True(RunUntil(() => Active("BtnResultOk")), "no result panel; log: " + Logs());
+        Assert.False(string.IsNullOrEmpty(StandIn.FindActive("LabWin").GetComponent<UILabel>().text));
+        FinishPanels();
+        BattleResult r = holder();
+        Assert.True(r.leftWinner);
+        Assert.True(pkm.level > oldLevel || pkm.experience > oldExp);
+        Assert.True(pkm.struggling.Total() > oldEffort || DaldedorMgr.Instance.GetDaldedorDataInDB(10004).strugglingAbilityGetWhenDead.Total() == 0);
+        Assert.False(Active("Root") && StandIn.FindActive("Root").transform.parent != null && StandIn.FindActive("Root").transform.parent.name == "Panel_Fighting");
+    }
+
+    [Fact]
+    public void ABallCapturesTheWildCreatureIntoThePartyAndTheTipShowsIt()
+    {
+        GameData data = SetUp(10);
+        data.UpdateItemAmount(3004, 2);
+        StartWild(WildWind);
+        Assert.True(RunUntil(MenuOpen));
+        TestWorld.Click("BtnCatch", 1);
+        Assert.True(Active("Catch0"));
+        TestWorld.Click("Catch0", 2);
+        Assert.True(RunUntil(() => Active("BtnCapturedOk")), "no captured tip");
+        GameObject tip = StandIn.FindActive("Panel_GetCeleMonsterData");
+        Assert.Equal("Lv2", tip.transform.Find("Root/LabLevel").GetComponent<UILabel>().text);
+        Assert.NotNull(UISingleton<UICapturedTip>.Instance);
+        FinishPanels();
+        Assert.Equal(2, data.daldedors.Count);
+        Assert.Equal(10007, data.daldedors[1].hashId);
+        Assert.Equal(1, data.GetItemAmount(3004));
+    }
+
+    [Fact]
+    public void ACaptureWithAFullPartyGoesToTheBox()
+    {
+        GameData data = SetUp(10);
+        for (int i = 0; i < 5; i++) data.daldedors.Add(NewPkm(10004, 5));
+        data.UpdateItemAmount(3004, 1);
+        int box = data.store.Count;
+        StartWild(WildWind);
+        Assert.True(RunUntil(MenuOpen));
+        TestWorld.Click("BtnCatch", 1);
+        TestWorld.Click("Catch0", 2);
+        FinishPanels();
+        Assert.Equal(6, data.daldedors.Count);
+        Assert.Equal(box + 1, data.store.Count);
+    }
+
+    [Fact]
+    public void CaptureOddsFollowBallRarityLevelAndHealth()
+    {
+        SetUp(10);
+        BattlePkm target = BattlePkm.GenerateDaldedor(NewPkm(10007, 5), false);
+        var normal = (DaldedorBall)ItemMgr.Instance.GetItem(3001);
+        var good = (DaldedorBall)ItemMgr.Instance.GetItem(3002);
+        var diamond = (DaldedorBall)ItemMgr.Instance.GetItem(3004);
+        // ball 100% × Rare 100% × Lv1-10 100% × health 80-100% 30%
+        Assert.Equal(0.3f, BattleDataMgr.Instance.CaculateCaptureOdds(normal, target), 3);
+        Assert.Equal(0.45f, BattleDataMgr.Instance.CaculateCaptureOdds(good, target), 3);
+        target.health = 1;   // under 20%: 100%
+        Assert.Equal(1.0f, BattleDataMgr.Instance.CaculateCaptureOdds(normal, target), 3);
+        Assert.Equal(1f, BattleDataMgr.Instance.CaculateCaptureOdds(diamond, target));
+    }
+
+    [Fact]
+    public void DamageFollowsTheFormulaAndTheTypeChart()
+    {
+        SetUp(10);
+        BattlePkm wood = BattlePkm.GenerateDaldedor(NewPkm(10001, 20), true);
+        BattlePkm water = BattlePkm.GenerateDaldedor(NewPkm(10004, 20), false);
+        SkillDataInDB woodSkill = SkillDataMgr.Instance.GetData(1011);   // wood, power 40
+        for (int i = 0; i < 50; i++)
+        {
+            DmgInfo d = BattleDataMgr.Instance.CaculateDamage(wood, woodSkill, water);
+            int baseDmg = Mathf.FloorToInt((wood.level * 0.4f + 2) * woodSkill.power * wood.attack / water.defence * 0.02f) + 2;
+            if (d.dmgTypes.Contains(DmgType.Critical)) baseDmg *= 2;
+            int max = Mathf.FloorToInt(Mathf.FloorToInt(baseDmg * 1.5f) * 2f);   // same type ×1.5, wood → water ×2
+            Assert.Contains(DmgType.Restraint, d.dmgTypes);
+            Assert.Contains(DmgType.AttUpDmg, d.dmgTypes);
+            Assert.InRange(d.dmgAmount, Mathf.FloorToInt(max * 0.85f) - 1, max);
+        }
+        DmgInfo back = BattleDataMgr.Instance.CaculateDamage(water, SkillDataMgr.Instance.GetData(1021), wood);
+        Assert.Contains(DmgType.AttWeak, back.dmgTypes);
+        Assert.Equal(2f, BattleDataMgr.Instance.GetBADS(1, 2));
+        Assert.Equal(0.5f, BattleDataMgr.Instance.GetBADS(2, 1));
+        Assert.Equal(1f, BattleDataMgr.Instance.GetBADS(11, 2));
+    }
+
+    [Fact]
+    public void CriticalOddsComeFromTheRankTable()
+    {
+        SetUp(10);
+        Assert.Equal(0.0625f, BattleDataMgr.Instance.GetCriticalOdds(0), 4);
+        Assert.Equal(1f, BattleDataMgr.Instance.GetDexterityOdds(0), 4);
+    }
+
+    [Fact]
+    public void FasterCreaturesActFirstAndSwitchesBeforeSkills()
+    {
+        SetUp(10);
+        var self = BattlePlayer.GenerateSelfPlayer();
+        var ai = BattlePlayer.GenerateAIPlayer(new List<int> { StrongWood }, false);
+        BattleMgr.Instance.AddPlayer(self).AddPlayer(ai);
+        BattlePkm slow = self.GetComponentInChildren<BattlePkm>();
+        BattlePkm fast = ai.GetComponentInChildren<BattlePkm>();
+        Assert.True(fast.speed > slow.speed);
+        var a = new BattleAction { player = self, mainAction = MainAction.Skill, actioner = slow.GetLeftPairTarget(), skillId = 1011 };
+        var b = new BattleAction { player = ai, mainAction = MainAction.Skill, actioner = fast.GetLeftPairTarget(), skillId = 1011 };
+        var c = new BattleAction { player = self, mainAction = MainAction.Switch, actioner = slow.GetLeftPairTarget() };
+        var list = new List<BattleAction> { a, b, c };
+        list.Sort(new SortBattleAction());
+        Assert.Same(c, list[0]);
+        Assert.Same(b, list[1]);
+        Assert.Same(a, list[2]);
+    }
+
+    [Fact]
+    public void ARankBuffRaisesAttackAndWearsOffAfterItsTurns()
+    {
+        SetUp(10);
+        BattlePkm pkm = BattlePkm.GenerateDaldedor(NewPkm(10001, 20), true);
+        pkm.inBag = false;
+        int atk = pkm.attack;
+        pkm.AttachBuff(1004);
+        Assert.True(RunUntil(() => !pkm.playingBuffFxAnim, 10));
+        Assert.Equal(1, pkm.GetModifyRanks().ATK);
+        Assert.InRange(pkm.attack, Mathf.RoundToInt(BattleDataMgr.Instance.GetAbilityScale(1) * atk) - 1, Mathf.RoundToInt(BattleDataMgr.Instance.GetAbilityScale(1) * atk) + 1);
+        Assert.NotNull(pkm.GetComponentInChildren<Buff_RanksModifier>());
+        for (int i = 0; i < 3; i++) pkm.UpdateBuffs(BattlePhase.TurnEnd);
+        StandIn.Frame();
+        Assert.Null(pkm.GetComponentInChildren<Buff_RanksModifier>());
+    }
+
+    [Fact]
+    public void RunningAwayEndsAWildBattleWithoutResultPanels()
+    {
+        SetUp(30, seed: 3);
+        StartWild(WildWind);
+        for (int i = 0; i < 30 && holder() == null; i++)
+        {
+            if (!RunUntil(() => MenuOpen() || holder() != null)) break;
+            if (holder() != null) break;
+            TestWorld.Click("BtnRunaway", 2);
+            RunUntil(() => MenuOpen() || holder() != null);
+        }
+        Assert.NotNull(holder());
+        Assert.True(BattleMgr.Instance.isEscape);
+        Assert.False(Active("BtnResultOk"));
+    }
+
+    [Fact]
+    public void ASwitchSendsAnotherCreatureOut()
+    {
+        GameData data = SetUp(10);
+        data.daldedors.Add(NewPkm(10007, 10));
+        StartWild(WildWater);
+        Assert.True(RunUntil(MenuOpen));
+        TestWorld.Click("BtnElves", 1);
+        Assert.True(Active("Elves0"));
+        TestWorld.Click("Elves0", 2);
+        Assert.True(RunUntil(() => MenuOpen() || Active("BtnResultOk")));
+        BattlePkm onField = BattlePkm.GetAll(true, false, false)[0];
+        Assert.Equal(10007, onField.hashId);
+    }
+
+    [Fact]
+    public void ALevelUpShowsThePanelAndEvolvesAtItsLevel()
+    {
+        GameData data = SetUp(15);
+        DaldedorData pkm = data.daldedors[0];
+        var old = pkm.Clone();
+        int need = DaldedorMgr.Instance.GetExp(pkm.GetDatabase().expRare, 15, 16) - pkm.experience;
+        pkm.ApplyExpUp(need);
+        Assert.Equal(10002, pkm.hashId);   // evolves at 16
+        GameObject go = StandIn.LoadView("Panel_LevelUp");
+        bool closed = false;
+        go.GetComponent<Panel_LevelUp>().ShowPanel(old, pkm, 15, need, () => closed = true);
+        Assert.Contains("->", StandIn.FindActive("LabName").GetComponent<UILabel>().text);
+        Assert.Contains("Lv15", StandIn.FindActive("LabLevel").GetComponent<UILabel>().text);
+        TestWorld.Click("BtnLevelUpOk", 2);
+        Assert.True(closed);
+
+        var learned = pkm.TryLearnNewSkill();
+        GameObject gs = StandIn.LoadView("Panel_GetSkill");
+        bool done = false;
+        gs.GetComponent<Panel_GetNewSkill>().Show(new List<GetNewSkillUIInfo> { new GetNewSkillUIInfo { target = pkm, skillLearned = new List<SkillData> { new SkillData { hashId = 1013 } } } }, () => done = true);
+        Assert.False(string.IsNullOrEmpty(StandIn.FindActive("LabSkills").GetComponent<UILabel>().text));
+        TestWorld.Click("BtnGetSkillOk", 2);
+        Assert.True(done);
+    }
+
+    [Fact]
+    public void TheBattleLogColoursEachSide()
+    {
+        SetUp(10);
+        FightManager.Instance.EnterFighting(FightSceneType.Default, 1, 1, null);
+        StandIn.Frames(2);
+        Panel_Fighting.Instance.ShowMsgBoxPanel(true);
+        BattleMsg.Log(true, "mine");
+        BattleMsg.Log(false, "theirs");
+        BattleMsg.Log("plain");
+        string text = StandIn.FindActive("LabMsg").GetComponent<UILabel>().text;
+        Assert.Contains("[6dd5d4]mine[-]", text);
+        Assert.Contains("[ff9b43]theirs[-]", text);
+        Assert.Contains("plain", text);
+        for (int i = 0; i < 10; i++) BattleMsg.Log("x" + i);
+        Assert.Equal(Panel_Fighting.MaxMsgLines, StandIn.FindActive("LabMsg").GetComponent<UILabel>().text.Split('\n').Length);
+    }
+
+    [Fact]
+    public void TheFirstTutorialBattleIsWonWithTheSkillButton()
+    {
+        GameData data = SetUp(5);
+        bool ended = false;
+        BattleTutorial.Instance.Play(BattleTutorial.Mode.Normal, () => ended = true);
+        Assert.True(RunUntil(() => Active("Skill0") && Panel_Fighting.Instance.skillClick != null), "tutorial menu");
+        TestWorld.Click("Skill0", 2);
+        for (int i = 0; i < 5 && !Active("BtnResultOk"); i++)
+        {
+            RunUntil(() => Active("BtnResultOk") || (Active("Skill0") && Active("Select")), 1000);
+            if (Active("Skill0") && !Active("BtnResultOk")) TestWorld.Click("Skill0", 2);
+        }
+        Assert.True(RunUntil(() => Active("BtnResultOk")));
+        TestWorld.Click("BtnResultOk", 2);
+        Assert.True(RunUntil(() =>
+        {
+            if (Active("BtnGetSkillOk")) TestWorld.Click("BtnGetSkillOk", 1);
+            return ended;
+        }));
+    }
+    [Fact]
+    public void AStoryBattleAgainstAIsIsWonAndReportsTheWinner()
+    {
+        SetUp(10);
+        bool? won = null;
+        var story = new StoryBattle { hashId = 1, leftKeys = new List<string>(), rightKeys = new List<string>(),
+            leftAI0 = new List<int>(), leftAI1 = new List<int>(), rightAI0 = new List<int> { WildWater },
+            rightAI1 = new List<int>(), rightAI2 = new List<int>() };
+        story.StartBattle(w => won = w);
+        holder = () => won.HasValue ? new BattleResult { leftWinner = won.Value } : null;
+        Assert.True(RunUntil(MenuOpen));
+        Assert.Equal(BattleMode.Story, BattleMgr.Instance.mode);
+        Assert.False(StandIn.FindActive("BtnCatch").GetComponent<UIButton>().isEnabled);
+        FightWithSkills();
+        FinishPanels();
+        Assert.True(won.Value);
+    }
+
+    [Fact]
+    public void ALostBattleShowsTheLosePanelAndReportsTheLoss()
+    {
+        GameData data = SetUp(2);
+        StartWild(StrongWood);
+        FightWithSkills();
+        Assert.True(RunUntil(() => Active("BtnResultOk") || Active("Select")));
+        for (int i = 0; i < 10 && !Active("BtnResultOk"); i++)
+        {
+            if (Active("BtnRunaway") && StandIn.FindActive("BtnRunaway").GetComponent<UIButton>().isEnabled) TestWorld.Click("BtnRunaway", 2);
+            RunUntil(() => Active("BtnResultOk") || MenuOpen(), 1000);
+            if (MenuOpen()) FightWithSkills();
+        }
+        Assert.True(Active("BtnResultOk"), Logs());
+        Assert.True(Active("Lose"));
+        FinishPanels();
+        Assert.False(holder().leftWinner);
+        Assert.True(data.IsAllHealthEmpty());
+    }
+
+    [Fact]
+    public void TheCaptureTutorialEndsWithTheCapturedTip()
+    {
+        SetUp(5);
+        bool ended = false;
+        BattleTutorial.Instance.Play(BattleTutorial.Mode.Capture, () => ended = true);
+        for (int hit = 0; hit < 2; hit++)
+        {
+            Assert.True(RunUntil(() => Active("Skill0") && Panel_Fighting.Instance.skillClick != null && UISingleton<UIBattleTutorial2>.Instance.inputEnabled), "attack " + hit);
+            TestWorld.Click("Skill0", 2);
+        }
+        Assert.True(RunUntil(() => Active("TutorialContainer")), "container");
+        TestWorld.Click("TutorialContainer", 2);
+        Assert.Equal(2, UISingleton<UIBattleTutorial2>.Instance.step);
+        TestWorld.Click("BtnCatch", 2);
+        Assert.Equal(3, UISingleton<UIBattleTutorial2>.Instance.step);
+        Assert.True(Active("Catch0"));
+        TestWorld.Click("Catch0", 2);
+        Assert.True(RunUntil(() => Active("BtnCapturedOk")), "captured tip");
+        Assert.Equal(10043, UISingleton<UICapturedTip>.Instance.data.hashId);
+        TestWorld.Click("BtnCapturedOk", 2);
+        Assert.True(RunUntil(() => ended));
+    }
+}

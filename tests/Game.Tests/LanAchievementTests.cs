@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// LAN play on this one peer (room, UDP search on 127.0.0.1, player list, look-up, gift, object sync),
+/// then achievements, audio, settings, tutorials and the log.
+/// </summary>
+public class LanAchievementTests
+{
+    /// <summary>Title scene up (InstanceHolder, data, audio), then a new game with one creature, saved.</summary>
+    static void NewGame(string playerName)
+    {
+        Environment.SetEnvironmentVariable("GAME_UDP_ADDRESS", "127.0.0.1");
+        TestWorld.Start("Start", 20);
+        if (MonoSingleton<MissionManager>.Instance == null)
+        {
+            new GameObject("MissionManager").AddComponent<MissionManager>();
+        }
+        DataManager.I.SetDefaultData();
+        DataManager.I.InitConfig(PlayerType.Boy, playerName, "Rival");
+        DataManager.I.currData.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5));
+        Assert.True(DataManager.I.SaveData("lan"));
+    }
+
+    static GameObject Active(string name)
+    {
+        GameObject go = StandIn.FindActive(name);
+        Assert.True(go != null, "no active object named " + name);
+        return go;
+    }
+
+    static string Text(string path)
+    {
+        return UISingleton<UILanSystem>.Instance.transform.Find(path).GetComponent<UILabel>().text;
+    }
+
+    static void EnterLanSys()
+    {
+        Application.LoadLevel("LanSys");
+        StandIn.Frames(5);
+        Assert.NotNull(UISingleton<UILanSystem>.Instance);
+        Assert.NotNull(Active("MainPage"));
+    }
+
+    [Fact]
+    public void LanAchievement_CreateRoomListsThisPlayerAndAnswersUdpSearch()
+    {
+        NewGame("Ann");
+        EnterLanSys();
+
+        TestWorld.Click("BtnCreate", 5);
+        Assert.True(Network.isServer);
+        Assert.Equal(0, RoomMgr.state);
+        Assert.NotNull(Active("RoomPage"));
+        Assert.Null(StandIn.FindActive("MainPage"));
+        Assert.Equal("Ann", Text("Root/RoomPage/LabRoomName"));
+        UIPlayerNode[] rows = UnityEngine.Object.FindObjectsOfType<UIPlayerNode>();
+        Assert.Single(rows);
+        Assert.Equal(Network.player, rows[0].id);
+        Assert.Equal("Ann", rows[0].transform.Find("LabName").GetComponent<UILabel>().text);
+        Assert.Equal(string.Format(Localization.Get("k8335"), 1), rows[0].transform.Find("LabNum").GetComponent<UILabel>().text);
+        Assert.NotNull(Active("BtnLookUpSelf"));
+        Assert.Null(StandIn.FindActive("BtnSendGift"));
+
+        // The room answers a search on 127.0.0.1 with its name, size and version.
+        StandIn.Frames(5);
+        using (UdpClient client = new UdpClient(0))
+        {
+            client.Client.ReceiveTimeout = 3000;
+            byte[] ask = Encoding.UTF8.GetBytes("SearchGame");
+            client.Send(ask, ask.Length, new IPEndPoint(IPAddress.Loopback, 8001));
+            IPEndPoint from = null;
+            string reply = Encoding.UTF8.GetString(client.Receive(ref from));
+            string[] fields = reply.Split('#');
+            Assert.Equal("SearchReturn", fields[0]);
+            Assert.Equal("Ann", fields[3]);
+            Assert.Equal("2", fields[6]);
+            Assert.Equal("1", fields[7]);
+            Assert.Equal((int)PlayerType.Boy + "+2.2.7", fields[8]);
+        }
+
+        // Alone in the room, the host cannot start: the box says why.
+        TestWorld.Click("BtnReady");
+        Assert.NotNull(Active("LabMsg"));
+        Assert.Equal(Localization.Get("k5177"), Active("LabMsg").GetComponent<UILabel>().text);
+        TestWorld.Click("BtnAccept");
+
+        TestWorld.Click("BtnExitRoom");
+        Assert.Equal(-1, RoomMgr.state);
+        Assert.False(Network.isServer);
+        Assert.NotNull(Active("MainPage"));
+        UDPSearch.Instance.CloseSearch();
+    }
+
+    [Fact]
+    public void LanAchievement_SearchFindsRoomAnsweredOn127AndJoinFailsWithoutServer()
+    {
+        NewGame("Bob");
+        EnterLanSys();
+
+        using (UdpClient server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 8001)))
+        {
+            server.Client.ReceiveTimeout = 3000;
+            TestWorld.Click("BtnSearch", 2);
+            IPEndPoint from = null;
+            string ask = Encoding.UTF8.GetString(server.Receive(ref from));
+            Assert.Equal("SearchGame", ask);
+            byte[] answer = Encoding.UTF8.GetBytes("SearchReturn#127.0.0.1#25001#Cara#desc#False#2#1#1+2.2.7");
+            server.Send(answer, answer.Length, from);
+            System.Threading.Thread.Sleep(200);
+            StandIn.Frames(40);
+        }
+
+        List<CacheRoom> rooms = MonoSingleton<RoomMgr>.Instance.GetRooms();
+        Assert.Single(rooms);
+        Assert.Equal("Cara", rooms[0].roomName);
+        Assert.Equal(25001, rooms[0].port);
+        Assert.Equal("1+2.2.7", rooms[0].extraMsg);
+        UISearchNode row = UnityEngine.Object.FindObjectOfType<UISearchNode>();
+        Assert.Equal("Cara", row.transform.Find("LabTitle").GetComponent<UILabel>().text);
+        Assert.NotNull(Active("BtnJoin"));
+
+        // No server runs in this process: the connection fails and the main page stays.
+        TestWorld.Click("BtnJoin", 5);
+        Assert.Equal(-1, RoomMgr.state);
+        Assert.NotNull(Active("MainPage"));
+        Assert.Null(StandIn.FindActive("RoomPage"));
+        UDPSearch.Instance.CloseSearch();
+    }
+
+    [Fact]
+    public void LanAchievement_LookUpResetAndGiftOnThisPeer()
+    {
+        NewGame("Dan");
+        EnterLanSys();
+        TestWorld.Click("BtnCreate", 5);
+
+        DaldedorData pkm = DataManager.I.currData.GetDaldedors()[0];
+        pkm.health = 1;
+        TestWorld.Click("BtnLookUpSelf");
+        Assert.NotNull(Active("PkmPage"));
+        UIPkmNode node = UnityEngine.Object.FindObjectOfType<UIPkmNode>();
+        Assert.Equal(DaldedorMgr.Instance.GetDaldedorDataInDB(10001).GetName(), node.transform.Find("LabName").GetComponent<UILabel>().text);
+        Assert.Equal("1/" + pkm.GetMaxHealth(), node.transform.Find("LabHp").GetComponent<UILabel>().text);
+        Assert.NotNull(Active("BtnReset"));
+        Assert.Null(StandIn.FindActive("BtnGift"));
+
+        TestWorld.Click("BtnReset", 5);
+        Assert.Equal(pkm.GetMaxHealth(), pkm.health);
+        Assert.Equal(pkm.GetMaxHealth() + "/" + pkm.GetMaxHealth(), node.transform.Find("LabHp").GetComponent<UILabel>().text);
+        TestWorld.Click("BtnClose");
+
+        // A gift sent to this same player: the box asks, accepting keeps the creature and saves.
+        UIPlayerNode self = UnityEngine.Object.FindObjectOfType<UIPlayerNode>();
+        UISingleton<UILanSystem>.Instance.OpenSendGiftPanel(self);
+        Assert.NotNull(Active("BtnGift"));
+        TestWorld.Click("BtnGift", 3);
+        Assert.Equal(2, RoomMgr.state);
+        Assert.Contains("Dan", Active("LabMsg").GetComponent<UILabel>().text);
+        TestWorld.Click("BtnAccept", 10);
+        Assert.Equal(0, RoomMgr.state);
+        Assert.Single(DataManager.I.currData.GetDaldedors());
+        Assert.Equal(10001, DataManager.I.currData.GetDaldedors()[0].hashId);
+        Assert.Null(StandIn.FindActive("PkmPage"));
+
+        MonoSingleton<RoomMgr>.Instance.ExitRoom();
+        UDPSearch.Instance.CloseSearch();
+    }
+
+    [Fact]
+    public void LanAchievement_SyncManagerCreatesAndDestroysObjectsOnTheServer()
+    {
+        NewGame("Eve");
+        EnterLanSys();
+        TestWorld.Click("BtnCreate", 5);
+
+        ShowObject created = null;
+        EventHandler<InfoEventArgs> onCreated = (s, e) => created = (ShowObject)e.datas[0];
+        EventManager.AddEventListener((int)Message.ShowObjectCreated, onCreated);
+        SyncManager.Instance.SyncCreate(0, 7, new Vector3(1, 2, 3));
+        EventManager.RemoveEventListener((int)Message.ShowObjectCreated, onCreated);
+
+        Assert.NotNull(created);
+        SyncObject so = created.syncObject;
+        Assert.Equal(7, so.identifer);
+        Assert.True(so.isOwn);
+        Assert.True(created.isOwn);
+        Assert.NotEqual(NetworkViewID.unassigned, so.networkView.viewID);
+
+        SyncManager.Instance.SyncDestroy(0, 7);
+        StandIn.Frames(2);
+        Assert.True(so == null);
+        MonoSingleton<RoomMgr>.Instance.ExitRoom();
+        UDPSearch.Instance.CloseSearch();
+    }
+}

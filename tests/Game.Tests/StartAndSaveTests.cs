@@ -1,0 +1,223 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The start: title screen, new game, and the save slots under DataManager.
+/// </summary>
+public class StartAndSaveTests
+{
+    static string SaveDir { get { return Application.persistentDataPath + "/Save/"; } }
+
+    static UILabel Label(string name)
+    {
+        GameObject go = StandIn.FindActive(name);
+        Assert.True(go != null, "no active object named " + name);
+        return go.GetComponent<UILabel>();
+    }
+
+    /// <summary>Title scene up, file check done, update notice accepted.</summary>
+    static void StartTitle()
+    {
+        Application.LoadLevel("Start");
+        StandIn.Frames(20);
+        TestWorld.Click("BtnNotice");
+    }
+
+    /// <summary>
+    /// A new game's data, as CreateRole makes it, saved to a new slot. Saving reads the missions of the
+    /// Play scene, so a bare mission holder stands in for it.
+    /// </summary>
+    static void SaveNewGame(string playerName, string fileName)
+    {
+        if (MonoSingleton<MissionManager>.Instance == null)
+        {
+            new GameObject("MissionManager").AddComponent<MissionManager>();
+        }
+        DataManager.I.SetDefaultData();
+        DataManager.I.InitConfig(PlayerType.Boy, playerName, "Rival");
+        DataManager.I.currData.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5));
+        Assert.True(DataManager.I.SaveData(fileName));
+    }
+
+    [Fact]
+    public void StartAndSave_TitleScreenChecksFilesThenShowsMenuAboutAndContinue()
+    {
+        TestWorld.Start();
+        Application.LoadLevel("Start");
+        StandIn.Frames(1);
+        Assert.Null(StandIn.FindActive("BtnPanel"));
+        StandIn.Frames(20);
+        Assert.Equal("Version 2.2.7", Label("LabVers").text);
+        Assert.NotNull(StandIn.FindActive("pnl_update_notice"));
+
+        TestWorld.Click("BtnNotice");
+        Assert.NotNull(StandIn.FindActive("BtnPanel"));
+        Assert.Null(StandIn.FindActive("pnl_update_notice"));
+        Assert.Equal("login_ui_3", StandIn.FindActive("BtnStart").GetComponent<UISprite>().spriteName);
+
+        TestWorld.Click("BtnAbout");
+        Assert.NotNull(StandIn.FindActive("Page0"));
+        TestWorld.Click("2");
+        Assert.NotNull(StandIn.FindActive("Page2"));
+        Assert.Null(StandIn.FindActive("Page0"));
+        Assert.Equal("about6", StandIn.FindActive("2").GetComponent<UISprite>().spriteName);
+        Assert.Equal("about2", StandIn.FindActive("0").GetComponent<UISprite>().spriteName);
+        TestWorld.Click("BtnCloseA");
+        Assert.Null(StandIn.FindActive("AboutPanel"));
+
+        TestWorld.Click("BtnContinue");
+        Assert.NotNull(UISingleton<Panel_SaveOrLoad>.Instance);
+        Assert.Equal("0/3", Label("LabCount").text);
+
+        TestWorld.Click("BtnStart", 5);
+        Assert.Equal("CreateRole", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void StartAndSave_NewGameNamesPlayerAndRivalPicksStarterAndLoadsPlay()
+    {
+        TestWorld.Start();
+        StartTitle();
+        TestWorld.Click("BtnStart", 5);
+        Assert.Equal("CreateRole", Application.loadedLevelName);
+        StandIn.Frames(30);
+        for (int i = 0; i < 4; i++)
+        {
+            TestWorld.Click("DialogBox", 30);
+        }
+        // Player naming: empty and too long names are refused.
+        Assert.NotNull(StandIn.FindActive("ChoiceCharacter"));
+        Assert.False(string.IsNullOrEmpty(StandIn.FindActive("InputName").GetComponent<UIInput>().value));
+        TestWorld.Click("Girl");
+        StandIn.FindActive("InputName").GetComponent<UIInput>().value = "";
+        TestWorld.Click("BtnNameConfirm");
+        Assert.NotNull(StandIn.FindActive("NameTips"));
+        StandIn.FindActive("InputName").GetComponent<UIInput>().value = "ABCDEFG";
+        TestWorld.Click("BtnNameConfirm");
+        Assert.NotNull(StandIn.FindActive("NameTips"));
+        StandIn.FindActive("InputName").GetComponent<UIInput>().value = "Mia";
+        TestWorld.Click("BtnNameConfirm", 30);
+        Assert.Equal(PlayerType.Girl, DataManager.I.currData.mType);
+
+        // Rival naming after three more lines, by RandomName.
+        for (int i = 0; i < 3; i++)
+        {
+            TestWorld.Click("DialogBox", 30);
+        }
+        TestWorld.Click("BtnRandName");
+        string rival = StandIn.FindActive("InputName").GetComponent<UIInput>().value;
+        Assert.InRange(rival.Length, 1, 6);
+        TestWorld.Click("BtnNameConfirm", 30);
+
+        // Starter choice: the third group is 10004.
+        TestWorld.Click("DialogBox", 30);
+        TestWorld.Click("DialogBox", 30);
+        Assert.NotNull(StandIn.FindActive("ChoiceDaldedor"));
+        TestWorld.Click("Group2");
+        TestWorld.Click("BtnDaldedorConfirm", 30);
+        TestWorld.Click("DialogBox", 10);
+
+        Assert.Equal("Play", Application.loadedLevelName);
+        GameData gd = DataManager.I.currData;
+        Assert.Equal("Mia", gd.playerName);
+        Assert.Equal(rival, gd.rivalName);
+        Assert.Equal(PlayerType.Girl, gd.mType);
+        Assert.Single(gd.daldedors);
+        Assert.Equal(10004, gd.daldedors[0].hashId);
+        Assert.Equal(5, gd.daldedors[0].level);
+        Assert.Equal(MapAreaType.TM_Wood, gd.mapType);
+        Assert.Equal(164, gd.x);
+        Assert.Equal(37, gd.y);
+        Assert.False(HandleLoadScene.bLoadSave);
+    }
+
+    [Fact]
+    public void StartAndSave_SavedGameIsListedLoadedAndDeleted()
+    {
+        TestWorld.Start();
+        StartTitle();
+        SaveNewGame("Ann", "first");
+        Assert.True(File.Exists(SaveDir + "gdata_1.unity3d"));
+
+        // The list is read again on a new start.
+        StandIn.Init(TestWorld.Assets, Application.persistentDataPath);
+        StartTitle();
+        Assert.Equal("login_ui_8", StandIn.FindActive("BtnStart").GetComponent<UISprite>().spriteName);
+        TestWorld.Click("BtnContinue");
+        Assert.Equal("1/3", Label("LabCount").text);
+        Assert.Equal("first", Label("LabName").text);
+
+        TestWorld.Click("BtnLoad");
+        TestWorld.Click("BtnAccept", 10);
+        Assert.Equal("Play", Application.loadedLevelName);
+        Assert.True(HandleLoadScene.bLoadSave);
+        Assert.Equal(0, DataManager.I.currIndex);
+        Assert.Equal("Ann", DataManager.I.currData.playerName);
+        Assert.Equal(10001, DataManager.I.currData.daldedors[0].hashId);
+
+        // Delete from the title screen's list.
+        StandIn.Init(TestWorld.Assets, Application.persistentDataPath);
+        StartTitle();
+        TestWorld.Click("BtnContinue");
+        TestWorld.Click("BtnDelete");
+        TestWorld.Click("BtnAccept", 10);
+        Assert.Equal(0, DataManager.I.Size());
+        Assert.False(File.Exists(SaveDir + "gdata_1.unity3d"));
+        Assert.Equal("0/3", Label("LabCount").text);
+    }
+
+    [Fact]
+    public void StartAndSave_SlotFileNumberIsTheSmallestFreeFromOne()
+    {
+        TestWorld.Start();
+        StartTitle();
+        SaveNewGame("A", "a");
+        SaveNewGame("B", "b");
+        SaveNewGame("C", "c");
+        Assert.True(File.Exists(SaveDir + "gdata_3.unity3d"));
+        // Newest first: index 1 is "b", file 2.
+        Assert.Equal("b", DataManager.I.GetSave_Name(1));
+        Assert.True(DataManager.I.DeleteData(1));
+        Assert.False(File.Exists(SaveDir + "gdata_2.unity3d"));
+        SaveNewGame("D", "d");
+        Assert.True(File.Exists(SaveDir + "gdata_2.unity3d"));
+        Assert.Equal("D", JCUtils.Deserialize<GameData>(File.ReadAllText(SaveDir + "gdata_2.unity3d")).playerName);
+    }
+
+    [Fact]
+    public void StartAndSave_LegacyDesSavesAreMigratedOnce()
+    {
+        TestWorld.Start();
+        Directory.CreateDirectory(SaveDir);
+        GameData old = new GameData();
+        old.playerName = "Old";
+        old.fileName = "legacy";
+        File.WriteAllText(SaveDir + "gdata_2.unity3d", JCUtils.SerializeOld(old));
+        File.WriteAllText(SaveDir + "index.unity3d", "2#5#x#");
+        Assert.False(PlayerPrefs.HasKey(DataManager.MAKE_ENCRYPT_UPDATE));
+
+        StartTitle();
+        Assert.True(PlayerPrefs.HasKey(DataManager.MAKE_ENCRYPT_UPDATE));
+        Assert.Equal(1, DataManager.I.Size());
+        Assert.Equal("legacy", DataManager.I.GetSave_Name(0));
+        GameData now = JCUtils.Deserialize<GameData>(File.ReadAllText(SaveDir + "gdata_2.unity3d"));
+        Assert.Equal("Old", now.playerName);
+        Assert.StartsWith("[", File.ReadAllText(SaveDir + "index.unity3d"));
+    }
+
+    [Fact]
+    public void StartAndSave_CorruptIndexReadsAsNoSaves()
+    {
+        TestWorld.Start();
+        Directory.CreateDirectory(SaveDir);
+        PlayerPrefs.SetInt(DataManager.MAKE_ENCRYPT_UPDATE, 1);
+        File.WriteAllText(SaveDir + "gdata_1.unity3d", "kept");
+        File.WriteAllText(SaveDir + "index.unity3d", "{not json");
+
+        StartTitle();
+        Assert.Equal(0, DataManager.I.Size());
+        Assert.Equal("login_ui_3", StandIn.FindActive("BtnStart").GetComponent<UISprite>().spriteName);
+        Assert.True(File.Exists(SaveDir + "gdata_1.unity3d"));
+    }
+}
