@@ -288,17 +288,8 @@ public class BattleDataMgr : ScriptableObject {
         // Final roll between 85% and 100%, floored.
         damage = Mathf.FloorToInt(damage * dcScale);
 
-        //如果HP=1则不会死
-        if(skill.hashId == SkillId0) {
-            int max = (defencer.health - 1);
-            if(damage >= max) {
-                damage = max;
-                dmgInfo.dmgTypes.Add(DmgType.RemainOneHp);
-            }
-        }
-
         //缩小炸弹一次致死的几率
-        else if(skill.hashId == SkillId2) {
+        if(skill.hashId == SkillId2) {
             // The 5% one-hit kill only applies when the attacker's level is not lower than the
             // defender's.
             if(attacker.level >= defencer.level && Random.value < 0.05f) {
@@ -328,6 +319,14 @@ public class BattleDataMgr : ScriptableObject {
             damage += attacker.appendNum[attacker.GetBattleSkillAttr(skill.hashId)];
         }
 
+        //如果HP=1则不会死
+        if(skill.hashId == SkillId0) {
+            int max = Mathf.Max(defencer.health - 1, 0);
+            if(damage >= max) {
+                damage = max;
+                dmgInfo.dmgTypes.Add(DmgType.RemainOneHp);
+            }
+        }
 
         dmgInfo.dmgAmount = damage;
         return dmgInfo;
@@ -423,17 +422,8 @@ public class BattleDataMgr : ScriptableObject {
         dcScale = Random.Range(0.85f, 1f);
         damage = Mathf.FloorToInt(damage * dcScale);
 
-        //如果HP=1则不会死
-        if(skill.hashId == SkillId0) {
-            int max = (defencer.health - 1);
-            if(damage >= max) {
-                damage = max;
-                dmgInfo.dmgTypes.Add(DmgType.RemainOneHp);
-            }
-        }
-
         //缩小炸弹一次致死的几率
-        else if(skill.hashId == SkillId2 && attacker.level >= defencer.level && Random.value < 0.05f) {
+        if(skill.hashId == SkillId2 && attacker.level >= defencer.level && Random.value < 0.05f) {
             damage = defencer.health;
             dmgInfo.dmgTypes.Add(DmgType.OneHitKill);
         }
@@ -446,6 +436,15 @@ public class BattleDataMgr : ScriptableObject {
         bool isAdd = attacker.GetBattleSkillAttr(skill.hashId) >= 1 && attacker.GetBattleSkillAttr(skill.hashId) <= 11;
         if(isAdd) {
             damage += attacker.appendNum[attacker.GetBattleSkillAttr(skill.hashId)];
+        }
+
+        //如果HP=1则不会死
+        if(skill.hashId == SkillId0) {
+            int max = Mathf.Max(defencer.health - 1, 0);
+            if(damage >= max) {
+                damage = max;
+                dmgInfo.dmgTypes.Add(DmgType.RemainOneHp);
+            }
         }
         dmgInfo.dmgAmount = damage;
         return dmgInfo;

@@ -823,7 +823,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         if (!loser.battled)
         { loser.UpdateLastTurn(turns); }
 
-        var list = BattlePkm.GetAll(!loser.left, false);
+        var list = BattlePkm.GetAll(!loser.left, false, false);
         for (int i = 0, size = list.Count; i < size; i++)
         {
             var pkm = list[i];

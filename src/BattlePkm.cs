@@ -1228,12 +1228,12 @@ public class BattlePkm : MonoBehaviour
                 int addVal = anims[i];
                 if (addVal != 0)
                 {
-                    // A fighter that cannot be lowered drops the negative change from mr and stops
-                    // logging; the remaining slots are not shown.
+                    // A fighter that cannot be lowered drops each negative change from mr; the other
+                    // slots are still shown.
                     if (addVal < 0 && this.modifyRanks.canSubValue == false)
                     {
                         ModifyRanks.ResetModifyRanks(mr, i);
-                        break;
+                        continue;
                     }
 
                     maskUV = addVal > 0 ? MaskUVDir.Top : MaskUVDir.Down;

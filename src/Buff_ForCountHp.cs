@@ -281,9 +281,7 @@ public class Buff_ForCountHp : BattleBuff
             || defer.deaded || defer.inBag)
             return;
 
-        // Even online, the damage total is read from BattleMgr rather than from
-        // LBattleMgr.lastTotalDmgs.
-        hpUp = Mathf.RoundToInt(((BattleMgr)BattleMgr.Instance).GetLastSkillTotalDmgs() * percentNum);
+        hpUp = Mathf.RoundToInt(LBattleMgr.Instance.lastTotalDmgs * percentNum);
 
         if (hpUp < 1)
             hpUp = 1;

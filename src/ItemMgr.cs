@@ -120,7 +120,7 @@ public class ItemMgr : MonoSingleton<ItemMgr>
 		temperCard = new TemperCard();
 		temperCard.toTemper.AddRange(new DaldedorTemper.Enums[]
 		{
-			DaldedorTemper.Enums.QUIRKY,
+			DaldedorTemper.Enums.HASTY,
 			DaldedorTemper.Enums.TIMID,
 			DaldedorTemper.Enums.JOLLY,
 			DaldedorTemper.Enums.NAIVE

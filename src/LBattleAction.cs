@@ -779,9 +779,9 @@ public class LBattleAction
 }
 
 /// <summary>
-/// Higher MainAction values sort first. Within skills, when both or neither are flagged
-/// actionAtFirst, the faster actioner goes first. Equal speed, missing data or non-skill actions
-/// compare as 0.
+/// Higher MainAction values sort first. Within skills, a skill flagged actionAtFirst goes before
+/// one that is not; when both or neither are flagged, the faster actioner goes first. Equal speed,
+/// missing data or non-skill actions compare as 0.
 /// </summary>
 public class SortBattleAc : IComparer<LBattleAction>
 {
@@ -828,7 +828,7 @@ public class SortBattleAc : IComparer<LBattleAction>
 							}
 							else
 							{
-								return 1;
+								return -1;
 							}
 						}
 						else

@@ -582,13 +582,11 @@ public class LBattleMgr : MonoSingleton<LBattleMgr>
     // 所有精灵播放完动画后
     public void WaitForAllPkmDead(Action callback)
     {
-        // Only living pkm on the field are listed, so a pkm marked dead is never in this list and
-        // no death animation plays here. The call still waits for all animations.
-        List<LBattlePkm> lbPkms = GetPkmsInScene();
+        List<LBattlePkm> lbPkms = pkmList;
         for (int i = 0, len = lbPkms.Count; i < len; ++i)
         {
             LBattlePkm lbp = lbPkms[i];
-            if (lbp.deaded)
+            if (lbp.deaded && !lbp.inBag)
             {
                 lbp.Play(PkmAnims.Dead);
             }

@@ -384,11 +384,10 @@ public class LBattlePkm {
 				int anim = anims[i];
 				if (anim != 0) {
 					// A lowering change on a creature whose ranks cannot drop resets that entry in
-					// mr and stops the loop, so later stats in mr are neither logged nor animated,
-					// though the rest of mr is still added below.
+					// mr, and the loop goes on to the next stat.
 					if (anim < 0 && !modifyRanks.canSubValue) {
 						ModifyRanks.ResetModifyRanks(mr, i);
-						break;
+						continue;
 					}
 					
 					// When several stats change, the mask direction and type come from the last

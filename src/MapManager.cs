@@ -1477,14 +1477,7 @@ public class MapManager : MonoBehaviour
         {
             GameUIControl.Instance.AllowControl();
         });
-        // The dialog is not modal to this code, so the lines below run before the player answers;
-        // the party is healed even when the dialog is cancelled, and healed again on confirm.
         UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k8296"), func1, func2);
-        GameData data = DataManager.I != null ? DataManager.I.currData : null;
-        if (data == null)
-            return;
-        data.ResetAllHpAndPP();
-
     }
     #region NodeTransfer
 

@@ -141,7 +141,7 @@ public class ModifyRanks
     }
 
     /// <summary>
-    /// Zeroes one stat by index: 0 ATK, 1 DEF, 2 SATK, 3 SDEF, 4 SPE, 5 CRI, 6 DEX; any other index
+    /// Zeroes one stat by index: 0 ATK, 1 DEF, 2 SATK, 3 SDEF, 4 SPE, 5 DEX, 6 CRI; any other index
     /// changes nothing.
     /// </summary>
     public static void ResetModifyRanks(ModifyRanks mr, int num)
@@ -164,10 +164,10 @@ public class ModifyRanks
                 mr.SPE = 0;
                 break;
             case 5:
-                mr.CRI = 0;
+                mr.DEX = 0;
                 break;
             case 6:
-                mr.DEX = 0;
+                mr.CRI = 0;
                 break;
             default:
                 break;

@@ -168,8 +168,6 @@ public class Panel_CelestialMonstersChallange : MonoBehaviour
         {
             if (canClick)
             {
-                // haveDiamond holds the balance from before the 20-diamond charge below. The label
-                // that Inspire writes shows that older number until UpdateData runs again.
                 haveDiamond = DataManager.I.currData.GetDiamond();
                 // One inspire costs 20 diamonds and the limit is 10 per monster. The limit is
                 // checked here and again in UpdateData and SetInspireState, so a new limit must be
@@ -733,7 +731,7 @@ public class Panel_CelestialMonstersChallange : MonoBehaviour
         // Example: an inspire count of 3 shows "[b]15%[/b]" and 7 remaining.
         currentUpAttributeLab.text = string.Format(LabFormat, inspiredCount * 5 + "%");
         remainderInpserCountLab.text = string.Format(LabFormat, inspireTotal - inspiredCount);
-        haveDiamondLab.text = string.Format(LabFormat, haveDiamond);
+        haveDiamondLab.text = string.Format(LabFormat, DataManager.I.currData.GetDiamond());
         StartCoroutine(PlayInspireAnimation(delegate
         {
             canClick = true;

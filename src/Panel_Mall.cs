@@ -513,7 +513,7 @@ public class Panel_Mall : MonoBehaviour
 		case "pm_giftbag_3":
 			diamond = diamond + 1988;
             gold = gold + 100000;
-			if (9999999 >= diamond && 9999999 >= diamond)
+			if (9999999 >= diamond && 9999999 >= gold)
 				return true;
 			else return false;
 		case "pm_giftbag_2":
@@ -1275,12 +1275,13 @@ public class Panel_Mall : MonoBehaviour
     private void ClickClose(GameObject go)
     {
         am.ClickPlay(SoundType.Click);
+        bool inOtherPanel = isOpenThisInOtherPanel;
         Close();
         GameUIControl.Instance.DeletePanel(gameObject);
 
         // The money bar is hidden only when the shop was opened directly, not through another
         // panel.
-        if (UISingleton<Panel_Money>.Instance != null && !isOpenThisInOtherPanel)
+        if (UISingleton<Panel_Money>.Instance != null && !inOtherPanel)
             UISingleton<Panel_Money>.Instance.Show(false);
 
         if(smFlag)

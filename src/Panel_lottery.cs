@@ -269,7 +269,7 @@ public class Panel_lottery : MonoBehaviour
                 // Every award list of the box's award ids is merged into one pool, and each
                 // entry's weight counts toward the total.
                 int totalweight = 0;
-                List<int> awardids = box1.boxAwardIds;
+                List<int> awardids = box.boxAwardIds;
                 List<LotteryAward> awardList = new List<LotteryAward>();
                 int len = awardids.Count;
                 for (int i = 0; i < len; i++)

@@ -1,10 +1,11 @@
 /// <summary>
-/// Animation state of a creature in LAN battle.
+/// Animation state of a creature in LAN battle. Idle is None: the state starts unset, and the
+/// battle waits for None (LBattleMgr) or Idle (LBattlePkm) alike.
 /// </summary>
 public enum PkmAnims
 {
     None,
-    Idle,
+    Idle = None,
     Enter,
     Exit,
     Attack,

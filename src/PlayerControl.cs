@@ -83,13 +83,19 @@ public class PlayerControl : RoleBase
 
         TransferManager.Instance.SetArea(data.mapType, data.areaType);
 
+        // NPCs and objects live on across scene loads: those of an earlier Play go first
+        RoleManager roleMar = RoleManager.Instance;
+        roleMar.DestroyCurrAreaNPC();
+        roleMar.DestroyAreaNPC(data.mapType, data.areaType);
+        mapMar.DestroyAreaMutObj();
+        mapMar.DestroyAreaMutObj(data.mapType, data.areaType);
+
         mapMar.mutLoadSave = true;
         loading = true;
         mapMar.LoadAreaMutObj(data.mapType, data.areaType, () => { loading = false; });
         while (loading)
             yield return null;
 
-        RoleManager roleMar = RoleManager.Instance;
         loading = true;
         roleMar.LoadAreaNPC(data.mapType, data.areaType, () => { loading = false; });
         while (loading)
@@ -116,6 +122,7 @@ public class PlayerControl : RoleBase
         }
 
         TransferManager.Instance.CheckPlayerPermission();
+        mapMar.CheckMapAnimShow(tX, tY);
         if (uiControl != null)
             uiControl.AllowControl();
         bReady = true;
@@ -205,6 +212,10 @@ public class PlayerControl : RoleBase
             TalkTo(npc);
             return;
         }
+        TransferManager tm = TransferManager.Instance;
+        if (MonoSingleton<TileMapTipsMgr>.Instance != null
+            && MonoSingleton<TileMapTipsMgr>.Instance.CheckTips(x, y, tm.currGameArea, tm.currMapArea))
+            return;
         if (mapMar.TryTriggerTimeSpaceGateEvent(x, y))
             return;
         if (mapMar.TryOpenTSUIMenu(x, y))
@@ -343,6 +354,8 @@ public class PlayerControl : RoleBase
     {
         bool input = bInputStep;
         bInputStep = false;
+        if (mapMar != null)
+            mapMar.CheckMapAnimShow(tX, tY);
         if (henchman != null && henchman.gameObject.activeInHierarchy)
             henchman.FollowRole(this);
         if (input && mapMar != null)

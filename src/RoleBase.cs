@@ -240,7 +240,8 @@ public class RoleBase : MonoBehaviour
 
     /// <summary>
     /// Binds the NPC to its data and its saved state: saved position, shown or hidden
-    /// (LoadAndActive shows it; task NPCs only in the area their state names) and task sign.
+    /// (LoadAndActive shows it; task NPCs only in the area their state names), a blocker's
+    /// direction and distance, and the task sign.
     /// </summary>
     public void SetRoleLoadData(NPCCData data)
     {
@@ -260,6 +261,15 @@ public class RoleBase : MonoBehaviour
         {
             SetRolePoint(ld.x, ld.y);
             SetDirection(ld.dir);
+        }
+        if (data.roleFunType == RoleFunType.Blockade)
+        {
+            BlockTheWay btw = GetComponent<BlockTheWay>();
+            if (btw != null)
+            {
+                btw.blockadeDir = data.blockadeDir;
+                btw.horizon = data.horizon;
+            }
         }
         gameObject.SetActive(active);
         if (active && npc != null && ld != null && task && ld.taskSignType != TaskSignType.None
@@ -282,6 +292,9 @@ public class RoleBase : MonoBehaviour
                 finishPath();
             return;
         }
+        // "Once" and "once" name the same style; MoveCtrlNode.Next knows it as once
+        if (node.playStyle == PlayStyle.Once)
+            node.playStyle = PlayStyle.once;
         node.Reset();
         StartCoroutine(HandleMove(finishPath));
     }

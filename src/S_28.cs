@@ -94,10 +94,9 @@ public class Mission_S_28_2:Mission
 
 	void Process (List<DaldedorData> list, Action Cancel)
 	{
-		// The pick must match the species and be level 50 or above, yet the stored creature is the
-		// one removed.
+		// The pick must match the species and be level 50 or above, and the pick is removed.
 		if (daldedor.hashId == list [0].hashId && list [0].level >= 50) {
-			DataManager.I.currData.BagRemoveDaldedor (daldedor);
+			DataManager.I.currData.BagRemoveDaldedor (list [0]);
 			SetState (3);
 			MonoSingleton<MissionManager>.Instance.SendParam (new MissionParam{ hashId = hashId + 1 });
 			if (null != Cancel) {

@@ -36,7 +36,7 @@ public class SortBattleAction : IComparer<BattleAction>
                                 if (xVal < yVal) return 1;
                                 if (xVal > yVal) return -1;
                             }
-                            else return 1;
+                            else return -1;
                         }
                         else
                         {

@@ -38,7 +38,7 @@ namespace UnityEngine
             if (routine == null) return null;
             if (Object.IsNull(owner) || owner.gameObject == null || !owner.gameObject.live || !owner.gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + (owner == null ? "null" : owner.name) + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + (owner == null ? "null" : owner.name) + "' is inactive!");
                 return null;
             }
             var c = new Coroutine { owner = owner, routine = routine, methodName = name };

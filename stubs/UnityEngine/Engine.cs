@@ -17,7 +17,9 @@ namespace UnityEngine
         internal const float Step = 1f / 30f;
 
         // ---------- registry ----------
-        internal static void Register(GameObject go) { if (!objects.Contains(go)) objects.Add(go); }
+        static readonly HashSet<GameObject> registered = new HashSet<GameObject>();
+        internal static void Register(GameObject go) { if (registered.Add(go)) objects.Add(go); }
+        static void Unregister(GameObject go) { if (registered.Remove(go)) objects.Remove(go); }
 
         internal static IEnumerable<GameObject> Tree(GameObject go)
         {
@@ -78,7 +80,7 @@ namespace UnityEngine
 
         internal static void LogException(Exception e)
         {
-            Debug.LogError(e.GetType().Name + ": " + e.Message, e.StackTrace);
+            Debug.Write(LogType.Exception, e.GetType().Name + ": " + e.Message, e.StackTrace);
             Console.Error.WriteLine(e.ToString());
         }
 
@@ -117,6 +119,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(go);
             go.components.Add(c);
+            Cloner.FillDefaults(c, 0);
             if (wake && go.live && go.activeInHierarchy) Wake(c);
             return c;
         }
@@ -180,14 +183,17 @@ namespace UnityEngine
             if (root.activeInHierarchy) Activate(root);
         }
 
-        static IEnumerable<MonoBehaviour> LiveScripts()
+        static List<MonoBehaviour> LiveScripts()
         {
+            var list = new List<MonoBehaviour>();
             foreach (GameObject go in objects.ToArray())
             {
                 if (go.destroyed || !go.activeInHierarchy) continue;
-                foreach (Component c in go.components.ToArray())
-                    if (c is MonoBehaviour mb && !mb.destroyed) yield return mb;
+                List<Component> cs = go.components;
+                for (int i = 0; i < cs.Count; i++)
+                    if (cs[i] is MonoBehaviour mb && !mb.destroyed) list.Add(mb);
             }
+            return list;
         }
 
         static void RunStarts()
@@ -208,7 +214,7 @@ namespace UnityEngine
 
         static void RunMessage(string name)
         {
-            foreach (MonoBehaviour mb in LiveScripts().ToList())
+            foreach (MonoBehaviour mb in LiveScripts())
             {
                 if (!mb.started || mb.destroyed || !mb.isActiveAndEnabled) continue;
                 MethodInfo m = FindMethod(mb.GetType(), name, 0);
@@ -269,7 +275,7 @@ namespace UnityEngine
                     Coroutines.StopObject(g);
                     foreach (Component c in g.components) { c.destroyed = true; CancelInvoke(c as MonoBehaviour, null); }
                     g.destroyed = true;
-                    objects.Remove(g);
+                    Unregister(g);
                 }
                 if (go.transform._parent != null) go.transform._parent.children.Remove(go.transform);
                 go.transform._parent = null;
@@ -355,6 +361,7 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToArray()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             foreach (GameObject go in objects.ToArray()) DestroyNow(go);
             objects.Clear();
+            registered.Clear();
             pendingDestroy.Clear();
             timedDestroy.Clear();
             invokes.Clear();

@@ -99,11 +99,11 @@ public class BattleTests
             }
             Assert.NotNull(row);
             TestWorld.Click(row, 2);
-            Assert.False(Active("Select"));
+            Assert.False(Active("BattleSelect"));
         }
     }
 
-    static string Log() { return StandIn.FindActive("LabMsg") != null ? StandIn.FindActive("LabMsg").GetComponent<UILabel>().text : ""; }
+    static string Log() { return StandIn.FindActive("LabBattleLog") != null ? StandIn.FindActive("LabBattleLog").GetComponent<UILabel>().text : ""; }
 
     [Fact]
     public void WildBattleIsWonThroughTheButtonsAndPaysExpAndEffort()
@@ -114,7 +114,7 @@ public class BattleTests
         StartWild(WildWater);
         Assert.True(RunUntil(MenuOpen), "command menu never opened");
         Assert.True(Active("LeftElves0") && Active("RightElves0"));
-        Assert.Contains("Turn", Log() + "Turn");
+        Assert.True(LogHas("k5086"));   // the turn line of the battle log
         FightWithSkills();
         Assert.True(RunUntil(() => Active("BtnResultOk")), "no result panel; log: " + Logs());
         Assert.False(string.IsNullOrEmpty(StandIn.FindActive("LabWin").GetComponent<UILabel>().text));
@@ -123,7 +123,8 @@ public class BattleTests
         Assert.True(r.leftWinner);
         Assert.True(pkm.level > oldLevel || pkm.experience > oldExp);
         Assert.True(pkm.struggling.Total() > oldEffort || DaldedorMgr.Instance.GetDaldedorDataInDB(10004).strugglingAbilityGetWhenDead.Total() == 0);
-        Assert.False(Active("Root") && StandIn.FindActive("Root").transform.parent != null && StandIn.FindActive("Root").transform.parent.name == "Panel_Fighting");
+        Assert.False(Panel_Fighting.Instance.transform.Find("Root").gameObject.activeSelf);   // HUD hidden after the battle
+        Assert.False(Active("LeftElves0"));
     }
 
     [Fact]
@@ -138,7 +139,7 @@ public class BattleTests
         TestWorld.Click("Catch0", 2);
         Assert.True(RunUntil(() => Active("BtnCapturedOk")), "no captured tip");
         GameObject tip = StandIn.FindActive("Panel_GetCeleMonsterData");
-        Assert.Equal("Lv2", tip.transform.Find("Root/LabLevel").GetComponent<UILabel>().text);
+        Assert.Equal("Lv2", tip.transform.Find("Root/LabCapLevel").GetComponent<UILabel>().text);
         Assert.NotNull(UISingleton<UICapturedTip>.Instance);
         FinishPanels();
         Assert.Equal(2, data.daldedors.Count);
@@ -291,8 +292,8 @@ public class BattleTests
         GameObject go = StandIn.LoadView("Panel_LevelUp");
         bool closed = false;
         go.GetComponent<Panel_LevelUp>().ShowPanel(old, pkm, 15, need, () => closed = true);
-        Assert.Contains("->", StandIn.FindActive("LabName").GetComponent<UILabel>().text);
-        Assert.Contains("Lv15", StandIn.FindActive("LabLevel").GetComponent<UILabel>().text);
+        Assert.Contains("->", StandIn.FindActive("LabLvUpName").GetComponent<UILabel>().text);
+        Assert.Contains("Lv15", StandIn.FindActive("LabLvUpLevel").GetComponent<UILabel>().text);
         TestWorld.Click("BtnLevelUpOk", 2);
         Assert.True(closed);
 
@@ -300,7 +301,7 @@ public class BattleTests
         GameObject gs = StandIn.LoadView("Panel_GetSkill");
         bool done = false;
         gs.GetComponent<Panel_GetNewSkill>().Show(new List<GetNewSkillUIInfo> { new GetNewSkillUIInfo { target = pkm, skillLearned = new List<SkillData> { new SkillData { hashId = 1013 } } } }, () => done = true);
-        Assert.False(string.IsNullOrEmpty(StandIn.FindActive("LabSkills").GetComponent<UILabel>().text));
+        Assert.False(string.IsNullOrEmpty(StandIn.FindActive("LabGetSkills").GetComponent<UILabel>().text));
         TestWorld.Click("BtnGetSkillOk", 2);
         Assert.True(done);
     }
@@ -315,12 +316,12 @@ public class BattleTests
         BattleMsg.Log(true, "mine");
         BattleMsg.Log(false, "theirs");
         BattleMsg.Log("plain");
-        string text = StandIn.FindActive("LabMsg").GetComponent<UILabel>().text;
+        string text = StandIn.FindActive("LabBattleLog").GetComponent<UILabel>().text;
         Assert.Contains("[6dd5d4]mine[-]", text);
         Assert.Contains("[ff9b43]theirs[-]", text);
         Assert.Contains("plain", text);
         for (int i = 0; i < 10; i++) BattleMsg.Log("x" + i);
-        Assert.Equal(Panel_Fighting.MaxMsgLines, StandIn.FindActive("LabMsg").GetComponent<UILabel>().text.Split('\n').Length);
+        Assert.Equal(Panel_Fighting.MaxMsgLines, StandIn.FindActive("LabBattleLog").GetComponent<UILabel>().text.Split('\n').Length);
     }
 
     [Fact]
@@ -333,7 +334,7 @@ public class BattleTests
         TestWorld.Click("Skill0", 2);
         for (int i = 0; i < 5 && !Active("BtnResultOk"); i++)
         {
-            RunUntil(() => Active("BtnResultOk") || (Active("Skill0") && Active("Select")), 1000);
+            RunUntil(() => Active("BtnResultOk") || (Active("Skill0") && Active("BattleSelect")), 1000);
             if (Active("Skill0") && !Active("BtnResultOk")) TestWorld.Click("Skill0", 2);
         }
         Assert.True(RunUntil(() => Active("BtnResultOk")));
@@ -368,7 +369,7 @@ public class BattleTests
         GameData data = SetUp(2);
         StartWild(StrongWood);
         FightWithSkills();
-        Assert.True(RunUntil(() => Active("BtnResultOk") || Active("Select")));
+        Assert.True(RunUntil(() => Active("BtnResultOk") || Active("BattleSelect")));
         for (int i = 0; i < 10 && !Active("BtnResultOk"); i++)
         {
             if (Active("BtnRunaway") && StandIn.FindActive("BtnRunaway").GetComponent<UIButton>().isEnabled) TestWorld.Click("BtnRunaway", 2);
@@ -376,7 +377,7 @@ public class BattleTests
             if (MenuOpen()) FightWithSkills();
         }
         Assert.True(Active("BtnResultOk"), Logs());
-        Assert.True(Active("Lose"));
+        Assert.True(Active("BattleLose"));
         FinishPanels();
         Assert.False(holder().leftWinner);
         Assert.True(data.IsAllHealthEmpty());
@@ -404,5 +405,99 @@ public class BattleTests
         Assert.Equal(10043, UISingleton<UICapturedTip>.Instance.data.hashId);
         TestWorld.Click("BtnCapturedOk", 2);
         Assert.True(RunUntil(() => ended));
+    }
+    /// <summary>Gives the party's creature only this skill (10 PP).</summary>
+    static void OnlySkill(GameData data, int skillId)
+    {
+        data.daldedors[0].skillEquiped.Clear();
+        data.daldedors[0].skillEquiped.Add(new SkillData { hashId = skillId, times = 10 });
+    }
+
+    static bool LogHas(string text) { return logs.Exists(l => l.Contains(text)); }
+
+    [Fact]
+    public void ALowAccuracySkillMissesWithTheDodgeMessage()
+    {
+        GameData data = SetUp(5, seed: 11);
+        OnlySkill(data, 1007);   // accuracy rank 10: 30% in the table
+        StartWild(WildWater);
+        for (int i = 0; i < 10 && !LogHas("k5082"); i++)
+        {
+            if (!RunUntil(() => MenuOpen() || holder() != null) || holder() != null) break;
+            TestWorld.Click("Skill0", 2);
+        }
+        Assert.True(LogHas("k5082"), Logs());
+    }
+
+    [Fact]
+    public void AForcedCriticalAlwaysDoublesAndIsMarked()
+    {
+        SetUp(10);
+        BattlePkm a = BattlePkm.GenerateDaldedor(NewPkm(10001, 20), true);
+        BattlePkm d = BattlePkm.GenerateDaldedor(NewPkm(10007, 20), false);
+        for (int i = 0; i < 20; i++)
+            Assert.Contains(DmgType.ForceCritical, BattleDataMgr.Instance.CaculateDamage(a, SkillDataMgr.Instance.GetData(1008), d).dmgTypes);
+    }
+
+    [Fact]
+    public void APoisonSkillPoisonsTheFoeWhichLosesAnEighthAtTurnEnd()
+    {
+        GameData data = SetUp(5, seed: 5);
+        OnlySkill(data, 1005);   // power 20, poisons
+        StartWild(WildWater);
+        Assert.True(RunUntil(MenuOpen));
+        TestWorld.Click("Skill0", 2);
+        Assert.True(RunUntil(() => MenuOpen() || holder() != null));
+        BattlePkm foe = BattlePkm.GetAll(false)[0];
+        Assert.Equal(AbnormalState.Poisoning, foe.abnormal);
+        Assert.True(LogHas("k5110"), Logs());   // poison damage line
+        Assert.False(string.IsNullOrEmpty(StandIn.FindActive("RightElves0").transform.Find("ElvesStatusIcon").GetComponent<UISprite>().spriteName));
+    }
+
+    [Fact]
+    public void ABuffSkillRaisesTheUsersAttackAndShowsItsIcon()
+    {
+        GameData data = SetUp(10);
+        OnlySkill(data, 1004);   // Buff_RanksModifier ATK +1 on the user
+        StartWild(WildWater);
+        Assert.True(RunUntil(MenuOpen));
+        TestWorld.Click("Skill0", 2);
+        Assert.True(RunUntil(() => MenuOpen() || holder() != null));
+        BattlePkm self = BattlePkm.GetAll(true, false, false)[0];
+        Assert.Equal(1, self.GetModifyRanks().ATK);
+        Assert.Contains("atk_up", StandIn.FindActive("LeftElves0").transform.Find("LabElvesIcons").GetComponent<UILabel>().text);
+    }
+    [Fact]
+    public void AnNPCBattleIsFoughtInNPCModeAndWon()
+    {
+        SetUp(10);
+        // The NPC of the current area, as the map data would give it: one water creature.
+        var rm = RoleManager.Instance;
+        var field = typeof(RoleManager).GetField("npcAreaDatas", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var areas = (List<NPCAreaData>)field.GetValue(rm) ?? new List<NPCAreaData>();
+        field.SetValue(rm, areas);
+        var tm = TransferManager.Instance;
+        var npc = new NPCCData { mapArea = tm.currMapArea, gameArea = tm.currGameArea, nameKey = "k_fighter", type = 0,
+            elvesIDs = new List<int> { WildWater }, awardDatas = new List<AwardData>(), defDialogDatas = new List<DefaultDialogBlock>() };
+        var map = areas.Find(a => a.mapArea == tm.currMapArea);
+        if (map == null) areas.Add(map = new NPCAreaData { mapArea = tm.currMapArea, areaDatas = new List<NPCArea>() });
+        map.areaDatas.Insert(0, new NPCArea { gameArea = tm.currGameArea, npccDatas = new List<NPCCData> { npc } });
+        if (UnityEngine.Object.FindObjectOfType<MissionManager>() == null)
+        {
+            var mm = new GameObject("MissionManager").AddComponent<MissionManager>();
+            typeof(MissionManager).GetField("dataMgr", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(mm, Resources.Load<MissionDataMgr>("MissionDataMgr"));
+        }
+        BattleResult result = null;
+        BattleMgr.Instance.AddPlayer(BattlePlayer.GenerateSelfPlayer())
+            .AddPlayer(BattlePlayer.GenerateNPCPlayer("k_fighter"))
+            .StartBattle(BattleMode.NPC, FightSceneType.Default, r => result = r);
+        holder = () => result;
+        Assert.True(RunUntil(MenuOpen), Logs());
+        Assert.Equal(BattleMode.NPC, BattleMgr.Instance.mode);
+        FightWithSkills();
+        FinishPanels();
+        Assert.True(result.leftWinner);
+        Assert.Contains("k_fighter", result.npcKeys);
     }
 }

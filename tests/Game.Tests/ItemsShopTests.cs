@@ -36,15 +36,25 @@ public class ItemsShopTests
     /// </summary>
     static DaldedorData NewGame()
     {
-        TestWorld.Start("Start");
-        if (MonoSingleton<MissionManager>.Instance == null)
+        TestWorld.Start();
+        Application.LoadLevel("Start");
+        if (AreaTransition.Instance == null)
         {
-            new GameObject("MissionManager").AddComponent<MissionManager>();
+            StandIn.LoadView("AreaTransition");
         }
+        StandIn.Frames(20);
+        TestWorld.Click("BtnNotice");
         DataManager.I.SetDefaultData();
         DataManager.I.InitConfig(PlayerType.Boy, "Ann", "Rival");
         DaldedorData pkm = DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5);
         Assert.True(DataManager.I.currData.CaptureDaldedor(pkm));
+        LoadSceneManager.Instance.LoadSceneByName("Play");
+        StandIn.Frames(40);
+        Assert.Equal("Play", Application.loadedLevelName);
+        if (MonoSingleton<MissionManager>.Instance == null)
+        {
+            StandIn.LoadView("MissionManager");
+        }
 
         if (UISingleton<UIConfirmationBox>.Instance == null)
         {
@@ -63,6 +73,7 @@ public class ItemsShopTests
         if (UISingleton<Panel_Money>.Instance == null)
         {
             GameObject go = new GameObject("Panel_Money");
+            go.SetActive(false);
             GameObject root = Child(go, "MoneyRoot");
             GameObject gold = Child(root, "GoldLabel");
             GameObject crystal = Child(root, "CrystalLabel");
@@ -76,7 +87,11 @@ public class ItemsShopTests
             SetField(money, "btnToBuyDiamond", btnDiamond);
             SetField(money, "gold", gold.AddComponent<TweenScale>());
             SetField(money, "diamond", crystal.AddComponent<TweenScale>());
-            go.SendMessage("Awake");
+            go.SetActive(true);
+        }
+        if (Panel_GetAwards.Instance == null)
+        {
+            GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_GetAwards, null);
         }
         StandIn.Frames(5);
         return pkm;
@@ -274,9 +289,17 @@ public class ItemsShopTests
         {
             Click(pm.tipsPanel_Buy_Confirm);
         }
-        // The stand-in billing answers unpaid: nothing is granted and the purchase mask is cleared.
-        Assert.Equal(0, gd.GetDiamond());
+        // The stand-in billing answers unpaid: the failure shows on the mask, which clears, and nothing is granted.
+        Assert.True(pm.panel_Mask.activeSelf);
+        Assert.Contains("unpaid", pm.lab_mask.text);
+        StandIn.Frames(45);
         Assert.False(pm.panel_Mask.activeSelf);
+        Assert.Equal(0, gd.GetDiamond());
+
+        // The grant path, once a purchase is marked paid by the test itself: 68 diamonds.
+        OpenIABEventManager.RaisePurchaseSucceeded(new Purchase("pm_diamond_item1"));
+        StandIn.Frames(5);
+        Assert.Equal(68, gd.GetDiamond());
     }
 
     [Fact]
@@ -331,5 +354,364 @@ public class ItemsShopTests
         gd.ChangeGold(-gd.GetGold() + 100);
         Click(Find(go, "root/bet200"), 1);
         Assert.Equal(100, gd.GetGold());
+    }
+
+    static void AcceptBox(int frames = 5)
+    {
+        UIConfirmationBox box = UISingleton<UIConfirmationBox>.Instance;
+        Assert.True(box.root.activeSelf, "no confirmation box");
+        Click(box.BtnAccept, frames);
+    }
+
+    [Fact]
+    public void ItemsShop_DigTheChestCostsTwentyAHintsDistanceAndPaysTickets()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.ChangeGold(2000);
+        GameObject go = Open(GameUIType.Panel_DigTheChest);
+        Assert.Equal("0/3", Find(go, "root/digChestCountlab").GetComponent<UILabel>().text);
+        int tickets = gd.GetGameCenterTicket();
+        int digs = 0;
+        bool found = false;
+        for (int i = 0; i < 66 && !found; i++)
+        {
+            GameObject cell = Find(go, "root/b" + i);
+            Click(cell, 40);
+            digs++;
+            Assert.Equal(2000 - 20 * digs, gd.GetGold());
+            if (cell.GetComponent<UISprite>().spriteName == "4x4A")
+            {
+                found = true;
+                AcceptBox();
+                Assert.Equal(":1/3", Find(go, "root/digChestCountlab").GetComponent<UILabel>().text);
+                Assert.Contains(gd.GetGameCenterTicket() - tickets, new[] { 5, 10, 15, 20 });
+            }
+            else
+            {
+                int hint = int.Parse(cell.GetComponentInChildren<UILabel>().text);
+                Assert.InRange(hint, 1, 10);
+            }
+        }
+        Assert.True(found);
+        // A dug cell is not dug again.
+        Click(Find(go, "root/b0"), 40);
+        Assert.Equal(2000 - 20 * digs, gd.GetGold());
+    }
+
+    [Fact]
+    public void ItemsShop_BrainPuzzleQuickPassForTenDiamondsSolvesTheFireGate()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.ChangeDiamond(15 - gd.GetDiamond());
+        GameObject go = null;
+        GameUIControl.Instance.LoadUINP(GameUIType.Panel_BrainGame, g => go = g);
+        StandIn.Frames(5);
+        Assert.Equal(7, gd.brainGameData.Count);
+        Click(Find(go, "QuickPass_btn"));
+        AcceptBox();
+        Assert.Equal(5, gd.GetDiamond());
+        Assert.True(Find(go, "Tips").activeSelf);
+        int[] steps = { 4, 2, 1, 3, 5, 6, 4, 2, 0, 1, 3, 5, 4, 2, 3 };
+        foreach (int step in steps)
+        {
+            Assert.False(gd.isPassFireCity);
+            Click(Find(go, "block" + step), 2);
+        }
+        Assert.True(gd.isPassFireCity);
+        StandIn.Frames(2);
+        Assert.Null(Object.FindObjectOfType<BrainGame>());
+    }
+
+    static string Text(GameObject root, string path)
+    {
+        return Find(root, path).GetComponent<UILabel>().text;
+    }
+
+    [Fact]
+    public void ItemsShop_PartyMenuDetailsStorageUnlockPutAwaySwapAndHandbook()
+    {
+        DaldedorData first = NewGame();
+        GameData gd = DataManager.I.currData;
+        DaldedorData second = DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(5);
+        Assert.True(gd.CaptureDaldedor(second));
+        gd.ChangeDiamond(150 - gd.GetDiamond());
+
+        GameObject elves = Open(GameUIType.pnl_elves);
+        UISingleton<UIDaldedorMenu>.Instance.OpenMenu();
+        Assert.Equal(second.GetDatabase().GetName(), Text(elves, "root/slot1/labName"));
+
+        // Details of the second creature: name, skills, equipment slot.
+        Click(Find(elves, "root/slot1"));
+        GameObject details = Panel_Details.Instance.gameObject;
+        Assert.Equal(second.GetDatabase().GetName(), Text(details, "elvesName"));
+        Assert.True(Find(details, "skill/0").activeSelf);
+        Assert.Equal(Localization.Get(second.skillEquiped[0].GetDatabase().nameKey), Text(details, "skill/0/skillName"));
+        Assert.False(Find(details, "skill/3").activeSelf);
+        Assert.True(Find(details, "equipItem/unload").activeSelf);
+
+        // Storage is locked: the confirm unlocks it for 100 diamonds.
+        Click(Find(details, "putToStoreBtn"));
+        Assert.Equal(Localization.Get("k8006"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
+        AcceptBox();
+        Assert.Equal(50, gd.GetDiamond());
+        Assert.True(gd.IsAllowToOpenStoreInBagInDaldedorMenu());
+
+        // Put away, then the last creature is refused.
+        Click(Find(details, "putToStoreBtn"));
+        AcceptBox(10);
+        Assert.Single(gd.daldedors);
+        Assert.Single(gd.store);
+        Assert.Same(second, gd.store[0]);
+        UISingleton<UIDaldedorMenu>.Instance.OpenMenu();
+        Click(Find(UISingleton<UIDaldedorMenu>.Instance.gameObject, "root/slot0"));
+        Click(Find(Panel_Details.Instance.gameObject, "putToStoreBtn"));
+        Assert.Equal(Localization.Get("k5021"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
+        AcceptBox();
+        Click(Find(Panel_Details.Instance.gameObject, "closeBtn"));
+
+        // The storage box: pick the stored creature and swap it with team slot 0.
+        elves = UISingleton<UIDaldedorMenu>.Instance.gameObject;
+        Click(Find(elves, "root/btnStore"));
+        GameObject store = UISingleton<UIStoreMenu>.Instance.gameObject;
+        Assert.Equal("1", Text(store, "root/labCount"));
+        Click(Find(store, "root/rowParent").transform.GetChild(0).gameObject);
+        Assert.Same(second, UIStoreMenu.selected);
+        Assert.True(Find(store, "selectMenu/root").activeSelf);
+        Click(Find(store, "selectMenu/root/pkm0"));
+        Click(Find(store, "selectMenu/root/btnAccept"));
+        Assert.Same(second, gd.daldedors[0]);
+        Assert.Same(first, gd.store[0]);
+        Assert.Null(UIStoreMenu.selected);
+
+        // Back to the party menu, then the handbook lists both as owned.
+        Click(Find(store, "root/btnBack"));
+        elves = UISingleton<UIDaldedorMenu>.Instance.gameObject;
+        Click(Find(elves, "root/btnHandBook"));
+        GameObject hb = Object.FindObjectOfType<Panel_Handbook>().gameObject;
+        Assert.Equal("2", Text(hb, "labOwned"));
+        HandbookNode node = hb.GetComponentInChildren<HandbookNode>();
+        Click(node.gameObject);
+        Assert.True(Find(hb, "msgRoot").activeSelf);
+    }
+
+    [Fact]
+    public void ItemsShop_ExpAllotLevelsUpAndSkillSettingsSwapSkills()
+    {
+        DaldedorData pkm = NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.exp = 100000;
+        GameObject elves = Open(GameUIType.pnl_elves);
+        UISingleton<UIDaldedorMenu>.Instance.OpenMenu();
+        Click(Find(elves, "root/slot0"));
+        GameObject details = Panel_Details.Instance.gameObject;
+        Click(Find(details, "levelAdd"));
+        Assert.True(Find(details, "expAllotPanel").activeSelf);
+        Click(Find(details, "maxBtn"));
+        int allot = int.Parse(Find(details, "allotExp").GetComponent<UIInput>().value);
+        Assert.Equal(pkm.GetMaxExpCanUse(), allot);
+        Assert.True(allot > 0);
+        Click(Find(details, "applyBtn"), 10);
+        Assert.True(pkm.level > 5);
+        Assert.Equal(100000 - allot, gd.exp);
+        Assert.Equal(pkm.level.ToString(), Text(details, "levelVal"));
+
+        // Skill settings: a learned skill swaps with the picked equipped one.
+        SkillData learned = new SkillData() { hashId = pkm.skillEquiped[0].hashId == 1001 ? 1011 : 1001, times = 5 };
+        pkm.skillLearned.Add(learned);
+        SkillData equiped = pkm.skillEquiped[0];
+        Click(Find(details, "skillBtn"));
+        GameObject skill = UISingleton<UISkillSettings>.Instance.gameObject;
+        Click(Find(skill, "root/equiped0"));
+        Click(Find(skill, "root/learnedParent").transform.GetChild(0).gameObject);
+        Assert.Contains(learned, pkm.skillEquiped);
+        Assert.Contains(equiped, pkm.skillLearned);
+        Click(Find(skill, "root/btnBack"));
+        Assert.NotNull(Panel_Details.Instance);
+    }
+
+    [Fact]
+    public void ItemsShop_RewardBannersPlayInTurnAndAKeyItemGetsItsOwnPanel()
+    {
+        NewGame();
+        GetAwardsManager gam = MonoSingleton<GetAwardsManager>.Instance;
+        gam.SetAwardsItem(3, "item_3005", "Potion", 3005);
+        gam.SetAwardsItem(50, "icon_Resource_jinbi", "Gold");
+        StandIn.Frames(6);
+        GameObject root = Panel_GetAwards.Instance.root;
+        AwardsItem[] banners = root.GetComponentsInChildren<AwardsItem>();
+        Assert.NotEmpty(banners);
+        Assert.Equal("Potion", Find(banners[0].gameObject, "lab_Name").GetComponent<UILabel>().text);
+        Assert.Equal("3", Find(banners[0].gameObject, "lab_Num").GetComponent<UILabel>().text);
+        StandIn.Frames(60);
+        Assert.Empty(root.GetComponentsInChildren<AwardsItem>());
+
+        // An emblem is a key item: it opens the award panel once the banners are gone.
+        bool closed = false;
+        GetAwardsManager.callback11 = () => closed = true;
+        gam.SetAwardsItem(1, "item_3029", "Emblem", 3029);
+        StandIn.Frames(40);
+        AwardPanel ap = Object.FindObjectOfType<AwardPanel>();
+        Assert.NotNull(ap);
+        Assert.True(ap.root.activeSelf);
+        Assert.Equal(MonoSingleton<ItemMgr>.Instance.GetItem(3029).GetName(), ap.lab_name.text);
+        Click(ap.btn);
+        Assert.True(closed);
+        Assert.Null(Object.FindObjectOfType<AwardPanel>());
+    }
+
+    static GameObject OpenNP(GameUIType type, int frames = 5)
+    {
+        GameObject loaded = null;
+        GameUIControl.Instance.LoadUINP(type, go => loaded = go);
+        StandIn.Frames(frames);
+        Assert.True(loaded != null, "view not loaded: " + type);
+        return loaded;
+    }
+
+    [Fact]
+    public void ItemsShop_CelestialChallengeInspiresForDiamondsAndOpensStorage()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.ChangeDiamond(50 - gd.GetDiamond());
+        GameObject go = OpenNP(GameUIType.Panel_CelestialMonstersChallange);
+        go.GetComponent<Panel_CelestialMonstersChallange>().InitChallangePanel("Fire");
+        StandIn.Frames(2);
+        Assert.Equal("[b]0%[/b]", Text(go, "currentUpAttributeLab"));
+        Click(Find(go, "inspireBtn"));
+        Assert.Equal(30, gd.GetDiamond());
+        Assert.Equal(1, gd.fireInspire);
+        Assert.Equal("[b]5%[/b]", Text(go, "currentUpAttributeLab"));
+        Click(Find(go, "inspireBtn"));
+        Assert.Equal(2, gd.fireInspire);
+        // Too few diamonds: the box offers the mall, nothing is spent.
+        Click(Find(go, "inspireBtn"));
+        Assert.Equal(10, gd.GetDiamond());
+        Assert.Equal(Localization.Get("k8009"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
+        Click(UISingleton<UIConfirmationBox>.Instance.BtnCancel);
+
+        // Storage from the challenge: the money bar shows, and back returns to the challenge.
+        gd.allowOpenStoreInBag = true;
+        gd.store.Add(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(3));
+        Click(Find(go, "pokeStoreBtn"));
+        Assert.False(go.activeSelf);
+        Assert.True(UISingleton<Panel_Money>.Instance.root.activeSelf);
+        Click(Find(UISingleton<UIStoreMenu>.Instance.gameObject, "root/btnBack"));
+        Assert.True(go.activeSelf);
+        Assert.False(UISingleton<Panel_Money>.Instance.root.activeSelf);
+    }
+
+    [Fact]
+    public void ItemsShop_AutoHpShopSellsRefillsForGold()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.ChangeGold(6000 - gd.GetGold());
+        GameObject go = Open(GameUIType.pnl_autohppp);
+        int hp = gd.autoHPCount;
+        Assert.Equal(hp.ToString(), Text(go, "root/autoHPCount"));
+        Assert.Equal("X 5000", Text(go, "root/price"));
+        Click(Find(go, "root/yesBtn"));
+        Assert.Equal(1000, gd.GetGold());
+        Assert.Equal(hp + 10000, gd.autoHPCount);
+        Assert.Equal(gd.autoHPCount.ToString(), Text(go, "root/autoHPCount"));
+        // The buff refill costs 1500: the buy button is off with 1000 gold.
+        Click(Find(go, "root/addbuff"));
+        Assert.Equal("X 1500", Text(go, "root/price"));
+        Assert.False(Find(go, "root/yesBtn").GetComponent<UIButton>().isEnabled);
+        Click(Find(go, "root/yesBtn"));
+        Assert.Equal(1000, gd.GetGold());
+    }
+
+    [Fact]
+    public void ItemsShop_WaterBlockPuzzleQuickPassShowsHintsAndExitCallsBack()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.ChangeDiamond(20 - gd.GetDiamond());
+        GameObject go = OpenNP(GameUIType.Panel_RemovStar);
+        bool exited = false;
+        go.GetComponent<UIRemoveGame>().cbExit = () => exited = true;
+        StandIn.Frames(2);
+        Assert.True(Find(go, "board/blockParent").transform.childCount > 0);
+        Assert.Equal("4", Text(go, "stepLabel"));
+        Click(Find(go, "quickPassBtn"));
+        AcceptBox();
+        Assert.Equal(10, gd.GetDiamond());
+        Assert.True(Find(go, "TipLeft").activeSelf || Find(go, "TipRight").activeSelf);
+        Click(Find(go, "exitBtn"));
+        Assert.True(exited);
+        Assert.Null(Object.FindObjectOfType<UIRemoveGame>());
+    }
+
+    [Fact]
+    public void ItemsShop_FiveColourBeadPanelIsReleasedWhenTheMoneyBarGoesToTheShop()
+    {
+        NewGame();
+        GameObject go = Open(GameUIType.Panel_FiveColorBead);
+        Assert.NotNull(UISingleton<FiveColorBead>.Instance);
+        UISingleton<Panel_Money>.Instance.Show(true);
+        Click(Find(UISingleton<Panel_Money>.Instance.gameObject, "MoneyRoot/BtnToBuyDiamond"), 10);
+        Assert.Null(Object.FindObjectOfType<FiveColorBead>());
+        Assert.NotNull(Panel_Mall.Instance);
+    }
+
+    [Fact]
+    public void ItemsShop_ActivityMallSellsForEachCurrency()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.ChangeGold(1000 - gd.GetGold());
+        gd.ChangeGCTicket(60 - gd.GetGameCenterTicket());
+        GameObject go = Open(GameUIType.Panel_ActMall);
+        Assert.NotNull(Panel_ActMall.Instance);
+        UIActMallItem[] rows = go.GetComponentsInChildren<UIActMallItem>();
+        Assert.Equal(4, rows.Length);
+        int balls = gd.GetItemAmount(3001);
+
+        // Gold: 5 balls for 300.
+        Click(Find(rows[0].gameObject, "btn_Buy"));
+        Assert.Equal(700, gd.GetGold());
+        Assert.Equal(balls + 5, gd.GetItemAmount(3001));
+
+        // Time-space fragments (item 3101): too few, refused.
+        Click(Find(rows[3].gameObject, "btn_Buy"));
+        Assert.Equal(balls + 5, gd.GetItemAmount(3001));
+        gd.UpdateItemAmount(3101, 5);
+        Click(Find(rows[3].gameObject, "btn_Buy"));
+        Assert.Equal(balls + 8, gd.GetItemAmount(3001));
+        Assert.Equal(0, gd.GetItemAmount(3101));
+
+        // Tickets: a creature, shown under the panel's item root.
+        int owned = gd.daldedors.Count + gd.store.Count;
+        Click(Find(rows[2].gameObject, "btn_Buy"), 10);
+        Assert.Equal(owned + 1, gd.daldedors.Count + gd.store.Count);
+        Assert.Equal(10, gd.GetGameCenterTicket());
+
+        // The fight search is held off while the activity mall is open.
+        Click(Find(go, "btnClose"));
+        Assert.Null(Panel_ActMall.Instance);
+    }
+
+    [Fact]
+    public void ItemsShop_DiamondTenDrawFillsTenSlotsAndSaves()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.ChangeDiamond(300 - gd.GetDiamond());
+        GameObject go = Open(GameUIType.Panel_lottery);
+        go.GetComponent<Panel_lottery>().Show();
+        StandIn.Frames(2);
+        Click(Find(go, "root/btn_diamond_ten"), 20);
+        Assert.Equal(30, gd.GetDiamond());
+        Assert.True(Find(go, "root2/pan2").activeInHierarchy);
+        for (int i = 0; i < 10; i++)
+        {
+            Assert.NotEqual(string.Empty, Find(go, "root2/pan2/litem_list_pan2" + i + "/lab_name").GetComponent<UILabel>().text);
+        }
+        // The draw is saved once its last prize is shown.
+        Assert.True(DataManager.I.Size() > 0);
     }
 }

@@ -12,14 +12,19 @@ using Xunit;
 /// </summary>
 public class LanAchievementTests
 {
-    /// <summary>Title scene up (InstanceHolder, data, audio), then a new game with one creature, saved.</summary>
+    /// <summary>
+    /// Title scene up (InstanceHolder, data, audio), then a new game with one creature, saved. Saving
+    /// reads MissionManager, which the LanSys scene does not hold, so a bare one is kept across loads.
+    /// </summary>
     static void NewGame(string playerName)
     {
         Environment.SetEnvironmentVariable("GAME_UDP_ADDRESS", "127.0.0.1");
         TestWorld.Start("Start", 20);
         if (MonoSingleton<MissionManager>.Instance == null)
         {
-            new GameObject("MissionManager").AddComponent<MissionManager>();
+            GameObject holder = new GameObject("MissionManager");
+            holder.AddComponent<MissionManager>();
+            UnityEngine.Object.DontDestroyOnLoad(holder);
         }
         DataManager.I.SetDefaultData();
         DataManager.I.InitConfig(PlayerType.Boy, playerName, "Rival");
@@ -197,5 +202,169 @@ public class LanAchievementTests
         Assert.True(so == null);
         MonoSingleton<RoomMgr>.Instance.ExitRoom();
         UDPSearch.Instance.CloseSearch();
+    }
+
+    /// <summary>A new game with the Play scene's mission holder (awards) and the control pad (tips wait for it).</summary>
+    static void NewGameWithMissions(string playerName)
+    {
+        TestWorld.Start("Start", 20);
+        DataManager.I.SetDefaultData();
+        DataManager.I.InitConfig(PlayerType.Boy, playerName, "Rival");
+        StandIn.LoadView("MissionManager");
+        StandIn.LoadView("Panel_Control");
+        StandIn.Frames(2);
+    }
+
+    [Fact]
+    public void LanAchievement_AchievementsCountedTipShownClaimedAndChestsOpened()
+    {
+        NewGameWithMissions("Fay");
+        AchievementTool tool = MonoSingleton<AchievementTool>.Instance;
+        GameData gd = DataManager.I.currData;
+
+        // A box opened and a first creature caught: both reach their first achievement.
+        tool.GetBox();
+        DaldedorData pkm = DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5);
+        gd.CaptureDaldedor(pkm);
+        tool.CatchPM(pkm);
+        Assert.Equal(1, tool.boxNum);
+        Assert.Equal(1, tool.pmTypeNum);
+        Assert.Equal(1, gd.toolData.boxNum);
+        Assert.True(tool.GetAchiDataByID(1101).isTip);
+        Assert.True(tool.GetAchiDataByID(1001).isTip);
+        Assert.False(tool.GetAchiDataByID(1002).isTip);
+
+        StandIn.Frames(5);
+        GameObject tip = Active("Panel_AchievementTip");
+        Assert.Equal(Localization.Get("achi1101_name"), tip.transform.Find("Tips/LabName").GetComponent<UILabel>().text);
+        StandIn.Frames(50);
+        Assert.Equal(Localization.Get("achi1001_name"), tip.transform.Find("Tips/LabName").GetComponent<UILabel>().text);
+        StandIn.Frames(50);
+        Assert.Null(StandIn.FindActive("Panel_AchievementTip"));
+        Assert.False(tool.isLoadTip);
+
+        // The achievement panel: the box achievement is ready to claim under events.
+        GameObject panel = StandIn.LoadView("Panel_Achievement");
+        StandIn.Frames(2);
+        TestWorld.Click("EventBtn", 2);
+        AchievementItem boxItem = System.Array.Find(UnityEngine.Object.FindObjectsOfType<AchievementItem>(), i => i.achievement.hashID == 1101);
+        Assert.NotNull(boxItem);
+        Assert.True(boxItem.transform.Find("GetBtn").gameObject.activeSelf);
+        int points = gd.achiPoint, diamond = gd.GetDiamond();
+        StandIn.Click(boxItem.transform.Find("GetBtn").gameObject);
+        StandIn.Frames(2);
+        Assert.Equal(points + 10, gd.achiPoint);
+        Assert.Equal(diamond + 5, gd.GetDiamond());
+        Assert.True(tool.GetAchiDataByID(1101).isGet);
+        Assert.Equal(gd.achiPoint.ToString(), panel.transform.Find("Root/AchiLabel").GetComponent<UILabel>().text);
+        Assert.True(boxItem.transform.Find("Complete").gameObject.activeSelf);
+
+        // Chests: closed below 1500 points, opened once at 1500.
+        int gold = gd.GetGold();
+        TestWorld.Click("Sprite1", 2);
+        Assert.Equal(gold, gd.GetGold());
+        gd.achiPoint = 1500;
+        TestWorld.Click("Sprite1", 2);
+        Assert.Equal(gold + 2000, gd.GetGold());
+        Assert.True(gd.achiBoxStateList[0]);
+        Assert.Equal("A2", Active("Sprite1").GetComponent<UISprite>().spriteName);
+        TestWorld.Click("Sprite1", 2);
+        Assert.Equal(gold + 2000, gd.GetGold());
+        TestWorld.Click("Sprite2", 2);
+        Assert.False(gd.achiBoxStateList[1]);
+    }
+
+    [Fact]
+    public void LanAchievement_AudioSettingsKeptInPlayerPrefsAndAppliedAtStart()
+    {
+        NewGameWithMissions("Gus");
+        AudioManager am = ResourceMgr<AudioClip, AudioManager>.Instance;
+        GameObject panel = StandIn.LoadView("Panel_SystemSetting");
+        StandIn.Frames(2);
+        UISlider music = panel.transform.Find("Root/Slider_Music").GetComponent<UISlider>();
+        UISlider sound = panel.transform.Find("Root/Slider_Sound").GetComponent<UISlider>();
+        Assert.Equal(0.5f, music.value);
+
+        music.value = 0.8f;
+        Panel_SystemSetting.Instance.OnSliderChangeForMusic();
+        sound.value = 0.3f;
+        Panel_SystemSetting.Instance.OnSliderChangForSound();
+        Assert.Equal(0.8f, am.transform.Find("BgmAudioSource").GetComponent<AudioSource>().volume);
+        Assert.Equal(0.3f, am.transform.Find("ClickAudioSource").GetComponent<AudioSource>().volume);
+
+        TestWorld.Click("Btn_Music", 2);
+        Assert.True(am.transform.Find("BgmAudioSource").GetComponent<AudioSource>().mute);
+        Assert.False(panel.transform.Find("Root/Btn_Music/Sp_Confirm").gameObject.activeSelf);
+        TestWorld.Click("Btn_Operate", 2);
+        TestWorld.Click("Btn_Return", 2);
+        Assert.Equal(0.8f, PlayerPrefs.GetFloat("BackGround_Music"));
+        Assert.Equal(0.3f, PlayerPrefs.GetFloat("BackGround_Sound"));
+        Assert.Equal(0, PlayerPrefs.GetInt("BackGround_Music_Switch"));
+        Assert.Equal(1, PlayerPrefs.GetInt("BackGround_Sound_Switch"));
+        Assert.Equal(0, PlayerPrefs.GetInt("oldOperation"));
+        Assert.False(Panel_SystemSetting.GetIsOldOperate());
+
+        // At the next start the saved values come back.
+        PlayerPrefs.SetString(SystemSettingKey.LanguageKey, "k8253");
+        GameObject start = new GameObject("StartSetting");
+        start.AddComponent<System_StartSetting>();
+        StandIn.Frames(2);
+        Assert.Equal("English", Localization.language);
+        AudioSource[] all = UnityEngine.Object.FindObjectsOfType<AudioSource>();
+        Assert.Equal(0.8f, all[0].volume);
+        Assert.Equal(0.3f, all[1].volume);
+    }
+
+    [Fact]
+    public void LanAchievement_AddHPTutorialHealsThroughTheConfirmBoxes()
+    {
+        NewGameWithMissions("Hal");
+        StandIn.LoadView("pnl_confirmation");
+        DaldedorData pkm = DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5);
+        DataManager.I.currData.CaptureDaldedor(pkm);
+        pkm.health = 1;
+        GameObject view = StandIn.LoadView("UIAddHPTutorial");
+        StandIn.Frames(1);
+        AddHPTutorial tut = MonoSingleton<AddHPTutorial>.Instance;
+        bool done = false;
+        tut.isOpen = true;
+        tut.callback = () => done = true;
+
+        UISingleton<UIAddHPTutorial>.Instance.ShowTip(1);
+        Assert.Equal(Localization.Get("k8297"), view.transform.Find("Root/TipsLabel").GetComponent<UILabel>().text);
+        Assert.True(view.transform.Find("Root/Tips1").gameObject.activeSelf);
+
+        tut.ClickOne();
+        Assert.Equal(Localization.Get("k8296"), Active("LabMsg").GetComponent<UILabel>().text);
+        Assert.Equal(Localization.Get("k8298"), view.transform.Find("Root/TipsLabel").GetComponent<UILabel>().text);
+        TestWorld.Click("BtnAccept", 5);
+        Assert.Equal(pkm.GetMaxHealth(), pkm.health);
+        StandIn.Frames(40);
+        Assert.Equal(Localization.Get("k8012"), Active("LabMsg").GetComponent<UILabel>().text);
+        TestWorld.Click("BtnAccept", 3);
+        Assert.True(done);
+        Assert.False(tut.isOpen);
+        Assert.True(MonoSingleton<AddHPTutorial>.Instance == null);
+    }
+
+    [Fact]
+    public void LanAchievement_OutLogAndDevelopTestWriteTheLogFile()
+    {
+        TestWorld.Start();
+        StandIn.LoadView("OutLog");
+        StandIn.Frames(1);
+        Debug.Log("first line");
+        Debug.LogWarning("second line");
+        StandIn.Frames(3);
+        string path = Application.persistentDataPath + "/OutLog.txt";
+        string[] lines = System.IO.File.ReadAllLines(path);
+        Assert.Equal(new[] { "first line", "second line" }, lines);
+
+        StandIn.LoadView("DevelopTest");
+        StandIn.Frames(1);
+        Assert.False(System.IO.File.Exists(path));
+        Debug.LogError("third line");
+        StandIn.Frames(2);
+        Assert.Contains("third line", System.IO.File.ReadAllLines(path));
     }
 }

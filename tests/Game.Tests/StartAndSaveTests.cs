@@ -16,6 +16,17 @@ public class StartAndSaveTests
         return go.GetComponent<UILabel>();
     }
 
+    /// <summary>
+    /// The new-game panel keeps its dialogue position in statics that only a new program start resets
+    /// (a second run in one process begins past 30001); each test here stands for a fresh start.
+    /// </summary>
+    static void FreshProgram()
+    {
+        var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+        typeof(Panel_NoviceGuide).GetField("dialogid", flags).SetValue(null, 30001);
+        typeof(Panel_NoviceGuide).GetField("dialogindex", flags).SetValue(null, 0);
+    }
+
     /// <summary>Title scene up, file check done, update notice accepted.</summary>
     static void StartTitle()
     {
@@ -44,9 +55,11 @@ public class StartAndSaveTests
     public void StartAndSave_TitleScreenChecksFilesThenShowsMenuAboutAndContinue()
     {
         TestWorld.Start();
+        FreshProgram();
         Application.LoadLevel("Start");
         StandIn.Frames(1);
         Assert.Null(StandIn.FindActive("BtnPanel"));
+        Assert.StartsWith(Localization.Get("k113000") + "（1/", Label("ShowText").text);
         StandIn.Frames(20);
         Assert.Equal("Version 2.2.7", Label("LabVers").text);
         Assert.NotNull(StandIn.FindActive("pnl_update_notice"));
@@ -78,6 +91,7 @@ public class StartAndSaveTests
     public void StartAndSave_NewGameNamesPlayerAndRivalPicksStarterAndLoadsPlay()
     {
         TestWorld.Start();
+        FreshProgram();
         StartTitle();
         TestWorld.Click("BtnStart", 5);
         Assert.Equal("CreateRole", Application.loadedLevelName);
@@ -136,6 +150,7 @@ public class StartAndSaveTests
     public void StartAndSave_SavedGameIsListedLoadedAndDeleted()
     {
         TestWorld.Start();
+        FreshProgram();
         StartTitle();
         SaveNewGame("Ann", "first");
         Assert.True(File.Exists(SaveDir + "gdata_1.unity3d"));
@@ -171,6 +186,7 @@ public class StartAndSaveTests
     public void StartAndSave_SlotFileNumberIsTheSmallestFreeFromOne()
     {
         TestWorld.Start();
+        FreshProgram();
         StartTitle();
         SaveNewGame("A", "a");
         SaveNewGame("B", "b");
@@ -189,10 +205,14 @@ public class StartAndSaveTests
     public void StartAndSave_LegacyDesSavesAreMigratedOnce()
     {
         TestWorld.Start();
+        FreshProgram();
         Directory.CreateDirectory(SaveDir);
         GameData old = new GameData();
         old.playerName = "Old";
         old.fileName = "legacy";
+        old.gold = 500;
+        old.toolData = new AchievementTool.AchiToolData();
+        old.missions = new System.Collections.Generic.List<MissionData> { new MissionData { hashId = 2002, state = (int)Mission.State.Start } };
         File.WriteAllText(SaveDir + "gdata_2.unity3d", JCUtils.SerializeOld(old));
         File.WriteAllText(SaveDir + "index.unity3d", "2#5#x#");
         Assert.False(PlayerPrefs.HasKey(DataManager.MAKE_ENCRYPT_UPDATE));
@@ -204,12 +224,24 @@ public class StartAndSaveTests
         GameData now = JCUtils.Deserialize<GameData>(File.ReadAllText(SaveDir + "gdata_2.unity3d"));
         Assert.Equal("Old", now.playerName);
         Assert.StartsWith("[", File.ReadAllText(SaveDir + "index.unity3d"));
+
+        // Loading it from the list runs the upgrade chain: plain gold moves under the device key, and
+        // a save caught in mission 2002 is put back at its fixed place.
+        TestWorld.Click("BtnContinue");
+        TestWorld.Click("BtnLoad");
+        TestWorld.Click("BtnAccept", 3);
+        GameData gd = DataManager.I.currData;
+        Assert.Equal(GameData.VERSION_MAX, gd.version);
+        Assert.Equal(500, gd.GetGold());
+        Assert.Equal(GameAreaType.WO_T1, gd.areaType);
+        Assert.Equal(30, gd.x);
     }
 
     [Fact]
     public void StartAndSave_CorruptIndexReadsAsNoSaves()
     {
         TestWorld.Start();
+        FreshProgram();
         Directory.CreateDirectory(SaveDir);
         PlayerPrefs.SetInt(DataManager.MAKE_ENCRYPT_UPDATE, 1);
         File.WriteAllText(SaveDir + "gdata_1.unity3d", "kept");

@@ -1,0 +1,292 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// NPC dialogue (UIDialogMenu), the mission state machine with its awards and save, and the quest log.
+/// </summary>
+public class DialogueMissionTests
+{
+    /// <summary>Title scene up (InstanceHolder, data, audio), then a new game with one creature.</summary>
+    static void NewGame(string playerName)
+    {
+        TestWorld.Start("Start", 20);
+        DataManager.I.SetDefaultData();
+        DataManager.I.InitConfig(PlayerType.Boy, playerName, "Rex");
+        DataManager.I.currData.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5));
+    }
+
+    /// <summary>The mission holder of the Play scene, with its missions set to their defaults and the save read.</summary>
+    static MissionManager LoadMissions()
+    {
+        StandIn.LoadView("MissionManager");
+        MissionManager mm = MonoSingleton<MissionManager>.Instance;
+        mm.DataDefaultData();
+        mm.LoadData();
+        StandIn.Frames(2);
+        return mm;
+    }
+
+    static UILabel Label(GameObject root, string path)
+    {
+        return root.transform.Find(path).GetComponent<UILabel>();
+    }
+
+    [Fact]
+    public void DialogueMission_DialogTypesTextFillsNamesAndClosesWithCallback()
+    {
+        NewGame("Ann");
+        GameObject view = StandIn.LoadView("UIDialogMenu");
+        UIDialogMenu menu = MonoSingleton<UIDialogMenu>.Instance;
+        Assert.NotNull(menu);
+
+        bool closed = false;
+        menu.Open(40001, () => closed = true);
+        Assert.True(menu.opening);
+        StandIn.Frames(3);
+        Assert.True(view.transform.Find("Root").gameObject.activeSelf);
+        Assert.True(view.transform.Find("Root/Left").gameObject.activeSelf);
+        Assert.Equal("Ann:", Label(view, "Root/Left/LabName").text);
+
+        // The line is typed one visible character at a time.
+        string full = string.Format("[3f2a2a]{0}[-]", LocalizationEx.Get("#2#"));
+        Assert.Contains("Rex", full);
+        string partial = Label(view, "Root/Left/LabDialog").text;
+        Assert.True(partial.Length < full.Length, "typing should not be done yet: " + partial);
+        StandIn.Frames(30);
+        // Typing stops at the last visible character; only the closing colour tags are left out.
+        string typed = Label(view, "Root/Left/LabDialog").text;
+        Assert.EndsWith("Rex", typed);
+        Assert.StartsWith(typed, full);
+
+        // Next line, spoken on the right; a click while typing completes it at once.
+        TestWorld.Click("BtnNext", 1);
+        Assert.True(view.transform.Find("Root/Right").gameObject.activeSelf);
+        Assert.False(view.transform.Find("Root/Left").gameObject.activeSelf);
+        Assert.Equal("npc_doctor:", Label(view, "Root/Right/LabName").text);
+        TestWorld.Click("BtnNext", 1);
+        Assert.Equal(string.Format("[3f2a2a]{0}[-]", LocalizationEx.Get("k40001_1")), Label(view, "Root/Right/LabDialog").text);
+
+        // After the last line the next click closes the window and runs the callback.
+        TestWorld.Click("BtnNext", 2);
+        Assert.True(closed);
+        Assert.False(menu.opening);
+        Assert.False(view.transform.Find("Root").gameObject.activeSelf);
+
+        // Open(int) without a callback, as the map and the fishing rod call it.
+        menu.Open(40002);
+        StandIn.Frames(40);
+        Assert.EndsWith("k40002_0", Label(view, "Root/Right/LabDialog").text);
+        TestWorld.Click("BtnNext", 2);
+        Assert.False(menu.opening);
+    }
+
+    [Fact]
+    public void DialogueMission_MissionStatesPayAwardsAndAreKeptInTheSave()
+    {
+        NewGame("Bob");
+        MissionManager mm = LoadMissions();
+        Mission main = mm.GetMission(1000);
+        Mission side = mm.GetMission(2000);
+        Assert.Equal(MissionState.Active, main.state);
+        Assert.True(main.state < MissionState.taken);
+
+        // Accepted, then finished: the award is paid at once and the side quest is handed out. The task
+        // sign over the mission's NPC (not in this area, so kept in its load data) follows the state.
+        NPCLoadData mom = new NPCLoadData { key = "npc_mom", taskSignType = TaskSignType.AcceptM };
+        DataManager.I.currData.taskNpcLoadData.Add(mom);
+        int gold = DataManager.I.currData.GetGold();
+        int exp = DataManager.I.currData.exp;
+        Assert.True(main.SetState(MissionState.taken));
+        Assert.Equal(MissionState.canFinish, main.state);
+        Assert.False(main.SetState(Mission.UnLocked));
+        Assert.Equal(TaskSignType.ContinueM, mom.taskSignType);
+        main.SetState(MissionState.finished);
+        StandIn.Frames(3);
+        Assert.Equal(Mission.Awarded, main.state);
+        Assert.Equal(TaskSignType.None, mom.taskSignType);
+        Assert.Equal(gold + 500, DataManager.I.currData.GetGold());
+        Assert.Equal(exp + 100, DataManager.I.currData.exp);
+        Assert.Equal(Mission.PickUped, side.state);
+
+        // A defeat mission counts its target through SendParam and pays at its last step.
+        mm.SendParam(new MonsterID { hashId = 2000, monsterId = 99999 });
+        Assert.Equal(Mission.PickUped, side.state);
+        mm.SendParam(new MonsterID { hashId = 2000, monsterId = 10001 });
+        Assert.Equal(Mission.PickUped, side.state);
+        mm.SendParam(new MonsterID { hashId = 2000, monsterId = 10001 });
+        Assert.Equal(Mission.Awarded, side.state);
+        Assert.Equal(gold + 800, DataManager.I.currData.GetGold());
+
+        // Saved into the game data, and read back into fresh missions.
+        mm.SaveData();
+        List<MissionData> saved = DataManager.I.currData.missions;
+        Assert.Contains(saved, m => m.hashId == 1000 && m.state == 4);
+        Assert.Contains(saved, m => m.hashId == 2000 && m.state == 4);
+        main.SetUpDefaultData();
+        Assert.Equal(Mission.UnLocked, main.state);
+        mm.LoadData();
+        Assert.Equal(4, mm.GetMission(1000).state);
+        Assert.Equal(4, mm.GetMission(2000).state);
+    }
+
+    [Fact]
+    public void DialogueMission_AwardKindsPayGoldExpDiamondsItemsCreaturesAndPoints()
+    {
+        NewGame("Cid");
+        MissionManager mm = LoadMissions();
+        GameData gd = DataManager.I.currData;
+        int gold = gd.GetGold(), exp = gd.exp, diamond = gd.GetDiamond(), points = gd.achiPoint;
+        int creatures = gd.GetDaldedors().Count;
+        Assert.True(mm.ApplyAwards(4001, 10));
+        Assert.True(mm.ApplyAwards(4002, 20));
+        Assert.True(mm.ApplyAwards(4003, 3));
+        Assert.True(mm.ApplyAwards(4004, 7));
+        Assert.True(mm.ApplyAwards(4051, 2));
+        Assert.True(mm.ApplyAwards(4101, 1));
+        Assert.False(mm.ApplyAwards(9999, 1));
+        Assert.Equal(gold + 10, gd.GetGold());
+        Assert.Equal(exp + 20, gd.exp);
+        Assert.Equal(diamond + 3, gd.GetDiamond());
+        Assert.Equal(points + 7, gd.achiPoint);
+        Assert.Equal(2, gd.GetItems(3001).Count == 0 ? 0 : gd.GetItems(3001)[0].amount);
+        Assert.Equal(creatures + 1, gd.GetDaldedors().Count);
+    }
+
+    [Fact]
+    public void DialogueMission_QuestLogListsTakenMissionsWithTargetAndAwards()
+    {
+        NewGame("Dee");
+        MissionManager mm = LoadMissions();
+        mm.GetMission(1000).SetState(MissionState.taken);
+
+        GameObject view = StandIn.LoadView("pnl_mission");
+        UIMissionMenu menu = UISingleton<UIMissionMenu>.Instance;
+        menu.UpdatePanel();
+        StandIn.Frames(2);
+
+        UIMissionItem[] rows = UnityEngine.Object.FindObjectsOfType<UIMissionItem>();
+        UIMissionItem mainRow = System.Array.Find(rows, r => r.missionId == 1000);
+        Assert.NotNull(mainRow);
+        Assert.Equal(view.transform.Find("Root/ScrollView/TabMissions/TabMain/Tab"), mainRow.transform.parent);
+        Assert.Equal(mm.GetMission(1000).GetTitleWithState(Color.black), Label(mainRow.gameObject, "LabTitle").text);
+        Assert.True(mainRow.selected);
+        Assert.Equal(UIMissionItem.SELECTED, mainRow.GetComponent<UISprite>().spriteName);
+        Assert.Equal(mm.GetMission(1000).GetTargetDesc(), Label(view, "Root/Info/LabTarget").text);
+        Assert.Equal(2, view.transform.Find("Root/Info/TabAwards").childCount);
+
+        // The side mission row, once clicked, shows its own target and one award.
+        UIMissionItem sideRow = System.Array.Find(rows, r => r.missionId == 2000);
+        Assert.NotNull(sideRow);
+        StandIn.Click(sideRow.gameObject);
+        StandIn.Frames(2);
+        Assert.True(sideRow.selected);
+        Assert.False(mainRow.selected);
+        Assert.Equal(UIMissionItem.PICKUPED, mainRow.GetComponent<UISprite>().spriteName);
+        Assert.Equal(mm.GetMission(2000).GetTargetDesc(), Label(view, "Root/Info/LabTarget").text);
+        Assert.Equal(1, view.transform.Find("Root/Info/TabAwards").childCount);
+    }
+
+    /// <summary>An NPC standing in the current area with its fixed data (as RoleManager gives it).</summary>
+    static NPCBase MakeNpc(string key, RoleFunType fun, int defDialog, List<int> missions, List<int> functions)
+    {
+        NPCBase npc = new GameObject(key).AddComponent<NPCBase>();
+        npc.nameKey = key;
+        npc.fixedData = new NPCCData
+        {
+            nameKey = key,
+            roleFunType = fun,
+            extendData = new NPCExtendData { _default = defDialog, _missions = missions, _functions = functions },
+        };
+        return npc;
+    }
+
+    [Fact]
+    public void DialogueMission_TalkingToTaskNpcAcceptsThenHandsInTheMission()
+    {
+        NewGame("Eli");
+        MissionManager mm = LoadMissions();
+        GameObject view = StandIn.LoadView("UIDialogMenu");
+        UIDialogMenu menu = MonoSingleton<UIDialogMenu>.Instance;
+        GameData gd = DataManager.I.currData;
+        gd.taskNpcLoadData.Add(new NPCLoadData { key = "npc_doctor" });
+        NPCBase npc = MakeNpc("npc_doctor", RoleFunType.Task, 40002, new List<int> { 1000 }, new List<int>());
+        StandIn.Frames(1);
+
+        // The unlocked mission is offered: its pick-up dialogue plays, and closing it accepts.
+        int talks = 0;
+        menu.Open(npc, ok => { if (ok) talks++; });
+        StandIn.Frames(40);
+        Assert.EndsWith("k40002_0", Label(view, "Root/Right/LabDialog").text);
+        TestWorld.Click("BtnNext", 3);
+        Assert.Equal(1, talks);
+        Assert.Equal(Mission.PickUped, mm.GetMission(1000).state);
+        Assert.False(menu.opening);
+
+        // The quest log shows it as taken.
+        GameObject log = StandIn.LoadView("pnl_mission");
+        UISingleton<UIMissionMenu>.Instance.UpdatePanel();
+        UIMissionItem row = System.Array.Find(UnityEngine.Object.FindObjectsOfType<UIMissionItem>(), r => r.missionId == 1000);
+        Assert.NotNull(row);
+        Assert.Contains(Localization.Get("k8211"), Label(row.gameObject, "LabTitle").text);
+        UnityEngine.Object.Destroy(log);
+        StandIn.Frames(1);
+
+        // Talking to the mission's own NPC again plays its dialogue and hands it in: the award is paid.
+        int gold = gd.GetGold();
+        menu.Open(npc, ok => { if (ok) talks++; });
+        StandIn.Frames(40);
+        Assert.EndsWith("k40003_0", Label(view, "Root/Right/LabDialog").text);
+        TestWorld.Click("BtnNext", 3);
+        Assert.Equal(2, talks);
+        Assert.Equal(Mission.Awarded, mm.GetMission(1000).state);
+        Assert.Equal(gold + 500, gd.GetGold());
+        Assert.Equal(Mission.PickUped, mm.GetMission(2000).state);
+
+        // An awarded mission is no longer offered: the NPC plays its default line.
+        menu.Open(npc, ok => { if (ok) talks++; });
+        StandIn.Frames(40);
+        Assert.EndsWith("k40002_0", Label(view, "Root/Right/LabDialog").text);
+        TestWorld.Click("BtnNext", 3);
+        Assert.Equal(3, talks);
+
+        // Kept in the save: written, then read back into the missions.
+        Assert.True(DataManager.I.SaveData("quest"));
+        Assert.True(DataManager.I.LoadData(0));
+        mm.DataDefaultData();
+        mm.GetMission(1000).SetUpDefaultData();
+        mm.LoadData();
+        Assert.Equal(Mission.Awarded, mm.GetMission(1000).state);
+        Assert.Equal(Mission.PickUped, mm.GetMission(2000).state);
+        Assert.Equal(gold + 500, DataManager.I.currData.GetGold());
+    }
+
+    [Fact]
+    public void DialogueMission_NpcFunctionMenuRaisesTheChosenFunction()
+    {
+        NewGame("Fin");
+        LoadMissions();
+        GameObject view = StandIn.LoadView("UIDialogMenu");
+        UIDialogMenu menu = MonoSingleton<UIDialogMenu>.Instance;
+        GameUIControl.Instance.functionUISettings.Add(new FunctionUISettings { hashId = (int)FunctionUIs.PokeStore, titleKey = "k_store" });
+        DataManager.I.currData.allNpcLoadData.Add(new NPCLoadData { key = "npc_clerk", areaType = TransferManager.Instance.currGameArea });
+        NPCBase npc = MakeNpc("npc_clerk", RoleFunType.Normal, 40002, new List<int>(), new List<int> { (int)FunctionUIs.PokeStore });
+        StandIn.Frames(1);
+
+        FunctionUIs chosen = 0;
+        UIDialogMenu.openFunctionUI = f => chosen = f;
+        bool closed = false;
+        menu.Open(npc, ok => closed = ok);
+        StandIn.Frames(3);
+        Assert.True(view.transform.Find("Root/Left/TabLeft").gameObject.activeSelf);
+        Assert.Equal(string.Format("[3f2a2a]{0}[-]", LocalizationEx.Get("k40002_0")), Label(view, "Root/Left/LabDialog").text);
+        UIDialogFunc func = view.GetComponentInChildren<UIDialogFunc>();
+        Assert.Equal("[u]" + Localization.Get("k_store") + "[/u]", func.labTitle.text);
+
+        TestWorld.Click("LabTitle", 2);
+        Assert.Equal(FunctionUIs.PokeStore, chosen);
+        Assert.True(closed);
+        Assert.False(menu.opening);
+        UIDialogMenu.openFunctionUI = null;
+    }
+}
