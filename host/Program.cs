@@ -89,7 +89,15 @@ public static class Program
             Console.WriteLine("no active object named " + name);
             return;
         }
-        StandIn.Click(go);
+        try
+        {
+            StandIn.Click(go);
+        }
+        catch (Exception e)
+        {
+            // As in the engine, a fault in a click handler is logged and the game goes on.
+            Debug.LogError(e.ToString());
+        }
         StandIn.Frames(FramesPerInput);
     }
 

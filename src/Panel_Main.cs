@@ -41,6 +41,8 @@ public class Panel_Main : UISingleton<Panel_Main>
         BindList(verList, verPanels);
         BindList(horList, horPanels);
         SetAchiMarkState();
+        // the store entry of an NPC's menu and the shop counter open the shop
+        UIDialogMenu.openFunctionUI = (f) => OpenPanel(GameUIType.panel_Mall.ToString());
     }
 
     private void BindList(List<GameObject> btns, List<string> panels)

@@ -126,6 +126,8 @@ public class PlayerControl : RoleBase
         if (uiControl != null)
             uiControl.AllowControl();
         bReady = true;
+        // a save made on a tower floor brings the floor back
+        MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerLoadEvent();
     }
 
     #region input
@@ -366,11 +368,17 @@ public class PlayerControl : RoleBase
             mapMar.AbolishTriggerObj();
             mapMar.CheckMutObjTrigger(tX, tY);
             mapMar.DoorplateInForWard(stepEvent);
-            RoleManager.Instance.CheckRolesEvent();
+            if (mapMar.grassEffectPre != null)
+            {
+                mapMar.PlayFCEffect(stepTerrain, this);
+                RoleManager.Instance.CheckRolesEvent();
+            }
             base.OnFinishMove();
             if (mapMar.CheckNodeTransfer(stepEvent, false))
                 return;
             if (mapMar.CheckNodeTransferX(stepEvent, false))
+                return;
+            if (MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerMoveEvent(stepEvent, tX, tY, roleDir))
                 return;
             mapMar.CheckTaskEventData(mapMar.GetNodeEvent(tX, tY, 10));
             mapMar.OpenLevel(stepEvent);

@@ -292,9 +292,6 @@ public class RoleBase : MonoBehaviour
                 finishPath();
             return;
         }
-        // "Once" and "once" name the same style; MoveCtrlNode.Next knows it as once
-        if (node.playStyle == PlayStyle.Once)
-            node.playStyle = PlayStyle.once;
         node.Reset();
         StartCoroutine(HandleMove(finishPath));
     }

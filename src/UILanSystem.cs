@@ -357,15 +357,20 @@ public class UILanSystem : UISingleton<UILanSystem>
     }
 
     /// <summary>
-    /// Uses a bag item on this player's party through the item's own bag path.
+    /// Uses a bag item on this player's party through the bag's target picker, as the backpack does.
     /// </summary>
     public void UseItem(UIItemNode node)
     {
-        Item item = MonoSingleton<ItemMgr>.Instance.GetItem(node.id);
-        if (item != null)
+        List<ItemData> itemDatas = DataManager.I.currData.GetItems(node.id);
+        if (itemDatas.Count == 0)
         {
-            item.ApplyUsingInPanel(1);
+            return;
         }
+        ItemData itemData = itemDatas[0];
+        GameUIControl.Instance.LoadUIToPoolNP(GameUIType.Backpack_SelectPanel, (go) =>
+        {
+            go.GetComponent<Panel_Backpack_SelectPanel>().Show(itemData);
+        });
     }
 
     /// <summary>

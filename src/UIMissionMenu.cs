@@ -245,4 +245,9 @@ public class UIMissionMenu : UISingleton<UIMissionMenu>
         }
         UIEventListener.Get(btnBack).onClick = ClickBtnBack;
     }
+
+    private void Start()
+    {
+        UpdatePanel();
+    }
 }

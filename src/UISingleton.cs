@@ -3,24 +3,11 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Base of the UI panels: the same Instance lookup as MonoSingleton, plus the panel's root object
-/// (set on the panel view) that Show turns on and off.
+/// Base of the UI panels: the Instance lookup of MonoSingleton, plus the panel's root object (set on
+/// the panel view) that Show turns on and off.
 /// </summary>
-public class UISingleton<T> : MonoBehaviour where T : MonoBehaviour
+public class UISingleton<T> : MonoSingleton<T> where T : MonoBehaviour
 {
-    /// <summary>Cached instance; subclasses clear it in OnDestroy.</summary>
-    public static T _instance;
-
-    public static T Instance
-    {
-        get
-        {
-            if (_instance == null)
-                _instance = FindObjectOfType<T>();
-            return _instance;
-        }
-    }
-
     /// <summary>The panel's visible part; its active state tells whether the panel is shown.</summary>
     public GameObject root;
 

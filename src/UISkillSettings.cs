@@ -72,10 +72,9 @@ public class UISkillSettings : UISingleton<UISkillSettings>
         if (selectedEquiped == index)
         {
             selectedEquiped = -1;
-            if (!current.MoveSkillToLearned(current.skillEquiped[index]))
-            {
-                labTips.text = Localization.Get("k8254");
-            }
+            // Refused (nothing changes) when it is the last equipped skill.
+            current.MoveSkillToLearned(current.skillEquiped[index]);
+            labTips.text = string.Empty;
             UpdatePanel();
             return;
         }

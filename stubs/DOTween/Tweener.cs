@@ -42,8 +42,6 @@ namespace DG.Tweening
 
 		public void Pause() { isPlaying = false; }
 
-		public void Kill() { killed = true; }
-
 		/// <summary>One frame: the start value is taken on the first one; at the end the tween is done and OnComplete runs.</summary>
 		internal void Advance(float dt)
 		{

@@ -8,15 +8,13 @@ namespace OnePF
 		/// <summary>Error code given with every failed purchase.</summary>
 		public const int BILLING_UNAVAILABLE = 6;
 
-		static Options options;
 		static readonly Dictionary<string, Dictionary<string, string>> skuMap = new Dictionary<string, Dictionary<string, string>>();
 		/// <summary>Purchases owned and not yet consumed; only OpenIABEventManager.RaisePurchaseSucceeded adds one.</summary>
 		internal static readonly List<Purchase> owned = new List<Purchase>();
 
-		/// <summary>Keeps the options; the (stand-in) billing service answers, so billingSupportedEvent is raised.</summary>
+		/// <summary>The (stand-in) billing service answers, so billingSupportedEvent is raised.</summary>
 		public static void init(Options opts)
 		{
-			options = opts;
 			OpenIABEventManager.RaiseBillingSupported();
 		}
 

@@ -7,7 +7,6 @@ namespace UnityEngine
     public struct Keyframe
     {
         public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0; outTangent = 0; }
         public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
     }
 
@@ -15,8 +14,6 @@ namespace UnityEngine
     public class AnimationCurve
     {
         [SerializeField] List<Keyframe> m_Keys = new List<Keyframe>();
-        public WrapMode preWrapMode;
-        public WrapMode postWrapMode;
 
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { m_Keys.AddRange(keys); Sort(); }
@@ -31,13 +28,10 @@ namespace UnityEngine
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, 0), new Keyframe(timeEnd, valueEnd, 0, 0));
         }
 
-        public Keyframe[] keys { get { return m_Keys.ToArray(); } set { m_Keys = new List<Keyframe>(value); Sort(); } }
         public int length { get { return m_Keys.Count; } }
         public Keyframe this[int index] { get { return m_Keys[index]; } }
 
         public int AddKey(Keyframe key) { m_Keys.Add(key); Sort(); return m_Keys.IndexOf(key); }
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-        public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
         void Sort() { m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); }
 
         /// <summary>Linear between keys, clamped to the first and last key outside.</summary>

@@ -8,8 +8,6 @@ using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -19,23 +17,12 @@ namespace UnityEngine
         static string _loadedLevelName = "";
 
         public static string loadedLevelName { get { return _loadedLevelName; } }
-        public static int loadedLevel { get { return 0; } }
         public static string persistentDataPath { get { return _persistentDataPath; } }
         public static string streamingAssetsPath { get { return _streamingAssetsPath; } }
-        public static string dataPath { get { return StandIn.AssetsRoot; } }
-        public static string temporaryCachePath { get { return _persistentDataPath; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isLoadingLevel { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static string version { get { return "1.0"; } }
-        public static int targetFrameRate { get; set; } = 30;
-        public static bool runInBackground { get; set; }
 
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
-        public static void Quit() { Debug.Log("Application.Quit"); }
         public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
-        public static void RegisterLogCallbackThreaded(LogCallback handler) { logCallback = handler; }
         internal static void RaiseLog(string condition, string stack, LogType type)
         {
             LogCallback cb = logCallback;
@@ -48,12 +35,8 @@ namespace UnityEngine
             _loadedLevelName = name;
             foreach (GameObject go in Engine.objects.ToArray())
                 if (!go.destroyed && go.transform.parent == null && !go.keep) Engine.DestroyNow(go);
-            Time.levelLoadTime = Time.timeD;
             AssetLoader.LoadScene(name);
         }
-        public static void LoadLevel(int index) { Debug.LogError("LoadLevel by index is not supported by the stand-in"); }
-        public static AsyncOperation LoadLevelAsync(string name) { LoadLevel(name); return new AsyncOperation(); }
-        public static void LoadLevelAdditive(string name) { AssetLoader.LoadScene(name); }
 
         internal static void Reset(string dataFolder, string assetsRoot)
         {
@@ -97,8 +80,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { values[key] = new JValue(value); Save(); }
         public static void SetFloat(string key, float value) { values[key] = new JValue((double)value); Save(); }
         public static void SetString(string key, string value) { values[key] = new JValue(value ?? ""); Save(); }
-        public static void DeleteKey(string key) { values.Remove(key); Save(); }
-        public static void DeleteAll() { values.Clear(); Save(); }
     }
 
     public static class SystemInfo
@@ -107,17 +88,11 @@ namespace UnityEngine
         {
             get { string id = Environment.GetEnvironmentVariable("GAME_DEVICE_ID"); return string.IsNullOrEmpty(id) ? "standin-device" : id; }
         }
-        public static string deviceModel { get { return "standin"; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
     }
 
     public static class Screen
     {
         public static int width { get { return 960; } }
         public static int height { get { return 640; } }
-        public static float dpi { get { return 160f; } }
-        public static int sleepTimeout { get; set; }
     }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 }

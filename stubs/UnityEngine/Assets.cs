@@ -10,32 +10,17 @@ namespace UnityEngine
         public Texture() { width = 64; height = 64; }
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture2D : Texture
     {
         public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = width; this.height = height; }
-        public void Apply() { }
-        public Color GetPixel(int x, int y) { return Color.clear; }
-        public void SetPixel(int x, int y, Color c) { }
     }
-
-    public class RenderTexture : Texture { }
 
     public class AudioClip : Object
     {
         [SerializeField] internal float m_Length = 1f;
         public float length { get { return m_Length; } }
-        public int samples { get { return (int)(m_Length * 44100); } }
-        public int channels { get { return 1; } }
-        public int frequency { get { return 44100; } }
     }
 
     public class Font : Object { }
@@ -63,7 +48,6 @@ namespace UnityEngine
         [SerializeField] int m_RenderQueue = -1;
 
         public Material() { }
-        public Material(Shader shader) { m_Shader = shader; }
         public Material(Material source)
         {
             name = source.name; m_Shader = source.m_Shader; m_RenderQueue = source.m_RenderQueue;
@@ -81,48 +65,18 @@ namespace UnityEngine
             set { m_RenderQueue = value; }
         }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
         public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
         public Texture GetTexture(string propertyName) { return textures.TryGetValue(propertyName, out Texture t) ? t : null; }
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-        public float GetFloat(string propertyName) { return floats.TryGetValue(propertyName, out float f) ? f : 0f; }
         public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
         public Vector2 GetTextureOffset(string propertyName) { return offsets.TryGetValue(propertyName, out Vector2 v) ? v : Vector2.zero; }
-        public void SetTextureScale(string propertyName, Vector2 scale) { scales[propertyName] = scale; }
-        public Vector2 GetTextureScale(string propertyName) { return scales.TryGetValue(propertyName, out Vector2 v) ? v : Vector2.one; }
-        public void SetColor(string propertyName, Color c) { colors[propertyName] = c; }
-        public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out Color c) ? c : Color.white; }
-        public bool HasProperty(string propertyName) { return true; }
-        public void CopyPropertiesFromMaterial(Material m) { foreach (var kv in m.textures) textures[kv.Key] = kv.Value; foreach (var kv in m.floats) floats[kv.Key] = kv.Value; }
     }
 
-    public class TextAsset : Object
-    {
-        internal string _text = "";
-        public string text { get { return _text; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(_text); } }
-    }
-
-    public class Sprite : Object { }
-    public class Mesh : Object { }
+    public class TextAsset : Object { }
 
     /// <summary>Finished at once (every load in the stand-in is synchronous).</summary>
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object _asset;
-        public Object asset { get { return _asset; } }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public class AssetBundleRequest : AsyncOperation
     {
@@ -133,32 +87,22 @@ namespace UnityEngine
     public static class Resources
     {
         public static T Load<T>(string path) where T : Object { return (T)AssetLoader.ResourceLoad(path, typeof(T)); }
-        public static Object Load(string path) { return AssetLoader.ResourceLoad(path, typeof(Object)); }
-        public static Object Load(string path, Type systemTypeInstance) { return AssetLoader.ResourceLoad(path, systemTypeInstance); }
-        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { _asset = Load(path, type) }; }
         /// <summary>Editor-only in the engine: "Assets/Resources/X.asset" is loaded as Resources.Load("X").</summary>
         public static T LoadAssetAtPath<T>(string assetPath) where T : Object { return Load<T>(AssetLoader.StripAssetPath(assetPath)); }
-        public static Object LoadAssetAtPath(string assetPath, Type type) { return Load(AssetLoader.StripAssetPath(assetPath), type); }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 
     /// <summary>A bundle named after its file; Load gives the view template of that name, else a blank placeholder.</summary>
     public class AssetBundle : Object
     {
         public static AssetBundle CreateFromFile(string path) { return new AssetBundle { name = AssetLoader.BundleName(path) }; }
-        public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle { name = "memory" }; }
-        public Object mainAsset { get { return Load(name); } }
-        public bool Contains(string name) { return AssetLoader.ViewExists(name); }
-        public Object Load(string name) { return Load(name, typeof(Object)); }
         public Object Load(string name, Type type) { return destroyed ? null : AssetLoader.BundleLoad(name, type); }
-        public T Load<T>(string name) where T : Object { return (T)Load(name, typeof(T)); }
         public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { _asset = Load(name, type) }; }
         public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
     }
 
     /// <summary>File paths and file:// URLs only: text is the file's content; a .unity3d URL gives a bundle; http(s) fails with "no network".</summary>
-    public class WWW : YieldInstruction, IDisposable
+    public class WWW : YieldInstruction
     {
         readonly string _url;
         string _text = "";
@@ -175,25 +119,9 @@ namespace UnityEngine
             if (File.Exists(path)) _text = File.ReadAllText(path);
             else _error = "Couldn't open file " + path;
         }
-        public WWW(string url, WWWForm form) : this(url) { }
-        public WWW(string url, byte[] postData) : this(url) { }
 
-        public string url { get { return _url; } }
         public string text { get { return _text; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(_text); } }
         public string error { get { return _error; } }
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
         public AssetBundle assetBundle { get { return _bundle; } }
-        public Texture2D texture { get { return new Texture2D { name = Path.GetFileNameWithoutExtension(_url) }; } }
-        public AudioClip audioClip { get { return new AudioClip { name = Path.GetFileNameWithoutExtension(_url) }; } }
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public void Dispose() { }
-    }
-
-    public class WWWForm
-    {
-        public void AddField(string fieldName, string value) { }
-        public void AddField(string fieldName, int i) { }
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for the Unity player loop: scene registry, life-cycle messages by reflection, frames, destroy, Instantiate, Invoke.
+// Stands in for the Unity player loop: scene registry, life-cycle messages by reflection, frames, destroy, Instantiate.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Object> pendingDestroy = new List<Object>();
-        static readonly List<KeyValuePair<Object, double>> timedDestroy = new List<KeyValuePair<Object, double>>();
         internal static bool inFrame, eofPassed;
 
         internal const float Step = 1f / 30f;
@@ -227,13 +226,10 @@ namespace UnityEngine
         {
             inFrame = true; eofPassed = false;
             Time.Advance(Step);
-            for (int i = timedDestroy.Count - 1; i >= 0; i--)
-                if (Time.timeD + 1e-6 >= timedDestroy[i].Value) { Destroy(timedDestroy[i].Key, 0f); timedDestroy.RemoveAt(i); }
             Network.RunPending();
             RunStarts();
             RunMessage("Update");
             Coroutines.Resume(false);
-            RunInvokes();
             RunMessage("LateUpdate");
             eofPassed = true;
             Coroutines.Resume(true);
@@ -242,11 +238,9 @@ namespace UnityEngine
         }
 
         // ---------- destroy ----------
-        internal static void Destroy(Object obj, float t)
+        internal static void Destroy(Object obj)
         {
             if (Object.IsNull(obj)) return;
-            if (t > 0f) { timedDestroy.Add(new KeyValuePair<Object, double>(obj, Time.timeD + t)); return; }
-            if (obj is GameObject go) go.pendingDestroy = true;
             if (!pendingDestroy.Contains(obj)) pendingDestroy.Add(obj);
         }
 
@@ -273,7 +267,7 @@ namespace UnityEngine
                 foreach (GameObject g in nodes)
                 {
                     Coroutines.StopObject(g);
-                    foreach (Component c in g.components) { c.destroyed = true; CancelInvoke(c as MonoBehaviour, null); }
+                    foreach (Component c in g.components) c.destroyed = true;
                     g.destroyed = true;
                     Unregister(g);
                 }
@@ -285,7 +279,7 @@ namespace UnityEngine
                 if (c is Transform) { Debug.LogError("Can't destroy Transform component of '" + c.name + "'."); return; }
                 Unwake(c);
                 if (c.awoken) { c.awoken = false; Call(c, "OnDestroy"); }
-                if (c is MonoBehaviour mb) { Coroutines.Stop(mb, x => true); CancelInvoke(mb, null); }
+                if (c is MonoBehaviour mb) Coroutines.Stop(mb, x => true);
                 c.destroyed = true;
                 c.gameObject?.components.Remove(c);
             }
@@ -300,37 +294,6 @@ namespace UnityEngine
         {
             Call(so, "Awake");
             Call(so, "OnEnable");
-        }
-
-        // ---------- invoke ----------
-        class PendingInvoke { public MonoBehaviour mb; public string name; public double at; public float repeat; }
-        static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
-
-        internal static void AddInvoke(MonoBehaviour mb, string name, float time, float repeat)
-        {
-            invokes.Add(new PendingInvoke { mb = mb, name = name, at = Time.timeD + time, repeat = repeat });
-        }
-        internal static void CancelInvoke(MonoBehaviour mb, string name)
-        {
-            if (mb == null) return;
-            invokes.RemoveAll(i => ReferenceEquals(i.mb, mb) && (name == null || i.name == name));
-        }
-        internal static bool IsInvoking(MonoBehaviour mb, string name)
-        {
-            return invokes.Any(i => ReferenceEquals(i.mb, mb) && (name == null || i.name == name));
-        }
-        static void RunInvokes()
-        {
-            foreach (PendingInvoke i in invokes.ToList())
-            {
-                if (!invokes.Contains(i)) continue;
-                if (i.mb.destroyed) { invokes.Remove(i); continue; }
-                if (Time.timeD + 1e-6 < i.at) continue;
-                if (i.repeat > 0f) i.at += i.repeat; else invokes.Remove(i);
-                MethodInfo m = FindMethod(i.mb.GetType(), i.name, 0);
-                if (m == null) Debug.LogError("Trying to Invoke method: " + i.mb.GetType().Name + "." + i.name + " couldn't be called.");
-                else Invoke(m, i.mb, null);
-            }
         }
 
         // ---------- instantiate ----------
@@ -363,8 +326,6 @@ namespace UnityEngine
             objects.Clear();
             registered.Clear();
             pendingDestroy.Clear();
-            timedDestroy.Clear();
-            invokes.Clear();
             Coroutines.Clear();
             inFrame = false; eofPassed = false;
         }

@@ -7,26 +7,20 @@ using System.Reflection;
 namespace UnityEngine
 {
     public enum RPCMode { Server = 0, Others = 1, OthersBuffered = 5, All = 2, AllBuffered = 6 }
-    public enum NetworkPeerType { Disconnected = 0, Server = 1, Client = 2, Connecting = 3 }
+    public enum NetworkPeerType { Disconnected = 0, Server = 1, Client = 2 }
     public enum NetworkConnectionError
     {
-        InternalDirectConnectFailed = -5, EmptyConnectTarget = -4, IncorrectParameters = -3, CreateSocketOrThreadFailure = -2,
-        AlreadyConnectedToAnotherServer = -1, NoError = 0, ConnectionFailed = 15, AlreadyConnectedToServer = 16, TooManyConnectedPlayers = 18,
-        RSAPublicKeyMismatch = 21, ConnectionBanned = 22, InvalidPassword = 23, NATTargetNotConnected = 69, NATTargetConnectionLost = 71, NATPunchthroughFailed = 73
+        AlreadyConnectedToAnotherServer = -1, NoError = 0, ConnectionFailed = 15, AlreadyConnectedToServer = 16
     }
-    public enum NetworkDisconnection { LostConnection = 20, Disconnected = 19 }
-    public enum MasterServerEvent { RegistrationFailedGameName = 0, RegistrationFailedGameType = 1, RegistrationFailedNoServer = 2, RegistrationSucceeded = 3, HostListReceived = 4 }
+    public enum NetworkDisconnection { Disconnected = 19 }
+    public enum MasterServerEvent { }
 
     public struct NetworkPlayer
     {
         internal int index;
-        public NetworkPlayer(string ip, int port) { index = 0; }
         internal NetworkPlayer(int index) { this.index = index; }
         public string ipAddress { get { return "127.0.0.1"; } }
         public int port { get { return Network.listenPort; } }
-        public string guid { get { return index.ToString(); } }
-        public string externalIP { get { return ipAddress; } }
-        public int externalPort { get { return port; } }
         public static bool operator ==(NetworkPlayer a, NetworkPlayer b) { return a.index == b.index; }
         public static bool operator !=(NetworkPlayer a, NetworkPlayer b) { return a.index != b.index; }
         public override bool Equals(object o) { return o is NetworkPlayer p && p.index == index; }
@@ -39,8 +33,6 @@ namespace UnityEngine
         internal int id;
         internal NetworkViewID(int id) { this.id = id; }
         public static NetworkViewID unassigned { get { return new NetworkViewID(0); } }
-        public bool isMine { get { return true; } }
-        public NetworkPlayer owner { get { return Network.player; } }
         public static bool operator ==(NetworkViewID a, NetworkViewID b) { return a.id == b.id; }
         public static bool operator !=(NetworkViewID a, NetworkViewID b) { return a.id != b.id; }
         public override bool Equals(object o) { return o is NetworkViewID v && v.id == id; }
@@ -48,26 +40,7 @@ namespace UnityEngine
         public override string ToString() { return "AllocatedID: " + id; }
     }
 
-    public sealed class HostData
-    {
-        public bool useNat;
-        public string gameType = "";
-        public string gameName = "";
-        public int connectedPlayers;
-        public int playerLimit;
-        public string[] ip = new string[0];
-        public int port;
-        public bool passwordProtected;
-        public string comment = "";
-        public string guid = "";
-    }
-
-    public struct NetworkMessageInfo
-    {
-        public double timestamp;
-        public NetworkPlayer sender;
-        public NetworkView networkView;
-    }
+    public sealed class HostData { }
 
     public static class Network
     {
@@ -84,9 +57,6 @@ namespace UnityEngine
         public static NetworkPlayer[] connections { get { return new NetworkPlayer[0]; } }
         public static string incomingPassword { get; set; } = "";
         public static int maxConnections { get; set; }
-        public static double time { get { return Time.timeD; } }
-        public static int sendRate { get; set; } = 15;
-        public static bool isMessageQueueRunning { get; set; } = true;
 
         public static void InitializeSecurity() { }
 
@@ -102,11 +72,8 @@ namespace UnityEngine
         }
 
         public static NetworkConnectionError Connect(string ip, int remotePort, string password) { return ConnectAny(); }
-        public static NetworkConnectionError Connect(string ip, int remotePort) { return ConnectAny(); }
-        public static NetworkConnectionError Connect(string[] ips, int remotePort, string password) { return ConnectAny(); }
         public static NetworkConnectionError Connect(string guid, string password) { return ConnectAny(); }
         public static NetworkConnectionError Connect(HostData hostData, string password) { return ConnectAny(); }
-        public static NetworkConnectionError Connect(HostData hostData) { return ConnectAny(); }
 
         /// <summary>No server runs elsewhere in this process: a client's connection fails next frame.</summary>
         static NetworkConnectionError ConnectAny()
@@ -124,14 +91,9 @@ namespace UnityEngine
             _peerType = NetworkPeerType.Disconnected;
             Broadcast("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
         }
-        public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification) { }
 
         public static NetworkViewID AllocateViewID() { return new NetworkViewID(++nextViewId); }
         public static void RemoveRPCs(NetworkPlayer playerToRemove) { }
-        public static void RemoveRPCs(NetworkViewID viewID) { }
-        public static void RemoveRPCsInGroup(int group) { }
-        public static void DestroyPlayerObjects(NetworkPlayer playerID) { }
-        public static void SetSendingEnabled(int group, bool enabled) { }
 
         static void Broadcast(string message, object arg)
         {
@@ -176,17 +138,10 @@ namespace UnityEngine
         }
     }
 
-    public enum NetworkStateSynchronization { Off = 0, ReliableDeltaCompressed = 1, Unreliable = 2 }
-
     public class NetworkView : Behaviour
     {
         [SerializeField] NetworkViewID m_ViewID;
         public NetworkViewID viewID { get { return m_ViewID; } set { m_ViewID = value; } }
-        public Component observed;
-        public NetworkStateSynchronization stateSynchronization;
-        public int group;
-        public bool isMine { get { return true; } }
-        public NetworkPlayer owner { get { return Network.player; } }
 
         /// <summary>All and AllBuffered run here; Server runs here when this peer is the server; Others reach no one.</summary>
         public void RPC(string name, RPCMode mode, params object[] args)
@@ -197,11 +152,6 @@ namespace UnityEngine
         public void RPC(string name, NetworkPlayer target, params object[] args)
         {
             if (target == Network.player) Network.Deliver(m_ViewID, name, args);
-        }
-        public static NetworkView Find(NetworkViewID viewID)
-        {
-            foreach (NetworkView nv in Object.FindObjectsOfType<NetworkView>()) if (nv.viewID == viewID) return nv;
-            return null;
         }
     }
 }

@@ -8,15 +8,8 @@ namespace UnityEngine
         static float dt;
         public static float time { get { return (float)timeD; } }
         public static float deltaTime { get { return dt; } }
-        public static float unscaledDeltaTime { get { return Engine.Step; } }
-        public static float smoothDeltaTime { get { return dt; } }
-        public static float fixedDeltaTime { get; set; } = Engine.Step;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get { return frames; } }
-        public static float realtimeSinceStartup { get { return frames * Engine.Step; } }
-        public static float timeSinceLevelLoad { get { return (float)(timeD - levelLoadTime); } }
-        public static float unscaledTime { get { return frames * Engine.Step; } }
-        internal static double levelLoadTime;
 
         internal static void Advance(float step)
         {
@@ -25,6 +18,6 @@ namespace UnityEngine
             timeD += dt;
         }
 
-        internal static void Reset() { timeD = 0; frames = 0; dt = 0; timeScale = 1f; levelLoadTime = 0; }
+        internal static void Reset() { timeD = 0; frames = 0; dt = 0; timeScale = 1f; }
     }
 }

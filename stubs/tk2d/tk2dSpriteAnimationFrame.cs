@@ -4,5 +4,4 @@ using System;
 [Serializable]
 public class tk2dSpriteAnimationFrame
 {
-	public int spriteId;
 }

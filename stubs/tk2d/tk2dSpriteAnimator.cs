@@ -18,8 +18,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
 	public tk2dSpriteAnimationClip CurrentClip { get { return currentClip; } }
 
-	public bool Playing { get { return playing; } }
-
 	void Awake()
 	{
 		if (library != null && defaultClipId >= 0 && defaultClipId < library.clips.Length)

@@ -1,5 +1,1 @@
 // Stand-in for tk2d's tk2dSpriteDefinition: only the sprite's name.
-public class tk2dSpriteDefinition
-{
-	public string name;
-}

@@ -13,7 +13,7 @@ public class BattleTests
     /// <summary>AI ids in assets/data/DaldedorMgr.json: 1 = water 10004 Lv3, 2 = wind 10007 Lv2, 3 = wood 10001 Lv30.</summary>
     const int WildWater = 1, WildWind = 2, StrongWood = 3;
 
-    /// <summary>Engine, boot managers, a new save with one wood creature of that level, and the battle stage.</summary>
+    /// <summary>Engine, boot managers (BattleMgr, TextureMgr and the missions among them), a new save with one wood creature of that level, and the battle stage.</summary>
     static GameData SetUp(int level = 10, int seed = 7)
     {
         TestWorld.Start();
@@ -29,8 +29,6 @@ public class BattleTests
         data.daldedors.Add(NewPkm(10001, level));
         foreach (var v in new[] { "FightManager", "FightScenes", "Panel_Fighting", "BattleBuffMgr" })
             StandIn.LoadView(v);
-        if (UnityEngine.Object.FindObjectOfType<BattleMgr>() == null) new GameObject("BattleMgr").AddComponent<BattleMgr>();
-        if (UnityEngine.Object.FindObjectOfType<TextureMgr>() == null) new GameObject("TextureMgr").AddComponent<TextureMgr>();
         StandIn.Frames(2);
         logs.Clear();
         Application.RegisterLogCallback((c, st, t) => logs.Add(t + ": " + c + (t == LogType.Exception ? st : "")));
@@ -482,12 +480,6 @@ public class BattleTests
         var map = areas.Find(a => a.mapArea == tm.currMapArea);
         if (map == null) areas.Add(map = new NPCAreaData { mapArea = tm.currMapArea, areaDatas = new List<NPCArea>() });
         map.areaDatas.Insert(0, new NPCArea { gameArea = tm.currGameArea, npccDatas = new List<NPCCData> { npc } });
-        if (UnityEngine.Object.FindObjectOfType<MissionManager>() == null)
-        {
-            var mm = new GameObject("MissionManager").AddComponent<MissionManager>();
-            typeof(MissionManager).GetField("dataMgr", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(mm, Resources.Load<MissionDataMgr>("MissionDataMgr"));
-        }
         BattleResult result = null;
         BattleMgr.Instance.AddPlayer(BattlePlayer.GenerateSelfPlayer())
             .AddPlayer(BattlePlayer.GenerateNPCPlayer("k_fighter"))

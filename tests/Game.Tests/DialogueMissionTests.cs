@@ -16,12 +16,10 @@ public class DialogueMissionTests
         DataManager.I.currData.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5));
     }
 
-    /// <summary>The mission holder of the Play scene, with its missions set to their defaults and the save read.</summary>
+    /// <summary>The mission holder under Boot (defaults kept by the loader), with the save read as entering Play does.</summary>
     static MissionManager LoadMissions()
     {
-        StandIn.LoadView("MissionManager");
         MissionManager mm = MonoSingleton<MissionManager>.Instance;
-        mm.DataDefaultData();
         mm.LoadData();
         StandIn.Frames(2);
         return mm;
@@ -118,11 +116,21 @@ public class DialogueMissionTests
         Assert.Equal(Mission.Awarded, side.state);
         Assert.Equal(gold + 800, DataManager.I.currData.GetGold());
 
+        // A catch mission counts the caught target up to its last step, then waits to be handed in.
+        Mission catching = mm.GetMission(2100);
+        catching.SetState(MissionState.taken);
+        mm.SendParam(new MonsterID { hashId = 2100, monsterId = 10002 });
+        mm.SendParam(new MonsterID { hashId = 2100, monsterId = 10001 });
+        Assert.Equal(Mission.PickUped, catching.state);
+        mm.SendParam(new GetDaldedorNum { hashId = 2100, count = 3 });
+        Assert.Equal(Mission.StateComplete, catching.state);
+
         // Saved into the game data, and read back into fresh missions.
         mm.SaveData();
         List<MissionData> saved = DataManager.I.currData.missions;
         Assert.Contains(saved, m => m.hashId == 1000 && m.state == 4);
         Assert.Contains(saved, m => m.hashId == 2000 && m.state == 4);
+        Assert.Contains(saved, m => m.hashId == 2100 && m.state == 3);
         main.SetUpDefaultData();
         Assert.Equal(Mission.UnLocked, main.state);
         mm.LoadData();
@@ -268,7 +276,6 @@ public class DialogueMissionTests
         LoadMissions();
         GameObject view = StandIn.LoadView("UIDialogMenu");
         UIDialogMenu menu = MonoSingleton<UIDialogMenu>.Instance;
-        GameUIControl.Instance.functionUISettings.Add(new FunctionUISettings { hashId = (int)FunctionUIs.PokeStore, titleKey = "k_store" });
         DataManager.I.currData.allNpcLoadData.Add(new NPCLoadData { key = "npc_clerk", areaType = TransferManager.Instance.currGameArea });
         NPCBase npc = MakeNpc("npc_clerk", RoleFunType.Normal, 40002, new List<int>(), new List<int> { (int)FunctionUIs.PokeStore });
         StandIn.Frames(1);

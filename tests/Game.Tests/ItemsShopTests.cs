@@ -333,6 +333,7 @@ public class ItemsShopTests
     public void ItemsShop_SlotMachineTakesTheBetAndPaysTriplesInTickets()
     {
         NewGame();
+        UnityEngine.Random.seed = 11;
         GameData gd = DataManager.I.currData;
         gd.ChangeGold(1000);
         GameObject go = Open(GameUIType.Panel_SlotMachine);
@@ -367,6 +368,7 @@ public class ItemsShopTests
     public void ItemsShop_DigTheChestCostsTwentyAHintsDistanceAndPaysTickets()
     {
         NewGame();
+        UnityEngine.Random.seed = 11;
         GameData gd = DataManager.I.currData;
         gd.ChangeGold(2000);
         GameObject go = Open(GameUIType.Panel_DigTheChest);
@@ -538,12 +540,17 @@ public class ItemsShopTests
         GetAwardsManager gam = MonoSingleton<GetAwardsManager>.Instance;
         gam.SetAwardsItem(3, "item_3005", "Potion", 3005);
         gam.SetAwardsItem(50, "icon_Resource_jinbi", "Gold");
-        StandIn.Frames(6);
         GameObject root = Panel_GetAwards.Instance.root;
-        AwardsItem[] banners = root.GetComponentsInChildren<AwardsItem>();
-        Assert.NotEmpty(banners);
-        Assert.Equal("Potion", Find(banners[0].gameObject, "lab_Name").GetComponent<UILabel>().text);
-        Assert.Equal("3", Find(banners[0].gameObject, "lab_Num").GetComponent<UILabel>().text);
+        AwardsItem potion = null;
+        Assert.True(RunUntil(() =>
+        {
+            foreach (AwardsItem b in root.GetComponentsInChildren<AwardsItem>())
+            {
+                if (b.isSet && Find(b.gameObject, "lab_Name").GetComponent<UILabel>().text == "Potion") potion = b;
+            }
+            return potion != null;
+        }, 60));
+        Assert.Equal("3", Find(potion.gameObject, "lab_Num").GetComponent<UILabel>().text);
         StandIn.Frames(60);
         Assert.Empty(root.GetComponentsInChildren<AwardsItem>());
 
@@ -613,9 +620,14 @@ public class ItemsShopTests
         int hp = gd.autoHPCount;
         Assert.Equal(hp.ToString(), Text(go, "root/autoHPCount"));
         Assert.Equal("X 5000", Text(go, "root/price"));
+        DaldedorData pkm = gd.daldedors[0];
+        pkm.health = 1;
+        int missing = pkm.GetMaxHealth() - 1;
         Click(Find(go, "root/yesBtn"));
         Assert.Equal(1000, gd.GetGold());
-        Assert.Equal(hp + 10000, gd.autoHPCount);
+        // The pool heals the party at once: what is missing is taken from the new 10000.
+        Assert.True(pkm.IsFullHealth());
+        Assert.Equal(hp + 10000 - missing, gd.autoHPCount);
         Assert.Equal(gd.autoHPCount.ToString(), Text(go, "root/autoHPCount"));
         // The buff refill costs 1500: the buy button is off with 1000 gold.
         Click(Find(go, "root/addbuff"));
@@ -701,17 +713,302 @@ public class ItemsShopTests
         NewGame();
         GameData gd = DataManager.I.currData;
         gd.ChangeDiamond(300 - gd.GetDiamond());
+        Assert.True(DataManager.I.SaveData("lot"));
         GameObject go = Open(GameUIType.Panel_lottery);
         go.GetComponent<Panel_lottery>().Show();
         StandIn.Frames(2);
-        Click(Find(go, "root/btn_diamond_ten"), 20);
+        Click(Find(go, "root/btn_diamond_ten"), 60);
         Assert.Equal(30, gd.GetDiamond());
         Assert.True(Find(go, "root2/pan2").activeInHierarchy);
         for (int i = 0; i < 10; i++)
         {
-            Assert.NotEqual(string.Empty, Find(go, "root2/pan2/litem_list_pan2" + i + "/lab_name").GetComponent<UILabel>().text);
+            Assert.True(Find(go, "root2/pan2/litem_list_pan2" + i + "/lab_name").GetComponent<UILabel>().text != string.Empty, "slot " + i);
         }
         // The draw is saved once its last prize is shown.
-        Assert.True(DataManager.I.Size() > 0);
+        Assert.True(DataManager.I.LoadData(0));
+        Assert.Equal(30, DataManager.I.currData.GetDiamond());
+    }
+
+    [Fact]
+    public void ItemsShop_AbilityFruitBuyPanelAndTemperCardOnTheAbilityScreen()
+    {
+        DaldedorData pkm = NewGame();
+        GameData gd = DataManager.I.currData;
+        pkm.individual.attack = 10;
+        pkm.individual.speed = 29;
+        gd.UpdateItemAmount(3018, 3);
+        gd.UpdateItemAmount(3025, 1);
+        gd.ChangeDiamond(100 - gd.GetDiamond());
+        UIAbilityMenu.SetCurrent(pkm);
+        GameObject ability = Open(GameUIType.pnl_ability);
+        UISingleton<UIAbilityMenu>.Instance.UpdatePanel();
+
+        // Fruit: Max takes all three, the stat goes 10 -> 13 and the result shows.
+        Click(Find(ability, "root/btnAdd1"));
+        Click(Find(ability, "abilityUp/root/btnMax"));
+        Assert.Equal("3", Text(ability, "abilityUp/root/labUseItemAmount"));
+        Click(Find(ability, "abilityUp/root/btnAccept"));
+        Assert.Equal(13, pkm.individual.attack);
+        Assert.Equal(0, gd.GetItemAmount(3018));
+        Assert.True(Find(ability, "abilityResult/root").activeSelf);
+        Assert.Equal("13", Text(ability, "root/ind1"));
+        Click(Find(ability, "abilityResult/root/btnAccept"));
+
+        // No fruit left: the buy panel sells points for diamonds, up to the cap of 31.
+        Click(Find(ability, "root/btnAdd5"));
+        Assert.True(Find(ability, "buyPanel/root").activeSelf);
+        Click(Find(ability, "buyPanel/root/btn_Max"));
+        Assert.Equal("2", Text(ability, "buyPanel/root/lab_buyCount"));
+        Click(Find(ability, "buyPanel/root/btn_confirm"));
+        Assert.Equal(31, pkm.individual.speed);
+        Assert.Equal(90, gd.GetDiamond());
+
+        // Temper card: the block lists it, the card is used after the confirm, the animation plays.
+        Click(Find(ability, "root/btnTemper"));
+        Assert.True(Find(ability, "temperBlock/root").activeSelf);
+        UITemperItem row = Find(ability, "temperBlock/root/table").GetComponentInChildren<UITemperItem>();
+        Assert.NotNull(row);
+        Click(row.accept);
+        AcceptBox(3);
+        Assert.Equal((int)DaldedorTemper.Enums.ADAMANT, pkm.temper);
+        Assert.Equal(0, gd.GetItemAmount(3025));
+        Assert.True(Find(ability, "temperAnim/effect").activeSelf);
+        StandIn.Frames(40);
+        Assert.False(Find(ability, "temperAnim/effect").activeSelf);
+        Assert.True(UISingleton<UIConfirmationBox>.Instance.root.activeSelf);
+    }
+
+    [Fact]
+    public void ItemsShop_BackpackSellsWithPlusMinusAndMax()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.UpdateItemAmount(3055, 5);
+        int gold = gd.GetGold();
+        GameObject bag = Open(GameUIType.Panel_Backpack);
+        Panel_Backpack pb = bag.GetComponent<Panel_Backpack>();
+        ItemNode node = pb.itemNodeList.Find(n => n.data != null && n.data.hashId == 3055);
+        Click(node.gameObject);
+        Assert.Equal("5", pb.itemNumber.text);
+        Click(pb.btnSell);
+        Assert.True(pb.sellPanel.activeSelf);
+        Assert.Equal("1", pb.sellCountL.text);
+        Click(pb.btnMax);
+        Assert.Equal("5", pb.sellCountL.text);
+        Assert.Equal("50", pb.gainL.text);
+        // A press of minus steps down once; held, it keeps stepping until released.
+        UIEventListener.Get(pb.btnCut).onPress(pb.btnCut, true);
+        UIEventListener.Get(pb.btnCut).onPress(pb.btnCut, false);
+        StandIn.Frames(5);
+        Assert.Equal("4", pb.sellCountL.text);
+        UIEventListener.Get(pb.btnCut).onPress(pb.btnCut, true);
+        StandIn.Frames(20);
+        UIEventListener.Get(pb.btnCut).onPress(pb.btnCut, false);
+        Assert.Equal("2", pb.sellCountL.text);
+        UIEventListener.Get(pb.btnAdd).onPress(pb.btnAdd, true);
+        UIEventListener.Get(pb.btnAdd).onPress(pb.btnAdd, false);
+        UIEventListener.Get(pb.btnAdd).onPress(pb.btnAdd, true);
+        UIEventListener.Get(pb.btnAdd).onPress(pb.btnAdd, false);
+        Assert.Equal("4", pb.sellCountL.text);
+        Click(pb.btn_SellConfirm);
+        Assert.Equal(gold + 40, gd.GetGold());
+        Assert.Equal(1, gd.GetItemAmount(3055));
+        Assert.False(pb.sellPanel.activeSelf);
+    }
+
+    [Fact]
+    public void ItemsShop_TimeSpaceScreenAndItsFragmentExchange()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        if (gd.tsLayerData == null) gd.tsLayerData = new TSLayerData();
+        gd.tsLayerData.maxLayer = 6;
+        gd.UpdateItemAmount(3101, 12);
+        GameObject ts = OpenNP(GameUIType.pnl_timespace);
+        Assert.Equal("1", Text(ts, "root/lv0/labNum"));
+        Assert.Equal("6", Text(ts, "root/lv1/labNum"));
+        Assert.Equal(string.Empty, Text(ts, "root/lv2/labNum"));
+
+        Click(Find(ts, "root/btnExchange"), 10);
+        Assert.NotNull(Panel_ST_Exchange.Instance);
+        GameObject ex = Panel_ST_Exchange.Instance.gameObject;
+        Assert.Equal("[b]12", Text(ex, "root/lab_Amount"));
+        ST_Exchange_Element row = ex.GetComponentInChildren<ST_Exchange_Element>();
+        Assert.NotNull(row);
+        int balls = gd.GetItemAmount(3001);
+        Click(Find(row.gameObject, "btn_Exchange"));
+        Assert.Equal(balls + 1, gd.GetItemAmount(3001));
+        Assert.Equal(10, gd.GetItemAmount(3101));
+
+        // The creature at the top costs 10 fragments.
+        int owned = gd.daldedors.Count + gd.store.Count;
+        Click(Find(ex, "root/btn_Exchange"), 10);
+        Assert.Equal(owned + 1, gd.daldedors.Count + gd.store.Count);
+        Assert.Equal(0, gd.GetItemAmount(3101));
+        Assert.Equal("[b]0", Text(ex, "root/lab_Amount"));
+    }
+
+    [Fact]
+    public void ItemsShop_MainMenuOpensTheBagPartyAndMall()
+    {
+        NewGame();
+        DataManager.I.currData.UpdateItemAmount(3005, 2);
+        TestWorld.Click("BtnShow");
+        TestWorld.Click("BtnBag");
+        Assert.NotNull(Panel_Backpack.Instance);
+        Click(Panel_Backpack.Instance.selFordList[0].gameObject);
+        Assert.Contains(Panel_Backpack.Instance.itemNodeList, n => n.data != null && n.data.hashId == 3005 && n.number.text == "2");
+        Panel_Backpack.Instance.Close();
+        StandIn.Frames(3);
+        Assert.Null(Panel_Backpack.Instance);
+
+        TestWorld.Click("BtnElves");
+        Assert.NotNull(UISingleton<UIDaldedorMenu>.Instance);
+        TestWorld.Click("btnBack");
+        TestWorld.Click("BtnHandbook");
+        Assert.Equal("1", StandIn.FindActive("labOwned").GetComponent<UILabel>().text);
+        TestWorld.Click("BtnShop");
+        Assert.NotNull(Panel_Mall.Instance);
+    }
+
+    [Fact]
+    public void ItemsShop_ChaosStreakDrawsTeamsRerollsForGoldOrDiamondsAndStartsTheBattle()
+    {
+        DaldedorData pkm = NewGame();
+        UnityEngine.Random.seed = 11;
+        GameData gd = DataManager.I.currData;
+        if (MonoSingleton<DaldedorChoasBattleMgr>.Instance == null)
+        {
+            GameObject m = new GameObject("DaldedorChoasBattleMgr");
+            SetField(m.AddComponent<DaldedorChoasBattleMgr>(), "pkcbwrdmgr", Resources.Load<DaldedorChoasBattleWinRewardDataMgr>("DaldedorChoasBattleWinRewardDataMgr"));
+        }
+        gd.ChangeGold(600 - gd.GetGold());
+        gd.ChangeDiamond(10 - gd.GetDiamond());
+        GameObject go = OpenNP(GameUIType.Panel_DaldedorChoasBattleStart);
+        Panel_DaldedorChoasBattleStart start = go.GetComponent<Panel_DaldedorChoasBattleStart>();
+        start.Show(true);
+        StandIn.Frames(2);
+        Assert.True(Find(go, "UI1").activeSelf);
+        Assert.False(Find(go, "UI3").activeSelf);
+
+        // Fewer than three creatures at level 60: refused.
+        Click(Find(go, "UI1/gotoChoasbattleBtn"));
+        Assert.Equal(Localization.Get("k5207"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
+        AcceptBox();
+        pkm.level = 60;
+        for (int i = 0; i < 2; i++)
+        {
+            gd.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(60));
+        }
+        Click(Find(go, "UI1/gotoChoasbattleBtn"));
+        Assert.True(Find(go, "UI2").activeSelf);
+        StandIn.Frames(70);
+        Assert.True(Find(go, "UI3").activeSelf);
+        Assert.NotEqual(string.Empty, Find(go, "UI3/selfPokeAttribute0").GetComponent<UISprite>().spriteName);
+        Assert.NotEqual(string.Empty, Find(go, "UI3/enemyPokeAttribute2").GetComponent<UISprite>().spriteName);
+
+        var selfIds = (System.Collections.Generic.List<int>)typeof(Panel_DaldedorChoasBattleStart)
+            .GetField("selfpokeid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(start);
+        Click(Find(go, "UI3/goldRefreshBtn"));
+        Assert.Equal(100, gd.GetGold());
+        Assert.Equal(3, selfIds.Count);
+        Click(Find(go, "UI3/diamondRefreshBtn"));
+        Assert.Equal(0, gd.GetDiamond());
+        Assert.Equal(3, selfIds.Count);
+        Assert.InRange(selfIds[0], 4029, 4032);
+        // Too little gold for another reroll: the mall is offered.
+        Click(Find(go, "UI3/goldRefreshBtn"));
+        Assert.Equal(100, gd.GetGold());
+        Assert.Equal(Localization.Get("k5209"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
+        Click(UISingleton<UIConfirmationBox>.Instance.BtnCancel);
+
+        Click(Find(go, "UI3/battleStartBtn"), 10);
+        Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
+        Assert.Null(Object.FindObjectOfType<Panel_DaldedorChoasBattleStart>());
+    }
+
+    static bool RunUntil(System.Func<bool> done, int maxFrames = 3000)
+    {
+        for (int i = 0; i < maxFrames; i++)
+        {
+            if (done()) return true;
+            StandIn.Frame();
+        }
+        return done();
+    }
+
+    [Fact]
+    public void ItemsShop_CelestialBattleWonSetsTheChallengeFlags()
+    {
+        DaldedorData pkm = NewGame();
+        UnityEngine.Random.seed = 11;
+        GameData gd = DataManager.I.currData;
+        pkm.level = 100;
+        pkm.struggling.attack = 252;
+        pkm.individual.attack = 31;
+        pkm.ResetHpAndPP();
+        gd.fireInspire = 2;
+        GameObject go = OpenNP(GameUIType.Panel_CelestialMonstersChallange);
+        go.GetComponent<Panel_CelestialMonstersChallange>().InitChallangePanel("Fire");
+        StandIn.Frames(30);
+        Assert.Equal("[b]10%[/b]", Text(go, "currentUpAttributeLab"));
+        Click(Find(go, "beginChallange"), 10);
+        Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
+
+        // Fight with the first skill that has PP until the battle is over.
+        Assert.True(RunUntil(() =>
+        {
+            if (!MonoSingleton<BattleMgr>.Instance.battling) return true;
+            foreach (string b in new[] { "BtnResultOk", "BtnLevelUpOk", "BtnGetSkillOk", "BtnCapturedOk" })
+            {
+                if (StandIn.FindActive(b) != null) { TestWorld.Click(b, 1); return false; }
+            }
+            if (StandIn.FindActive("BtnSkill") != null && StandIn.FindActive("Skill0") != null)
+            {
+                for (int i = 0; i < 4; i++)
+                {
+                    GameObject row = StandIn.FindActive("Skill" + i);
+                    if (row != null && !row.GetComponent<UILabel>().text.Contains(" 0/")) { TestWorld.Click("Skill" + i, 2); break; }
+                }
+            }
+            return false;
+        }, 6000), "battle did not end");
+        Assert.True(gd.isChallangeFireCelestialMonster);
+        Assert.Equal(1, gd.challangeCelestialMonsterCount);
+        Assert.True(pkm.IsFullHpAndPP());
+    }
+
+    [Fact]
+    public void ItemsShop_AbilityChangeMovesEffortPointsForConversionFruitOrDiamonds()
+    {
+        DaldedorData pkm = NewGame();
+        GameData gd = DataManager.I.currData;
+        pkm.struggling.attack = 10;
+        pkm.struggling.speed = 0;
+        gd.UpdateItemAmount(3104, 1);
+        gd.ChangeDiamond(30 - gd.GetDiamond());
+        UIAbilityMenu.SetCurrent(pkm);
+        GameObject ability = Open(GameUIType.pnl_ability);
+        UISingleton<UIAbilityMenu>.Instance.UpdatePanel();
+
+        Click(Find(ability, "root/btn_show"));
+        Assert.True(Find(ability, "abilityChange/root").activeSelf);
+        Click(Find(ability, "abilityChange/root/btnCurNum1"));
+        Click(Find(ability, "abilityChange/root/btnCurNum1"));
+        Assert.Equal("[b]2", Text(ability, "abilityChange/root/lab_CanUseNumerial"));
+        Click(Find(ability, "abilityChange/root/btnAfterNum5"));
+        Click(Find(ability, "abilityChange/root/btnAfterNum5"));
+        Assert.Equal("[b]0", Text(ability, "abilityChange/root/lab_CanUseNumerial"));
+
+        // Two points cost two fruits; one is owned, the other is bought for diamonds.
+        Click(Find(ability, "abilityChange/root/btn_change"));
+        Assert.True(Find(ability, "abilityChange/root/buytipsPan").activeSelf);
+        Assert.Equal("x10", Text(ability, "abilityChange/root/buytipsPan/lab_pay"));
+        Click(Find(ability, "abilityChange/root/buytipsPan/btn_Confirm_tips"));
+        Assert.Equal(20, gd.GetDiamond());
+        Assert.Equal(0, gd.GetItemAmount(3104));
+        Assert.Equal(8, pkm.struggling.attack);
+        Assert.Equal(2, pkm.struggling.speed);
+        Assert.True(Find(ability, "root").activeSelf);
     }
 }

@@ -13,19 +13,13 @@ using Xunit;
 public class LanAchievementTests
 {
     /// <summary>
-    /// Title scene up (InstanceHolder, data, audio), then a new game with one creature, saved. Saving
-    /// reads MissionManager, which the LanSys scene does not hold, so a bare one is kept across loads.
+    /// Title scene up (InstanceHolder, data, audio, and the missions saving reads, kept across loads
+    /// under Boot), then a new game with one creature, saved.
     /// </summary>
     static void NewGame(string playerName)
     {
         Environment.SetEnvironmentVariable("GAME_UDP_ADDRESS", "127.0.0.1");
         TestWorld.Start("Start", 20);
-        if (MonoSingleton<MissionManager>.Instance == null)
-        {
-            GameObject holder = new GameObject("MissionManager");
-            holder.AddComponent<MissionManager>();
-            UnityEngine.Object.DontDestroyOnLoad(holder);
-        }
         DataManager.I.SetDefaultData();
         DataManager.I.InitConfig(PlayerType.Boy, playerName, "Rival");
         DataManager.I.currData.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5));
@@ -160,6 +154,24 @@ public class LanAchievementTests
         Assert.Equal(pkm.GetMaxHealth() + "/" + pkm.GetMaxHealth(), node.transform.Find("LabHp").GetComponent<UILabel>().text);
         TestWorld.Click("BtnClose");
 
+        // A bag medicine listed on this player's page is used through the bag's target picker.
+        DataManager.I.currData.UpdateItemAmount(3005, 2);
+        pkm.health = 1;
+        TestWorld.Click("BtnLookUpSelf");
+        UIItemNode itemRow = UnityEngine.Object.FindObjectOfType<UIItemNode>();
+        Assert.NotNull(itemRow);
+        Assert.Equal(3005, itemRow.id);
+        Assert.Equal("2", itemRow.transform.Find("LabNum").GetComponent<UILabel>().text);
+        Assert.Equal(MonoSingleton<ItemMgr>.Instance.GetItem(3005).GetName(), itemRow.transform.Find("LabName").GetComponent<UILabel>().text);
+        TestWorld.Click("BtnUse", 5);
+        Assert.NotNull(Panel_Backpack_SelectPanel.Instance);
+        TestWorld.Click("0", 5);
+        Assert.True(pkm.health > 1);
+        Assert.Equal(1, DataManager.I.currData.GetItems(3005)[0].amount);
+        Assert.NotNull(Active("LabMsg"));
+        TestWorld.Click("BtnAccept");
+        TestWorld.Click("BtnClose");
+
         // A gift sent to this same player: the box asks, accepting keeps the creature and saves.
         UIPlayerNode self = UnityEngine.Object.FindObjectOfType<UIPlayerNode>();
         UISingleton<UILanSystem>.Instance.OpenSendGiftPanel(self);
@@ -204,13 +216,13 @@ public class LanAchievementTests
         UDPSearch.Instance.CloseSearch();
     }
 
-    /// <summary>A new game with the Play scene's mission holder (awards) and the control pad (tips wait for it).</summary>
+    /// <summary>A new game (the mission holder and award queue come up with Boot) and the control pad (tips wait for it).</summary>
     static void NewGameWithMissions(string playerName)
     {
         TestWorld.Start("Start", 20);
         DataManager.I.SetDefaultData();
         DataManager.I.InitConfig(PlayerType.Boy, playerName, "Rival");
-        StandIn.LoadView("MissionManager");
+        MonoSingleton<MissionManager>.Instance.LoadData();
         StandIn.LoadView("Panel_Control");
         StandIn.Frames(2);
     }
@@ -241,6 +253,26 @@ public class LanAchievementTests
         Assert.Equal(Localization.Get("achi1001_name"), tip.transform.Find("Tips/LabName").GetComponent<UILabel>().text);
         StandIn.Frames(50);
         Assert.Null(StandIn.FindActive("Panel_AchievementTip"));
+        Assert.False(tool.isLoadTip);
+
+        // NPCs beaten, badges, missions and levels are counted the same way.
+        tool.GetNPC();
+        tool.GetBadge();
+        tool.CompleteMainMission();
+        tool.CompleteBranchMission();
+        pkm.level = 12;
+        tool.UpLevelPM(pkm);
+        Assert.Equal(1, tool.npcNum);
+        Assert.Equal(1, tool.badgeNum);
+        Assert.Equal(1, tool.mainMissionNum);
+        Assert.Equal(1, tool.branchMissionNum);
+        Assert.Equal(12, tool.maxLevelOne);
+        foreach (int id in new[] { 1201, 1202, 1301, 1302, 1003 })
+        {
+            Assert.True(tool.GetAchiDataByID(id).isTip, "achievement " + id);
+        }
+        Assert.Equal(12, gd.toolData.maxLevelOne);
+        StandIn.Frames(300);
         Assert.False(tool.isLoadTip);
 
         // The achievement panel: the box achievement is ready to claim under events.
@@ -366,5 +398,148 @@ public class LanAchievementTests
         Debug.LogError("third line");
         StandIn.Frames(2);
         Assert.Contains("third line", System.IO.File.ReadAllLines(path));
+    }
+
+    static string Tips(GameObject panel)
+    {
+        return panel.transform.Find("Root/Sp_teachers_head/Sp_tipsBG/LabTips").GetComponent<UILabel>().text;
+    }
+
+    [Fact]
+    public void LanAchievement_SaveTutorialLeadsFromMainMenuToTheSaveSlot()
+    {
+        TestWorld.Start("Start", 20);
+        DataManager.I.SetDefaultData();
+        DataManager.I.InitConfig(PlayerType.Girl, "Ivy", "Rival");
+        Application.LoadLevel("Play");
+        StandIn.Frames(30);
+        Assert.NotNull(Panel_Main.Instance);
+
+        bool done = false;
+        GameObject panel = null;
+        GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_tutorial_Save, go =>
+        {
+            panel = go;
+            go.GetComponent<Panel_tutorial_Save>().PlayTutorial(() => done = true);
+        });
+        StandIn.Frames(5);
+        Assert.NotNull(panel);
+        Assert.Equal(Localization.Get("k8365"), Tips(panel));
+        Assert.True(panel.GetComponentInChildren<UIFilter>().gameObject.activeSelf);
+
+        TestWorld.Click("ClickPanel", 30);
+        Assert.Equal(Localization.Get("k8366"), Tips(panel));
+        TestWorld.Click("ClickPanel", 30);
+        Assert.NotNull(Panel_SaveOrLoad.Instance);
+        Assert.Equal(Localization.Get("k8367"), Tips(panel));
+        TestWorld.Click("ClickPanel", 5);
+        Assert.True(done);
+    }
+
+    [Fact]
+    public void LanAchievement_LearnerTutorialWalksFromMainMenuToTheBag()
+    {
+        TestWorld.Start("Start", 20);
+        DataManager.I.SetDefaultData();
+        DataManager.I.InitConfig(PlayerType.Girl, "Joy", "Rival");
+        Application.LoadLevel("Play");
+        StandIn.Frames(30);
+
+        bool done = false;
+        GameObject panel = null;
+        GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_tutorial_Learner, go =>
+        {
+            panel = go;
+            go.GetComponent<Panel_tutorial_Learner>().PlayTutorial(() => done = true);
+        });
+        StandIn.Frames(5);
+        Assert.NotNull(panel);
+        Assert.Equal(Localization.Get("k8361"), Tips(panel));
+        TestWorld.Click("ClickPanel", 30);
+        Assert.Equal(Localization.Get("k8362"), Tips(panel));
+        // The next step opens the shop's page on the main menu and points at its goods.
+        TestWorld.Click("ClickPanel", 30);
+        Assert.Equal(Localization.Get("k8363"), Tips(panel));
+        Assert.True(panel.GetComponentInChildren<UIFilter>().gameObject.activeSelf);
+        Assert.False(done);
+    }
+
+    [Fact]
+    public void LanAchievement_AllotExpTutorialStepsThroughItsTipsToTheMainButton()
+    {
+        TestWorld.Start("Start", 20);
+        DataManager.I.SetDefaultData();
+        DataManager.I.InitConfig(PlayerType.Boy, "Kit", "Rival");
+        Application.LoadLevel("Play");
+        StandIn.Frames(30);
+
+        GameObject view = StandIn.LoadView("UIAllotExpTutorial");
+        StandIn.Frames(1);
+        UISingleton<UIAllotExpTutorial>.Instance.PlayIt(null);
+        Assert.True(view.transform.Find("Root/Tips/Tip0").gameObject.activeSelf);
+        TestWorld.Click("Container", 1);
+        Assert.False(view.transform.Find("Root/Tips/Tip0").gameObject.activeSelf);
+        Assert.True(view.transform.Find("Root/Tips/Tip1").gameObject.activeSelf);
+        TestWorld.Click("Container", 1);
+        Assert.True(view.transform.Find("Root/Tips/Tip2").gameObject.activeSelf);
+        Assert.False(view.transform.Find("Root/Container").gameObject.activeSelf);
+        Assert.True(view.transform.Find("Root/Finger").gameObject.activeSelf);
+        Assert.True(view.GetComponentInChildren<UIFilter>().gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void LanAchievement_LanBattleStartsOnTheServerAsFarAsOnePeerAllows()
+    {
+        NewGame("Lee");
+        EnterLanSys();
+        TestWorld.Click("BtnCreate", 5);
+
+        // Normally TryStartBattleOnServer does this once every player is ready; one peer is never a
+        // full room, so the server's battle start is called directly.
+        MonoSingleton<RPCInBattle>.Instance.StartBattle();
+        StandIn.Frames(60);
+        Assert.False(UISingleton<UILanSystem>.Instance.root.activeSelf);
+        Assert.Equal(1, MonoSingleton<LBattleMgr>.Instance.GetPkmsInBagNotDeadSize(Network.player));
+        Assert.NotNull(Panel_Fighting.Instance.skillClick);
+
+        // After the battle the room panel comes back.
+        UISingleton<UILanSystem>.Instance.ReopenRoomPanel();
+        Assert.NotNull(Active("RoomPage"));
+        MonoSingleton<RoomMgr>.Instance.ExitRoom();
+        UDPSearch.Instance.CloseSearch();
+    }
+
+    [Fact]
+    public void LanAchievement_AreaMusicBattleMusicAndMute()
+    {
+        NewGameWithMissions("Max");
+        AudioManager am = ResourceMgr<AudioClip, AudioManager>.Instance;
+        AudioSource bgm = am.transform.Find("BgmAudioSource").GetComponent<AudioSource>();
+        AudioSource battle = am.transform.Find("BattleBgmSource").GetComponent<AudioSource>();
+        Assert.Equal(0.25f, bgm.volume);
+        // The battle track names are statics of AudioManager that outlive an earlier test's battle;
+        // stopping battle music is the game's own way of forgetting them.
+        am.BattleBGMStop();
+
+        am.BGMAudioPlay(GameAreaType.WO_T2_H3_L1);
+        StandIn.Frames(5);
+        Assert.True(bgm.isPlaying);
+        Assert.Equal("bgm_start", bgm.clip.name);
+
+        am.BattleBGMPlay(BattleSound.CombatMusic);
+        StandIn.Frames(5);
+        Assert.True(battle.isPlaying);
+        Assert.NotNull(battle.clip);
+        Assert.False(bgm.isPlaying);
+
+        am.BattleBGMStop();
+        Assert.True(bgm.isPlaying);
+        Assert.Null(battle.clip);
+
+        am.SetMusicSwitch(false);
+        Assert.True(bgm.mute);
+        am.BGMAudioPlay(GameAreaType.WO_T1_H4_L2);
+        StandIn.Frames(5);
+        Assert.Equal("bgm_start", bgm.clip.name);
     }
 }

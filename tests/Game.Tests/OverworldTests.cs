@@ -27,22 +27,12 @@ public class OverworldTests : System.IDisposable
         System.IO.File.WriteAllText(System.IO.Path.Combine(LogDir, (++testNo) + ".txt"), testLog.ToString());
     }
 
-    /// <summary>Title scene up, data tables extended by the test, a new game's data, then Play.</summary>
-    static PlayerControl StartPlay(System.Action<FixedDataMar> addData = null, int frames = 40)
-    {
-        return StartPlayIn(addData, frames);
-    }
-
-    static PlayerControl StartPlayIn(System.Action<FixedDataMar> addData, int frames)
+    /// <summary>Title scene up (with the shipped map data and the transition quad), a new game's data, then Play.</summary>
+    static PlayerControl StartPlay(int frames = 40)
     {
         TestWorld.Start();
         Application.RegisterLogCallback((c, st, t) => { if (t != LogType.Log && !string.IsNullOrEmpty(st)) System.Console.WriteLine(st); });
         Application.LoadLevel("Start");
-        // the transition quad lives from the title scene on (MapManager takes it in its Start)
-        if (AreaTransition.Instance == null)
-            StandIn.LoadView("AreaTransition");
-        if (addData != null)
-            addData(ProjFileManager.Instance.fixedDataMar);
         StandIn.Frames(20);
         TestWorld.Click("BtnNotice");
         DataManager.I.SetDefaultData();
@@ -83,7 +73,6 @@ public class OverworldTests : System.IDisposable
     public void Overworld_PlayLoadedAgainKeepsOneSetOfNPCsAndObjects()
     {
         PlayerControl pc = StartWorld();
-        EnsureMissions();
         Step("BtnDown");
         DataManager.I.currData.BeforeSave();
         Assert.Equal(36, DataManager.I.currData.y);
@@ -119,92 +108,20 @@ public class OverworldTests : System.IDisposable
         Assert.Equal(163, pc.tX);
     }
 
-    // ---- data the overworld jobs read (added to the shared tables before the managers start)
+    // ---- NPCs of the shipped map data (assets/data/FixedDataMar.json, area WO_T1_H4_L2)
     const string Trainer = "k19001";
     const string Blocker = "k19002";
 
-    static List<MapPoint> Pts(int x, int y) { return new List<MapPoint>() { new MapPoint(x, y) }; }
-
-    static void AddWorldData(FixedDataMar fdm)
+    /// <summary>A trainer's sighting of an earlier test is kept in a static; a new program starts without it.</summary>
+    static void ResetSighting()
     {
-        List<TPTwain> tps; List<PassCheckNode> pcs; List<MSTwain> mss;
-        fdm.GetTransferData(out tps, out pcs, out mss);
-        if (tps.Exists(t => t.tpd1.gameArea == GameAreaType.WO_T1_H4_L2))
-            return;
-        tps.Add(new TPTwain()
-        {
-            tpd1 = new TPData() { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1_H4_L2, points = Pts(162, 37), mLeaveDir = RoleDir.left, mEnterDir = RoleDir.left },
-            tpd2 = new TPData() { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1_H4_L1, points = Pts(20, 10), mLeaveDir = RoleDir.down, mEnterDir = RoleDir.up },
-        });
-        mss.Add(new MSTwain()
-        {
-            msd1 = new MSData() { inArea = MapAreaType.TM_Wood, toArea = MapAreaType.TM_Water, gameArea = GameAreaType.WO_T1_H4_L2, points = Pts(166, 38), mLeaveDir = RoleDir.right, mEnterDir = RoleDir.left },
-            msd2 = new MSData() { inArea = MapAreaType.TM_Water, toArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WA_T1, points = Pts(30, 30), mLeaveDir = RoleDir.up, mEnterDir = RoleDir.down },
-        });
-        List<FastTravelPoint> fts;
-        fdm.GetFastTravelData(out fts);
-        fts.Add(new FastTravelPoint() { mapArea = MapAreaType.TM_Water, gameArea = GameAreaType.WA_T1, roleDir = RoleDir.down, x = 30, y = 31 });
-        fts.Add(new FastTravelPoint() { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1_H4_L2, roleDir = RoleDir.down, x = 164, y = 37 });
-
-        List<MutableObjData> mos = null;
-        fdm.GetMutObjData(ref mos);
-        MutableObjArea moa = new MutableObjArea() { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1_H4_L2 };
-        moa.mutObjList.Add(new MutableObjBase() { idInArea = 1, defX = 170, defY = 36, mType = MutObjType.Treasure, itemID = 9101, amount = 2 });
-        moa.mutObjList.Add(new MutableObjBase() { idInArea = 2, defX = 172, defY = 36, mType = MutObjType.Smash });
-        moa.mutObjList.Add(new MutableObjBase() { idInArea = 3, defX = 174, defY = 36, mType = MutObjType.Task, taskID = 9201 });
-        moa.mutObjList.Add(new MutableObjBase() { idInArea = 4, defX = 176, defY = 37, mType = MutObjType.Push });
-        MutableObjData mod = new MutableObjData() { mapArea = MapAreaType.TM_Wood };
-        mod.areaDatas.Add(moa);
-        mos.Add(mod);
-
-        List<MoveCtrlNode> moves = null; List<NPCAreaData> npcs = null;
-        fdm.GetRoleMarData(ref moves, ref npcs);
-        NPCAreaData wood = npcs.Find(a => a.mapArea == MapAreaType.TM_Wood);
-        wood.areaDatas.Add(new NPCArea()
-        {
-            gameArea = GameAreaType.WO_T1_H4_L2,
-            npccDatas = new List<NPCCData>()
-            {
-                new NPCCData() { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1_H4_L2, tX = 158, tY = 20, nameKey = Trainer,
-                    roleFunType = RoleFunType.Fight, defDirection = RoleDir.up, horizon = 4, elvesIDs = new List<int>() { 1 },
-                    awardDatas = new List<AwardData>(), extendData = new NPCExtendData(), defDialogDatas = new List<DefaultDialogBlock>() },
-                new NPCCData() { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1_H4_L2, tX = 140, tY = 20, nameKey = Blocker,
-                    roleFunType = RoleFunType.Blockade, blockadeDir = RoleDir.up, horizon = 3, elvesIDs = new List<int>(),
-                    awardDatas = new List<AwardData>(), extendData = new NPCExtendData(), defDialogDatas = new List<DefaultDialogBlock>() },
-            }
-        });
-    }
-
-    /// <summary>The effect prefabs MapManager instantiates, from their views.</summary>
-    static void SetEffects()
-    {
-        MapManager mm = MapManager.Instance;
-        mm.excalmatoryMarkPre = Resources.Load<ExcalmatoryMark>("ExcalmatoryMark");
-        mm.treasureChestEFPre = Resources.Load<TreasureChestEF>("TreasureChestEF");
-        mm.grassEffectPre = Resources.Load<GrassEFControl>("GrassEF");
-        mm.taskSign = Resources.Load<Transform>("TaskSign");
         typeof(FightSearch).GetProperty("waiting").GetSetMethod(true).Invoke(null, new object[] { false });
-    }
-
-    /// <summary>
-    /// The stand-in's data loader skips every "type" key, also inside plain classes, so the area
-    /// entries of PlayAreaData get their area from their Id here.
-    /// </summary>
-    static void FixAreaTypes()
-    {
-        var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-        AreaDataMgr adm = (AreaDataMgr)typeof(AreaItemManager).GetField("mgr", flags).GetValue(MonoSingleton<AreaItemManager>.Instance);
-        var items = (List<AreaItem>)typeof(AreaDataMgr).GetField("itemList", flags).GetValue(adm);
-        GameAreaType[] byId = { GameAreaType.Undefined, GameAreaType.WO_T1_H4_L2, GameAreaType.WO_T1_H4_L1, GameAreaType.WA_T1, GameAreaType.WO_T1 };
-        foreach (AreaItem it in items)
-            if (it.type == GameAreaType.Undefined)
-                it.type = byId[int.Parse(it.Id)];
     }
 
     static PlayerControl StartWorld()
     {
-        PlayerControl pc = StartPlay(AddWorldData);
-        SetEffects();
+        PlayerControl pc = StartPlay();
+        ResetSighting();
         return pc;
     }
 
@@ -225,7 +142,6 @@ public class OverworldTests : System.IDisposable
     public void Overworld_DoorMovesPlayerToTheOtherAreaAndShowsItsName()
     {
         PlayerControl pc = StartWorld();
-        FixAreaTypes();
         Assert.True(MonoSingleton<AreaItemManager>.Instance.IsExistArea(GameAreaType.WO_T1_H4_L1));
         Step("BtnLeft");
         Step("BtnLeft");
@@ -318,28 +234,10 @@ public class OverworldTests : System.IDisposable
         Assert.True(DataManager.I.currData.daldedors[0].health > 0);
     }
 
-    static void EnsureMissions()
-    {
-        if (MissionManager.Instance == null)
-        {
-            GameObject go = new GameObject("MissionManager");
-            MissionManager mm = go.AddComponent<MissionManager>();
-            typeof(MissionManager).GetField("dataMgr", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(mm, Resources.Load<MissionDataMgr>("MissionDataMgr"));
-        }
-        var f = typeof(MissionDataMgr).GetField("awards", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
-        var mdm = Resources.Load<MissionDataMgr>("MissionDataMgr");
-        var list = (List<MissionAward>)f.GetValue(mdm);
-        if (list == null) { list = new List<MissionAward>(); f.SetValue(mdm, list); }
-        if (!list.Exists(a => a.hashId == 9101))
-            list.Add(new MissionAward() { awardType = AwardType.Gold, hashId = 9101, titleKey = "k80001", data = new List<int>() });
-    }
-
     [Fact]
     public void Overworld_ChestGivesItsAwardOnce()
     {
         PlayerControl pc = StartWorld();
-        EnsureMissions();
         GameData gd = DataManager.I.currData;
         int gold = gd.GetGold();
         Place(pc, 170, 37, RoleDir.down);
@@ -386,7 +284,6 @@ public class OverworldTests : System.IDisposable
     public void Overworld_TaskPickupIsTakenWhenActive()
     {
         PlayerControl pc = StartWorld();
-        EnsureMissions();
         GameData gd = DataManager.I.currData;
         // task objects start unloaded until their mission activates them
         Assert.Null(MapManager.Instance.GetMutObjCtrlInPoint(174, 36));
@@ -559,5 +456,91 @@ public class OverworldTests : System.IDisposable
         Assert.Null(StandIn.FindActive("Panel_WindCity"));
         Assert.Equal(2, MonoSingleton<UsePointManager>.Instance.GetFloor(GameAreaType.WI_T2_H5_L1));
         Assert.Equal(GameAreaType.WI_T2, MonoSingleton<UsePointManager>.Instance.GetPoint(1).area);
+    }
+
+    static void Steps(string btn, int n)
+    {
+        for (int i = 0; i < n; i++)
+            Step(btn, 10);
+    }
+
+    [Fact]
+    public void Overworld_FirstStoryNpcInTheHouseHandsOutTheMissionShownInTheQuestLog()
+    {
+        PlayerControl pc = StartWorld();
+        // through the door west of the start, then up to the NPC the new game places in the house
+        Steps("BtnLeft", 3);
+        StandIn.Frames(60);
+        Assert.Equal(GameAreaType.WO_T1_H4_L1, TransferManager.Instance.currGameArea);
+        Steps("BtnLeft", 11);
+        Assert.Equal(11, pc.tX);
+        NPCBase npc = RoleManager.Instance.GetNPCByNameKey("k10001");
+        Assert.True(npc.gameObject.activeInHierarchy);
+        Step("BtnA", 40);
+        Assert.EndsWith("k40002_0", Text("LabDialog"));
+        Assert.Equal(MissionState.Active, MissionManager.Instance.GetMission(1000).state);
+        Step("BtnNext", 20);
+        Assert.Equal(Mission.PickUped, MissionManager.Instance.GetMission(1000).state);
+
+        Step("BtnShow");
+        Step("BtnMission");
+        UIMissionItem row = System.Array.Find(Object.FindObjectsOfType<UIMissionItem>(), r => r.missionId == 1000);
+        Assert.NotNull(row);
+        Assert.Contains(Localization.Get("k8211"), row.transform.Find("LabTitle").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void Overworld_GrassEncounterIsWonByTheButtonsAndTheNextOneCaughtWithTheChestsBall()
+    {
+        PlayerControl pc = StartWorld();
+        GameData gd = DataManager.I.currData;
+        // the water starter of the walkthrough, a few levels up, so the fight cannot be lost to bad rolls
+        gd.daldedors.Clear();
+        gd.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(8));
+        UnityEngine.Random.seed = 7;
+        Steps("BtnUp", 2);
+        Steps("BtnRight", 8);
+        Assert.Equal(171, pc.tX);
+        Assert.Equal(39, pc.tY);
+        // the chest east of the path holds two balls
+        Step("BtnA", 30);
+        Step("BtnAccept");
+        Assert.Equal(2, gd.GetItemAmount(3004));
+        // up past the pond to the grass at (168..169, 44..45), where every step meets a creature
+        Steps("BtnUp", 5);
+        Steps("BtnLeft", 2);
+        StandIn.Frames(60);
+        Assert.Equal(169, pc.tX);
+        Assert.True(BattleMgr.Instance.battling);
+        // each turn the first skill with PP left, until the result shows
+        for (int turn = 0; turn < 12 && StandIn.FindActive("LabWinTitle") == null; turn++)
+        {
+            string skill = null;
+            for (int i = 0; i < 4 && skill == null; i++)
+            {
+                GameObject row = StandIn.FindActive("Skill" + i);
+                if (row != null && !row.GetComponent<UILabel>().text.Contains(" 0/"))
+                    skill = row.name;
+            }
+            if (skill != null)
+                Step(skill, 120);
+            else
+                StandIn.Frames(30);
+        }
+        Assert.Equal("Win", Text("LabWinTitle"));
+        Step("BtnResultOk", 30);
+        Assert.False(BattleMgr.Instance.battling);
+
+        Step("BtnRight");
+        Step("BtnLeft", 60);
+        Assert.True(BattleMgr.Instance.battling);
+        Step("BtnCatch");
+        Step("Catch0", 120);
+        Assert.Equal("Lv2", Text("LabCapLevel"));
+        Step("BtnCapturedOk", 30);
+        Assert.False(BattleMgr.Instance.battling);
+        Assert.Equal(2, gd.daldedors.Count);
+        Assert.Equal(10007, gd.daldedors[1].hashId);
+        Assert.Equal(1, gd.GetItemAmount(3004));
     }
 }

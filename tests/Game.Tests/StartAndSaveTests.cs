@@ -36,15 +36,11 @@ public class StartAndSaveTests
     }
 
     /// <summary>
-    /// A new game's data, as CreateRole makes it, saved to a new slot. Saving reads the missions of the
-    /// Play scene, so a bare mission holder stands in for it.
+    /// A new game's data, as CreateRole makes it, saved to a new slot (saving reads the missions, which
+    /// live under Boot from the title scene on).
     /// </summary>
     static void SaveNewGame(string playerName, string fileName)
     {
-        if (MonoSingleton<MissionManager>.Instance == null)
-        {
-            new GameObject("MissionManager").AddComponent<MissionManager>();
-        }
         DataManager.I.SetDefaultData();
         DataManager.I.InitConfig(PlayerType.Boy, playerName, "Rival");
         DataManager.I.currData.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5));
@@ -251,5 +247,41 @@ public class StartAndSaveTests
         Assert.Equal(0, DataManager.I.Size());
         Assert.Equal("login_ui_3", StandIn.FindActive("BtnStart").GetComponent<UISprite>().spriteName);
         Assert.True(File.Exists(SaveDir + "gdata_1.unity3d"));
+    }
+
+    [Fact]
+    public void StartAndSave_PlayIsSavedFromTheMainMenuAndItsMissionsComeBackOnLoad()
+    {
+        TestWorld.Start();
+        FreshProgram();
+        StartTitle();
+        DataManager.I.SetDefaultData();
+        DataManager.I.InitConfig(PlayerType.Boy, "Ann", "Rival");
+        DataManager.I.currData.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(5));
+        DoorPlateManager.currAreaStr = string.Empty;
+        LoadSceneManager.Instance.LoadSceneByName("Play");
+        StandIn.Frames(40);
+        Assert.Equal(MissionState.Active, MissionManager.Instance.GetMission(1000).state);
+        MissionManager.Instance.GetMission(1000).state = Mission.PickUped;
+
+        TestWorld.Click("BtnShow");
+        TestWorld.Click("BtnSave");
+        TestWorld.Click("BtnSaveData");
+        TestWorld.Click("BtnAccept");
+        StandIn.FindActive("InputSaveName").GetComponent<UIInput>().value = "mine";
+        TestWorld.Click("BtnInputConfirm", 30);
+        Assert.True(File.Exists(SaveDir + "gdata_1.unity3d"));
+
+        // A new start has the shipped mission states; loading the save brings back its own.
+        StandIn.Init(TestWorld.Assets, Application.persistentDataPath);
+        StartTitle();
+        Assert.Equal(MissionState.Active, System.Array.Find(MissionManager.Instance.GetComponentsInChildren<Mission>(), m => m.hashId == 1000).state);
+        TestWorld.Click("BtnContinue");
+        Assert.Equal("mine", Label("LabName").text);
+        TestWorld.Click("BtnLoad");
+        TestWorld.Click("BtnAccept", 40);
+        Assert.Equal("Play", Application.loadedLevelName);
+        Assert.Equal(Mission.PickUped, MissionManager.Instance.GetMission(1000).state);
+        Assert.True(PlayerControl.Instance.bReady);
     }
 }

@@ -1,0 +1,499 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Mini-games: the animal lock, the digit lock, the quiz and the time-space tower (enter a layer, a battle
+/// layer, a chest layer, the revive offer and the way out).
+/// </summary>
+public class MiniGameTests
+{
+    static void SetField(object target, string name, object value)
+    {
+        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (f != null)
+            {
+                f.SetValue(target, value);
+                return;
+            }
+        }
+        Assert.Fail("no field " + name);
+    }
+
+    /// <summary>The title scene, a new game with one creature, then the Play scene with the managers these panels use.</summary>
+    static DaldedorData NewGame()
+    {
+        TestWorld.Start();
+        Application.LoadLevel("Start");
+        if (AreaTransition.Instance == null)
+        {
+            StandIn.LoadView("AreaTransition");
+        }
+        StandIn.Frames(20);
+        TestWorld.Click("BtnNotice");
+        DataManager.I.SetDefaultData();
+        DataManager.I.InitConfig(PlayerType.Boy, "Ann", "Rival");
+        DaldedorData pkm = DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5);
+        Assert.True(DataManager.I.currData.CaptureDaldedor(pkm));
+        LoadSceneManager.Instance.LoadSceneByName("Play");
+        StandIn.Frames(40);
+        Assert.Equal("Play", Application.loadedLevelName);
+        if (MonoSingleton<MissionManager>.Instance == null)
+        {
+            StandIn.LoadView("MissionManager");
+        }
+        if (UISingleton<UIConfirmationBox>.Instance == null)
+        {
+            StandIn.LoadView("pnl_confirmation");
+        }
+        if (MonoSingleton<GetAwardsManager>.Instance == null)
+        {
+            new GameObject("GetAwardsManager").AddComponent<GetAwardsManager>();
+        }
+        if (Panel_GetAwards.Instance == null)
+        {
+            GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_GetAwards, null);
+        }
+        StandIn.Frames(5);
+        return pkm;
+    }
+
+    /// <summary>Loads a panel from its bundle and hands it to GameUIControl, as GameUIControl.LoadUI does for a named panel.</summary>
+    static GameObject OpenPanel(string name, int frames = 1)
+    {
+        GameObject loaded = null;
+        LoadResourceManager.Instance.LoadObject(name + ".unity3d", name, go =>
+        {
+            go.name = name;
+            GameUIControl.Instance.AddPanel(go, false);
+            loaded = go;
+        });
+        Assert.True(RunUntil(() => loaded != null, 30), "view not loaded: " + name);
+        StandIn.Frames(frames);
+        return loaded;
+    }
+
+    static void Click(GameObject go, int frames = 5)
+    {
+        Assert.True(go != null && go.activeInHierarchy, "not clickable: " + (go == null ? "null" : go.name));
+        StandIn.Click(go);
+        StandIn.Frames(frames);
+    }
+
+    static GameObject Find(GameObject root, string path)
+    {
+        Transform t = root.transform.Find(path);
+        Assert.True(t != null, "no " + path);
+        return t.gameObject;
+    }
+
+    static string Text(GameObject root, string path)
+    {
+        return Find(root, path).GetComponent<UILabel>().text;
+    }
+
+    static void AcceptBox(int frames = 5)
+    {
+        UIConfirmationBox box = UISingleton<UIConfirmationBox>.Instance;
+        Assert.True(box.root.activeSelf, "no confirmation box");
+        Click(box.BtnAccept, frames);
+    }
+
+    static void CancelBox(int frames = 5)
+    {
+        UIConfirmationBox box = UISingleton<UIConfirmationBox>.Instance;
+        Assert.True(box.root.activeSelf, "no confirmation box");
+        Click(box.BtnCancel, frames);
+    }
+
+    static bool RunUntil(System.Func<bool> done, int maxFrames = 3000)
+    {
+        for (int i = 0; i < maxFrames; i++)
+        {
+            if (done()) return true;
+            StandIn.Frame();
+        }
+        return done();
+    }
+
+    static int ShownSymbol(GameObject panel, int block)
+    {
+        int shown = -1;
+        for (int s = 0; s < 4; s++)
+        {
+            if (Find(panel, "Block" + block + "/Sprite" + s).activeSelf)
+            {
+                Assert.Equal(-1, shown);
+                shown = s;
+            }
+        }
+        return shown;
+    }
+
+    [Fact]
+    public void MiniGame_AnimalLockOpensTheChestOnlyForLionRabbitDuckDog()
+    {
+        NewGame();
+        UnityEngine.Random.seed = 5;
+        // A wrong code closes the panel at once.
+        GameObject go = OpenPanel("Panel_AnimalLock");
+        bool? result = null;
+        go.GetComponent<Panel_AnimalLock>().End = ok => result = ok;
+        StandIn.Frames(2);
+        int start = ShownSymbol(go, 0);
+        for (int b = 1; b < 4; b++) Assert.Equal(start, ShownSymbol(go, b));
+        Click(Find(go, "ConfirmBtn"), 2);
+        Assert.False(result.Value);
+        Assert.Null(Object.FindObjectOfType<Panel_AnimalLock>());
+
+        go = OpenPanel("Panel_AnimalLock");
+        result = null;
+        go.GetComponent<Panel_AnimalLock>().End = ok => result = ok;
+        StandIn.Frames(2);
+        // Each click turns the block one symbol on: Lion, Rabbit, Duck, Dog, Lion...
+        for (int b = 0; b < 4; b++)
+        {
+            while (ShownSymbol(go, b) != b)
+            {
+                int before = ShownSymbol(go, b);
+                Click(Find(go, "Block" + b), 15);
+                Assert.Equal((before + 1) % 4, ShownSymbol(go, b));
+            }
+        }
+        Click(Find(go, "ConfirmBtn"), 2);
+        Assert.True(Find(go, "BoxClose").activeSelf);
+        Assert.Null(result);
+        StandIn.Frames(20);
+        Assert.True(Find(go, "BoxOpen").activeSelf);
+        Assert.False(Find(go, "BoxClose").activeSelf);
+        StandIn.Frames(35);
+        Assert.True(result.Value);
+        Assert.Null(Object.FindObjectOfType<Panel_AnimalLock>());
+    }
+
+    [Fact]
+    public void MiniGame_DigitLockComparesTheEnteredDigitsWithTheCode()
+    {
+        NewGame();
+        GameObject go = OpenPanel("Panel_Numerical_decryption");
+        Assert.False(Find(go, "root").activeSelf);
+        bool? result = null;
+        Panel_Numerical_decryption.Instance.ShowUI("3510", ok => result = ok);
+        StandIn.Frames(1);
+        Assert.True(Find(go, "root").activeSelf);
+        Assert.False(Find(go, "root/root2/nums/num0/lab").activeSelf);
+        Click(Find(go, "root/root2/btns/btn3"));
+        Click(Find(go, "root/root2/btns/btn5"));
+        Click(Find(go, "root/root2/btns/btn10"));
+        Assert.Equal("3", Text(go, "root/root2/nums/num0/lab"));
+        Assert.Equal("10", Text(go, "root/root2/nums/num2/lab"));
+        Assert.False(Find(go, "root/root2/nums/num3/lab").activeSelf);
+        Click(Find(go, "root/root2/btn_confrim"), 2);
+        Assert.True(result.Value);
+        Assert.False(Find(go, "root/root2").activeSelf);
+        Assert.True(Find(go, "root/ps").GetComponent<ParticleSystem>().isPlaying);
+        StandIn.Frames(30);
+        Assert.Null(Panel_Numerical_decryption.Instance);
+        Assert.Null(Object.FindObjectOfType<Panel_Numerical_decryption>());
+
+        // A wrong code answers false and the panel goes at once.
+        go = OpenPanel("Panel_Numerical_decryption");
+        result = null;
+        Panel_Numerical_decryption.Instance.ShowUI("3510", ok => result = ok);
+        StandIn.Frames(1);
+        Click(Find(go, "root/root2/btns/btn3"));
+        Click(Find(go, "root/root2/btns/btn1"));
+        Click(Find(go, "root/root2/btn_confrim"), 2);
+        Assert.False(result.Value);
+        Assert.Null(Object.FindObjectOfType<Panel_Numerical_decryption>());
+    }
+
+    [Fact]
+    public void MiniGame_QuizPaysGoldAndExpForFiveOrMoreAndListsTheAwards()
+    {
+        NewGame();
+        UnityEngine.Random.seed = 3;
+        GameData gd = DataManager.I.currData;
+        int gold = gd.GetGold();
+        int exp = gd.exp;
+        GameUIControl.Instance.NotAllowControl();
+        GameObject go = OpenPanel("UIAnswerQuestion", 2);
+        Click(Find(go, "one/start"));
+        Assert.True(Find(go, "two").activeSelf);
+        var asked = new HashSet<string>();
+        for (int n = 1; n <= 6; n++)
+        {
+            Assert.Equal(n.ToString(), Text(go, "two/number"));
+            string q = Text(go, "two/question");
+            Assert.StartsWith("aq", q);
+            asked.Add(q);
+            string right = null;
+            string wrong = null;
+            foreach (string x in new[] { "A", "B", "C", "D" })
+            {
+                if (Text(go, "two/" + x + "/lab") == q + "_a") right = x; else wrong = x;
+            }
+            Assert.NotNull(right);
+            // Five right answers, then a wrong one ends the run with six questions asked.
+            Click(Find(go, "two/" + (n < 6 ? right : wrong)));
+        }
+        Assert.Equal(6, asked.Count);
+        Assert.False(Find(go, "two").activeSelf);
+        Assert.True(Find(go, "endObj/yesObj").activeSelf);
+        Assert.False(Find(go, "endObj/noObj").activeSelf);
+        // Entries 1 to 5 of the award table: 10+20+30+40+50 exp and 20+40+60+80+100 gold.
+        Assert.Equal(gold + 300, gd.GetGold());
+        Assert.Equal(exp + 150, gd.exp);
+
+        Click(Find(go, "endObj/sureObj"));
+        Click(Find(go, "one/seeAward"));
+        Assert.Equal(20, Find(go, "three/grid").transform.childCount);
+        Assert.Equal("0", Text(go, "three/grid/aqItem/countNumber"));
+        Click(Find(go, "three/closeThreeBtn"));
+        Assert.Equal(1, Find(go, "three/grid").transform.childCount);
+
+        // A run that ends on the first question pays nothing.
+        Click(Find(go, "one/start"));
+        string q1 = Text(go, "two/question");
+        string miss = Text(go, "two/A/lab") == q1 + "_a" ? "B" : "A";
+        Click(Find(go, "two/" + miss));
+        Assert.True(Find(go, "endObj/noObj").activeSelf);
+        Assert.Equal(gold + 300, gd.GetGold());
+        Click(Find(go, "endObj/sureObj"));
+        Click(Find(go, "one/closeBtn"));
+        Assert.Null(Object.FindObjectOfType<UIAnswerQuestion>());
+    }
+
+    static TimeSpaceDataMgr TowerData()
+    {
+        return (TimeSpaceDataMgr)typeof(TimeSpaceMgr).GetField("dataMgr", BindingFlags.Instance | BindingFlags.NonPublic)
+            .GetValue(MonoSingleton<TimeSpaceMgr>.Instance);
+    }
+
+    /// <summary>A new game standing at the tower gate (area MA_T1), with the tower's level screen open.</summary>
+    static GameObject AtTheTowerGate()
+    {
+        NewGame();
+        // The pendulum's material as the prefab would carry it: a view cannot yet give a material its
+        // shader, and UnifiedChange.ResetShader reads material.shader.name.
+        Resources.Load<GameObject>("tssceneobj").transform.Find("pendulum").renderer.sharedMaterial =
+            new Material { name = "pendulum", shader = Shader.Find("Unlit/Transparent Colored") };
+        GameData gd = DataManager.I.currData;
+        if (gd.tsLayerData == null) gd.tsLayerData = new TSLayerData();
+        bool there = false;
+        MapManager.Instance.FastTravel(TowerData().GetEntrance(), null, () => there = true);
+        Assert.True(RunUntil(() => there, 300), "no fast travel to the gate");
+        Assert.Equal(GameAreaType.MA_T1, TransferManager.Instance.currGameArea);
+        // The gate's menu tile (event 81) opens the level screen.
+        MonoSingleton<TimeSpaceMgr>.Instance.OpenUIMenu();
+        Assert.True(RunUntil(() => UISingleton<UITimeSpace>.Instance != null, 30));
+        StandIn.Frames(2);
+        return UISingleton<UITimeSpace>.Instance.gameObject;
+    }
+
+    static void Strong(DaldedorData pkm)
+    {
+        pkm.level = 100;
+        pkm.struggling.attack = 252;
+        pkm.individual.attack = 31;
+        pkm.ResetHpAndPP();
+    }
+
+    /// <summary>Each guard shows its creature's bust once the texture has loaded.</summary>
+    static bool BustsShown()
+    {
+        return FloorObjects().TrueForAll(o => o.transform.Find("pendulum").renderer.sharedMaterial.mainTexture != null);
+    }
+
+    static List<TSSceneObj> FloorObjects()
+    {
+        // The loaded template itself stays under the manager as the one to clone; the clones are named after their tile.
+        return new List<TSSceneObj>(MonoSingleton<TimeSpaceMgr>.Instance.GetComponentsInChildren<TSSceneObj>())
+            .FindAll(o => o.name != TimeSpaceMgr.PrefabName);
+    }
+
+    [Fact]
+    public void MiniGame_TowerEnterALayerAndWinItsBattle()
+    {
+        GameObject menu = AtTheTowerGate();
+        // A tip on the first floor (the shipped tips table has none yet).
+        Resources.Load<TileMapTipsDataMgr>("TileMapTipsDataMgr").GetData().Add(new TileMapTipsData()
+            { x = 100, y = 208, areaId = GameAreaType.MA_T1_H8_L1, mapId = MapAreaType.TM_Machinery, tipsKey = "k5192" });
+        GameData gd = DataManager.I.currData;
+        Strong(gd.daldedors[0]);
+        PlayerControl pc = PlayerControl.Instance;
+        EnterLayerOne(menu);
+        Assert.Equal(GameAreaType.MA_T1_H8_L1, TransferManager.Instance.currGameArea);
+        Assert.Equal(103, pc.tX);
+        Assert.Equal(207, pc.tY);
+        Assert.Equal(string.Format(Localization.Get("k5042"), 1), UISingleton<UITimeSpaceLayer>.Instance.GetComponentInChildren<UILabel>().text);
+        Assert.True(UISingleton<UITimeSpaceLayer>.Instance.root.activeSelf);
+        foreach (TSSceneObj o in FloorObjects())
+        {
+            Assert.True(o.transform.Find("pendulum").gameObject.activeSelf);
+            Assert.False(o.transform.Find("box").gameObject.activeSelf);
+        }
+        Assert.Null(UISingleton<UITimeSpace>.Instance);
+        // The floor's tip gets its card marker, and the tile opens the tip.
+        Assert.True(RunUntil(() => MonoSingleton<TileMapTipsMgr>.Instance.transform.Find("root").childCount == 2, 30), "no tip marker");
+        Assert.True(MonoSingleton<TileMapTipsMgr>.Instance.CheckTips(100, 208, GameAreaType.MA_T1_H8_L1, MapAreaType.TM_Machinery));
+        StandIn.Frames(2);
+        Assert.Equal(Localization.Get("k5192"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
+        AcceptBox();
+
+        // The switch tile below the middle guard (event 72, facing up) offers the battle.
+        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerClickEvent(103, RoleDir.up));
+        StandIn.Frames(2);
+        Assert.Equal(Localization.Get("k5190"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
+        AcceptBox(10);
+        Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
+        Assert.Empty(FloorObjects());
+        Assert.False(UISingleton<UITimeSpaceLayer>.Instance.root.activeSelf);
+        Assert.True(FightToTheEnd(), "battle did not end");
+        Assert.True(gd.tsLayerData.IsCleaned());
+        Assert.True(UISingleton<UITimeSpaceLayer>.Instance.root.activeSelf);
+        Assert.Equal(0, gd.tsLayerData.reviveTimes);
+
+        // Walking up the stairs (event 71) leads to layer 2 with three new guards.
+        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerMoveEvent(71, 103, 211, RoleDir.up));
+        Assert.True(RunUntil(() => gd.tsLayerData.inLayer == 2 && FloorObjects().Count == 3 && pc.CanControl(), 600), "no layer 2");
+        Assert.False(gd.tsLayerData.IsCleaned());
+        Assert.Equal(2, gd.tsLayerData.maxLayer);
+        Assert.Equal(string.Format(Localization.Get("k5042"), 2), UISingleton<UITimeSpaceLayer>.Instance.GetComponentInChildren<UILabel>().text);
+    }
+
+    /// <summary>Fights with the first skill that has PP left until the battle is over, closing the result panels.</summary>
+    static bool FightToTheEnd()
+    {
+        return RunUntil(() =>
+        {
+            if (!MonoSingleton<BattleMgr>.Instance.battling) return true;
+            foreach (string b in new[] { "BtnResultOk", "BtnLevelUpOk", "BtnGetSkillOk", "BtnCapturedOk" })
+            {
+                if (StandIn.FindActive(b) != null) { TestWorld.Click(b, 1); return false; }
+            }
+            if (StandIn.FindActive("BtnSkill") != null && StandIn.FindActive("Skill0") != null)
+            {
+                for (int i = 0; i < 4; i++)
+                {
+                    GameObject row = StandIn.FindActive("Skill" + i);
+                    if (row != null && !row.GetComponent<UILabel>().text.Contains(" 0/")) { TestWorld.Click("Skill" + i, 2); break; }
+                }
+            }
+            return false;
+        }, 6000);
+    }
+
+    /// <summary>From the gate through the level screen's first button onto layer 1.</summary>
+    static void EnterLayerOne(GameObject menu)
+    {
+        GameData gd = DataManager.I.currData;
+        PlayerControl pc = PlayerControl.Instance;
+        Click(Find(menu, "root/lv0"), 5);
+        Assert.True(RunUntil(() => gd.tsLayerData.inLayer == 1 && FloorObjects().Count == 3 && pc.CanControl() && BustsShown(), 600), "no layer 1");
+    }
+
+    [Fact]
+    public void MiniGame_TowerChestLayerGivesItsAwardOnce()
+    {
+        GameObject menu = AtTheTowerGate();
+        UnityEngine.Random.seed = 7;
+        GameData gd = DataManager.I.currData;
+        PlayerControl pc = PlayerControl.Instance;
+        EnterLayerOne(menu);
+        // As if layers 1 to 4 had been won: every fifth layer holds chests instead of guards.
+        gd.tsLayerData.inLayer = 4;
+        gd.tsLayerData.lockState = TimeSpaceMgr.Clean;
+        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerMoveEvent(71, 103, 211, RoleDir.up));
+        Assert.True(RunUntil(() => gd.tsLayerData.inLayer == 5 && FloorObjects().Count == 3 && pc.CanControl()
+            && FloorObjects().TrueForAll(o => o.transform.Find("box").gameObject.activeSelf), 600), "no layer 5");
+        Assert.Equal(5, gd.tsLayerData.maxLayer);
+        foreach (TSSceneObj o in FloorObjects())
+        {
+            Assert.True(o.transform.Find("box").gameObject.activeSelf);
+            Assert.False(o.transform.Find("pendulum").gameObject.activeSelf);
+        }
+        int gold = gd.GetGold();
+        int balls = gd.GetItemAmount(3001);
+        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerClickEvent(108, RoleDir.up));
+        StandIn.Frames(2);
+        Assert.Equal(Localization.Get("k5191"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
+        AcceptBox(2);
+        tk2dSprite box = Find(FloorObjects()[2].gameObject, "box").GetComponent<tk2dSprite>();
+        Assert.Equal("Collect_open", typeof(tk2dBaseSprite).GetField("spriteName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
+        Assert.True(RunUntil(() => gd.tsLayerData.IsCleaned(), 120), "chest not opened");
+        StandIn.Frames(2);
+        Assert.Empty(FloorObjects());
+        // One grade of the layer's award table: 200 gold and one ball, 400 and two, or 800 and three.
+        int grade = gd.GetItemAmount(3001) - balls;
+        Assert.InRange(grade, 1, 3);
+        Assert.Equal(gold + (100 << grade), gd.GetGold());
+        // A cleaned layer offers nothing more.
+        Assert.False(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerClickEvent(108, RoleDir.up));
+        // The top of a layer that is not cleaned refuses the stairs.
+        gd.tsLayerData.lockState = 0;
+        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerMoveEvent(71, 103, 211, RoleDir.up));
+        StandIn.Frames(2);
+        Assert.Equal(Localization.Get("k5195"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
+        Assert.Equal(5, gd.tsLayerData.inLayer);
+        AcceptBox();
+
+        // The stairs down ask first, then lead out to the gate; the highest layer is kept.
+        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerMoveEvent(71, 103, 206, RoleDir.down));
+        StandIn.Frames(2);
+        Assert.Equal(Localization.Get("k5192"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
+        AcceptBox();
+        Assert.True(RunUntil(() => TransferManager.Instance.currGameArea == GameAreaType.MA_T1 && pc.CanControl(), 600), "not back at the gate");
+        Assert.Equal(0, gd.tsLayerData.inLayer);
+        Assert.Equal(5, gd.tsLayerData.maxLayer);
+        Assert.Empty(FloorObjects());
+    }
+
+    [Fact]
+    public void MiniGame_TowerLostBattleOffersARevivalForDiamondsThenExits()
+    {
+        GameObject menu = AtTheTowerGate();
+        UnityEngine.Random.seed = 3;
+        GameData gd = DataManager.I.currData;
+        PlayerControl pc = PlayerControl.Instance;
+        DaldedorData pkm = gd.daldedors[0];
+        gd.ChangeDiamond(45 - gd.GetDiamond());
+        EnterLayerOne(menu);
+
+        pkm.health = 1;
+        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerClickEvent(98, RoleDir.up));
+        AcceptBox(10);
+        Assert.True(FightToTheEnd(), "battle did not end");
+        StandIn.Frames(5);
+        Assert.False(gd.tsLayerData.IsCleaned());
+        // Lost with 45 diamonds and no revival used: the guards are back and a revival is offered.
+        Assert.Equal(Localization.Get("k5193"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
+        Assert.Equal(3, FloorObjects().Count);
+        AcceptBox();
+        Assert.Equal(25, gd.GetDiamond());
+        Assert.Equal(1, gd.tsLayerData.reviveTimes);
+        Assert.True(pkm.IsFullHpAndPP());
+        Assert.Equal(1, gd.tsLayerData.inLayer);
+
+        // Lost again: this time the offer is declined and the player leaves the tower.
+        Assert.True(RunUntil(BustsShown, 60));
+        pkm.health = 1;
+        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerClickEvent(98, RoleDir.up));
+        AcceptBox(10);
+        Assert.True(FightToTheEnd(), "battle did not end");
+        StandIn.Frames(5);
+        CancelBox();
+        Assert.True(RunUntil(() => TransferManager.Instance.currGameArea == GameAreaType.MA_T1 && !pc.bTransfer && FloorObjects().Count == 0, 600), "not back at the gate");
+        Assert.Equal(139, pc.tX);
+        Assert.Equal(123, pc.tY);
+        Assert.False(MonoSingleton<TimeSpaceMgr>.Instance.IsInTS());
+        Assert.Equal(0, gd.tsLayerData.reviveTimes);
+        Assert.Equal(1, gd.tsLayerData.maxLayer);
+        Assert.Null(UISingleton<UITimeSpaceLayer>.Instance);
+        Assert.True(pkm.IsFullHpAndPP());
+        Assert.Equal(25, gd.GetDiamond());
+    }
+}
