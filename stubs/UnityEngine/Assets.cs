@@ -44,7 +44,7 @@ namespace UnityEngine
         readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
         readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        [SerializeField] Shader m_Shader;
+        [SerializeField] Shader m_Shader = Shader.Find("Diffuse");
         [SerializeField] int m_RenderQueue = -1;
 
         public Material() { }

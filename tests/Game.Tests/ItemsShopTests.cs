@@ -9,39 +9,14 @@ using Xunit;
 /// </summary>
 public class ItemsShopTests
 {
-    static void SetField(object target, string name, object value)
-    {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
-        }
-        Assert.Fail("no field " + name);
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
-    }
-
     /// <summary>
-    /// The title scene's managers, a new game with one level 5 creature, and the scene objects the Play scene
-    /// would hold for these screens (money bar, mall data, reward queue, confirmation box).
+    /// The title scene's managers, a new game with one level 5 creature, then the Play scene (which holds the
+    /// money bar, the mall data, the reward banners and the confirmation box).
     /// </summary>
     static DaldedorData NewGame()
     {
         TestWorld.Start();
         Application.LoadLevel("Start");
-        if (AreaTransition.Instance == null)
-        {
-            StandIn.LoadView("AreaTransition");
-        }
         StandIn.Frames(20);
         TestWorld.Click("BtnNotice");
         DataManager.I.SetDefaultData();
@@ -51,48 +26,6 @@ public class ItemsShopTests
         LoadSceneManager.Instance.LoadSceneByName("Play");
         StandIn.Frames(40);
         Assert.Equal("Play", Application.loadedLevelName);
-        if (MonoSingleton<MissionManager>.Instance == null)
-        {
-            StandIn.LoadView("MissionManager");
-        }
-
-        if (UISingleton<UIConfirmationBox>.Instance == null)
-        {
-            StandIn.LoadView("pnl_confirmation");
-        }
-        if (MonoSingleton<GetAwardsManager>.Instance == null)
-        {
-            new GameObject("GetAwardsManager").AddComponent<GetAwardsManager>();
-        }
-        if (MonoSingleton<MallManager>.Instance == null)
-        {
-            GameObject mm = new GameObject("MallManager");
-            MallManager mall = mm.AddComponent<MallManager>();
-            SetField(mall, "dataMgr", Resources.Load<MallDataMgr>("MallDataMgr"));
-        }
-        if (UISingleton<Panel_Money>.Instance == null)
-        {
-            GameObject go = new GameObject("Panel_Money");
-            go.SetActive(false);
-            GameObject root = Child(go, "MoneyRoot");
-            GameObject gold = Child(root, "GoldLabel");
-            GameObject crystal = Child(root, "CrystalLabel");
-            GameObject btnGold = Child(root, "BtnToBuyGold");
-            GameObject btnDiamond = Child(root, "BtnToBuyDiamond");
-            Panel_Money money = go.AddComponent<Panel_Money>();
-            SetField(money, "root", root);
-            SetField(money, "goldLabel", gold.AddComponent<UILabel>());
-            SetField(money, "crystalLabel", crystal.AddComponent<UILabel>());
-            SetField(money, "btnToBuyGold", btnGold);
-            SetField(money, "btnToBuyDiamond", btnDiamond);
-            SetField(money, "gold", gold.AddComponent<TweenScale>());
-            SetField(money, "diamond", crystal.AddComponent<TweenScale>());
-            go.SetActive(true);
-        }
-        if (Panel_GetAwards.Instance == null)
-        {
-            GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_GetAwards, null);
-        }
         StandIn.Frames(5);
         return pkm;
     }
@@ -300,6 +233,33 @@ public class ItemsShopTests
         OpenIABEventManager.RaisePurchaseSucceeded(new Purchase("pm_diamond_item1"));
         StandIn.Frames(5);
         Assert.Equal(68, gd.GetDiamond());
+    }
+
+    [Fact]
+    public void ItemsShop_ShopButtonBuysForGoldThroughTheConfirmBoxAndCloses()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.ChangeGold(1000 - gd.GetGold());
+        TestWorld.Click("BtnShow");
+        TestWorld.Click("BtnShop");
+        Panel_Mall pm = Panel_Mall.Instance;
+        Assert.NotNull(pm);
+        TestWorld.Click("btn_CheapGoods", 5);
+        UIMallItem medicine = System.Array.Find(pm.item_table.GetComponentsInChildren<UIMallItem>(),
+            it => it.gameObject.activeSelf && it.GetItem() != null && it.GetItem().database.hashId == 3005);
+        Assert.NotNull(medicine);
+        Click(medicine.btn_buy);
+        Assert.True(pm.tipsPanel_Buy.activeSelf);
+        Click(pm.tipsPanel_Buy_Confirm);
+        Assert.Equal(900, gd.GetGold());
+        Assert.Equal(1, gd.GetItemAmount(3005));
+
+        // Closing the shop opened from the menu hides the money bar.
+        UISingleton<Panel_Money>.Instance.Show(true);
+        TestWorld.Click("btn_back", 3);
+        Assert.Null(Panel_Mall.Instance);
+        Assert.False(UISingleton<Panel_Money>.Instance.root.activeSelf);
     }
 
     [Fact]
@@ -877,11 +837,6 @@ public class ItemsShopTests
         DaldedorData pkm = NewGame();
         UnityEngine.Random.seed = 11;
         GameData gd = DataManager.I.currData;
-        if (MonoSingleton<DaldedorChoasBattleMgr>.Instance == null)
-        {
-            GameObject m = new GameObject("DaldedorChoasBattleMgr");
-            SetField(m.AddComponent<DaldedorChoasBattleMgr>(), "pkcbwrdmgr", Resources.Load<DaldedorChoasBattleWinRewardDataMgr>("DaldedorChoasBattleWinRewardDataMgr"));
-        }
         gd.ChangeGold(600 - gd.GetGold());
         gd.ChangeDiamond(10 - gd.GetDiamond());
         GameObject go = OpenNP(GameUIType.Panel_DaldedorChoasBattleStart);

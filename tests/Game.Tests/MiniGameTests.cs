@@ -9,54 +9,31 @@ using Xunit;
 /// </summary>
 public class MiniGameTests
 {
-    static void SetField(object target, string name, object value)
-    {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
-        }
-        Assert.Fail("no field " + name);
-    }
-
-    /// <summary>The title scene, a new game with one creature, then the Play scene with the managers these panels use.</summary>
-    static DaldedorData NewGame()
+    /// <summary>The title scene, a new game with one creature, then the Play scene (at a given place, as a
+    /// loaded save puts the player there).</summary>
+    static DaldedorData NewGame(System.Func<FastTravelPoint> place = null)
     {
         TestWorld.Start();
         Application.LoadLevel("Start");
-        if (AreaTransition.Instance == null)
-        {
-            StandIn.LoadView("AreaTransition");
-        }
         StandIn.Frames(20);
         TestWorld.Click("BtnNotice");
         DataManager.I.SetDefaultData();
         DataManager.I.InitConfig(PlayerType.Boy, "Ann", "Rival");
         DaldedorData pkm = DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5);
         Assert.True(DataManager.I.currData.CaptureDaldedor(pkm));
+        if (place != null)
+        {
+            FastTravelPoint at = place();
+            GameData gd = DataManager.I.currData;
+            gd.mapType = at.mapArea;
+            gd.areaType = at.gameArea;
+            gd.x = at.x;
+            gd.y = at.y;
+            gd.direction = at.roleDir;
+        }
         LoadSceneManager.Instance.LoadSceneByName("Play");
         StandIn.Frames(40);
         Assert.Equal("Play", Application.loadedLevelName);
-        if (MonoSingleton<MissionManager>.Instance == null)
-        {
-            StandIn.LoadView("MissionManager");
-        }
-        if (UISingleton<UIConfirmationBox>.Instance == null)
-        {
-            StandIn.LoadView("pnl_confirmation");
-        }
-        if (MonoSingleton<GetAwardsManager>.Instance == null)
-        {
-            new GameObject("GetAwardsManager").AddComponent<GetAwardsManager>();
-        }
-        if (Panel_GetAwards.Instance == null)
-        {
-            GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_GetAwards, null);
-        }
         StandIn.Frames(5);
         return pkm;
     }
@@ -267,28 +244,36 @@ public class MiniGameTests
         Assert.Null(Object.FindObjectOfType<UIAnswerQuestion>());
     }
 
-    static TimeSpaceDataMgr TowerData()
+    /// <summary>A D-pad or A press on the map, then the frames of one step.</summary>
+    static void Press(string button)
     {
-        return (TimeSpaceDataMgr)typeof(TimeSpaceMgr).GetField("dataMgr", BindingFlags.Instance | BindingFlags.NonPublic)
-            .GetValue(MonoSingleton<TimeSpaceMgr>.Instance);
+        Assert.True(RunUntil(() => PlayerControl.Instance.CanControl(), 300), "no control before " + button);
+        TestWorld.Click(button, 12);
     }
 
-    /// <summary>A new game standing at the tower gate (area MA_T1), with the tower's level screen open.</summary>
-    static GameObject AtTheTowerGate()
+    /// <summary>
+    /// A new game placed (as by a save) at the tower gate of the machine city, area MA_T1; the gate's level
+    /// screen is opened from the map: by the console right of the gate (face it, A) or the stairs above it.
+    /// </summary>
+    static GameObject AtTheTowerGate(bool byConsole = false)
     {
-        NewGame();
-        // The pendulum's material as the prefab would carry it: a view cannot yet give a material its
-        // shader, and UnifiedChange.ResetShader reads material.shader.name.
-        Resources.Load<GameObject>("tssceneobj").transform.Find("pendulum").renderer.sharedMaterial =
-            new Material { name = "pendulum", shader = Shader.Find("Unlit/Transparent Colored") };
-        GameData gd = DataManager.I.currData;
-        if (gd.tsLayerData == null) gd.tsLayerData = new TSLayerData();
-        bool there = false;
-        MapManager.Instance.FastTravel(TowerData().GetEntrance(), null, () => there = true);
-        Assert.True(RunUntil(() => there, 300), "no fast travel to the gate");
+        NewGame(() => Resources.Load<TimeSpaceDataMgr>("TimeSpaceDataMgr").GetEntrance());
+        PlayerControl pc = PlayerControl.Instance;
+        Assert.True(RunUntil(() => pc.CanControl(), 300), "no control at the gate");
         Assert.Equal(GameAreaType.MA_T1, TransferManager.Instance.currGameArea);
-        // The gate's menu tile (event 81) opens the level screen.
-        MonoSingleton<TimeSpaceMgr>.Instance.OpenUIMenu();
+        Assert.Equal(139, pc.tX);
+        Assert.Equal(123, pc.tY);
+        if (byConsole)
+        {
+            Press("BtnRight");
+            Assert.Equal(139, pc.tX);
+            Press("BtnA");
+        }
+        else
+        {
+            Press("BtnUp");
+            Assert.Equal(124, pc.tY);
+        }
         Assert.True(RunUntil(() => UISingleton<UITimeSpace>.Instance != null, 30));
         StandIn.Frames(2);
         return UISingleton<UITimeSpace>.Instance.gameObject;
@@ -318,10 +303,7 @@ public class MiniGameTests
     [Fact]
     public void MiniGame_TowerEnterALayerAndWinItsBattle()
     {
-        GameObject menu = AtTheTowerGate();
-        // A tip on the first floor (the shipped tips table has none yet).
-        Resources.Load<TileMapTipsDataMgr>("TileMapTipsDataMgr").GetData().Add(new TileMapTipsData()
-            { x = 100, y = 208, areaId = GameAreaType.MA_T1_H8_L1, mapId = MapAreaType.TM_Machinery, tipsKey = "k5192" });
+        GameObject menu = AtTheTowerGate(true);
         GameData gd = DataManager.I.currData;
         Strong(gd.daldedors[0]);
         PlayerControl pc = PlayerControl.Instance;
@@ -337,16 +319,19 @@ public class MiniGameTests
             Assert.False(o.transform.Find("box").gameObject.activeSelf);
         }
         Assert.Null(UISingleton<UITimeSpace>.Instance);
-        // The floor's tip gets its card marker, and the tile opens the tip.
+        // The floor's tip gets its card marker, and A on its tile (100, 208) opens the tip.
         Assert.True(RunUntil(() => MonoSingleton<TileMapTipsMgr>.Instance.transform.Find("root").childCount == 2, 30), "no tip marker");
-        Assert.True(MonoSingleton<TileMapTipsMgr>.Instance.CheckTips(100, 208, GameAreaType.MA_T1_H8_L1, MapAreaType.TM_Machinery));
-        StandIn.Frames(2);
+        foreach (string b in new[] { "BtnLeft", "BtnLeft", "BtnLeft", "BtnUp" }) Press(b);
+        Assert.Equal(100, pc.tX);
+        Assert.Equal(207, pc.tY);
+        Press("BtnA");
         Assert.Equal(Localization.Get("k5192"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
         AcceptBox();
 
-        // The switch tile below the middle guard (event 72, facing up) offers the battle.
-        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerClickEvent(103, RoleDir.up));
-        StandIn.Frames(2);
+        // Below the middle guard, facing up, A on the switch tile (event 72) offers the battle.
+        foreach (string b in new[] { "BtnRight", "BtnRight", "BtnRight", "BtnUp", "BtnUp", "BtnA" }) Press(b);
+        Assert.Equal(103, pc.tX);
+        Assert.Equal(209, pc.tY);
         Assert.Equal(Localization.Get("k5190"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
         AcceptBox(10);
         Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
@@ -357,8 +342,8 @@ public class MiniGameTests
         Assert.True(UISingleton<UITimeSpaceLayer>.Instance.root.activeSelf);
         Assert.Equal(0, gd.tsLayerData.reviveTimes);
 
-        // Walking up the stairs (event 71) leads to layer 2 with three new guards.
-        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerMoveEvent(71, 103, 211, RoleDir.up));
+        // Walking up the stairs (event 71, beside the guards) leads to layer 2 with three new guards.
+        foreach (string b in new[] { "BtnLeft", "BtnLeft", "BtnUp", "BtnUp" }) Press(b);
         Assert.True(RunUntil(() => gd.tsLayerData.inLayer == 2 && FloorObjects().Count == 3 && pc.CanControl(), 600), "no layer 2");
         Assert.False(gd.tsLayerData.IsCleaned());
         Assert.Equal(2, gd.tsLayerData.maxLayer);
@@ -407,7 +392,7 @@ public class MiniGameTests
         // As if layers 1 to 4 had been won: every fifth layer holds chests instead of guards.
         gd.tsLayerData.inLayer = 4;
         gd.tsLayerData.lockState = TimeSpaceMgr.Clean;
-        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerMoveEvent(71, 103, 211, RoleDir.up));
+        foreach (string b in new[] { "BtnUp", "BtnUp", "BtnLeft", "BtnLeft", "BtnUp", "BtnUp" }) Press(b);
         Assert.True(RunUntil(() => gd.tsLayerData.inLayer == 5 && FloorObjects().Count == 3 && pc.CanControl()
             && FloorObjects().TrueForAll(o => o.transform.Find("box").gameObject.activeSelf), 600), "no layer 5");
         Assert.Equal(5, gd.tsLayerData.maxLayer);
@@ -418,8 +403,10 @@ public class MiniGameTests
         }
         int gold = gd.GetGold();
         int balls = gd.GetItemAmount(3001);
-        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerClickEvent(108, RoleDir.up));
-        StandIn.Frames(2);
+        // Below the right chest, facing up, A on its switch tile.
+        foreach (string b in new[] { "BtnUp", "BtnUp", "BtnRight", "BtnRight", "BtnRight", "BtnRight", "BtnRight", "BtnUp", "BtnA" }) Press(b);
+        Assert.Equal(108, pc.tX);
+        Assert.Equal(209, pc.tY);
         Assert.Equal(Localization.Get("k5191"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
         AcceptBox(2);
         tk2dSprite box = Find(FloorObjects()[2].gameObject, "box").GetComponent<tk2dSprite>();
@@ -435,15 +422,15 @@ public class MiniGameTests
         Assert.False(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerClickEvent(108, RoleDir.up));
         // The top of a layer that is not cleaned refuses the stairs.
         gd.tsLayerData.lockState = 0;
-        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerMoveEvent(71, 103, 211, RoleDir.up));
-        StandIn.Frames(2);
+        foreach (string b in new[] { "BtnLeft", "BtnUp", "BtnUp" }) Press(b);
+        Assert.Equal(211, pc.tY);
         Assert.Equal(Localization.Get("k5195"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
         Assert.Equal(5, gd.tsLayerData.inLayer);
         AcceptBox();
 
         // The stairs down ask first, then lead out to the gate; the highest layer is kept.
-        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerMoveEvent(71, 103, 206, RoleDir.down));
-        StandIn.Frames(2);
+        foreach (string b in new[] { "BtnDown", "BtnDown", "BtnDown", "BtnDown", "BtnDown" }) Press(b);
+        Assert.Equal(206, pc.tY);
         Assert.Equal(Localization.Get("k5192"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
         AcceptBox();
         Assert.True(RunUntil(() => TransferManager.Instance.currGameArea == GameAreaType.MA_T1 && pc.CanControl(), 600), "not back at the gate");
@@ -464,7 +451,9 @@ public class MiniGameTests
         EnterLayerOne(menu);
 
         pkm.health = 1;
-        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerClickEvent(98, RoleDir.up));
+        // Below the left guard, facing up, A on its switch tile.
+        foreach (string b in new[] { "BtnUp", "BtnUp", "BtnLeft", "BtnLeft", "BtnLeft", "BtnLeft", "BtnLeft", "BtnUp", "BtnA" }) Press(b);
+        Assert.Equal(98, pc.tX);
         AcceptBox(10);
         Assert.True(FightToTheEnd(), "battle did not end");
         StandIn.Frames(5);
@@ -481,7 +470,8 @@ public class MiniGameTests
         // Lost again: this time the offer is declined and the player leaves the tower.
         Assert.True(RunUntil(BustsShown, 60));
         pkm.health = 1;
-        Assert.True(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerClickEvent(98, RoleDir.up));
+        Press("BtnUp");
+        Press("BtnA");
         AcceptBox(10);
         Assert.True(FightToTheEnd(), "battle did not end");
         StandIn.Frames(5);

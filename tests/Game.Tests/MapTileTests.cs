@@ -1,0 +1,182 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The map-tile jobs of the shipped map (assets/views/TM_Wood.json): from a new game's start (164, 37) the
+/// player walks with the D-pad to the "game corner" on row 35 west of the start (layer 8 event tiles on
+/// walls, asked with A from row 36 facing down) and to the healing machine at (165, 36).
+/// Corner, x = 160..154: slot machine 50, five-colour bead 51, dig the chest 52, shop counter 64,
+/// LAN system 63, celestial challenge 68 (Wood, no gate), chaos streak battle 80.
+/// </summary>
+public class MapTileTests
+{
+    static PlayerControl NewGame()
+    {
+        TestWorld.Start();
+        Application.LoadLevel("Start");
+        StandIn.Frames(20);
+        TestWorld.Click("BtnNotice");
+        DataManager.I.SetDefaultData();
+        DataManager.I.InitConfig(PlayerType.Boy, "Ann", "Rival");
+        DataManager.I.currData.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5));
+        DoorPlateManager.currAreaStr = string.Empty;
+        LoadSceneManager.Instance.LoadSceneByName("Play");
+        StandIn.Frames(40);
+        PlayerControl pc = PlayerControl.Instance;
+        Assert.True(pc.bReady);
+        Assert.Equal(164, pc.tX);
+        Assert.Equal(37, pc.tY);
+        return pc;
+    }
+
+    static void Press(string btn, int frames = 15)
+    {
+        TestWorld.Click(btn, frames);
+    }
+
+    /// <summary>From the start: one step down, then west along row 36 to x, then face down at the tile of row 35.</summary>
+    static PlayerControl WalkToCorner(int x)
+    {
+        PlayerControl pc = NewGame();
+        Press("BtnDown");
+        for (int i = 164; i > x; i--)
+            Press("BtnLeft");
+        Press("BtnDown");
+        Assert.Equal(x, pc.tX);
+        Assert.Equal(36, pc.tY);
+        Assert.Equal(RoleDir.down, pc.roleDir);
+        return pc;
+    }
+
+    /// <summary>A, then the panel the tile's job opens (it was not up before).</summary>
+    static GameObject AskFor(string name)
+    {
+        Assert.Null(StandIn.FindActive(name));
+        Press("BtnA");
+        return Panel(name);
+    }
+
+    static GameObject Panel(string name)
+    {
+        GameObject go = StandIn.FindActive(name);
+        Assert.True(go != null, "no active panel " + name);
+        return go;
+    }
+
+    [Fact]
+    public void MapTile_CornerTilesAreWallsWithTheirEvents()
+    {
+        NewGame();
+        MapManager m = MapManager.Instance;
+        int[] codes = { 50, 51, 52, 64, 63, 68, 80 };
+        for (int i = 0; i < codes.Length; i++)
+        {
+            Assert.Equal(codes[i], m.GetNodeEvent(160 - i, 35, 8));
+            Assert.False(m.CheckNodePass(160 - i, 35));
+            Assert.True(m.CheckNodePass(160 - i, 36));
+        }
+        Assert.Equal(MapManager.MEDICAL_INSTRUMENTS, m.GetNodeEvent(165, 36, 8));
+    }
+
+    [Fact]
+    public void MapTile_GameCenterTilesOpenTheirGames()
+    {
+        PlayerControl pc = WalkToCorner(160);
+        Assert.False(UISingleton<Panel_Money>.Instance.root.activeSelf);
+        Assert.NotNull(AskFor("Panel_SlotMachine"));
+        Assert.True(UISingleton<Panel_Money>.Instance.root.activeSelf);
+        Press("returnbtn");
+        Assert.False(UISingleton<Panel_Money>.Instance.root.activeSelf);
+        Assert.Null(StandIn.FindActive("Panel_SlotMachine"));
+        Press("BtnLeft");
+        Press("BtnDown");
+        Assert.Equal(159, pc.tX);
+        Assert.NotNull(AskFor("Panel_FiveColorBead"));
+        Press("btnClose");
+        Assert.Null(StandIn.FindActive("Panel_FiveColorBead"));
+        Press("BtnLeft");
+        Press("BtnDown");
+        Assert.NotNull(AskFor("Panel_DigTheChest"));
+    }
+
+    [Fact]
+    public void MapTile_ShopCounterOpensTheMall()
+    {
+        WalkToCorner(157);
+        Assert.NotNull(AskFor("panel_Mall"));
+    }
+
+    [Fact]
+    public void MapTile_HealingMachineAsksToHeal()
+    {
+        PlayerControl pc = NewGame();
+        Press("BtnDown");
+        Press("BtnRight");
+        Assert.Equal(164, pc.tX);
+        Assert.Equal(RoleDir.right, pc.roleDir);
+        Press("BtnA", 10);
+        Assert.Equal(Localization.Get("k8296"), Panel("LabMsg").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void MapTile_LanSystemSavesAndLoadsTheLanScene()
+    {
+        WalkToCorner(156);
+        Press("BtnA");
+        UIConfirmationBox box = UISingleton<UIConfirmationBox>.Instance;
+        Assert.True(box.root.activeSelf);
+        Assert.Equal(Localization.Get("k5015"), Panel("LabMsg").GetComponent<UILabel>().text);
+        StandIn.Click(box.BtnAccept);
+        for (int i = 0; i < 200 && Application.loadedLevelName != "LanSys"; i++)
+            StandIn.Frame();
+        StandIn.Frames(10);
+        Assert.Equal("LanSys", Application.loadedLevelName);
+        Assert.NotNull(Object.FindObjectOfType<UILanSystem>());
+    }
+
+    [Fact]
+    public void MapTile_CelestialChallengeOpensTheWoodChallenge()
+    {
+        WalkToCorner(155);
+        GameObject p = AskFor("Panel_CelestialMonstersChallange");
+        Assert.NotNull(p.GetComponent<Panel_CelestialMonstersChallange>());
+        bool wood = false;
+        foreach (UISprite s in p.GetComponentsInChildren<UISprite>(true))
+            wood |= s.spriteName == "WoodTitleLab";
+        Assert.True(wood, "not the Wood challenge");
+    }
+
+    [Fact]
+    public void MapTile_ChaosStreakBattleOpensItsStartPanel()
+    {
+        WalkToCorner(154);
+        GameObject p = AskFor("Panel_DaldedorChoasBattleStart");
+        Assert.True(p.transform.Find("UI1").gameObject.activeSelf);
+        Assert.False(p.transform.Find("UI2").gameObject.activeSelf);
+    }
+
+    /// <summary>
+    /// The water city's gate (layer 9 code 30 at (30, 28) of TM_Water, two steps south of the arrival from
+    /// TM_Wood): MapManager.OpenLevel instantiates GetAwardsManager.CheckPoint, which the shipped Boot view leaves
+    /// unset, so the code stops there (ArgumentException) before Panel_RemovStar loads.
+    /// </summary>
+    [Fact(Skip = "needs GetAwardsManager.CheckPoint set in assets/views/Boot.json")]
+    public void MapTile_WaterCityGateOpensTheBlockPuzzle()
+    {
+        PlayerControl pc = NewGame();
+        Press("BtnRight");
+        Press("BtnUp");
+        Press("BtnRight");
+        Press("BtnRight", 300);
+        Assert.Equal(MapAreaType.TM_Water, TransferManager.Instance.currMapArea);
+        Assert.Equal(30, pc.tX);
+        Assert.Equal(30, pc.tY);
+        Assert.False(DataManager.I.currData.GetPassState(MapAreaType.TM_Water));
+        Press("BtnDown");
+        Assert.Null(StandIn.FindActive("Panel_RemovStar"));
+        Press("BtnDown");
+        Assert.Equal(28, pc.tY);
+        Panel("Panel_RemovStar");
+        Assert.NotNull(MonoSingleton<UIRemoveGame>.Instance);
+    }
+}
