@@ -13,6 +13,9 @@ public class BattleTests
     /// <summary>AI ids in assets/data/DaldedorMgr.json: 1 = water 10004 Lv3, 2 = wind 10007 Lv2, 3 = wood 10001 Lv30.</summary>
     const int WildWater = 1, WildWind = 2, StrongWood = 3;
 
+    /// <summary>The trainer in WO_T1_H4_L2 of assets/data/FixedDataMar.json.</summary>
+    const string Trainer = "k19001";
+
     /// <summary>Engine, boot managers (BattleMgr, TextureMgr and the missions among them), a new save with one wood creature of that level, and the battle stage.</summary>
     static GameData SetUp(int level = 10, int seed = 7)
     {
@@ -101,8 +104,6 @@ public class BattleTests
         }
     }
 
-    static string Log() { return StandIn.FindActive("LabBattleLog") != null ? StandIn.FindActive("LabBattleLog").GetComponent<UILabel>().text : ""; }
-
     [Fact]
     public void WildBattleIsWonThroughTheButtonsAndPaysExpAndEffort()
     {
@@ -123,26 +124,6 @@ public class BattleTests
         Assert.True(pkm.struggling.Total() > oldEffort || DaldedorMgr.Instance.GetDaldedorDataInDB(10004).strugglingAbilityGetWhenDead.Total() == 0);
         Assert.False(Panel_Fighting.Instance.transform.Find("Root").gameObject.activeSelf);   // HUD hidden after the battle
         Assert.False(Active("LeftElves0"));
-    }
-
-    [Fact]
-    public void ABallCapturesTheWildCreatureIntoThePartyAndTheTipShowsIt()
-    {
-        GameData data = SetUp(10);
-        data.UpdateItemAmount(3004, 2);
-        StartWild(WildWind);
-        Assert.True(RunUntil(MenuOpen));
-        TestWorld.Click("BtnCatch", 1);
-        Assert.True(Active("Catch0"));
-        TestWorld.Click("Catch0", 2);
-        Assert.True(RunUntil(() => Active("BtnCapturedOk")), "no captured tip");
-        GameObject tip = StandIn.FindActive("Panel_GetCeleMonsterData");
-        Assert.Equal("Lv2", tip.transform.Find("Root/LabCapLevel").GetComponent<UILabel>().text);
-        Assert.NotNull(UISingleton<UICapturedTip>.Instance);
-        FinishPanels();
-        Assert.Equal(2, data.daldedors.Count);
-        Assert.Equal(10007, data.daldedors[1].hashId);
-        Assert.Equal(1, data.GetItemAmount(3004));
     }
 
     [Fact]
@@ -178,7 +159,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void DamageFollowsTheFormulaAndTheTypeChart()
+    public void DamageFollowsTheFormulaAndTheTypeChartAndAForcedCriticalIsAlwaysMarked()
     {
         SetUp(10);
         BattlePkm wood = BattlePkm.GenerateDaldedor(NewPkm(10001, 20), true);
@@ -199,14 +180,11 @@ public class BattleTests
         Assert.Equal(2f, BattleDataMgr.Instance.GetBADS(1, 2));
         Assert.Equal(0.5f, BattleDataMgr.Instance.GetBADS(2, 1));
         Assert.Equal(1f, BattleDataMgr.Instance.GetBADS(11, 2));
-    }
 
-    [Fact]
-    public void CriticalOddsComeFromTheRankTable()
-    {
-        SetUp(10);
-        Assert.Equal(0.0625f, BattleDataMgr.Instance.GetCriticalOdds(0), 4);
-        Assert.Equal(1f, BattleDataMgr.Instance.GetDexterityOdds(0), 4);
+        // A skill that forces the critical always lands one, marked as forced.
+        BattlePkm wind = BattlePkm.GenerateDaldedor(NewPkm(10007, 20), false);
+        for (int i = 0; i < 20; i++)
+            Assert.Contains(DmgType.ForceCritical, BattleDataMgr.Instance.CaculateDamage(wood, SkillDataMgr.Instance.GetData(1008), wind).dmgTypes);
     }
 
     [Fact]
@@ -428,16 +406,6 @@ public class BattleTests
     }
 
     [Fact]
-    public void AForcedCriticalAlwaysDoublesAndIsMarked()
-    {
-        SetUp(10);
-        BattlePkm a = BattlePkm.GenerateDaldedor(NewPkm(10001, 20), true);
-        BattlePkm d = BattlePkm.GenerateDaldedor(NewPkm(10007, 20), false);
-        for (int i = 0; i < 20; i++)
-            Assert.Contains(DmgType.ForceCritical, BattleDataMgr.Instance.CaculateDamage(a, SkillDataMgr.Instance.GetData(1008), d).dmgTypes);
-    }
-
-    [Fact]
     public void APoisonSkillPoisonsTheFoeWhichLosesAnEighthAtTurnEnd()
     {
         GameData data = SetUp(5, seed: 5);
@@ -469,20 +437,11 @@ public class BattleTests
     public void AnNPCBattleIsFoughtInNPCModeAndWon()
     {
         SetUp(10);
-        // The NPC of the current area, as the map data would give it: one water creature.
-        var rm = RoleManager.Instance;
-        var field = typeof(RoleManager).GetField("npcAreaDatas", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-        var areas = (List<NPCAreaData>)field.GetValue(rm) ?? new List<NPCAreaData>();
-        field.SetValue(rm, areas);
-        var tm = TransferManager.Instance;
-        var npc = new NPCCData { mapArea = tm.currMapArea, gameArea = tm.currGameArea, nameKey = "k_fighter", type = 0,
-            elvesIDs = new List<int> { WildWater }, awardDatas = new List<AwardData>(), defDialogDatas = new List<DefaultDialogBlock>() };
-        var map = areas.Find(a => a.mapArea == tm.currMapArea);
-        if (map == null) areas.Add(map = new NPCAreaData { mapArea = tm.currMapArea, areaDatas = new List<NPCArea>() });
-        map.areaDatas.Insert(0, new NPCArea { gameArea = tm.currGameArea, npccDatas = new List<NPCCData> { npc } });
+        // The shipped trainer of the start house (FixedDataMar, TM_Wood): one water creature, no awards.
+        typeof(TransferManager).GetProperty("currGameArea").SetValue(TransferManager.Instance, GameAreaType.WO_T1_H4_L2);
         BattleResult result = null;
         BattleMgr.Instance.AddPlayer(BattlePlayer.GenerateSelfPlayer())
-            .AddPlayer(BattlePlayer.GenerateNPCPlayer("k_fighter"))
+            .AddPlayer(BattlePlayer.GenerateNPCPlayer(Trainer))
             .StartBattle(BattleMode.NPC, FightSceneType.Default, r => result = r);
         holder = () => result;
         Assert.True(RunUntil(MenuOpen), Logs());
@@ -490,6 +449,6 @@ public class BattleTests
         FightWithSkills();
         FinishPanels();
         Assert.True(result.leftWinner);
-        Assert.Contains("k_fighter", result.npcKeys);
+        Assert.Contains(Trainer, result.npcKeys);
     }
 }

@@ -217,8 +217,8 @@ public class DialogueMissionTests
         GameObject view = StandIn.LoadView("UIDialogMenu");
         UIDialogMenu menu = MonoSingleton<UIDialogMenu>.Instance;
         GameData gd = DataManager.I.currData;
-        gd.taskNpcLoadData.Add(new NPCLoadData { key = "npc_doctor" });
-        NPCBase npc = MakeNpc("npc_doctor", RoleFunType.Task, 40002, new List<int> { 1000 }, new List<int>());
+        gd.taskNpcLoadData.Add(new NPCLoadData { key = "k10001" });
+        NPCBase npc = MakeNpc("k10001", RoleFunType.Task, 40002, new List<int> { 1000 }, new List<int>());
         StandIn.Frames(1);
 
         // The unlocked mission is offered: its pick-up dialogue plays, and closing it accepts.
@@ -277,7 +277,7 @@ public class DialogueMissionTests
         GameObject view = StandIn.LoadView("UIDialogMenu");
         UIDialogMenu menu = MonoSingleton<UIDialogMenu>.Instance;
         DataManager.I.currData.allNpcLoadData.Add(new NPCLoadData { key = "npc_clerk", areaType = TransferManager.Instance.currGameArea });
-        NPCBase npc = MakeNpc("npc_clerk", RoleFunType.Normal, 40002, new List<int>(), new List<int> { (int)FunctionUIs.PokeStore });
+        NPCBase npc = MakeNpc("npc_clerk", RoleFunType.Normal, 40004, new List<int>(), new List<int> { (int)FunctionUIs.PokeStore });
         StandIn.Frames(1);
 
         FunctionUIs chosen = 0;
@@ -286,7 +286,7 @@ public class DialogueMissionTests
         menu.Open(npc, ok => closed = ok);
         StandIn.Frames(3);
         Assert.True(view.transform.Find("Root/Left/TabLeft").gameObject.activeSelf);
-        Assert.Equal(string.Format("[3f2a2a]{0}[-]", LocalizationEx.Get("k40002_0")), Label(view, "Root/Left/LabDialog").text);
+        Assert.Equal(string.Format("[3f2a2a]{0}[-]", LocalizationEx.Get("k40004_0")), Label(view, "Root/Left/LabDialog").text);
         UIDialogFunc func = view.GetComponentInChildren<UIDialogFunc>();
         Assert.Equal("[u]" + Localization.Get("k_store") + "[/u]", func.labTitle.text);
 

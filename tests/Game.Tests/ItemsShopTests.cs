@@ -162,60 +162,30 @@ public class ItemsShopTests
     }
 
     [Fact]
-    public void ItemsShop_IndividualCapRefusesTheAbilityFruit()
-    {
-        DaldedorData pkm = NewGame();
-        DataManager.I.currData.UpdateItemAmount(3018, 1);
-        pkm.individual.attack = 31;
-        UIAbilityMenu.SetCurrent(pkm);
-        GameObject ability = Open(GameUIType.pnl_ability);
-        UISingleton<UIAbilityMenu>.Instance.UpdatePanel();
-        Assert.Equal("31", Find(ability, "root/ind1").GetComponent<UILabel>().text);
-
-        Click(Find(ability, "root/btnAdd1"), 10);
-        Assert.False(Find(ability, "abilityUp/root").activeSelf);
-        Assert.NotNull(Panel_GetAwards.Instance);
-        Assert.Equal(Localization.Get("k4063"), Find(Panel_GetAwards.Instance.gameObject, "lab_tips").GetComponent<UILabel>().text);
-        Assert.Equal(1, DataManager.I.currData.GetItemAmount(3018));
-
-        // Below the cap the fruit screen opens.
-        pkm.individual.attack = 10;
-        Click(Find(ability, "root/btnAdd1"));
-        Assert.True(Find(ability, "abilityUp/root").activeSelf);
-    }
-
-    [Fact]
-    public void ItemsShop_MallSellsForGoldAndTheRechargeStaysUnpaid()
+    public void ItemsShop_ShopButtonBuysForGoldThroughTheConfirmBoxTheRechargeStaysUnpaidAndBackCloses()
     {
         NewGame();
         GameData gd = DataManager.I.currData;
-        gd.ChangeGold(5000);
+        gd.ChangeGold(1000 - gd.GetGold());
         gd.ChangeDiamond(-gd.GetDiamond());
-        GameObject mall = Open(GameUIType.panel_Mall);
-        Panel_Mall pm = mall.GetComponent<Panel_Mall>();
-        pm.Show(Mall.GroupDType.Boutique, Panel_Mall.SelectType.Boutique);
-        StandIn.Frames(5);
-
-        UIMallItem fruit = null;
-        foreach (UIMallItem it in pm.item_table.GetComponentsInChildren<UIMallItem>())
-        {
-            if (it.gameObject.activeSelf && it.GetItem() != null && it.GetItem().database.hashId == 3055) fruit = it;
-        }
-        Assert.NotNull(fruit);
-        Click(fruit.btn_buy);
+        TestWorld.Click("BtnShow");
+        TestWorld.Click("BtnShop");
+        Panel_Mall pm = Panel_Mall.Instance;
+        Assert.NotNull(pm);
+        TestWorld.Click("btn_CheapGoods", 5);
+        UIMallItem medicine = System.Array.Find(pm.item_table.GetComponentsInChildren<UIMallItem>(),
+            it => it.gameObject.activeSelf && it.GetItem() != null && it.GetItem().database.hashId == 3005);
+        Assert.NotNull(medicine);
+        Click(medicine.btn_buy);
         Assert.True(pm.tipsPanel_Buy.activeSelf);
         Click(pm.tipsPanel_Buy_Confirm);
-        Assert.Equal(4500, gd.GetGold());
-        Assert.Equal(1, gd.GetItemAmount(3055));
+        Assert.Equal(900, gd.GetGold());
+        Assert.Equal(1, gd.GetItemAmount(3005));
 
         // Diamond goods with no diamonds: the tip offers the recharge page.
-        pm.Show(Mall.GroupDType.DiamondRecharge, Panel_Mall.SelectType.DiamondRecharge);
-        StandIn.Frames(5);
-        UIMallItem recharge = null;
-        foreach (UIMallItem it in pm.item_table.GetComponentsInChildren<UIMallItem>())
-        {
-            if (it.gameObject.activeSelf && it.GetItem() != null && it.GetItem().database.hashId == 3078) recharge = it;
-        }
+        TestWorld.Click("btn_DiamondRecharge", 5);
+        UIMallItem recharge = System.Array.Find(pm.item_table.GetComponentsInChildren<UIMallItem>(),
+            it => it.gameObject.activeSelf && it.GetItem() != null && it.GetItem().database.hashId == 3078);
         Assert.NotNull(recharge);
         Click(recharge.btn_buy);
         if (pm.tipsPanel_Buy.activeSelf)
@@ -233,27 +203,6 @@ public class ItemsShopTests
         OpenIABEventManager.RaisePurchaseSucceeded(new Purchase("pm_diamond_item1"));
         StandIn.Frames(5);
         Assert.Equal(68, gd.GetDiamond());
-    }
-
-    [Fact]
-    public void ItemsShop_ShopButtonBuysForGoldThroughTheConfirmBoxAndCloses()
-    {
-        NewGame();
-        GameData gd = DataManager.I.currData;
-        gd.ChangeGold(1000 - gd.GetGold());
-        TestWorld.Click("BtnShow");
-        TestWorld.Click("BtnShop");
-        Panel_Mall pm = Panel_Mall.Instance;
-        Assert.NotNull(pm);
-        TestWorld.Click("btn_CheapGoods", 5);
-        UIMallItem medicine = System.Array.Find(pm.item_table.GetComponentsInChildren<UIMallItem>(),
-            it => it.gameObject.activeSelf && it.GetItem() != null && it.GetItem().database.hashId == 3005);
-        Assert.NotNull(medicine);
-        Click(medicine.btn_buy);
-        Assert.True(pm.tipsPanel_Buy.activeSelf);
-        Click(pm.tipsPanel_Buy_Confirm);
-        Assert.Equal(900, gd.GetGold());
-        Assert.Equal(1, gd.GetItemAmount(3005));
 
         // Closing the shop opened from the menu hides the money bar.
         UISingleton<Panel_Money>.Instance.Show(true);
@@ -263,11 +212,12 @@ public class ItemsShopTests
     }
 
     [Fact]
-    public void ItemsShop_LotteryDrawChargesAndGrantsAPrize()
+    public void ItemsShop_LotteryDrawChargesAndGrantsAPrizeAndTheDiamondTenDrawFillsTenSlotsAndSaves()
     {
         NewGame();
         GameData gd = DataManager.I.currData;
         gd.ChangeGold(5000);
+        gd.ChangeDiamond(300 - gd.GetDiamond());
         GameObject go = Open(GameUIType.Panel_lottery);
         Panel_lottery lottery = go.GetComponent<Panel_lottery>();
         lottery.Show();
@@ -287,6 +237,18 @@ public class ItemsShopTests
         Click(Find(go, "root2/btn_back"));
         Click(Find(go, "root/btn_gold_ten"), 10);
         Assert.Equal(4000, gd.GetGold());
+
+        // The diamond ten-draw fills ten slots, and is saved once its last prize is shown.
+        Assert.True(DataManager.I.SaveData("lot"));
+        Click(Find(go, "root/btn_diamond_ten"), 60);
+        Assert.Equal(30, gd.GetDiamond());
+        Assert.True(Find(go, "root2/pan2").activeInHierarchy);
+        for (int i = 0; i < 10; i++)
+        {
+            Assert.True(Find(go, "root2/pan2/litem_list_pan2" + i + "/lab_name").GetComponent<UILabel>().text != string.Empty, "slot " + i);
+        }
+        Assert.True(DataManager.I.LoadData(0));
+        Assert.Equal(30, DataManager.I.currData.GetDiamond());
     }
 
     [Fact]
@@ -538,10 +500,14 @@ public class ItemsShopTests
     }
 
     [Fact]
-    public void ItemsShop_CelestialChallengeInspiresForDiamondsAndOpensStorage()
+    public void ItemsShop_CelestialChallengeInspiresForDiamondsOpensStorageAndItsWonBattleSetsTheChallengeFlags()
     {
-        NewGame();
+        DaldedorData pkm = NewGame();
         GameData gd = DataManager.I.currData;
+        pkm.level = 100;
+        pkm.struggling.attack = 252;
+        pkm.individual.attack = 31;
+        pkm.ResetHpAndPP();
         gd.ChangeDiamond(50 - gd.GetDiamond());
         GameObject go = OpenNP(GameUIType.Panel_CelestialMonstersChallange);
         go.GetComponent<Panel_CelestialMonstersChallange>().InitChallangePanel("Fire");
@@ -553,6 +519,7 @@ public class ItemsShopTests
         Assert.Equal("[b]5%[/b]", Text(go, "currentUpAttributeLab"));
         Click(Find(go, "inspireBtn"));
         Assert.Equal(2, gd.fireInspire);
+        Assert.Equal("[b]10%[/b]", Text(go, "currentUpAttributeLab"));
         // Too few diamonds: the box offers the mall, nothing is spent.
         Click(Find(go, "inspireBtn"));
         Assert.Equal(10, gd.GetDiamond());
@@ -568,6 +535,31 @@ public class ItemsShopTests
         Click(Find(UISingleton<UIStoreMenu>.Instance.gameObject, "root/btnBack"));
         Assert.True(go.activeSelf);
         Assert.False(UISingleton<Panel_Money>.Instance.root.activeSelf);
+
+        // The challenge battle, fought with the first skill that has PP until it is over.
+        UnityEngine.Random.seed = 11;
+        Click(Find(go, "beginChallange"), 10);
+        Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
+        Assert.True(RunUntil(() =>
+        {
+            if (!MonoSingleton<BattleMgr>.Instance.battling) return true;
+            foreach (string b in new[] { "BtnResultOk", "BtnLevelUpOk", "BtnGetSkillOk", "BtnCapturedOk" })
+            {
+                if (StandIn.FindActive(b) != null) { TestWorld.Click(b, 1); return false; }
+            }
+            if (StandIn.FindActive("BtnSkill") != null && StandIn.FindActive("Skill0") != null)
+            {
+                for (int i = 0; i < 4; i++)
+                {
+                    GameObject row = StandIn.FindActive("Skill" + i);
+                    if (row != null && !row.GetComponent<UILabel>().text.Contains(" 0/")) { TestWorld.Click("Skill" + i, 2); break; }
+                }
+            }
+            return false;
+        }, 6000), "battle did not end");
+        Assert.True(gd.isChallangeFireCelestialMonster);
+        Assert.Equal(1, gd.challangeCelestialMonsterCount);
+        Assert.True(pkm.IsFullHpAndPP());
     }
 
     [Fact]
@@ -668,33 +660,11 @@ public class ItemsShopTests
     }
 
     [Fact]
-    public void ItemsShop_DiamondTenDrawFillsTenSlotsAndSaves()
-    {
-        NewGame();
-        GameData gd = DataManager.I.currData;
-        gd.ChangeDiamond(300 - gd.GetDiamond());
-        Assert.True(DataManager.I.SaveData("lot"));
-        GameObject go = Open(GameUIType.Panel_lottery);
-        go.GetComponent<Panel_lottery>().Show();
-        StandIn.Frames(2);
-        Click(Find(go, "root/btn_diamond_ten"), 60);
-        Assert.Equal(30, gd.GetDiamond());
-        Assert.True(Find(go, "root2/pan2").activeInHierarchy);
-        for (int i = 0; i < 10; i++)
-        {
-            Assert.True(Find(go, "root2/pan2/litem_list_pan2" + i + "/lab_name").GetComponent<UILabel>().text != string.Empty, "slot " + i);
-        }
-        // The draw is saved once its last prize is shown.
-        Assert.True(DataManager.I.LoadData(0));
-        Assert.Equal(30, DataManager.I.currData.GetDiamond());
-    }
-
-    [Fact]
-    public void ItemsShop_AbilityFruitBuyPanelAndTemperCardOnTheAbilityScreen()
+    public void ItemsShop_AbilityFruitRefusedAtTheIndividualCapElseUsedOrBoughtAndTemperCardOnTheAbilityScreen()
     {
         DaldedorData pkm = NewGame();
         GameData gd = DataManager.I.currData;
-        pkm.individual.attack = 10;
+        pkm.individual.attack = 31;
         pkm.individual.speed = 29;
         gd.UpdateItemAmount(3018, 3);
         gd.UpdateItemAmount(3025, 1);
@@ -703,8 +673,18 @@ public class ItemsShopTests
         GameObject ability = Open(GameUIType.pnl_ability);
         UISingleton<UIAbilityMenu>.Instance.UpdatePanel();
 
-        // Fruit: Max takes all three, the stat goes 10 -> 13 and the result shows.
+        // At the individual cap of 31 the fruit is refused with the award tip, and kept.
+        Assert.Equal("31", Text(ability, "root/ind1"));
+        Click(Find(ability, "root/btnAdd1"), 10);
+        Assert.False(Find(ability, "abilityUp/root").activeSelf);
+        Assert.NotNull(Panel_GetAwards.Instance);
+        Assert.Equal(Localization.Get("k4063"), Find(Panel_GetAwards.Instance.gameObject, "lab_tips").GetComponent<UILabel>().text);
+        Assert.Equal(3, gd.GetItemAmount(3018));
+
+        // Below the cap the fruit screen opens: Max takes all three, the stat goes 10 -> 13 and the result shows.
+        pkm.individual.attack = 10;
         Click(Find(ability, "root/btnAdd1"));
+        Assert.True(Find(ability, "abilityUp/root").activeSelf);
         Click(Find(ability, "abilityUp/root/btnMax"));
         Assert.Equal("3", Text(ability, "abilityUp/root/labUseItemAmount"));
         Click(Find(ability, "abilityUp/root/btnAccept"));
@@ -890,47 +870,6 @@ public class ItemsShopTests
             StandIn.Frame();
         }
         return done();
-    }
-
-    [Fact]
-    public void ItemsShop_CelestialBattleWonSetsTheChallengeFlags()
-    {
-        DaldedorData pkm = NewGame();
-        UnityEngine.Random.seed = 11;
-        GameData gd = DataManager.I.currData;
-        pkm.level = 100;
-        pkm.struggling.attack = 252;
-        pkm.individual.attack = 31;
-        pkm.ResetHpAndPP();
-        gd.fireInspire = 2;
-        GameObject go = OpenNP(GameUIType.Panel_CelestialMonstersChallange);
-        go.GetComponent<Panel_CelestialMonstersChallange>().InitChallangePanel("Fire");
-        StandIn.Frames(30);
-        Assert.Equal("[b]10%[/b]", Text(go, "currentUpAttributeLab"));
-        Click(Find(go, "beginChallange"), 10);
-        Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
-
-        // Fight with the first skill that has PP until the battle is over.
-        Assert.True(RunUntil(() =>
-        {
-            if (!MonoSingleton<BattleMgr>.Instance.battling) return true;
-            foreach (string b in new[] { "BtnResultOk", "BtnLevelUpOk", "BtnGetSkillOk", "BtnCapturedOk" })
-            {
-                if (StandIn.FindActive(b) != null) { TestWorld.Click(b, 1); return false; }
-            }
-            if (StandIn.FindActive("BtnSkill") != null && StandIn.FindActive("Skill0") != null)
-            {
-                for (int i = 0; i < 4; i++)
-                {
-                    GameObject row = StandIn.FindActive("Skill" + i);
-                    if (row != null && !row.GetComponent<UILabel>().text.Contains(" 0/")) { TestWorld.Click("Skill" + i, 2); break; }
-                }
-            }
-            return false;
-        }, 6000), "battle did not end");
-        Assert.True(gd.isChallangeFireCelestialMonster);
-        Assert.Equal(1, gd.challangeCelestialMonsterCount);
-        Assert.True(pkm.IsFullHpAndPP());
     }
 
     [Fact]

@@ -153,14 +153,15 @@ public class MapTileTests
         GameObject p = AskFor("Panel_DaldedorChoasBattleStart");
         Assert.True(p.transform.Find("UI1").gameObject.activeSelf);
         Assert.False(p.transform.Find("UI2").gameObject.activeSelf);
+        // the first win of a streak has its reward row
+        Assert.Contains(4001, MonoSingleton<DaldedorChoasBattleMgr>.Instance.GetReward(1).id);
     }
 
     /// <summary>
     /// The water city's gate (layer 9 code 30 at (30, 28) of TM_Water, two steps south of the arrival from
-    /// TM_Wood): MapManager.OpenLevel instantiates GetAwardsManager.CheckPoint, which the shipped Boot view leaves
-    /// unset, so the code stops there (ArgumentException) before Panel_RemovStar loads.
+    /// TM_Wood): MapManager.OpenLevel puts GetAwardsManager.CheckPoint on the tile and loads Panel_RemovStar.
     /// </summary>
-    [Fact(Skip = "needs GetAwardsManager.CheckPoint set in assets/views/Boot.json")]
+    [Fact]
     public void MapTile_WaterCityGateOpensTheBlockPuzzle()
     {
         PlayerControl pc = NewGame();
@@ -178,5 +179,70 @@ public class MapTileTests
         Assert.Equal(28, pc.tY);
         Panel("Panel_RemovStar");
         Assert.NotNull(MonoSingleton<UIRemoveGame>.Instance);
+    }
+
+    /// <summary>
+    /// From the start east along row 37 to the map switch at x (167 machine city, 168 fire city, 169 wind city),
+    /// then down through it onto the other map.
+    /// </summary>
+    static PlayerControl WalkToCity(int x, MapAreaType map)
+    {
+        PlayerControl pc = NewGame();
+        for (int i = 164; i < x; i++)
+            Press("BtnRight");
+        Assert.Equal(x, pc.tX);
+        Press("BtnDown", 300);
+        Assert.Equal(map, TransferManager.Instance.currMapArea);
+        Assert.False(pc.bTransfer);
+        return pc;
+    }
+
+    /// <summary>The fire city's gate (layer 9 code 30 at (10, 13) of TM_Fire), three steps south of the arrival.</summary>
+    [Fact]
+    public void MapTile_FireCityGateOpensTheBrainGame()
+    {
+        PlayerControl pc = WalkToCity(168, MapAreaType.TM_Fire);
+        Assert.Equal(10, pc.tX);
+        Assert.Equal(16, pc.tY);
+        Press("BtnDown");
+        Press("BtnDown");
+        Assert.Null(StandIn.FindActive("Panel_BrainGame"));
+        Press("BtnDown");
+        Assert.Equal(13, pc.tY);
+        Assert.NotNull(Panel("Panel_BrainGame").GetComponent<BrainGame>());
+    }
+
+    /// <summary>The wind city's lift (layer 9 code 30 at (10, 6) of TM_Wind), three steps south of the arrival.</summary>
+    [Fact]
+    public void MapTile_WindCityLiftOpensTheFloorPanel()
+    {
+        PlayerControl pc = WalkToCity(169, MapAreaType.TM_Wind);
+        Assert.Equal(GameAreaType.WI_T2, TransferManager.Instance.currGameArea);
+        Press("BtnDown");
+        Press("BtnDown");
+        Assert.Null(StandIn.FindActive("Panel_WindCity"));
+        Press("BtnDown");
+        Assert.Equal(6, pc.tY);
+        Panel("Panel_WindCity");
+        Press("BtnFloor1");
+        Assert.Null(StandIn.FindActive("Panel_WindCity"));
+        Assert.Equal(1, DataManager.I.currData.currentFloor_windCity);
+        Assert.Equal(5, pc.tY);
+    }
+
+    /// <summary>The machine city's switch lands in the tower yard (139, 118); up to the stairs (139, 124) opens the tower menu.</summary>
+    [Fact]
+    public void MapTile_MachineCityStairsOpenTheTower()
+    {
+        PlayerControl pc = WalkToCity(167, MapAreaType.TM_Machinery);
+        Assert.Equal(GameAreaType.MA_T1, TransferManager.Instance.currGameArea);
+        Assert.Equal(139, pc.tX);
+        Assert.Equal(118, pc.tY);
+        for (int y = 119; y <= 123; y++)
+            Press("BtnUp");
+        Assert.Null(UISingleton<UITimeSpace>.Instance);
+        Press("BtnUp", 30);
+        Assert.Equal(124, pc.tY);
+        Assert.NotNull(UISingleton<UITimeSpace>.Instance);
     }
 }

@@ -190,6 +190,40 @@ public class OverworldTests : System.IDisposable
         Assert.False(pc.bTransfer);
     }
 
+    /// <summary>
+    /// East of the start, row 37 holds three more map switches, each left facing down: (167) the machine city's
+    /// tower yard, (168) the fire city, (169) the wind city; each arrival is a switch back, left the other way.
+    /// </summary>
+    [Fact]
+    public void Overworld_MapSwitchesEastOfTheStartLeadToTheCitiesAndBack()
+    {
+        PlayerControl pc = StartWorld();
+        Step("BtnRight");
+        Step("BtnRight");
+        var cities = new[] {
+            (MapAreaType.TM_Machinery, GameAreaType.MA_T1, 139, 118, "BtnDown"),
+            (MapAreaType.TM_Fire, GameAreaType.FI_T1, 10, 16, "BtnUp"),
+            (MapAreaType.TM_Wind, GameAreaType.WI_T2, 10, 9, "BtnUp") };
+        for (int i = 0; i < cities.Length; i++)
+        {
+            Step("BtnRight");
+            Assert.Equal(167 + i, pc.tX);
+            Step("BtnDown", 300);
+            Assert.Equal(cities[i].Item1, TransferManager.Instance.currMapArea);
+            Assert.Equal(cities[i].Item2, TransferManager.Instance.currGameArea);
+            Assert.Equal(cities[i].Item3, pc.tX);
+            Assert.Equal(cities[i].Item4, pc.tY);
+            Assert.Equal(cities[i].Item1.ToString(), MapManager.Instance.currMap.eventMap.transform.parent.name.Replace("(Clone)", ""));
+            Step(cities[i].Item5, 300);
+            Assert.Equal(MapAreaType.TM_Wood, TransferManager.Instance.currMapArea);
+            Assert.Equal(GameAreaType.WO_T1_H4_L2, TransferManager.Instance.currGameArea);
+            Assert.Equal(167 + i, pc.tX);
+            Assert.Equal(37, pc.tY);
+            Assert.Equal(RoleDir.up, pc.roleDir);
+            Assert.False(pc.bTransfer);
+        }
+    }
+
     [Fact]
     public void Overworld_FlyFromTheWorldMapNeedsItem3049()
     {
@@ -465,7 +499,7 @@ public class OverworldTests : System.IDisposable
     }
 
     [Fact]
-    public void Overworld_FirstStoryNpcInTheHouseHandsOutTheMissionShownInTheQuestLog()
+    public void Overworld_FirstStoryNpcInTheHouseHandsOutTheMissionShownInTheQuestLogAndTakesItBack()
     {
         PlayerControl pc = StartWorld();
         // through the door west of the start, then up to the NPC the new game places in the house
@@ -487,6 +521,16 @@ public class OverworldTests : System.IDisposable
         UIMissionItem row = System.Array.Find(Object.FindObjectsOfType<UIMissionItem>(), r => r.missionId == 1000);
         Assert.NotNull(row);
         Assert.Contains(Localization.Get("k8211"), row.transform.Find("LabTitle").GetComponent<UILabel>().text);
+
+        // the same NPC (the mission's finish NPC) takes it back and pays its award
+        Step("BtnBack");
+        Step("BtnShow");
+        int gold = DataManager.I.currData.GetGold();
+        Step("BtnA", 40);
+        Assert.EndsWith("k40003_0", Text("LabDialog"));
+        Step("BtnNext", 20);
+        Assert.Equal(Mission.Awarded, MissionManager.Instance.GetMission(1000).state);
+        Assert.Equal(gold + 500, DataManager.I.currData.GetGold());
     }
 
     [Fact]

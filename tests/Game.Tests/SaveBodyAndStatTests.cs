@@ -23,17 +23,6 @@ public class SaveBodyAndStatTests
     }
 
     [Fact]
-    public void LegacyDesBodyReadsOnlyThroughTheOldPair()
-    {
-        TestWorld.Start();
-        GameData data = new GameData();
-        data.playerName = "Old";
-        string body = JCUtils.SerializeOld(data);
-        Assert.Equal("Old", JCUtils.DeserializeOld<GameData>(body).playerName);
-        Assert.NotEqual(body, JCUtils.Serialize(data));
-    }
-
-    [Fact]
     public void GoldIsClampedAndKeptUnderTheDeviceKey()
     {
         TestWorld.Start();

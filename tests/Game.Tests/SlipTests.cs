@@ -121,7 +121,6 @@ public class SlipTests
         TestWorld.Start("Start");
         DataManager.I.SetDefaultData();
         GameData gd = DataManager.I.currData;
-        if (MonoSingleton<MissionManager>.Instance == null) new GameObject("MissionManager").AddComponent<MissionManager>();
         DaldedorData found = DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(50);
         DaldedorData picked = DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(52);
         gd.daldedors.Add(found);
@@ -143,10 +142,8 @@ public class SlipTests
         GameObject go = null;
         GameUIControl.Instance.LoadUIToPoolNP(GameUIType.Panel_lottery, g => go = g);
         StandIn.Frames(5);
-        Panel_lottery pl = go.GetComponent<Panel_lottery>();   // Show() without the Play scene's money bar
-        typeof(Panel_lottery).GetField("lotterymgr", Any).SetValue(pl, LotteryManager.Instance);
-        typeof(Panel_lottery).GetField("box1", Any).SetValue(pl, LotteryManager.Instance.GetBox(1));
-        typeof(Panel_lottery).GetField("box3", Any).SetValue(pl, LotteryManager.Instance.GetBox(3));
+        StandIn.LoadView("Panel_Money");
+        go.GetComponent<Panel_lottery>().Show();
         int diamonds = gd.GetDiamond();
         int goldPool = gd.GetItemAmount(3005) + gd.GetItemAmount(3001) + gd.GetItemAmount(3009);
         UnityEngine.Random.seed = 3;
@@ -178,15 +175,8 @@ public class SlipTests
         TestWorld.Start("Start");
         DataManager.I.SetDefaultData();
         GameData gd = DataManager.I.currData;
-        GameObject money = new GameObject("Panel_Money");
-        money.SetActive(false);
-        Panel_Money bar = money.AddComponent<Panel_Money>();
-        bar.root = new GameObject("MoneyRoot");
-        typeof(Panel_Money).GetField("btnToBuyGold", Any).SetValue(bar, new GameObject("BtnToBuyGold"));
-        typeof(Panel_Money).GetField("btnToBuyDiamond", Any).SetValue(bar, new GameObject("BtnToBuyDiamond"));
-        money.SetActive(true);
-        MallManager mall = new GameObject("MallManager").AddComponent<MallManager>();
-        typeof(MallManager).GetField("dataMgr", Any).SetValue(mall, Resources.Load<MallDataMgr>("MallDataMgr"));
+        Panel_Money bar = StandIn.LoadView("Panel_Money").GetComponent<Panel_Money>();
+        StandIn.LoadView("MallManager");
         GameObject go = null;
         GameUIControl.Instance.LoadUIToPoolNP(GameUIType.panel_Mall, g => go = g);
         StandIn.Frames(5);

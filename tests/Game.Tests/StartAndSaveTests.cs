@@ -18,7 +18,7 @@ public class StartAndSaveTests
 
     /// <summary>
     /// The new-game panel keeps its dialogue position in statics that only a new program start resets
-    /// (a second run in one process begins past 30001); each test here stands for a fresh start.
+    /// (a second run in one process begins past 30001); the new-game test stands for a fresh start.
     /// </summary>
     static void FreshProgram()
     {
@@ -51,7 +51,6 @@ public class StartAndSaveTests
     public void StartAndSave_TitleScreenChecksFilesThenShowsMenuAboutAndContinue()
     {
         TestWorld.Start();
-        FreshProgram();
         Application.LoadLevel("Start");
         StandIn.Frames(1);
         Assert.Null(StandIn.FindActive("BtnPanel"));
@@ -146,7 +145,6 @@ public class StartAndSaveTests
     public void StartAndSave_SavedGameIsListedLoadedAndDeleted()
     {
         TestWorld.Start();
-        FreshProgram();
         StartTitle();
         SaveNewGame("Ann", "first");
         Assert.True(File.Exists(SaveDir + "gdata_1.unity3d"));
@@ -182,7 +180,6 @@ public class StartAndSaveTests
     public void StartAndSave_SlotFileNumberIsTheSmallestFreeFromOne()
     {
         TestWorld.Start();
-        FreshProgram();
         StartTitle();
         SaveNewGame("A", "a");
         SaveNewGame("B", "b");
@@ -201,7 +198,6 @@ public class StartAndSaveTests
     public void StartAndSave_LegacyDesSavesAreMigratedOnce()
     {
         TestWorld.Start();
-        FreshProgram();
         Directory.CreateDirectory(SaveDir);
         GameData old = new GameData();
         old.playerName = "Old";
@@ -237,7 +233,6 @@ public class StartAndSaveTests
     public void StartAndSave_CorruptIndexReadsAsNoSaves()
     {
         TestWorld.Start();
-        FreshProgram();
         Directory.CreateDirectory(SaveDir);
         PlayerPrefs.SetInt(DataManager.MAKE_ENCRYPT_UPDATE, 1);
         File.WriteAllText(SaveDir + "gdata_1.unity3d", "kept");
@@ -253,7 +248,6 @@ public class StartAndSaveTests
     public void StartAndSave_PlayIsSavedFromTheMainMenuAndItsMissionsComeBackOnLoad()
     {
         TestWorld.Start();
-        FreshProgram();
         StartTitle();
         DataManager.I.SetDefaultData();
         DataManager.I.InitConfig(PlayerType.Boy, "Ann", "Rival");
