@@ -25,6 +25,11 @@ public static class Program
             save = Path.GetFullPath("save");
         }
         Directory.CreateDirectory(save);
+        // the LAN room search stays on this machine unless a setting names another address
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_UDP_ADDRESS")))
+        {
+            Environment.SetEnvironmentVariable("GAME_UDP_ADDRESS", "127.0.0.1");
+        }
         StandIn.Init(assets, save);
         Application.LoadLevel(SceneName.Start);
         StandIn.Frames(FramesPerInput);

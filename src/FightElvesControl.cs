@@ -22,7 +22,6 @@ public class FightElvesControl : MonoBehaviour
 
     public int sceneIndex { get; set; }
     public bool left { get; private set; }
-    public UIPkmNotInBag info { get; private set; }
 
     /// <summary>Place on the stage; the stage sets it when the control is added.</summary>
     public Vector3 homePosition { get; set; }
@@ -97,7 +96,6 @@ public class FightElvesControl : MonoBehaviour
 
     void ShowInfo(UIPkmNotInBag info)
     {
-        this.info = info;
         if (info == null) return;
         if (labName != null) labName.text = info.pkmName;
         if (labLevel != null) labLevel.text = "Lv" + info.level;

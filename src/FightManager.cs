@@ -9,14 +9,11 @@ using System.Collections.Generic;
 /// </summary>
 public class FightManager : MonoSingleton<FightManager>
 {
-    public bool inFighting { get; private set; }
-
     /// <summary>The map pad hidden for the battle (kept: a hidden panel is not found again).</summary>
     Panel_Control hiddenPad;
 
     public void EnterFighting(FightSceneType scene, int leftSize, int rightSize, Action loaded)
     {
-        inFighting = true;
         if (MapCameraControl.Instance != null) MapCameraControl.Instance.ShowMap(false);
         hiddenPad = Panel_Control.Instance;
         if (hiddenPad != null) hiddenPad.ShowUI(false);
@@ -36,7 +33,6 @@ public class FightManager : MonoSingleton<FightManager>
         if (hiddenPad != null) hiddenPad.ShowUI(true);
         hiddenPad = null;
         if (Panel_Information.Instance != null) Panel_Information.Instance.Open_RootAll();
-        inFighting = false;
         StartCoroutine(NextFrame(done));
     }
 

@@ -23,9 +23,6 @@ public class FightScenes : MonoBehaviour
     /// <summary>Distance between stage places.</summary>
     [SerializeField] float spacing = 2f;
 
-    /// <summary>Background of the current battle.</summary>
-    public FightSceneType sceneType { get; private set; }
-
     List<FightElvesControl> controls = new List<FightElvesControl>();
 
     void Awake()
@@ -44,7 +41,6 @@ public class FightScenes : MonoBehaviour
     {
         Clear();
         if (stage != null) stage.SetActive(true);
-        sceneType = type;
     }
 
     /// <summary>Hides the stage and removes the creatures of the last battle.</summary>

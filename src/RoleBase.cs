@@ -31,8 +31,6 @@ public class RoleBase : MonoBehaviour
     protected int nextEventIdS;
     /// <summary>Terrain event (layer 11) of the tile reached by the last step.</summary>
     protected int currFightIdE;
-    protected int defAction;
-    protected RoleFunType roleFunType;
 
     private int fromX, fromY;
     private Vector3 moveFrom, moveTo;
@@ -223,8 +221,6 @@ public class RoleBase : MonoBehaviour
     public void InitRoleBase(int tX, int tY, RoleDir dir, int defAction, RoleFunType fun)
     {
         mapMar = MapManager.Instance;
-        this.defAction = defAction;
-        this.roleFunType = fun;
         SetRolePoint(tX, tY);
         SetDirection(dir == RoleDir.nullDir || dir == RoleDir.None ? RoleDir.down : dir);
         Register();

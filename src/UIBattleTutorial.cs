@@ -9,8 +9,6 @@ public class UIBattleTutorial : UISingleton<UIBattleTutorial>
     [SerializeField] GameObject tips;
     [SerializeField] GameObject blocker;
 
-    public bool inputEnabled { get; private set; }
-
     void Awake()
     {
         _instance = this;
@@ -28,7 +26,6 @@ public class UIBattleTutorial : UISingleton<UIBattleTutorial>
 
     public void EnableInput(bool enable)
     {
-        inputEnabled = enable;
         if (blocker != null) blocker.SetActive(!enable);
     }
 }

@@ -13,11 +13,7 @@ public class UICapturedTip : UISingleton<UICapturedTip>
     [SerializeField] UILabel labLevel;
     [SerializeField] GameObject btnOk;
 
-    public CapturedTitle title { get; private set; }
     public DaldedorData data { get; private set; }
-
-    /// <summary>Set by the callers that open the tip from a battle or the shop.</summary>
-    public bool flag { get; private set; }
 
     Action onClose;
 
@@ -34,10 +30,8 @@ public class UICapturedTip : UISingleton<UICapturedTip>
 
     public void Open(CapturedTitle title, DaldedorData data, Action onClose = null, bool flag = false)
     {
-        this.title = title;
         this.data = data;
         this.onClose = onClose;
-        this.flag = flag;
         Show(true);
         if (labTitle != null) labTitle.text = Localization.Get(title.ToString());
         var db = data != null ? data.GetDatabase() : null;

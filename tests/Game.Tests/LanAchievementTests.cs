@@ -18,7 +18,6 @@ public class LanAchievementTests
     /// </summary>
     static void NewGame(string playerName)
     {
-        Environment.SetEnvironmentVariable("GAME_UDP_ADDRESS", "127.0.0.1");
         TestWorld.Start("Start", 20);
         DataManager.I.SetDefaultData();
         DataManager.I.InitConfig(PlayerType.Boy, playerName, "Rival");

@@ -25,6 +25,8 @@ public static class TestWorld
     {
         string save = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(save);
+        // the LAN room search sends here, never to the broadcast address
+        Environment.SetEnvironmentVariable("GAME_UDP_ADDRESS", "127.0.0.1");
         StandIn.Init(Assets, save);
         if (scene != null)
         {

@@ -1,0 +1,474 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The later story chapters (Mission_M_13_2 .. M_17_2, M_32 .. M_37_1): a save placed at the mission's state,
+/// Play loaded from it, then the mission's own steps driven by the buttons (talk, walk, battle).
+/// </summary>
+public class LaterStoryTests
+{
+    // mission ids of the shipped set-up (Boot/MissionManager)
+    const int M13_2 = 6132, M14_1 = 6141, M14_2 = 6142, M15_1 = 6151, M15_2 = 6152, M15_3 = 6153,
+        M16_1 = 6161, M16_2 = 6162, M17_1 = 6171, M17_2 = 6172;
+    const int M32_1 = 6321, M32_2 = 6322, M33_1 = 6331, M33_2 = 6332, M33_3 = 6333, M34_1 = 6341, M34_2 = 6342,
+        M35_1 = 6351, M35_2 = 6352, M36_1 = 6361, M36_2 = 6362, M37_1 = 6371;
+
+    /// <summary>Title scene and a new game's data with one strong creature; Play is not loaded yet.</summary>
+    static GameData NewGame()
+    {
+        TestWorld.Start();
+        Application.LoadLevel("Start");
+        StandIn.Frames(20);
+        TestWorld.Click("BtnNotice");
+        DataManager.I.SetDefaultData();
+        DataManager.I.InitConfig(PlayerType.Boy, "Ann", "Rival");
+        GameData gd = DataManager.I.currData;
+        gd.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(30));
+        DoorPlateManager.currAreaStr = string.Empty;
+        UnityEngine.Random.seed = 7;
+        return gd;
+    }
+
+    /// <summary>A save at the mission's state: the mission taken (its chain before it done) and the task NPC that starts it.</summary>
+    static void Taken(GameData gd, int missionId, params int[] done)
+    {
+        foreach (int id in done)
+            gd.missions.Add(new MissionData { hashId = id, state = Mission.Awarded, step = 1 });
+        gd.missions.Add(new MissionData { hashId = missionId, state = Mission.PickUped });
+    }
+
+    static NPCLoadData TaskNpc(GameData gd, string key, GameAreaType area, int missionId, TaskSignType sign = TaskSignType.None)
+    {
+        NPCLoadData ld = gd.GetTaskNPCLoadData(key);
+        Assert.NotNull(ld);
+        ld.areaType = area;
+        ld.loadState = LoadState.LoadAndActive;
+        ld.battleState = missionId > 0 ? NPCBattleState.BattleAndSendMissionParam : NPCBattleState.DoNotBattle;
+        ld.missionId = missionId;
+        ld.taskSignType = sign;
+        return ld;
+    }
+
+    /// <summary>Loads Play at that place, as a loaded save does (the missions read from the game data on entry).</summary>
+    static PlayerControl EnterPlay(MapAreaType map, GameAreaType area, int x, int y, RoleDir dir)
+    {
+        GameData gd = DataManager.I.currData;
+        gd.mapType = map;
+        gd.areaType = area;
+        gd.x = x;
+        gd.y = y;
+        gd.direction = dir;
+        // the NPC walk points a save keeps are those of the area it was made in
+        gd.npcAreaPoints.Clear();
+        LoadSceneManager.Instance.LoadSceneByName("Play");
+        StandIn.Frames(300);
+        PlayerControl pc = PlayerControl.Instance;
+        Assert.NotNull(pc);
+        Assert.True(pc.bReady);
+        Assert.Equal(area, TransferManager.Instance.currGameArea);
+        Assert.Equal(x, pc.tX);
+        Assert.Equal(y, pc.tY);
+        return pc;
+    }
+
+    /// <summary>Saved (missions into the game data, written and read back), then Play entered elsewhere.</summary>
+    static PlayerControl SaveAndEnter(MapAreaType map, GameAreaType area, int x, int y, RoleDir dir)
+    {
+        MissionManager.Instance.SaveData();
+        Assert.True(DataManager.I.SaveData("story"));
+        Assert.True(DataManager.I.LoadData(0));
+        return EnterPlay(map, area, x, y, dir);
+    }
+
+    static Mission M(int id) { return MissionManager.Instance.GetMission(id); }
+
+    static bool Active(string name) { return StandIn.FindActive(name) != null; }
+
+    /// <summary>The A button at the NPC ahead, then the dialogue read to its end.</summary>
+    static void Talk()
+    {
+        TestWorld.Click("BtnA", 40);
+        ReadDialog();
+    }
+
+    static void ReadDialog()
+    {
+        for (int i = 0; i < 20 && MonoSingleton<UIDialogMenu>.Instance.opening; i++)
+        {
+            if (Active("BtnNext"))
+                TestWorld.Click("BtnNext", 20);
+            else
+                StandIn.Frames(20);
+        }
+        Assert.False(MonoSingleton<UIDialogMenu>.Instance.opening);
+        StandIn.Frames(10);
+    }
+
+    static NPCBase Npc(string key) { return RoleManager.Instance.GetNPCByNameKey(key); }
+
+    static void AssertSaved(int id, int state)
+    {
+        MissionManager.Instance.SaveData();
+        Assert.Contains(DataManager.I.currData.missions, m => m.hashId == id && m.state == state);
+    }
+
+    [Fact]
+    public void LaterStory_Chapters13And14_CollineSendsThePlayerToAnnaInArea45()
+    {
+        GameData gd = NewGame();
+        Taken(gd, M13_2);
+        TaskNpc(gd, "k10011", GameAreaType.WO_T1, M13_2, TaskSignType.AcceptM);
+        PlayerControl pc = EnterPlay(MapAreaType.TM_Wood, GameAreaType.WO_T1, 25, 19, RoleDir.up);
+        Assert.Equal(Mission.PickUped, M(M13_2).state);
+        NPCBase colline = Npc("k10011");
+        Assert.True(colline.gameObject.activeInHierarchy);
+
+        // 13_2: the talk plays the mission's dialogue; closing it finishes it and hands out 14_1 through Colline again
+        TestWorld.Click("BtnA", 40);
+        Assert.True(MonoSingleton<UIDialogMenu>.Instance.opening);
+        Assert.True(pc.bAutomation);
+        ReadDialog();
+        Assert.Equal(Mission.Awarded, M(M13_2).state);
+        Assert.Equal(Mission.PickUped, M(M14_1).state);
+        NPCLoadData ld = gd.GetTaskNPCLoadData("k10011");
+        Assert.Equal(NPCBattleState.BattleAndSendMissionParam, ld.battleState);
+        Assert.Equal(M14_1, ld.missionId);
+        Assert.Equal(TaskSignType.AcceptM, colline.loadData.taskSignType);
+        Assert.False(pc.bAutomation);
+
+        // 14_1: Colline stops fighting, Anna (k10012) waits in area 45 with the hand-in sign
+        Talk();
+        Assert.Equal(Mission.Awarded, M(M14_1).state);
+        Assert.Equal(Mission.PickUped, M(M14_2).state);
+        Assert.Equal(NPCBattleState.DoNotBattle, ld.battleState);
+        NPCLoadData anna = gd.GetTaskNPCLoadData("k10012");
+        Assert.Equal((GameAreaType)45, anna.areaType);
+        Assert.Equal(LoadState.LoadAndActive, anna.loadState);
+        Assert.Equal(M14_2, anna.missionId);
+        Assert.Equal(TaskSignType.FinishM, anna.taskSignType);
+        AssertSaved(M14_1, Mission.Awarded);
+
+        // 14_2 in area 45, from the save: Anna pays the chapter's gold and hands out 15_1
+        pc = SaveAndEnter(MapAreaType.TM_Wood, (GameAreaType)45, 50, 19, RoleDir.up);
+        Assert.Equal(Mission.PickUped, M(M14_2).state);
+        NPCBase annaNpc = Npc("k10012");
+        Assert.True(annaNpc.gameObject.activeInHierarchy);
+        Assert.Equal(TaskSignType.FinishM, annaNpc.loadData.taskSignType);
+        int gold = DataManager.I.currData.GetGold();
+        Talk();
+        Assert.Equal(Mission.Awarded, M(M14_2).state);
+        Assert.Equal(gold + 200, DataManager.I.currData.GetGold());
+        Assert.Equal(Mission.PickUped, M(M15_1).state);
+        Assert.Equal(M15_1, DataManager.I.currData.GetTaskNPCLoadData("k10012").missionId);
+        Assert.Equal(TaskSignType.AcceptM, annaNpc.loadData.taskSignType);
+        AssertSaved(M14_2, Mission.Awarded);
+    }
+
+    static bool RunUntil(Func<bool> done, int maxFrames = 3000)
+    {
+        for (int i = 0; i < maxFrames; i++)
+        {
+            if (done()) return true;
+            StandIn.Frame();
+        }
+        return done();
+    }
+
+    /// <summary>The story battle fought with the first skill that has PP left each turn, then its panels closed.</summary>
+    static void WinBattle()
+    {
+        Assert.True(RunUntil(() => BattleMgr.Instance.battling), "no battle");
+        for (int turn = 0; turn < 30; turn++)
+        {
+            Assert.True(RunUntil(() => (Active("BtnSkill") && Active("Skill0")) || Active("BtnResultOk")), "no menu and no result");
+            if (Active("BtnResultOk")) break;
+            string row = null;
+            for (int i = 0; i < 4 && row == null; i++)
+            {
+                GameObject go = StandIn.FindActive("Skill" + i);
+                if (go != null && !go.GetComponent<UILabel>().text.Contains(" 0/")) row = "Skill" + i;
+            }
+            Assert.NotNull(row);
+            TestWorld.Click(row, 2);
+        }
+        Assert.Equal("Win", StandIn.FindActive("LabWinTitle").GetComponent<UILabel>().text);
+        Assert.True(RunUntil(() =>
+        {
+            foreach (string b in new[] { "BtnResultOk", "BtnLevelUpOk", "BtnGetSkillOk" })
+                if (Active(b)) { TestWorld.Click(b, 1); return false; }
+            return !BattleMgr.Instance.battling;
+        }), "battle did not end");
+        StandIn.Frames(60);
+    }
+
+    [Fact]
+    public void LaterStory_Chapter15_AnnaOpensTheTaskPickupInWoodTown3AndTakesItBack()
+    {
+        GameData gd = NewGame();
+        Taken(gd, M15_1, M13_2, M14_1, M14_2);
+        TaskNpc(gd, "k10012", (GameAreaType)45, M15_1, TaskSignType.AcceptM);
+        PlayerControl pc = EnterPlay(MapAreaType.TM_Wood, (GameAreaType)45, 50, 19, RoleDir.up);
+
+        // 15_1: Anna stops handing out missions; the pick-up of 15_2 is switched on in the wood town (WO_T3)
+        Assert.Equal(LoadState.DoNotLoad, gd.GetItemLoadData(1, MapAreaType.TM_Wood, GameAreaType.WO_T3).loadState);
+        Talk();
+        Assert.Equal(Mission.Awarded, M(M15_1).state);
+        Assert.Equal(Mission.PickUped, M(M15_2).state);
+        Assert.Equal(NPCBattleState.DoNotBattle, gd.GetTaskNPCLoadData("k10012").battleState);
+        Assert.Equal(LoadState.LoadAndActive, gd.GetItemLoadData(1, MapAreaType.TM_Wood, GameAreaType.WO_T3).loadState);
+        Assert.False(pc.bAutomation);
+
+        // 15_2 in WO_T3: the pick-up counts the step, the notice is confirmed, Anna takes the mission back
+        pc = SaveAndEnter(MapAreaType.TM_Wood, GameAreaType.WO_T3, 62, 19, RoleDir.up);
+        gd = DataManager.I.currData;
+        Assert.NotNull(MapManager.Instance.GetMutObjCtrlInPoint(62, 20));
+        TestWorld.Click("BtnA", 20);
+        Assert.Null(MapManager.Instance.GetMutObjCtrlInPoint(62, 20));
+        Assert.Equal(LoadState.DoNotLoad, gd.GetItemLoadData(1, MapAreaType.TM_Wood, GameAreaType.WO_T3).loadState);
+        Assert.Equal(Mission.Awarded, M(M15_2).state);
+        Assert.Equal(1, gd.GetItemAmount(3001));
+        Assert.Equal(Localization.Get("k130000"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
+        Assert.True(pc.bAutomation);
+        TestWorld.Click("BtnAccept", 10);
+        Assert.False(pc.bAutomation);
+        NPCLoadData anna = gd.GetTaskNPCLoadData("k10012");
+        Assert.Equal(NPCBattleState.BattleAndSendMissionParam, anna.battleState);
+        Assert.Equal(M15_3, anna.missionId);
+        Assert.Equal(TaskSignType.FinishM, anna.taskSignType);
+        Assert.Equal(Mission.PickUped, M(M15_3).state);
+
+        // 15_3 back in area 45: Anna hands out chapter 16
+        pc = SaveAndEnter(MapAreaType.TM_Wood, (GameAreaType)45, 50, 19, RoleDir.up);
+        gd = DataManager.I.currData;
+        Assert.Equal(Mission.PickUped, M(M15_3).state);
+        Talk();
+        Assert.Equal(Mission.Awarded, M(M15_3).state);
+        Assert.Equal(Mission.PickUped, M(M16_1).state);
+        Assert.Equal(M16_1, gd.GetTaskNPCLoadData("k10012").missionId);
+        Assert.Equal(TaskSignType.AcceptM, Npc("k10012").loadData.taskSignType);
+        AssertSaved(M15_3, Mission.Awarded);
+    }
+
+    [Fact]
+    public void LaterStory_Chapters16And17_BackToCollineThenZoesBattleOpensArea200()
+    {
+        GameData gd = NewGame();
+        Taken(gd, M16_1, M13_2, M14_1, M14_2, M15_1, M15_2, M15_3);
+        TaskNpc(gd, "k10012", (GameAreaType)45, M16_1, TaskSignType.AcceptM);
+        TaskNpc(gd, "k10011", GameAreaType.WO_T1, 0);
+        PlayerControl pc = EnterPlay(MapAreaType.TM_Wood, (GameAreaType)45, 50, 19, RoleDir.up);
+
+        // 16_1: Anna sends the player back to Colline
+        Talk();
+        Assert.Equal(Mission.Awarded, M(M16_1).state);
+        Assert.Equal(NPCBattleState.DoNotBattle, gd.GetTaskNPCLoadData("k10012").battleState);
+        NPCLoadData colline = gd.GetTaskNPCLoadData("k10011");
+        Assert.Equal(M16_2, colline.missionId);
+        Assert.Equal(TaskSignType.FinishM, colline.taskSignType);
+
+        // 16_2 and 17_1 at Colline in WO_T1: he steps aside and Zoe waits in area 59
+        pc = SaveAndEnter(MapAreaType.TM_Wood, GameAreaType.WO_T1, 25, 19, RoleDir.up);
+        gd = DataManager.I.currData;
+        Assert.Equal(TaskSignType.FinishM, Npc("k10011").loadData.taskSignType);
+        Talk();
+        Assert.Equal(Mission.Awarded, M(M16_2).state);
+        Assert.Equal(M17_1, gd.GetTaskNPCLoadData("k10011").missionId);
+        Assert.Equal(TaskSignType.AcceptM, Npc("k10011").loadData.taskSignType);
+        Talk();
+        StandIn.Frames(60);
+        Assert.Equal(Mission.Awarded, M(M17_1).state);
+        NPCBase collineNpc = Npc("k10011");
+        Assert.Equal(24, collineNpc.tX);
+        Assert.Equal(RoleDir.down, collineNpc.roleDir);
+        colline = gd.GetTaskNPCLoadData("k10011");
+        Assert.Equal(NPCBattleState.DoNotBattle, colline.battleState);
+        Assert.True(colline.usePositionSettings);
+        Assert.Equal(24, colline.x);
+        Assert.Equal(20, colline.y);
+        NPCLoadData zoe = gd.GetTaskNPCLoadData("k10013");
+        Assert.Equal((GameAreaType)59, zoe.areaType);
+        Assert.Equal(M17_2, zoe.missionId);
+        Assert.Equal(TaskSignType.FinishM, zoe.taskSignType);
+        Assert.False(pc.bAutomation);
+
+        // 17_2 in area 59: Zoe's story battle is won by the buttons; the wood town's people take their places
+        pc = SaveAndEnter(MapAreaType.TM_Wood, (GameAreaType)59, 52, 19, RoleDir.up);
+        gd = DataManager.I.currData;
+        int gold = gd.GetGold();
+        TestWorld.Click("BtnA", 40);
+        ReadDialog();
+        WinBattle();
+        Assert.Equal(Mission.Awarded, M(M17_2).state);
+        Assert.Equal(gold + 1000, gd.GetGold());
+        Assert.Equal(NPCBattleState.DoNotBattle, gd.GetTaskNPCLoadData("k10013").battleState);
+        Assert.Equal(GameAreaType.WO_F3_A1, gd.GetTaskNPCLoadData("k10009").areaType);
+        Assert.Equal(GameAreaType.WO_T3, gd.GetTaskNPCLoadData("k10010").areaType);
+        Assert.Equal(GameAreaType.WO_T3, gd.GetTaskNPCLoadData("k10011").areaType);
+        NPCLoadData kardsan = gd.GetTaskNPCLoadData("k10033");
+        Assert.Equal(GameAreaType.WO_F4_A1, kardsan.areaType);
+        Assert.Equal(30013, kardsan.missionId);
+        Assert.Equal(TaskSignType.AcceptS, kardsan.taskSignType);
+        foreach (string key in new[] { "k10014", "k10015", "k10016", "k10036" })
+            Assert.Equal((GameAreaType)200, gd.GetTaskNPCLoadData(key).areaType);
+        Assert.Equal(LoadState.LoadAndInactive, gd.GetTaskNPCLoadData("k10016").loadState);
+        Assert.Contains((GameAreaType)200, MapManager.Instance.areaRestrict.allowAreas);
+        Assert.NotNull(GetAwardsManager.callback11);
+        Assert.False(pc.bAutomation);
+        AssertSaved(M17_2, Mission.Awarded);
+
+        // area 200 from the save: Monika, Billy and Eall stand there, Hetty waits hidden
+        pc = SaveAndEnter(MapAreaType.TM_Wood, (GameAreaType)200, 54, 19, RoleDir.up);
+        Assert.True(Npc("k10014").gameObject.activeInHierarchy);
+        Assert.Equal(TaskSignType.AcceptM, Npc("k10014").loadData.taskSignType);
+        Assert.True(Npc("k10015").gameObject.activeInHierarchy);
+        Assert.True(Npc("k10036").gameObject.activeInHierarchy);
+        Assert.False(Npc("k10016").gameObject.activeInHierarchy);
+    }
+
+    static void Steps(string btn, int n)
+    {
+        for (int i = 0; i < n; i++)
+            TestWorld.Click(btn, 15);
+    }
+
+    [Fact]
+    public void LaterStory_Chapters32To34_FromXueliToDivesAndTheBattleWithDarkelu()
+    {
+        GameData gd = NewGame();
+        Taken(gd, M32_1);
+        TaskNpc(gd, "k10026", GameAreaType.FI_T1_H9_L1, M32_1, TaskSignType.AcceptM);
+        PlayerControl pc = EnterPlay(MapAreaType.TM_Fire, GameAreaType.FI_T1_H9_L1, 20, 29, RoleDir.up);
+
+        // 32_1: Xueli sends the player to Dives in the fire city; Kaisi is placed there hidden
+        Talk();
+        Assert.Equal(Mission.Awarded, M(M32_1).state);
+        Assert.Equal(NPCBattleState.DoNotBattle, gd.GetTaskNPCLoadData("k10026").battleState);
+        NPCLoadData dives = gd.GetTaskNPCLoadData("k10027");
+        Assert.Equal(GameAreaType.FI_T1, dives.areaType);
+        Assert.Equal(M32_2, dives.missionId);
+        Assert.Equal(TaskSignType.FinishM, dives.taskSignType);
+        Assert.Equal(LoadState.LoadAndInactive, gd.GetTaskNPCLoadData("k10028").loadState);
+
+        // 32_2 and 33_1 at Dives: Darkelu waits in house H3
+        pc = SaveAndEnter(MapAreaType.TM_Fire, GameAreaType.FI_T1, 20, 19, RoleDir.up);
+        gd = DataManager.I.currData;
+        Assert.True(Npc("k10027").gameObject.activeInHierarchy);
+        Assert.False(Npc("k10028").gameObject.activeInHierarchy);
+        Talk();
+        Assert.Equal(Mission.Awarded, M(M32_2).state);
+        Assert.Equal(M33_1, gd.GetTaskNPCLoadData("k10027").missionId);
+        Assert.Equal(TaskSignType.AcceptM, Npc("k10027").loadData.taskSignType);
+        Talk();
+        Assert.Equal(Mission.Awarded, M(M33_1).state);
+        Assert.Equal(NPCBattleState.DoNotBattle, gd.GetTaskNPCLoadData("k10027").battleState);
+        NPCLoadData darkelu = gd.GetTaskNPCLoadData("k10007");
+        Assert.Equal(GameAreaType.FI_T1_H3_L1, darkelu.areaType);
+        Assert.Equal(M33_2, darkelu.missionId);
+        Assert.Equal(TaskSignType.ContinueM, darkelu.taskSignType);
+
+        // 33_2 in H3: the battle with Darkelu is won by the buttons; he walks off and is gone
+        pc = SaveAndEnter(MapAreaType.TM_Fire, GameAreaType.FI_T1_H3_L1, 40, 19, RoleDir.up);
+        gd = DataManager.I.currData;
+        NPCBase darkeluNpc = Npc("k10007");
+        Assert.True(darkeluNpc.gameObject.activeInHierarchy);
+        int gold = gd.GetGold();
+        TestWorld.Click("BtnA", 40);
+        ReadDialog();
+        WinBattle();
+        Assert.True(RunUntil(() => M(M33_2).state == Mission.Awarded, 600));
+        Assert.Equal(39, darkeluNpc.tX);
+        Assert.Equal(18, darkeluNpc.tY);
+        Assert.False(darkeluNpc.gameObject.activeSelf);
+        Assert.Equal(LoadState.DoNotLoad, gd.GetTaskNPCLoadData("k10007").loadState);
+        Assert.Equal(gold + 800, gd.GetGold());
+        dives = gd.GetTaskNPCLoadData("k10027");
+        Assert.Equal(M33_3, dives.missionId);
+        Assert.Equal(TaskSignType.FinishM, dives.taskSignType);
+        Assert.False(pc.bAutomation);
+
+        // 33_3 and 34_1 at Dives: Kaisi shows up with the hand-in sign; 34_2 is handed in at Kaisi
+        pc = SaveAndEnter(MapAreaType.TM_Fire, GameAreaType.FI_T1, 20, 19, RoleDir.up);
+        gd = DataManager.I.currData;
+        Talk();
+        Assert.Equal(Mission.Awarded, M(M33_3).state);
+        Assert.Equal(M34_1, gd.GetTaskNPCLoadData("k10027").missionId);
+        Talk();
+        Assert.Equal(Mission.Awarded, M(M34_1).state);
+        NPCBase kaisi = Npc("k10028");
+        Assert.True(kaisi.gameObject.activeInHierarchy);
+        Assert.Equal(LoadState.LoadAndActive, kaisi.loadData.loadState);
+        Assert.Equal(M34_2, kaisi.loadData.missionId);
+        Assert.Equal(TaskSignType.FinishM, kaisi.loadData.taskSignType);
+        Steps("BtnRight", 10);
+        Assert.Equal(30, pc.tX);
+        TestWorld.Click("BtnUp", 15);
+        Assert.Equal(19, pc.tY);
+        Console.WriteLine("DBG " + pc.roleDir + " " + pc.bAutomation + " kaisi " + kaisi.tX + "," + kaisi.tY + " " + kaisi.loadData.battleState);
+        TestWorld.Click("BtnA", 40);
+        Console.WriteLine("DBG role=" + RoleManager.Instance.GetRoleInPoint(30, 20) + " reg=" + typeof(RoleBase).GetField("bRegistered", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(kaisi) + " fixed=" + (kaisi.fixedData != null));
+        foreach (RoleBase r in (System.Collections.Generic.List<RoleBase>)typeof(RoleManager).GetField("rolesList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(RoleManager.Instance)) Console.WriteLine("DBG r " + r.name + " " + r.tX + "," + r.tY + " " + r.gameObject.activeSelf + " " + (r == null));
+        Console.WriteLine("DBG opening=" + MonoSingleton<UIDialogMenu>.Instance.opening);
+        ReadDialog();
+        Assert.Equal(Mission.Awarded, M(M34_2).state);
+        Assert.Equal(M35_1, kaisi.loadData.missionId);
+        Assert.Equal(TaskSignType.AcceptM, kaisi.loadData.taskSignType);
+        Assert.Equal(Mission.PickUped, M(M35_1).state);
+        AssertSaved(M34_2, Mission.Awarded);
+    }
+
+    [Fact]
+    public void LaterStory_Chapters35To37_KaisiLeadsIntoHouseH1ThenCaesarAndDuke()
+    {
+        GameData gd = NewGame();
+        Taken(gd, M35_1, M32_1, M32_2, M33_1, M33_2, M33_3, M34_1, M34_2);
+        TaskNpc(gd, "k10028", GameAreaType.FI_T1, M35_1, TaskSignType.AcceptM);
+        PlayerControl pc = EnterPlay(MapAreaType.TM_Fire, GameAreaType.FI_T1, 30, 19, RoleDir.up);
+        NPCBase kaisi = Npc("k10028");
+
+        // 35_1: Kaisi steps up through the door, the player follows into house H1 and meets Caesar there (35_2)
+        TestWorld.Click("BtnA", 40);
+        ReadDialog();
+        Assert.True(RunUntil(() => MonoSingleton<UIDialogMenu>.Instance.opening, 1500), "no talk in the house");
+        Assert.Equal(Mission.Awarded, M(M35_1).state);
+        Assert.Equal(GameAreaType.FI_T1_H1_L1, TransferManager.Instance.currGameArea);
+        Assert.Equal(40, pc.tX);
+        Assert.Equal(33, pc.tY);
+        Assert.Equal(RoleDir.right, pc.roleDir);
+        NPCLoadData kaisiLd = gd.GetTaskNPCLoadData("k10028");
+        Assert.Equal(GameAreaType.FI_T1_H1_L1, kaisiLd.areaType);
+        Assert.Equal(NPCBattleState.DoNotBattle, kaisiLd.battleState);
+        ReadDialog();
+        Assert.Equal(Mission.Awarded, M(M35_2).state);
+        NPCBase caesar = Npc("k10029");
+        Assert.True(caesar.gameObject.activeInHierarchy);
+        Assert.Equal(M36_1, caesar.loadData.missionId);
+        Assert.Equal(TaskSignType.AcceptM, caesar.loadData.taskSignType);
+        Assert.False(pc.bAutomation);
+
+        // 36_1 at Caesar: Duke waits in house H10
+        Talk();
+        Assert.Equal(Mission.Awarded, M(M36_1).state);
+        Assert.Equal(NPCBattleState.DoNotBattle, caesar.loadData.battleState);
+        NPCLoadData duke = gd.GetTaskNPCLoadData("k10030");
+        Assert.Equal(GameAreaType.FI_T1_H10_L1, duke.areaType);
+        Assert.Equal(M36_2, duke.missionId);
+        Assert.Equal(TaskSignType.FinishM, duke.taskSignType);
+
+        // 36_2 and 37_1 at Duke: the last one pays its diamonds and ends the chain
+        pc = SaveAndEnter(MapAreaType.TM_Fire, GameAreaType.FI_T1_H10_L1, 50, 19, RoleDir.up);
+        gd = DataManager.I.currData;
+        Talk();
+        Assert.Equal(Mission.Awarded, M(M36_2).state);
+        Assert.Equal(M37_1, gd.GetTaskNPCLoadData("k10030").missionId);
+        Assert.Equal(TaskSignType.AcceptM, Npc("k10030").loadData.taskSignType);
+        int diamond = gd.GetDiamond();
+        Talk();
+        Assert.Equal(Mission.Awarded, M(M37_1).state);
+        Assert.Equal(diamond + 10, gd.GetDiamond());
+        Assert.Equal(NPCBattleState.DoNotBattle, gd.GetTaskNPCLoadData("k10030").battleState);
+        Assert.False(pc.bAutomation);
+        AssertSaved(M37_1, Mission.Awarded);
+    }
+}
