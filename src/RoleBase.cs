@@ -223,7 +223,9 @@ public class RoleBase : MonoBehaviour
         mapMar = MapManager.Instance;
         SetRolePoint(tX, tY);
         SetDirection(dir == RoleDir.nullDir || dir == RoleDir.None ? RoleDir.down : dir);
-        Register();
+        // a hidden NPC joins the collision list on its first Start, so one destroyed unseen never stays in it
+        if (gameObject.activeInHierarchy)
+            Register();
     }
 
     /// <summary>The sight distance of a trainer goes to its FightSearch; it keeps its facing.</summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -86,10 +85,12 @@ public class LaterStoryTests
 
     static bool Active(string name) { return StandIn.FindActive(name) != null; }
 
-    /// <summary>The A button at the NPC ahead, then the dialogue read to its end.</summary>
-    static void Talk()
+    /// <summary>The A button at the NPC ahead: the mission's own pick-up line shows; then the dialogue read to its end.</summary>
+    static void Talk(int missionId)
     {
         TestWorld.Click("BtnA", 40);
+        Assert.True(MonoSingleton<UIDialogMenu>.Instance.opening, "no talk for " + missionId);
+        Assert.Contains("k" + (40000 + missionId) + "_0", StandIn.FindActive("LabDialog").GetComponent<UILabel>().text);
         ReadDialog();
     }
 
@@ -139,7 +140,7 @@ public class LaterStoryTests
         Assert.False(pc.bAutomation);
 
         // 14_1: Colline stops fighting, Anna (k10012) waits in area 45 with the hand-in sign
-        Talk();
+        Talk(M14_1);
         Assert.Equal(Mission.Awarded, M(M14_1).state);
         Assert.Equal(Mission.PickUped, M(M14_2).state);
         Assert.Equal(NPCBattleState.DoNotBattle, ld.battleState);
@@ -157,7 +158,7 @@ public class LaterStoryTests
         Assert.True(annaNpc.gameObject.activeInHierarchy);
         Assert.Equal(TaskSignType.FinishM, annaNpc.loadData.taskSignType);
         int gold = DataManager.I.currData.GetGold();
-        Talk();
+        Talk(M14_2);
         Assert.Equal(Mission.Awarded, M(M14_2).state);
         Assert.Equal(gold + 200, DataManager.I.currData.GetGold());
         Assert.Equal(Mission.PickUped, M(M15_1).state);
@@ -213,7 +214,7 @@ public class LaterStoryTests
 
         // 15_1: Anna stops handing out missions; the pick-up of 15_2 is switched on in the wood town (WO_T3)
         Assert.Equal(LoadState.DoNotLoad, gd.GetItemLoadData(1, MapAreaType.TM_Wood, GameAreaType.WO_T3).loadState);
-        Talk();
+        Talk(M15_1);
         Assert.Equal(Mission.Awarded, M(M15_1).state);
         Assert.Equal(Mission.PickUped, M(M15_2).state);
         Assert.Equal(NPCBattleState.DoNotBattle, gd.GetTaskNPCLoadData("k10012").battleState);
@@ -243,7 +244,7 @@ public class LaterStoryTests
         pc = SaveAndEnter(MapAreaType.TM_Wood, (GameAreaType)45, 50, 19, RoleDir.up);
         gd = DataManager.I.currData;
         Assert.Equal(Mission.PickUped, M(M15_3).state);
-        Talk();
+        Talk(M15_3);
         Assert.Equal(Mission.Awarded, M(M15_3).state);
         Assert.Equal(Mission.PickUped, M(M16_1).state);
         Assert.Equal(M16_1, gd.GetTaskNPCLoadData("k10012").missionId);
@@ -261,7 +262,7 @@ public class LaterStoryTests
         PlayerControl pc = EnterPlay(MapAreaType.TM_Wood, (GameAreaType)45, 50, 19, RoleDir.up);
 
         // 16_1: Anna sends the player back to Colline
-        Talk();
+        Talk(M16_1);
         Assert.Equal(Mission.Awarded, M(M16_1).state);
         Assert.Equal(NPCBattleState.DoNotBattle, gd.GetTaskNPCLoadData("k10012").battleState);
         NPCLoadData colline = gd.GetTaskNPCLoadData("k10011");
@@ -272,11 +273,11 @@ public class LaterStoryTests
         pc = SaveAndEnter(MapAreaType.TM_Wood, GameAreaType.WO_T1, 25, 19, RoleDir.up);
         gd = DataManager.I.currData;
         Assert.Equal(TaskSignType.FinishM, Npc("k10011").loadData.taskSignType);
-        Talk();
+        Talk(M16_2);
         Assert.Equal(Mission.Awarded, M(M16_2).state);
         Assert.Equal(M17_1, gd.GetTaskNPCLoadData("k10011").missionId);
         Assert.Equal(TaskSignType.AcceptM, Npc("k10011").loadData.taskSignType);
-        Talk();
+        Talk(M17_1);
         StandIn.Frames(60);
         Assert.Equal(Mission.Awarded, M(M17_1).state);
         NPCBase collineNpc = Npc("k10011");
@@ -334,7 +335,7 @@ public class LaterStoryTests
     }
 
     [Fact]
-    public void LaterStory_Chapters32To34_FromXueliToDivesAndTheBattleWithDarkelu()
+    public void LaterStory_Chapters32And33_FromXueliToDivesAndTheBattleWithDarkelu()
     {
         GameData gd = NewGame();
         Taken(gd, M32_1);
@@ -342,7 +343,7 @@ public class LaterStoryTests
         PlayerControl pc = EnterPlay(MapAreaType.TM_Fire, GameAreaType.FI_T1_H9_L1, 20, 29, RoleDir.up);
 
         // 32_1: Xueli sends the player to Dives in the fire city; Kaisi is placed there hidden
-        Talk();
+        Talk(M32_1);
         Assert.Equal(Mission.Awarded, M(M32_1).state);
         Assert.Equal(NPCBattleState.DoNotBattle, gd.GetTaskNPCLoadData("k10026").battleState);
         NPCLoadData dives = gd.GetTaskNPCLoadData("k10027");
@@ -356,11 +357,11 @@ public class LaterStoryTests
         gd = DataManager.I.currData;
         Assert.True(Npc("k10027").gameObject.activeInHierarchy);
         Assert.False(Npc("k10028").gameObject.activeInHierarchy);
-        Talk();
+        Talk(M32_2);
         Assert.Equal(Mission.Awarded, M(M32_2).state);
         Assert.Equal(M33_1, gd.GetTaskNPCLoadData("k10027").missionId);
         Assert.Equal(TaskSignType.AcceptM, Npc("k10027").loadData.taskSignType);
-        Talk();
+        Talk(M33_1);
         Assert.Equal(Mission.Awarded, M(M33_1).state);
         Assert.Equal(NPCBattleState.DoNotBattle, gd.GetTaskNPCLoadData("k10027").battleState);
         NPCLoadData darkelu = gd.GetTaskNPCLoadData("k10007");
@@ -387,14 +388,25 @@ public class LaterStoryTests
         Assert.Equal(M33_3, dives.missionId);
         Assert.Equal(TaskSignType.FinishM, dives.taskSignType);
         Assert.False(pc.bAutomation);
+        AssertSaved(M33_2, Mission.Awarded);
+    }
+
+    [Fact]
+    public void LaterStory_Chapter34_DivesCallsKaisiOutWhoTakesTheMissionBack()
+    {
+        GameData gd = NewGame();
+        Taken(gd, M33_3, M32_1, M32_2, M33_1, M33_2);
+        TaskNpc(gd, "k10027", GameAreaType.FI_T1, M33_3, TaskSignType.FinishM);
+        NPCLoadData hidden = TaskNpc(gd, "k10028", GameAreaType.FI_T1, 0);
+        hidden.loadState = LoadState.LoadAndInactive;
+        PlayerControl pc = EnterPlay(MapAreaType.TM_Fire, GameAreaType.FI_T1, 20, 19, RoleDir.up);
+        Assert.False(Npc("k10028").gameObject.activeInHierarchy);
 
         // 33_3 and 34_1 at Dives: Kaisi shows up with the hand-in sign; 34_2 is handed in at Kaisi
-        pc = SaveAndEnter(MapAreaType.TM_Fire, GameAreaType.FI_T1, 20, 19, RoleDir.up);
-        gd = DataManager.I.currData;
-        Talk();
+        Talk(M33_3);
         Assert.Equal(Mission.Awarded, M(M33_3).state);
         Assert.Equal(M34_1, gd.GetTaskNPCLoadData("k10027").missionId);
-        Talk();
+        Talk(M34_1);
         Assert.Equal(Mission.Awarded, M(M34_1).state);
         NPCBase kaisi = Npc("k10028");
         Assert.True(kaisi.gameObject.activeInHierarchy);
@@ -405,12 +417,7 @@ public class LaterStoryTests
         Assert.Equal(30, pc.tX);
         TestWorld.Click("BtnUp", 15);
         Assert.Equal(19, pc.tY);
-        Console.WriteLine("DBG " + pc.roleDir + " " + pc.bAutomation + " kaisi " + kaisi.tX + "," + kaisi.tY + " " + kaisi.loadData.battleState);
-        TestWorld.Click("BtnA", 40);
-        Console.WriteLine("DBG role=" + RoleManager.Instance.GetRoleInPoint(30, 20) + " reg=" + typeof(RoleBase).GetField("bRegistered", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(kaisi) + " fixed=" + (kaisi.fixedData != null));
-        foreach (RoleBase r in (System.Collections.Generic.List<RoleBase>)typeof(RoleManager).GetField("rolesList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(RoleManager.Instance)) Console.WriteLine("DBG r " + r.name + " " + r.tX + "," + r.tY + " " + r.gameObject.activeSelf + " " + (r == null));
-        Console.WriteLine("DBG opening=" + MonoSingleton<UIDialogMenu>.Instance.opening);
-        ReadDialog();
+        Talk(M34_2);
         Assert.Equal(Mission.Awarded, M(M34_2).state);
         Assert.Equal(M35_1, kaisi.loadData.missionId);
         Assert.Equal(TaskSignType.AcceptM, kaisi.loadData.taskSignType);
@@ -426,11 +433,36 @@ public class LaterStoryTests
         TaskNpc(gd, "k10028", GameAreaType.FI_T1, M35_1, TaskSignType.AcceptM);
         PlayerControl pc = EnterPlay(MapAreaType.TM_Fire, GameAreaType.FI_T1, 30, 19, RoleDir.up);
         NPCBase kaisi = Npc("k10028");
+        DoorControl door = DoorManager.Instance.GetDoorCtrlInPoint(30, 22);
+        Assert.NotNull(door);
+        tk2dSpriteAnimator doorAnim = door.GetComponent<tk2dSpriteAnimator>();
 
         // 35_1: Kaisi steps up through the door, the player follows into house H1 and meets Caesar there (35_2)
-        TestWorld.Click("BtnA", 40);
-        ReadDialog();
-        Assert.True(RunUntil(() => MonoSingleton<UIDialogMenu>.Instance.opening, 1500), "no talk in the house");
+        Assert.Null(doorAnim.CurrentClip);
+        UIDialogMenu menu = MonoSingleton<UIDialogMenu>.Instance;
+        TestWorld.Click("BtnA", 1);
+        int kaisiY = kaisi.tY, frame = 0;
+        bool kaisiGone = false, talked = false;
+        string clips = "";
+        Assert.True(RunUntil(() =>
+        {
+            // Kaisi's dialogue is read on, frame by frame, while the door and the walks are watched
+            if (!talked && menu.opening && Active("BtnNext") && ++frame % 10 == 0)
+                StandIn.Click(StandIn.FindActive("BtnNext"));
+            talked |= frame > 0 && !menu.opening;
+            if (kaisi != null)
+            {
+                kaisiY = Math.Max(kaisiY, kaisi.tY);
+                kaisiGone |= !kaisi.gameObject.activeSelf;
+            }
+            if (doorAnim != null && doorAnim.CurrentClip != null && !clips.EndsWith(doorAnim.CurrentClip.name + ";"))
+                clips += doorAnim.CurrentClip.name + ";";
+            return talked && menu.opening;
+        }, 3000), "no talk in the house");
+        Assert.Equal(21, kaisiY);
+        Assert.True(kaisiGone);
+        // the door opens for Kaisi and closes behind him, then opens again as the player goes through
+        Assert.StartsWith("door_open;door_close;door_open;", clips);
         Assert.Equal(Mission.Awarded, M(M35_1).state);
         Assert.Equal(GameAreaType.FI_T1_H1_L1, TransferManager.Instance.currGameArea);
         Assert.Equal(40, pc.tX);
@@ -439,6 +471,8 @@ public class LaterStoryTests
         NPCLoadData kaisiLd = gd.GetTaskNPCLoadData("k10028");
         Assert.Equal(GameAreaType.FI_T1_H1_L1, kaisiLd.areaType);
         Assert.Equal(NPCBattleState.DoNotBattle, kaisiLd.battleState);
+        Assert.True(Npc("k10028").gameObject.activeInHierarchy);
+        Assert.Equal(44, Npc("k10028").tX);
         ReadDialog();
         Assert.Equal(Mission.Awarded, M(M35_2).state);
         NPCBase caesar = Npc("k10029");
@@ -448,7 +482,7 @@ public class LaterStoryTests
         Assert.False(pc.bAutomation);
 
         // 36_1 at Caesar: Duke waits in house H10
-        Talk();
+        Talk(M36_1);
         Assert.Equal(Mission.Awarded, M(M36_1).state);
         Assert.Equal(NPCBattleState.DoNotBattle, caesar.loadData.battleState);
         NPCLoadData duke = gd.GetTaskNPCLoadData("k10030");
@@ -459,12 +493,12 @@ public class LaterStoryTests
         // 36_2 and 37_1 at Duke: the last one pays its diamonds and ends the chain
         pc = SaveAndEnter(MapAreaType.TM_Fire, GameAreaType.FI_T1_H10_L1, 50, 19, RoleDir.up);
         gd = DataManager.I.currData;
-        Talk();
+        Talk(M36_2);
         Assert.Equal(Mission.Awarded, M(M36_2).state);
         Assert.Equal(M37_1, gd.GetTaskNPCLoadData("k10030").missionId);
         Assert.Equal(TaskSignType.AcceptM, Npc("k10030").loadData.taskSignType);
         int diamond = gd.GetDiamond();
-        Talk();
+        Talk(M37_1);
         Assert.Equal(Mission.Awarded, M(M37_1).state);
         Assert.Equal(diamond + 10, gd.GetDiamond());
         Assert.Equal(NPCBattleState.DoNotBattle, gd.GetTaskNPCLoadData("k10030").battleState);
