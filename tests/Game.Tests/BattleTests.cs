@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 /// <summary>
 /// Battles and capture (G7): a wild battle fought through Panel_Fighting's buttons, damage and the
@@ -47,18 +48,6 @@ public class BattleTests
         d.ResetHpAndPP();
         return d;
     }
-
-    static bool RunUntil(Func<bool> done, int maxFrames = 3000)
-    {
-        for (int i = 0; i < maxFrames; i++)
-        {
-            if (done()) return true;
-            StandIn.Frame();
-        }
-        return done();
-    }
-
-    static bool Active(string name) { return StandIn.FindActive(name) != null; }
 
     static void StartWild(int aiId)
     {

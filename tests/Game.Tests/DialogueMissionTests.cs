@@ -10,10 +10,7 @@ public class DialogueMissionTests
     /// <summary>Title scene up (InstanceHolder, data, audio), then a new game with one creature.</summary>
     static void NewGame(string playerName)
     {
-        TestWorld.Start("Start", 20);
-        DataManager.I.SetDefaultData();
-        DataManager.I.InitConfig(PlayerType.Boy, playerName, "Rex");
-        DataManager.I.currData.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5));
+        TestWorld.NewGame(playerName);
     }
 
     /// <summary>The mission holder under Boot (defaults kept by the loader), with the save read as entering Play does.</summary>
@@ -48,13 +45,13 @@ public class DialogueMissionTests
 
         // The line is typed one visible character at a time.
         string full = string.Format("[3f2a2a]{0}[-]", LocalizationEx.Get("#2#"));
-        Assert.Contains("Rex", full);
+        Assert.Contains("Rival", full);
         string partial = Label(view, "Root/Left/LabDialog").text;
         Assert.True(partial.Length < full.Length, "typing should not be done yet: " + partial);
         StandIn.Frames(30);
         // Typing stops at the last visible character; only the closing colour tags are left out.
         string typed = Label(view, "Root/Left/LabDialog").text;
-        Assert.EndsWith("Rex", typed);
+        Assert.EndsWith("Rival", typed);
         Assert.StartsWith(typed, full);
 
         // Next line, spoken on the right; a click while typing completes it at once.

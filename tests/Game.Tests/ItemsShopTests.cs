@@ -2,6 +2,7 @@ using System.Reflection;
 using OnePF;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 /// <summary>
 /// Items, shop and mini-games: the backpack's item use through Panel_Backpack_SelectPanel, the ability caps,
@@ -15,18 +16,8 @@ public class ItemsShopTests
     /// </summary>
     static DaldedorData NewGame()
     {
-        TestWorld.Start();
-        Application.LoadLevel("Start");
-        StandIn.Frames(20);
-        TestWorld.Click("BtnNotice");
-        DataManager.I.SetDefaultData();
-        DataManager.I.InitConfig(PlayerType.Boy, "Ann", "Rival");
-        DaldedorData pkm = DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5);
-        Assert.True(DataManager.I.currData.CaptureDaldedor(pkm));
-        LoadSceneManager.Instance.LoadSceneByName("Play");
-        StandIn.Frames(40);
-        Assert.Equal("Play", Application.loadedLevelName);
-        StandIn.Frames(5);
+        DaldedorData pkm = TestWorld.NewGame();
+        TestWorld.EnterPlay(45);
         return pkm;
     }
 
@@ -860,16 +851,6 @@ public class ItemsShopTests
         Click(Find(go, "UI3/battleStartBtn"), 10);
         Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
         Assert.Null(Object.FindObjectOfType<Panel_DaldedorChoasBattleStart>());
-    }
-
-    static bool RunUntil(System.Func<bool> done, int maxFrames = 3000)
-    {
-        for (int i = 0; i < maxFrames; i++)
-        {
-            if (done()) return true;
-            StandIn.Frame();
-        }
-        return done();
     }
 
     [Fact]

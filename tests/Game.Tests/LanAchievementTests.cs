@@ -18,10 +18,7 @@ public class LanAchievementTests
     /// </summary>
     static void NewGame(string playerName)
     {
-        TestWorld.Start("Start", 20);
-        DataManager.I.SetDefaultData();
-        DataManager.I.InitConfig(PlayerType.Boy, playerName, "Rival");
-        DataManager.I.currData.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5));
+        TestWorld.NewGame(playerName);
         Assert.True(DataManager.I.SaveData("lan"));
     }
 

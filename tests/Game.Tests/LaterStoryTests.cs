@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 /// <summary>
 /// The later story chapters (Mission_M_13_2 .. M_17_2, M_32 .. M_37_1): a save placed at the mission's state,
@@ -17,15 +18,8 @@ public class LaterStoryTests
     /// <summary>Title scene and a new game's data with one strong creature; Play is not loaded yet.</summary>
     static GameData NewGame()
     {
-        TestWorld.Start();
-        Application.LoadLevel("Start");
-        StandIn.Frames(20);
-        TestWorld.Click("BtnNotice");
-        DataManager.I.SetDefaultData();
-        DataManager.I.InitConfig(PlayerType.Boy, "Ann", "Rival");
+        TestWorld.NewGame("Ann", 10004, 30);
         GameData gd = DataManager.I.currData;
-        gd.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(30));
-        DoorPlateManager.currAreaStr = string.Empty;
         UnityEngine.Random.seed = 7;
         return gd;
     }
@@ -82,8 +76,6 @@ public class LaterStoryTests
     }
 
     static Mission M(int id) { return MissionManager.Instance.GetMission(id); }
-
-    static bool Active(string name) { return StandIn.FindActive(name) != null; }
 
     /// <summary>The A button at the NPC ahead: the mission's own pick-up line shows; then the dialogue read to its end.</summary>
     static void Talk(int missionId)
@@ -165,16 +157,6 @@ public class LaterStoryTests
         Assert.Equal(M15_1, DataManager.I.currData.GetTaskNPCLoadData("k10012").missionId);
         Assert.Equal(TaskSignType.AcceptM, annaNpc.loadData.taskSignType);
         AssertSaved(M14_2, Mission.Awarded);
-    }
-
-    static bool RunUntil(Func<bool> done, int maxFrames = 3000)
-    {
-        for (int i = 0; i < maxFrames; i++)
-        {
-            if (done()) return true;
-            StandIn.Frame();
-        }
-        return done();
     }
 
     /// <summary>The story battle fought with the first skill that has PP left each turn, then its panels closed.</summary>

@@ -12,18 +12,8 @@ public class MapTileTests
 {
     static PlayerControl NewGame()
     {
-        TestWorld.Start();
-        Application.LoadLevel("Start");
-        StandIn.Frames(20);
-        TestWorld.Click("BtnNotice");
-        DataManager.I.SetDefaultData();
-        DataManager.I.InitConfig(PlayerType.Boy, "Ann", "Rival");
-        DataManager.I.currData.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5));
-        DoorPlateManager.currAreaStr = string.Empty;
-        LoadSceneManager.Instance.LoadSceneByName("Play");
-        StandIn.Frames(40);
-        PlayerControl pc = PlayerControl.Instance;
-        Assert.True(pc.bReady);
+        TestWorld.NewGame();
+        PlayerControl pc = TestWorld.EnterPlay();
         Assert.Equal(164, pc.tX);
         Assert.Equal(37, pc.tY);
         return pc;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 /// <summary>
 /// Mini-games: the animal lock, the digit lock, the quiz and the time-space tower (enter a layer, a battle
@@ -13,14 +14,7 @@ public class MiniGameTests
     /// loaded save puts the player there).</summary>
     static DaldedorData NewGame(System.Func<FastTravelPoint> place = null)
     {
-        TestWorld.Start();
-        Application.LoadLevel("Start");
-        StandIn.Frames(20);
-        TestWorld.Click("BtnNotice");
-        DataManager.I.SetDefaultData();
-        DataManager.I.InitConfig(PlayerType.Boy, "Ann", "Rival");
-        DaldedorData pkm = DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5);
-        Assert.True(DataManager.I.currData.CaptureDaldedor(pkm));
+        DaldedorData pkm = TestWorld.NewGame();
         if (place != null)
         {
             FastTravelPoint at = place();
@@ -31,10 +25,7 @@ public class MiniGameTests
             gd.y = at.y;
             gd.direction = at.roleDir;
         }
-        LoadSceneManager.Instance.LoadSceneByName("Play");
-        StandIn.Frames(40);
-        Assert.Equal("Play", Application.loadedLevelName);
-        StandIn.Frames(5);
+        TestWorld.EnterPlay(45);
         return pkm;
     }
 
@@ -84,16 +75,6 @@ public class MiniGameTests
         UIConfirmationBox box = UISingleton<UIConfirmationBox>.Instance;
         Assert.True(box.root.activeSelf, "no confirmation box");
         Click(box.BtnCancel, frames);
-    }
-
-    static bool RunUntil(System.Func<bool> done, int maxFrames = 3000)
-    {
-        for (int i = 0; i < maxFrames; i++)
-        {
-            if (done()) return true;
-            StandIn.Frame();
-        }
-        return done();
     }
 
     static int ShownSymbol(GameObject panel, int block)

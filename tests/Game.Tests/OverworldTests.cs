@@ -30,21 +30,8 @@ public class OverworldTests : System.IDisposable
     /// <summary>Title scene up (with the shipped map data and the transition quad), a new game's data, then Play.</summary>
     static PlayerControl StartPlay(int frames = 40)
     {
-        TestWorld.Start();
-        Application.RegisterLogCallback((c, st, t) => { if (t != LogType.Log && !string.IsNullOrEmpty(st)) System.Console.WriteLine(st); });
-        Application.LoadLevel("Start");
-        StandIn.Frames(20);
-        TestWorld.Click("BtnNotice");
-        DataManager.I.SetDefaultData();
-        DataManager.I.InitConfig(PlayerType.Boy, "Ann", "Rival");
-        DataManager.I.currData.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5));
-        DoorPlateManager.currAreaStr = string.Empty;
-        LoadSceneManager.Instance.LoadSceneByName("Play");
-        StandIn.Frames(frames);
-        PlayerControl pc = PlayerControl.Instance;
-        Assert.NotNull(pc);
-        Assert.True(pc.bReady);
-        return pc;
+        TestWorld.NewGame();
+        return TestWorld.EnterPlay(frames);
     }
 
     static void Step(string btn, int frames = 15)

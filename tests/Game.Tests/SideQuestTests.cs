@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 /// <summary>
 /// The side quests (Mission_S_*): each is a Side mission under Boot/MissionManager with its parts as children, its
@@ -14,29 +15,11 @@ public class SideQuestTests
     static MissionManager Mm { get { return MonoSingleton<MissionManager>.Instance; } }
     static UIDialogMenu Menu { get { return MonoSingleton<UIDialogMenu>.Instance; } }
 
-    static bool RunUntil(Func<bool> done, int maxFrames = 3000)
-    {
-        for (int i = 0; i < maxFrames; i++)
-        {
-            if (done()) return true;
-            StandIn.Frame();
-        }
-        return done();
-    }
-
-    static bool Active(string name) { return StandIn.FindActive(name) != null; }
-
     /// <summary>A new game (one creature), prepared as a save would be, entered into Play at (x, y) of the area.</summary>
     static PlayerControl Play(MapAreaType map, GameAreaType area, int x, int y, Action<GameData> prepare)
     {
-        TestWorld.Start();
-        Application.LoadLevel("Start");
-        StandIn.Frames(20);
-        TestWorld.Click("BtnNotice");
-        DataManager.I.SetDefaultData();
-        DataManager.I.InitConfig(PlayerType.Boy, "Ann", "Rival");
+        TestWorld.NewGame();
         GameData gd = DataManager.I.currData;
-        gd.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5));
         gd.mapType = map;
         gd.areaType = area;
         gd.x = x;

@@ -59,7 +59,6 @@ public class StoryMissionTests
     /// <summary>Waits for the dialog window with that dialog (two lines), then reads each line to its end and clicks on.</summary>
     static void Talk(int dialogId)
     {
-        UIDialogMenu menu = MonoSingleton<UIDialogMenu>.Instance;
         Assert.True(RunUntil(() => Active("BtnNext") && DialogShows("k" + dialogId + "_0")), "dialog " + dialogId + " " + Logs() + LabText());
         string key = "k" + dialogId + "_";
         int clicks = 0;
@@ -69,6 +68,7 @@ public class StoryMissionTests
         Assert.True(clicks >= 2, "one click for each line");
     }
 
+    /// <summary>The texts of the dialog window's active line labels.</summary>
     static string LabText()
     {
         string t = "";
@@ -93,7 +93,7 @@ public class StoryMissionTests
 
     static NPCBase Npc(string key) { return RoleManager.Instance.GetNPCByNameKey(key); }
 
-    /// <summary>Into the house (the door three steps left of the start), one step up: the sister's scene.</summary>
+    /// <summary>Into the house (the door three steps left of the start), two steps up: the sister's scene.</summary>
     static void PlayM11(PlayerControl pc)
     {
         Step("BtnLeft");
@@ -107,11 +107,11 @@ public class StoryMissionTests
         NPCBase sister = Npc("k10001");
         Assert.NotNull(sister);
         // she walks up to the player's row and to the tile left of the player, then they talk
-        Assert.True(RunUntil(() => MonoSingleton<UIDialogMenu>.Instance.opening), "no dialog " + Logs() + " storying=" + Mission.storying + " sister=" + sister.tX + "," + sister.tY + " active=" + sister.gameObject.activeInHierarchy + " cb=" + (MapManager.Instance.taskEventDataCB != null) + " m11=" + M(M11).state);
+        Assert.True(RunUntil(() => MonoSingleton<UIDialogMenu>.Instance.opening), "no dialog, sister at " + sister.tX + "," + sister.tY + " " + Logs());
         Assert.Equal(19, sister.tX);
         Assert.Equal(12, sister.tY);
         Talk(41011);
-        Assert.True(RunUntil(() => !sister.bMove && sister.tX == 10 && sister.tY == 10), "sister back at " + sister.tX + "," + sister.tY + " move=" + sister.bMove + " m11=" + M(M11).state + " dir=" + sister.roleDir + " opening=" + MonoSingleton<UIDialogMenu>.Instance.opening + Logs());
+        Assert.True(RunUntil(() => !sister.bMove && sister.tX == 10 && sister.tY == 10), "sister at " + sister.tX + "," + sister.tY);
         StandIn.Frames(5);
     }
 
@@ -119,6 +119,14 @@ public class StoryMissionTests
     public void Story_M_1_1_TheSisterComesToThePlayerInTheHouseAndGoesBack()
     {
         PlayerControl pc = NewGame();
+        // A new game starts with the first story mission taken: the quest log lists it.
+        Step("BtnShow");
+        Step("BtnMission");
+        UIMissionItem row = Array.Find(UnityEngine.Object.FindObjectsOfType<UIMissionItem>(), r => r.missionId == M11);
+        Assert.NotNull(row);
+        Assert.Contains(Localization.Get("k8211"), row.transform.Find("LabTitle").GetComponent<UILabel>().text);
+        Step("BtnBack");
+        Step("BtnShow");
         PlayM11(pc);
         Assert.Equal(Mission.Awarded, M(M11).state);
         Assert.Equal(Mission.PickUped, M(M12).state);
@@ -338,5 +346,30 @@ public class StoryMissionTests
             Assert.Equal(Mission.Awarded, M(id).state);
         Assert.False(Npc("k10003").gameObject.activeSelf);
         Assert.False(Npc("k10004").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void Story_M_1_2_TheStepIsKeptInTheSaveAndTheRouteSceneFollowsAfterLoading()
+    {
+        PlayerControl pc = NewGame();
+        PlayM11(pc);
+        PlayM12Town(pc);
+        Assert.True(DataManager.I.SaveData("town"));
+        Assert.True(DataManager.I.LoadData(0));
+        LoadSceneManager.Instance.LoadSceneByName("Play");
+        StandIn.Frames(40);
+        ResetSighting();
+        pc = PlayerControl.Instance;
+        Assert.Equal(GameAreaType.WO_T1, TransferManager.Instance.currGameArea);
+        Assert.Equal(25, pc.tX);
+        Assert.Equal(30, pc.tY);
+        Assert.Equal(Mission.Awarded, M(M11).state);
+        Assert.Equal(Mission.PickUped, M(M12).state);
+        Assert.Equal(1, StepOf(M12));
+        Assert.False(Npc("k10003").gameObject.activeSelf);
+        Assert.Null(Mission.storying);
+        PlayM12Route(pc);
+        Assert.Equal(Mission.Awarded, M(M12).state);
+        Assert.True(RunUntil(() => OnDialog("k41021_")), "M_2_1 dialog " + Logs());
     }
 }

@@ -36,6 +36,46 @@ public static class TestWorld
         return save;
     }
 
+    /// <summary>
+    /// The title screen up and past its notice, then a new game's data with one starter, as the
+    /// new-game panel leaves it before Play loads.
+    /// </summary>
+    public static DaldedorData NewGame(string playerName = "Ann", int starter = 10001, int level = 5)
+    {
+        Start("Start", 20);
+        Click("BtnNotice");
+        DataManager.I.SetDefaultData();
+        DataManager.I.InitConfig(PlayerType.Boy, playerName, "Rival");
+        DaldedorData pkm = DaldedorMgr.Instance.GetDaldedorDataInDB(starter).RandomDaldedor(level);
+        Assert.True(DataManager.I.currData.CaptureDaldedor(pkm));
+        DoorPlateManager.currAreaStr = string.Empty;
+        return pkm;
+    }
+
+    /// <summary>Loads Play as the loader does and waits until the player stands where the save says.</summary>
+    public static PlayerControl EnterPlay(int frames = 40)
+    {
+        LoadSceneManager.Instance.LoadSceneByName("Play");
+        StandIn.Frames(frames);
+        PlayerControl pc = PlayerControl.Instance;
+        Assert.NotNull(pc);
+        Assert.True(pc.bReady);
+        return pc;
+    }
+
+    /// <summary>Runs frames until done holds, at most maxFrames; tells whether it came to hold.</summary>
+    public static bool RunUntil(Func<bool> done, int maxFrames = 3000)
+    {
+        for (int i = 0; i < maxFrames; i++)
+        {
+            if (done()) return true;
+            StandIn.Frame();
+        }
+        return done();
+    }
+
+    public static bool Active(string name) { return StandIn.FindActive(name) != null; }
+
     /// <summary>Clicks the active object of that name, then runs frames.</summary>
     public static void Click(string name, int frames = 10)
     {
