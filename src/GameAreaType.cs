@@ -14,7 +14,9 @@ public enum GameAreaType
     WO_T3 = 7,
     WO_T3_H2_L1 = 8,
     WO_T3_H9_L1 = 9,
-    WO_F1_A1 = 10,
+    // 15: Mission_M_1_1 puts the rival in area 15 and Mission_M_1_2 the assistant in WO_F1_A1, where
+    // Mission_M_2_1 meets them both.
+    WO_F1_A1 = 15,
     WO_F3_A1 = 11,
     WO_F4_A1 = 12,
     WO_F5_A1 = 13,
@@ -30,8 +32,7 @@ public enum GameAreaType
     MA_T1_H8_L1 = 24,
     WA_T1 = 25,
     WA_T1_H4_L1 = 26,
-    // Area ids the missions cast from int literals (Mission_M_1_1, 3_1, 14_1, 17_1, 17_2).
-    Area15 = 15,
+    // Area ids the missions cast from int literals (Mission_M_3_1, 14_1, 17_1, 17_2).
     Area27 = 27,
     Area45 = 45,
     Area59 = 59,
