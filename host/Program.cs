@@ -88,7 +88,7 @@ public static class Program
 
     static void Click(string name)
     {
-        GameObject go = StandIn.FindActive(name);
+        GameObject go = Find(name);
         if (go == null)
         {
             Console.WriteLine("no active object named " + name);
@@ -117,7 +117,7 @@ public static class Program
             name = rest.Substring(0, sp);
             text = rest.Substring(sp + 1);
         }
-        GameObject go = StandIn.FindActive(name);
+        GameObject go = Find(name);
         UIInput input = go != null ? go.GetComponent<UIInput>() : null;
         if (input == null)
         {
@@ -126,6 +126,26 @@ public static class Program
         }
         input.value = text;
         StandIn.Frames(FramesPerInput);
+    }
+
+    /// <summary>The first active object of that name; "Parent/Child" names its parents too, where names repeat.</summary>
+    static GameObject Find(string path)
+    {
+        string[] parts = path.Split('/');
+        foreach (GameObject go in StandIn.AllLive())
+        {
+            Transform t = go.transform;
+            bool ok = go.activeInHierarchy;
+            for (int i = parts.Length - 1; i >= 0 && ok; i--, t = t.parent)
+            {
+                ok = t != null && t.name == parts[i];
+            }
+            if (ok)
+            {
+                return go;
+            }
+        }
+        return null;
     }
 
     /// <summary>Prints the text of each active label, the sprite of each active sprite, and the objects a click reaches.</summary>

@@ -64,7 +64,16 @@ public class Panel_Main : UISingleton<Panel_Main>
             return;
         if (Enum.IsDefined(typeof(GameUIType), panel))
         {
-            GameUIControl.Instance.LoadUI((GameUIType)Enum.Parse(typeof(GameUIType), panel), null);
+            // the party menu, the save list and the lottery fill themselves only when asked, as their other openers do
+            GameUIControl.Instance.LoadUI((GameUIType)Enum.Parse(typeof(GameUIType), panel), (go) =>
+            {
+                if (go.GetComponent<UIDaldedorMenu>() != null)
+                    go.GetComponent<UIDaldedorMenu>().OpenMenu();
+                if (go.GetComponent<Panel_SaveOrLoad>() != null)
+                    go.GetComponent<Panel_SaveOrLoad>().UpdatePanel();
+                if (go.GetComponent<Panel_lottery>() != null)
+                    go.GetComponent<Panel_lottery>().Show();
+            });
             return;
         }
         LoadResourceManager.Instance.LoadObject(panel + ".unity3d", panel, (go) =>
