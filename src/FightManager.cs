@@ -21,7 +21,7 @@ public class FightManager : MonoSingleton<FightManager>
         if (FightScenes.Instance != null) FightScenes.Instance.Open(scene, leftSize, rightSize);
         Panel_Fighting ui = Panel_Fighting.Instance;
         if (ui != null) ui.Open();
-        StartCoroutine(NextFrame(loaded));
+        LogicHelper.WaitFor(loaded);
     }
 
     public void ExitFighting(Action done)
@@ -33,12 +33,6 @@ public class FightManager : MonoSingleton<FightManager>
         if (hiddenPad != null) hiddenPad.ShowUI(true);
         hiddenPad = null;
         if (Panel_Information.Instance != null) Panel_Information.Instance.Open_RootAll();
-        StartCoroutine(NextFrame(done));
-    }
-
-    IEnumerator NextFrame(Action callback)
-    {
-        yield return null;
-        if (callback != null) callback();
+        LogicHelper.WaitFor(done);
     }
 }

@@ -103,14 +103,7 @@ public class MutableObjControl : MonoBehaviour
     /// <summary>The break: done is called on the next frame, then the caller hides the object.</summary>
     public void PlayAnim(Action done)
     {
-        StartCoroutine(CallNextFrame(done));
-    }
-
-    private IEnumerator CallNextFrame(Action done)
-    {
-        yield return null;
-        if (done != null)
-            done();
+        LogicHelper.WaitFor(done);
     }
 
     /// <summary>Slides one tile by (dx, dy) over a walk step, then calls done.</summary>

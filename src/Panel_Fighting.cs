@@ -128,13 +128,7 @@ public class Panel_Fighting : MonoBehaviour
     void BindRow(Component row, Action act)
     {
         if (row == null) return;
-        UIEventListener.Get(row.gameObject).onClick = (go) => StartCoroutine(NextFrame(act));
-    }
-
-    IEnumerator NextFrame(Action act)
-    {
-        yield return null;
-        act();
+        UIEventListener.Get(row.gameObject).onClick = (go) => LogicHelper.WaitFor(act);
     }
 
     /// <summary>Shows the HUD for a battle (FightManager).</summary>
@@ -371,7 +365,7 @@ public class Panel_Fighting : MonoBehaviour
             {
                 ItemData d = items[i];
                 Item item = d.Get();
-                string name = (item != null && item.database != null) ? Localization.Get(item.database.nameKey) : d.hashId.ToString();
+                string name = (item != null && item.database != null) ? item.GetName() : d.hashId.ToString();
                 row.text = string.Format("{0} x{1}", name, d.amount);
                 row.gameObject.SetActive(true);
             }

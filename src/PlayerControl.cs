@@ -27,8 +27,6 @@ public class PlayerControl : RoleBase
     public bool bReady { get; private set; }
 
     private bool bInputStep;
-    private int stepEvent;
-    private int stepTerrain;
 
     protected override void Awake()
     {
@@ -293,15 +291,9 @@ public class PlayerControl : RoleBase
             }
             else
             {
-                StartCoroutine(FishingFinishLater());
+                LogicHelper.WaitFor(CallFishingFinish);
             }
         }
-    }
-
-    private IEnumerator FishingFinishLater()
-    {
-        yield return null;
-        CallFishingFinish();
     }
 
     private void CallFishingFinish()
@@ -362,15 +354,14 @@ public class PlayerControl : RoleBase
             henchman.FollowRole(this);
         if (input && mapMar != null)
         {
-            stepEvent = mapMar.GetNodeEvent(tX, tY, 9);
-            stepTerrain = mapMar.GetNodeEvent(tX, tY, 11);
+            int stepEvent = mapMar.GetNodeEvent(tX, tY, 9);
             mapMar.SetUpBridgeTilesLayer(stepEvent);
             mapMar.AbolishTriggerObj();
             mapMar.CheckMutObjTrigger(tX, tY);
             mapMar.DoorplateInForWard(stepEvent);
             if (mapMar.grassEffectPre != null)
             {
-                mapMar.PlayFCEffect(stepTerrain, this);
+                mapMar.PlayFCEffect(currFightIdE, this);
                 RoleManager.Instance.CheckRolesEvent();
             }
             base.OnFinishMove();
@@ -383,7 +374,7 @@ public class PlayerControl : RoleBase
             mapMar.CheckTaskEventData(mapMar.GetNodeEvent(tX, tY, 10));
             mapMar.OpenLevel(stepEvent);
             int fcType = 0;
-            if (!bAutomation && mapMar.CheckFight(stepTerrain, ref fcType))
+            if (!bAutomation && mapMar.CheckFight(currFightIdE, ref fcType))
                 mapMar.CheckAreaBattle(fcType, FightSceneType.Default);
             return;
         }

@@ -160,8 +160,7 @@ public class UILanSystem : UISingleton<UILanSystem>
         List<ItemData> itemDatas = new List<ItemData>();
         if (items)
         {
-            List<string> icons;
-            Item.GetItemsInBattle(false, out itemDatas, out icons);
+            Item.GetItemsInBattle(false, out itemDatas);
         }
         this.ModifyListSize(itemDatas.Count, this.itemNodes, this.itemGrid.gameObject, this.itemPrefab, null, null, true);
         for (int i = 0, max = itemDatas.Count; i < max; ++i)

@@ -79,7 +79,7 @@ public class UISkillSettings : UISingleton<UISkillSettings>
             return;
         }
         selectedEquiped = index;
-        labTips.text = Localization.Get(current.skillEquiped[index].GetDatabase().nameKey);
+        labTips.text = current.skillEquiped[index].GetDatabase().GetName();
     }
 
     private void ClickLearned(GameObject go)

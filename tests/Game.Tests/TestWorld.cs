@@ -28,6 +28,8 @@ public static class TestWorld
         // the LAN room search sends here, never to the broadcast address
         Environment.SetEnvironmentVariable("GAME_UDP_ADDRESS", "127.0.0.1");
         StandIn.Init(Assets, save);
+        // the same rolls on every run, so a test never depends on luck
+        UnityEngine.Random.seed = 1;
         if (scene != null)
         {
             Application.LoadLevel(scene);
