@@ -280,24 +280,24 @@ public class Panel_Fighting : MonoBehaviour
     void FillSkills(List<SkillData> list, int attribute)
     {
         skills = list ?? new List<SkillData>();
-        for (int i = 0; i < skillList.Count; i++)
+        FillRows(skillList, skills, sk =>
         {
-            UILabel row = skillList[i];
-            if (i < skills.Count)
-            {
-                SkillData sk = skills[i];
-                SkillDataInDB db = sk.GetDatabase();
-                string text = string.Format("{0} {1}/{2}", db != null ? db.GetName() : sk.hashId.ToString(), sk.times, sk.MaxTimes());
-                if (attribute >= 0 && db != null && db.damageType != DamageType.Buff)
-                    text += string.Format(" x{0}", BattleDataMgr.Instance.GetBADS(db.attribute, attribute));
-                row.text = text;
-                row.gameObject.SetActive(true);
-            }
-            else
-            {
-                row.text = string.Empty;
-                row.gameObject.SetActive(false);
-            }
+            SkillDataInDB db = sk.GetDatabase();
+            string text = string.Format("{0} {1}/{2}", db != null ? db.GetName() : sk.hashId.ToString(), sk.times, sk.MaxTimes());
+            if (attribute >= 0 && db != null && db.damageType != DamageType.Buff)
+                text += string.Format(" x{0}", BattleDataMgr.Instance.GetBADS(db.attribute, attribute));
+            return text;
+        });
+    }
+
+    /// <summary>Row i shows text(data[i]); the rows past the data are emptied and hidden.</summary>
+    static void FillRows<T>(List<UILabel> rows, List<T> data, Func<T, string> text)
+    {
+        for (int i = 0; i < rows.Count; i++)
+        {
+            bool shown = i < data.Count;
+            rows[i].text = shown ? text(data[i]) : string.Empty;
+            rows[i].gameObject.SetActive(shown);
         }
     }
 
@@ -320,21 +320,7 @@ public class Panel_Fighting : MonoBehaviour
     public void UpdateElvesList(List<UIPkmInBag> list, List<string> messages)
     {
         elves = list ?? new List<UIPkmInBag>();
-        for (int i = 0; i < elvesList.Count; i++)
-        {
-            UILabel row = elvesList[i];
-            if (i < elves.Count)
-            {
-                UIPkmInBag p = elves[i];
-                row.text = string.Format("{0} Lv{1} {2}%", p.pkmName, p.level, Mathf.RoundToInt(p.hpRate * 100f));
-                row.gameObject.SetActive(true);
-            }
-            else
-            {
-                row.text = string.Empty;
-                row.gameObject.SetActive(false);
-            }
-        }
+        FillRows(elvesList, elves, p => string.Format("{0} Lv{1} {2}%", p.pkmName, p.level, Mathf.RoundToInt(p.hpRate * 100f)));
     }
 
     void ClickElves(int index)
@@ -358,23 +344,12 @@ public class Panel_Fighting : MonoBehaviour
 
     static void FillItems(List<UILabel> rows, List<ItemData> items)
     {
-        for (int i = 0; i < rows.Count; i++)
+        FillRows(rows, items, d =>
         {
-            UILabel row = rows[i];
-            if (i < items.Count)
-            {
-                ItemData d = items[i];
-                Item item = d.Get();
-                string name = (item != null && item.database != null) ? item.GetName() : d.hashId.ToString();
-                row.text = string.Format("{0} x{1}", name, d.amount);
-                row.gameObject.SetActive(true);
-            }
-            else
-            {
-                row.text = string.Empty;
-                row.gameObject.SetActive(false);
-            }
-        }
+            Item item = d.Get();
+            string name = (item != null && item.database != null) ? item.GetName() : d.hashId.ToString();
+            return string.Format("{0} x{1}", name, d.amount);
+        });
     }
 
     void ClickRecover(int index)

@@ -81,8 +81,7 @@ public class Panel_Main : UISingleton<Panel_Main>
             if (go == null)
                 return;
             go.name = panel;
-            go.transform.parent = GameUIControl.Instance.panels;
-            go.transform.localScale = Vector3.one;
+            GameUIControl.Instance.AddPanel(go, false);
         });
     }
 
