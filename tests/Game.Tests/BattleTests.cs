@@ -81,12 +81,7 @@ public class BattleTests
         {
             Assert.True(RunUntil(() => MenuOpen() || Active("BtnResultOk") || Active("BtnCapturedOk")), "no menu and no result");
             if (!MenuOpen()) return;
-            string row = null;
-            for (int i = 0; i < 4 && row == null; i++)
-            {
-                var go = StandIn.FindActive("Skill" + i);
-                if (go != null && !go.GetComponent<UILabel>().text.Contains(" 0/")) row = "Skill" + i;
-            }
+            string row = SkillWithPP();
             Assert.NotNull(row);
             TestWorld.Click(row, 2);
             Assert.False(Active("BattleSelect"));

@@ -531,23 +531,7 @@ public class ItemsShopTests
         UnityEngine.Random.seed = 11;
         Click(Find(go, "beginChallange"), 10);
         Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
-        Assert.True(RunUntil(() =>
-        {
-            if (!MonoSingleton<BattleMgr>.Instance.battling) return true;
-            foreach (string b in new[] { "BtnResultOk", "BtnLevelUpOk", "BtnGetSkillOk", "BtnCapturedOk" })
-            {
-                if (StandIn.FindActive(b) != null) { TestWorld.Click(b, 1); return false; }
-            }
-            if (StandIn.FindActive("BtnSkill") != null && StandIn.FindActive("Skill0") != null)
-            {
-                for (int i = 0; i < 4; i++)
-                {
-                    GameObject row = StandIn.FindActive("Skill" + i);
-                    if (row != null && !row.GetComponent<UILabel>().text.Contains(" 0/")) { TestWorld.Click("Skill" + i, 2); break; }
-                }
-            }
-            return false;
-        }, 6000), "battle did not end");
+        Assert.True(FightToTheEnd(), "battle did not end");
         Assert.True(gd.isChallangeFireCelestialMonster);
         Assert.Equal(1, gd.challangeCelestialMonsterCount);
         Assert.True(pkm.IsFullHpAndPP());

@@ -167,12 +167,7 @@ public class LaterStoryTests
         {
             Assert.True(RunUntil(() => (Active("BtnSkill") && Active("Skill0")) || Active("BtnResultOk")), "no menu and no result");
             if (Active("BtnResultOk")) break;
-            string row = null;
-            for (int i = 0; i < 4 && row == null; i++)
-            {
-                GameObject go = StandIn.FindActive("Skill" + i);
-                if (go != null && !go.GetComponent<UILabel>().text.Contains(" 0/")) row = "Skill" + i;
-            }
+            string row = SkillWithPP();
             Assert.NotNull(row);
             TestWorld.Click(row, 2);
         }

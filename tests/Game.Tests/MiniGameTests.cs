@@ -331,28 +331,6 @@ public class MiniGameTests
         Assert.Equal(string.Format(Localization.Get("k5042"), 2), UISingleton<UITimeSpaceLayer>.Instance.GetComponentInChildren<UILabel>().text);
     }
 
-    /// <summary>Fights with the first skill that has PP left until the battle is over, closing the result panels.</summary>
-    static bool FightToTheEnd()
-    {
-        return RunUntil(() =>
-        {
-            if (!MonoSingleton<BattleMgr>.Instance.battling) return true;
-            foreach (string b in new[] { "BtnResultOk", "BtnLevelUpOk", "BtnGetSkillOk", "BtnCapturedOk" })
-            {
-                if (StandIn.FindActive(b) != null) { TestWorld.Click(b, 1); return false; }
-            }
-            if (StandIn.FindActive("BtnSkill") != null && StandIn.FindActive("Skill0") != null)
-            {
-                for (int i = 0; i < 4; i++)
-                {
-                    GameObject row = StandIn.FindActive("Skill" + i);
-                    if (row != null && !row.GetComponent<UILabel>().text.Contains(" 0/")) { TestWorld.Click("Skill" + i, 2); break; }
-                }
-            }
-            return false;
-        }, 6000);
-    }
-
     /// <summary>From the gate through the level screen's first button onto layer 1.</summary>
     static void EnterLayerOne(GameObject menu)
     {

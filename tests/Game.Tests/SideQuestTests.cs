@@ -93,13 +93,7 @@ public class SideQuestTests
         for (int turn = 0; turn < 30 && !Active("LabWinTitle") && BattleMgr.Instance.battling; turn++)
         {
             RunUntil(() => Active("Skill0") || Active("LabWinTitle"), 600);
-            string skill = null;
-            for (int i = 0; i < 4 && skill == null; i++)
-            {
-                GameObject row = StandIn.FindActive("Skill" + i);
-                if (row != null && !row.GetComponent<UILabel>().text.Contains(" 0/"))
-                    skill = row.name;
-            }
+            string skill = SkillWithPP();
             if (skill != null) TestWorld.Click(skill, 120);
         }
         Assert.Equal("Win", StandIn.FindActive("LabWinTitle").GetComponent<UILabel>().text);

@@ -78,6 +78,34 @@ public static class TestWorld
 
     public static bool Active(string name) { return StandIn.FindActive(name) != null; }
 
+    /// <summary>The first skill row of the battle menu that still has PP, or null.</summary>
+    public static string SkillWithPP()
+    {
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject row = StandIn.FindActive("Skill" + i);
+            if (row != null && !row.GetComponent<UILabel>().text.Contains(" 0/"))
+                return row.name;
+        }
+        return null;
+    }
+
+    /// <summary>Fights with the first skill that has PP left until the battle is over, closing the result panels.</summary>
+    public static bool FightToTheEnd()
+    {
+        return RunUntil(() =>
+        {
+            if (!BattleMgr.Instance.battling) return true;
+            foreach (string b in new[] { "BtnResultOk", "BtnLevelUpOk", "BtnGetSkillOk", "BtnCapturedOk" })
+            {
+                if (Active(b)) { Click(b, 1); return false; }
+            }
+            string skill = Active("BtnSkill") ? SkillWithPP() : null;
+            if (skill != null) Click(skill, 2);
+            return false;
+        }, 6000);
+    }
+
     /// <summary>Clicks the active object of that name, then runs frames.</summary>
     public static void Click(string name, int frames = 10)
     {
