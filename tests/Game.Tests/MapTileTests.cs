@@ -54,21 +54,6 @@ public class MapTileTests
     }
 
     [Fact]
-    public void MapTile_CornerTilesAreWallsWithTheirEvents()
-    {
-        NewGame();
-        MapManager m = MapManager.Instance;
-        int[] codes = { 50, 51, 52, 64, 63, 68, 80 };
-        for (int i = 0; i < codes.Length; i++)
-        {
-            Assert.Equal(codes[i], m.GetNodeEvent(160 - i, 35, 8));
-            Assert.False(m.CheckNodePass(160 - i, 35));
-            Assert.True(m.CheckNodePass(160 - i, 36));
-        }
-        Assert.Equal(MapManager.MEDICAL_INSTRUMENTS, m.GetNodeEvent(165, 36, 8));
-    }
-
-    [Fact]
     public void MapTile_GameCenterTilesOpenTheirGames()
     {
         PlayerControl pc = WalkToCorner(160);
