@@ -91,8 +91,7 @@ public class System_StartSetting : MonoBehaviour
         //游戏音效开关state
         if ( PlayerPrefs.HasKey(SystemSettingKey.BackGround_S_Switch) )
         {
-            // Only the value 1 counts as on. Any other value, or a missing key, leaves playback
-            // untouched.
+            // 1 is on and plays; any other value pauses. A missing key leaves playback untouched.
             if ( PlayerPrefs.GetInt(SystemSettingKey.BackGround_S_Switch) == 1 ? true : false )
             {
                 if ( backGround_Sound != null )
@@ -100,18 +99,18 @@ public class System_StartSetting : MonoBehaviour
                     {
                         backGround_Sound.Play();
                     }
-                    else
-                    {
-                        if ( backGround_Sound != null )
-                            backGround_Sound.Pause();
-                    }
+            }
+            else
+            {
+                if ( backGround_Sound != null )
+                    backGround_Sound.Pause();
             }
         }
         //游戏音乐开关state
 
         if ( PlayerPrefs.HasKey(SystemSettingKey.BackGround_M_Switch) )
         {
-            // Same rule as the sound switch: only 1 acts.
+            // Same rule as the sound switch.
             if ( PlayerPrefs.GetInt(SystemSettingKey.BackGround_M_Switch) == 1 ? true : false )
             {
                 if ( backGround_Music != null )
@@ -121,11 +120,11 @@ public class System_StartSetting : MonoBehaviour
                         backGround_Music.Play();
                     }
                 }
-                else
-                {
-                    if ( backGround_Music != null )
-                        backGround_Music.Pause();
-                }
+            }
+            else
+            {
+                if ( backGround_Music != null )
+                    backGround_Music.Pause();
             }
         }
     }

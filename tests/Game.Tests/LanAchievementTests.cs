@@ -334,13 +334,19 @@ public class LanAchievementTests
 
         // At the next start the saved values come back.
         PlayerPrefs.SetString(SystemSettingKey.LanguageKey, "k8253");
+        AudioSource[] all = UnityEngine.Object.FindObjectsOfType<AudioSource>();
+        all[0].loop = all[1].loop = true;
+        all[0].Play();
+        all[1].Play();
         GameObject start = new GameObject("StartSetting");
         start.AddComponent<System_StartSetting>();
         StandIn.Frames(2);
         Assert.Equal("English", Localization.language);
-        AudioSource[] all = UnityEngine.Object.FindObjectsOfType<AudioSource>();
         Assert.Equal(0.8f, all[0].volume);
         Assert.Equal(0.3f, all[1].volume);
+        // the music switch saved off pauses the music; the sound switch on leaves a playing sound on
+        Assert.False(all[0].isPlaying);
+        Assert.True(all[1].isPlaying);
     }
 
     [Fact]
