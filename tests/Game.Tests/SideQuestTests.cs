@@ -6,8 +6,8 @@ using static TestWorld;
 /// <summary>
 /// The side quests (Mission_S_*): each is a Side mission under Boot/MissionManager with its parts as children, its
 /// giver, dialogs, hidden items and gold award in the shipped data. A new game does not place the givers (the story
-/// does), so each test starts from a new game saved where the giver stands and is placed, then accepts the quest by
-/// talking (A), plays its steps by the buttons, gets the award and finds the state in the save.
+/// does), so each test starts from a new game saved with the giver placed (S_22 then walks into the fire city's
+/// second area), then accepts the quest by talking (A), plays its steps by the buttons, gets the award and finds the state in the save.
 /// </summary>
 public class SideQuestTests
 {
@@ -110,10 +110,11 @@ public class SideQuestTests
     /// item, a second talk reminds, taking the item finishes and pays, the confirmation moves the giver.
     /// </summary>
     static void FindItemQuest(int q, string npc, MapAreaType map, GameAreaType area, int nx, int ny, int ix, int iy,
-        string confirmKey, GameAreaType endArea, TaskSignType endSign, int award)
+        string confirmKey, GameAreaType endArea, TaskSignType endSign, int award, Func<Action<GameData>, PlayerControl> enter = null)
     {
         int p = 3000 + q, c1 = p * 10 + 1, c2 = p * 10 + 2;
-        PlayerControl pc = Play(map, area, nx, ny - 1, gd => Giver(gd, npc, area, c1));
+        Action<GameData> prepare = gd => Giver(gd, npc, area, c1);
+        PlayerControl pc = enter != null ? enter(prepare) : Play(map, area, nx, ny - 1, prepare);
         NPCBase giver = RoleManager.Instance.GetNPCByNameKey(npc);
         Assert.True(giver.gameObject.activeInHierarchy);
         Assert.Equal(Mission.UnLocked, Mm.GetMission(p).state);
@@ -221,11 +222,28 @@ public class SideQuestTests
             "k130005", GameAreaType.FI_T1_H9_L1, TaskSignType.AcceptS, 219);
     }
 
+    /// <summary>
+    /// From the fire city's arrival (10, 16) two steps right onto its transfer tile (12, 16), then right again into
+    /// the second area, below the giver at (10, 9) facing up.
+    /// </summary>
+    static PlayerControl WalkIntoFireSecondArea(Action<GameData> prepare)
+    {
+        PlayerControl pc = Play(MapAreaType.TM_Fire, GameAreaType.FI_T1, 10, 16, prepare);
+        foreach (string b in new[] { "BtnRight", "BtnRight", "BtnRight" })
+            TestWorld.Click(b, 15);
+        Assert.True(RunUntil(() => TransferManager.Instance.currGameArea == GameAreaType.FI_T2 && pc.CanControl(), 300), "not in FI_T2");
+        Assert.Equal(MapAreaType.TM_Fire, TransferManager.Instance.currMapArea);
+        Assert.Equal(10, pc.tX);
+        Assert.Equal(9, pc.tY);
+        Assert.Equal(RoleDir.up, pc.roleDir);
+        return pc;
+    }
+
     [Fact]
     public void S22_FireSecondAreaItemQuest()
     {
         FindItemQuest(22, "k12029", MapAreaType.TM_Fire, GameAreaType.FI_T2, 10, 10, 14, 10,
-            "k130006", GameAreaType.FI_T2, TaskSignType.AcceptS, 222);
+            "k130006", GameAreaType.FI_T2, TaskSignType.AcceptS, 222, WalkIntoFireSecondArea);
     }
 
     [Fact]
