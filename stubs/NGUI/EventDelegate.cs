@@ -1,9 +1,20 @@
-// Stand-in for NGUI's EventDelegate: a callback kept in a tween's onFinished list.
+// Stand-in for NGUI's EventDelegate: a callback kept in a tween's onFinished list, or a method of a script named
+// in a view (target, methodName), as a slider's onChange is bound.
+using UnityEngine;
+
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
+	public MonoBehaviour target;
+	public string methodName;
+
 	Callback mCallback;
+
+	EventDelegate()
+	{
+	}
 
 	public EventDelegate(Callback call)
 	{
@@ -13,5 +24,6 @@ public class EventDelegate
 	public void Execute()
 	{
 		if (mCallback != null) mCallback();
+		else if (target != null && !string.IsNullOrEmpty(methodName)) Engine.Call(target, methodName);
 	}
 }

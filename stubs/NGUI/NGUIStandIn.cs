@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UICamera input: a click on an object, as the engine stand-in's StandIn.Click passes it on.
+// Stand-in for NGUI's UICamera input: a click on an object, as the engine stand-in's StandIn.Click passes it on, and a drag.
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -31,6 +31,22 @@ public static class NGUIStandIn
 		UIEventListener listener = go.GetComponent<UIEventListener>();
 		if (listener != null && listener.onClick != null) listener.onClick(go);
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+	}
+
+	/// <summary>
+	/// A drag as NGUI delivers it: press, drag start, one move by delta to the UIEventListener's onDrag, drag end,
+	/// release; no click follows. Inactive objects get nothing.
+	/// </summary>
+	public static void Drag(GameObject go, Vector2 delta)
+	{
+		if (go == null || !go.activeInHierarchy) return;
+		UICamera.lastWorldPosition = go.transform.position;
+		Press(go, true);
+		go.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
+		UIEventListener listener = go.GetComponent<UIEventListener>();
+		if (listener != null && listener.onDrag != null) listener.onDrag(go, delta);
+		go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+		Press(go, false);
 	}
 
 	static void Press(GameObject go, bool state)

@@ -1,4 +1,6 @@
-// Stands in for UnityEngine.Input (no keys are ever down), KeyCode and GUILayout (no-ops).
+// Stands in for UnityEngine.Input (a key is down only through the frame StandIn.KeyDown runs), KeyCode and GUILayout (no-ops).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public enum KeyCode
@@ -9,7 +11,9 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+
+        public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
     }
 
     public static class GUILayout

@@ -32,6 +32,14 @@ namespace UnityEngine
 
         public static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }
 
+        /// <summary>A key press: runs one frame through which Input.GetKeyDown(key) answers true.</summary>
+        public static void KeyDown(KeyCode key)
+        {
+            Input.down.Add(key);
+            Engine.Frame();
+            Input.down.Clear();
+        }
+
         /// <summary>Builds assets/views/&lt;name&gt;.json as a live root object (fields set, then Awake/OnEnable).</summary>
         public static GameObject LoadView(string name) { return AssetLoader.LoadLiveView(name); }
 

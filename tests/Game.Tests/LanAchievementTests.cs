@@ -381,25 +381,29 @@ public class LanAchievementTests
         Assert.True(MonoSingleton<AddHPTutorial>.Instance == null);
     }
 
+    /// <summary>
+    /// The boot object's OutLog writes what is logged to OutLog.txt of the save folder; its DevelopTest's F6 opens
+    /// the exchange-reward panel, in the Play scene only.
+    /// </summary>
     [Fact]
-    public void LanAchievement_OutLogAndDevelopTestWriteTheLogFile()
+    public void LanAchievement_BootObjectWritesTheLogFileAndItsDevelopKeysActInPlay()
     {
-        TestWorld.Start();
-        StandIn.LoadView("OutLog");
-        StandIn.Frames(1);
+        TestWorld.NewGame();
         Debug.Log("first line");
         Debug.LogWarning("second line");
-        StandIn.Frames(3);
-        string path = Application.persistentDataPath + "/OutLog.txt";
-        string[] lines = System.IO.File.ReadAllLines(path);
-        Assert.Equal(new[] { "first line", "second line" }, lines);
-
-        StandIn.LoadView("DevelopTest");
-        StandIn.Frames(1);
-        Assert.False(System.IO.File.Exists(path));
-        Debug.LogError("third line");
         StandIn.Frames(2);
-        Assert.Contains("third line", System.IO.File.ReadAllLines(path));
+        string[] lines = System.IO.File.ReadAllLines(Application.persistentDataPath + "/OutLog.txt");
+        int i = System.Array.IndexOf(lines, "first line");
+        Assert.True(i >= 0);
+        Assert.Equal("second line", lines[i + 1]);
+
+        StandIn.KeyDown(KeyCode.F6);
+        StandIn.Frames(5);
+        Assert.False(TestWorld.Active("Panel_ExChangeReward"));
+        TestWorld.EnterPlay();
+        StandIn.KeyDown(KeyCode.F6);
+        StandIn.Frames(5);
+        Assert.True(TestWorld.Active("Panel_ExChangeReward"));
     }
 
     static string Tips(GameObject panel)
