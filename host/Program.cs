@@ -1,10 +1,11 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
 /// <summary>
 /// The start: points the engine stand-in at assets/ and a save folder, loads the title scene, runs
-/// frames and reads typed commands (click, type, frames, show, quit) from standard input.
+/// frames and reads typed commands (click, type, drag, slide, key, frames, show, quit) from standard input.
 /// </summary>
 public static class Program
 {
@@ -62,6 +63,15 @@ public static class Program
                 case "type":
                     Type(rest);
                     break;
+                case "drag":
+                    Drag(rest);
+                    break;
+                case "slide":
+                    Slide(rest);
+                    break;
+                case "key":
+                    Key(rest);
+                    break;
                 case "frames":
                     int n;
                     if (int.TryParse(rest, out n) && n >= 0)
@@ -77,7 +87,7 @@ public static class Program
                     Show();
                     break;
                 default:
-                    Console.WriteLine("commands: click <object>, type <object> <text>, frames <n>, show, quit");
+                    Console.WriteLine("commands: click <object>, type <object> <text>, drag <object> <dx> <dy>, slide <object> <value>, key <KeyCode>, frames <n>, show, quit (<object>: Name, Parent/Name, or Name#n for the n-th of that name)");
                     break;
             }
             Console.Out.Flush();
@@ -128,9 +138,78 @@ public static class Program
         StandIn.Frames(FramesPerInput);
     }
 
-    /// <summary>The first active object of that name; "Parent/Child" names its parents too, where names repeat.</summary>
+    /// <summary>An NGUI drag of the named object by (dx, dy): "drag RemoveBlock(Clone)#7 60 0".</summary>
+    static void Drag(string rest)
+    {
+        string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        float dx;
+        float dy;
+        if (words.Length != 3 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+            || !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dy))
+        {
+            Console.WriteLine("usage: drag <object> <dx> <dy>");
+            return;
+        }
+        GameObject go = Find(words[0]);
+        if (go == null)
+        {
+            Console.WriteLine("no active object named " + words[0]);
+            return;
+        }
+        NGUIStandIn.Drag(go, new Vector2(dx, dy));
+        StandIn.Frames(FramesPerInput);
+    }
+
+    /// <summary>Moves the named slider to a value from 0 to 1, which runs its onChange.</summary>
+    static void Slide(string rest)
+    {
+        string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        float v;
+        if (words.Length != 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+        {
+            Console.WriteLine("usage: slide <object> <value>");
+            return;
+        }
+        GameObject go = Find(words[0]);
+        UIProgressBar slider = go != null ? go.GetComponent<UIProgressBar>() : null;
+        if (slider == null)
+        {
+            Console.WriteLine("no active slider named " + words[0]);
+            return;
+        }
+        slider.value = v;
+        StandIn.Frames(FramesPerInput);
+    }
+
+    /// <summary>A key press: Input.GetKeyDown answers true for one frame.</summary>
+    static void Key(string name)
+    {
+        KeyCode key;
+        if (!Enum.TryParse(name, true, out key) || !Enum.IsDefined(typeof(KeyCode), key))
+        {
+            Console.WriteLine("keys: " + string.Join(", ", Enum.GetNames(typeof(KeyCode))));
+            return;
+        }
+        StandIn.KeyDown(key);
+        StandIn.Frames(FramesPerInput);
+    }
+
+    /// <summary>
+    /// The first active object of that name; "Parent/Child" names its parents too, and "Name#n" takes the n-th
+    /// match (from 1, in the order show lists them), where names repeat.
+    /// </summary>
     static GameObject Find(string path)
     {
+        int nth;
+        int hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth))
+        {
+            path = path.Substring(0, hash);
+        }
+        else
+        {
+            nth = 1;
+        }
         string[] parts = path.Split('/');
         foreach (GameObject go in StandIn.AllLive())
         {
@@ -142,7 +221,11 @@ public static class Program
             }
             if (ok)
             {
-                return go;
+                nth--;
+                if (nth == 0)
+                {
+                    return go;
+                }
             }
         }
         return null;
