@@ -28,33 +28,48 @@ public class FightScenes : MonoBehaviour
     void Awake()
     {
         Instance = this;
-        if (ball != null) ball.SetActive(false);
+        if (ball != null)
+        {
+            ball.SetActive(false);
+        }
     }
 
     void OnDestroy()
     {
-        if (Instance == this) Instance = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
     }
 
     /// <summary>Shows the stage for a battle; sizes are the number of places on each side.</summary>
     public void Open(FightSceneType type, int leftSize, int rightSize)
     {
         Clear();
-        if (stage != null) stage.SetActive(true);
+        if (stage != null)
+        {
+            stage.SetActive(true);
+        }
     }
 
     /// <summary>Hides the stage and removes the creatures of the last battle.</summary>
     public void Close()
     {
         Clear();
-        if (stage != null) stage.SetActive(false);
+        if (stage != null)
+        {
+            stage.SetActive(false);
+        }
     }
 
     void Clear()
     {
         for (int i = controls.Count - 1; i >= 0; i--)
         {
-            if (controls[i] != null) Destroy(controls[i].gameObject);
+            if (controls[i] != null)
+            {
+                Destroy(controls[i].gameObject);
+            }
         }
         controls.Clear();
     }
@@ -62,7 +77,10 @@ public class FightScenes : MonoBehaviour
     public FightElvesControl AddElvesControl(Texture image, UIPkmNotInBag info, int sceneIndex, bool left, Action entered)
     {
         Transform parent = left ? leftRoot : rightRoot;
-        if (parent == null) parent = stage != null ? stage.transform : transform;
+        if (parent == null)
+        {
+            parent = stage != null ? stage.transform : transform;
+        }
         GameObject go = (GameObject)Instantiate(elvesPrefab.gameObject);
         go.name = string.Format("{0}Elves{1}", left ? "Left" : "Right", sceneIndex);
         go.transform.parent = parent;
@@ -98,12 +116,27 @@ public class FightScenes : MonoBehaviour
         if (ball != null)
         {
             ball.SetActive(true);
-            if (target != null) ball.transform.position = target.GetElvesPos();
+            if (target != null)
+            {
+                ball.transform.position = target.GetElvesPos();
+            }
         }
         // three shakes
-        for (int i = 0; i < FightElvesControl.AnimFrames * 3; i++) yield return null;
-        if (target != null) target.gameObject.SetActive(!success);
-        if (ball != null) ball.SetActive(false);
-        if (done != null) done();
+        for (int i = 0; i < FightElvesControl.AnimFrames * 3; i++)
+        {
+            yield return null;
+        }
+        if (target != null)
+        {
+            target.gameObject.SetActive(!success);
+        }
+        if (ball != null)
+        {
+            ball.SetActive(false);
+        }
+        if (done != null)
+        {
+            done();
+        }
     }
 }

@@ -22,10 +22,6 @@ public class Panel_Backpack_SelectPanel : MonoBehaviour
     [SerializeField] private GameObject btnUseCut;
     [SerializeField] private GameObject btnSelectConfirm;
     [SerializeField] private GameObject btnSelectClose;
-    /// <summary>Machine tips: {0} item name, {1} creature name.</summary>
-    [SerializeField] private string tipEquiped = "{1} equipped {0}";
-    [SerializeField] private string tipAlreadyEquiped = "{1} already holds {0}";
-    [SerializeField] private string tipNoItem = "No {0} left";
 
     private List<UILabel> rows = new List<UILabel>();
     private List<DaldedorData> party = new List<DaldedorData>();
@@ -121,7 +117,7 @@ public class Panel_Backpack_SelectPanel : MonoBehaviour
         int id = machine.database.hashId;
         if (picked.itemId == id && picked.GetEquipItemData() != null)
         {
-            return string.Format(tipAlreadyEquiped, itemName, pkmName);
+            return string.Format(Localization.Get("k5250"), itemName, pkmName);
         }
         ItemData free = null;
         List<ItemData> stacks = gd.GetItems(id);
@@ -135,7 +131,7 @@ public class Panel_Backpack_SelectPanel : MonoBehaviour
         }
         if (free == null)
         {
-            return string.Format(tipNoItem, itemName);
+            return string.Format(Localization.Get("k5251"), itemName);
         }
         if (picked.GetEquipItemData() != null)
         {
@@ -155,7 +151,7 @@ public class Panel_Backpack_SelectPanel : MonoBehaviour
             Debug.LogWarning(error);
             return error;
         }
-        return string.Format(tipEquiped, itemName, pkmName);
+        return string.Format(Localization.Get("k5252"), itemName, pkmName);
     }
 
     private void ApplyItem()
@@ -180,7 +176,10 @@ public class Panel_Backpack_SelectPanel : MonoBehaviour
 
     private void ClickAdd(GameObject go)
     {
-        if (itemData == null) { return; }
+        if (itemData == null)
+        {
+            return;
+        }
         if (useAmount < DataManager.I.currData.GetItemAmount(itemData.hashId, false))
         {
             useAmount++;
@@ -190,7 +189,10 @@ public class Panel_Backpack_SelectPanel : MonoBehaviour
 
     private void ClickCut(GameObject go)
     {
-        if (itemData == null) { return; }
+        if (itemData == null)
+        {
+            return;
+        }
         if (useAmount > 1)
         {
             useAmount--;
@@ -205,7 +207,7 @@ public class Panel_Backpack_SelectPanel : MonoBehaviour
         for (int i = 0; i < party.Count; i++)
         {
             DaldedorData data = party[i];
-            rows[i].text = string.Format("{0} Lv.{1} {2}", data.GetDatabase().GetName(), data.level, data.GetHealthBarString());
+            rows[i].text = string.Format(Localization.Get("k5253"), data.GetDatabase().GetName(), data.level, data.GetHealthBarString());
             Transform mark = rows[i].transform.Find("Mark");
             if (mark != null)
             {

@@ -22,12 +22,18 @@ public class Panel_GetNewSkill : MonoBehaviour
     void Awake()
     {
         Instance = this;
-        if (btnOk != null) UIEventListener.Get(btnOk).onClick = (go) => Next();
+        if (btnOk != null)
+        {
+            UIEventListener.Get(btnOk).onClick = (go) => Next();
+        }
     }
 
     void OnDestroy()
     {
-        if (Instance == this) Instance = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
     }
 
     public void Show(List<GetNewSkillUIInfo> infos)
@@ -40,39 +46,72 @@ public class Panel_GetNewSkill : MonoBehaviour
         this.infos = infos ?? new List<GetNewSkillUIInfo>();
         this.done = done;
         page = 0;
-        if (root != null) root.SetActive(true);
-        if (this.infos.Count == 0) Finish();
-        else ShowPage();
+        if (root != null)
+        {
+            root.SetActive(true);
+        }
+        if (this.infos.Count == 0)
+        {
+            Finish();
+        }
+        else
+        {
+            ShowPage();
+        }
     }
 
     void ShowPage()
     {
         GetNewSkillUIInfo info = infos[page];
         var db = info.target.GetDatabase();
-        if (labName != null) labName.text = db != null ? db.GetName() : info.target.hashId.ToString();
+        if (labName != null)
+        {
+            labName.text = db != null ? db.GetName() : info.target.hashId.ToString();
+        }
         var names = new List<string>();
         for (int i = 0; i < info.skillLearned.Count; i++)
         {
             var sk = info.skillLearned[i].GetDatabase();
             names.Add(sk != null ? sk.GetName() : info.skillLearned[i].hashId.ToString());
         }
-        if (labSkills != null) labSkills.text = string.Join("\n", names.ToArray());
+        if (labSkills != null)
+        {
+            labSkills.text = string.Join("\n", names.ToArray());
+        }
     }
 
     void Next()
     {
         page++;
-        if (page < infos.Count) ShowPage();
-        else Finish();
+        if (page < infos.Count)
+        {
+            ShowPage();
+        }
+        else
+        {
+            Finish();
+        }
     }
 
     void Finish()
     {
-        if (root != null) root.SetActive(false);
+        if (root != null)
+        {
+            root.SetActive(false);
+        }
         Action cb = done;
         done = null;
-        if (cb != null) cb();
-        else if (GameUIControl.Instance != null) GameUIControl.Instance.DeletePanel(gameObject);
-        else Destroy(gameObject);
+        if (cb != null)
+        {
+            cb();
+        }
+        else if (GameUIControl.Instance != null)
+        {
+            GameUIControl.Instance.DeletePanel(gameObject);
+        }
+        else
+        {
+            Destroy(gameObject);
+        }
     }
 }

@@ -21,7 +21,10 @@ public class Panel_LevelUp : MonoBehaviour
 
     void Awake()
     {
-        if (btnOk != null) UIEventListener.Get(btnOk).onClick = (go) => Close();
+        if (btnOk != null)
+        {
+            UIEventListener.Get(btnOk).onClick = (go) => Close();
+        }
     }
 
     public void ShowPanel(DaldedorData oldPkm, DaldedorData newPkm, int oldLevel, int exp, Action done)
@@ -42,15 +45,36 @@ public class Panel_LevelUp : MonoBehaviour
     void Fill(DaldedorData oldPkm, DaldedorData newPkm, int oldLevel, int exp)
     {
         shown++;
-        if (root != null) root.SetActive(true);
-        string oldName = Name(oldPkm), newName = Name(newPkm);
-        if (labName != null) labName.text = oldPkm.hashId != newPkm.hashId ? string.Format("{0} -> {1}", oldName, newName) : newName;
-        if (labLevel != null) labLevel.text = string.Format("Lv{0} -> Lv{1}", oldLevel, newPkm.level);
-        if (labExp != null) labExp.text = string.Format("EXP +{0}", exp);
+        if (root != null)
+        {
+            root.SetActive(true);
+        }
+        string oldName = Name(oldPkm);
+        string newName = Name(newPkm);
+        if (labName != null)
+        {
+            if (oldPkm.hashId != newPkm.hashId)
+            {
+                labName.text = string.Format(Localization.Get("k5254"), oldName, newName);
+            }
+            else
+            {
+                labName.text = newName;
+            }
+        }
+        if (labLevel != null)
+        {
+            labLevel.text = string.Format(Localization.Get("k5255"), oldLevel, newPkm.level);
+        }
+        if (labExp != null)
+        {
+            labExp.text = string.Format(Localization.Get("k5256"), exp);
+        }
         if (labStats != null)
         {
-            DaldedorAbility o = oldPkm.GetAbility(), n = newPkm.GetAbility();
-            labStats.text = string.Format("HP {0}->{1}\nATK {2}->{3}\nDEF {4}->{5}\nSATK {6}->{7}\nSDEF {8}->{9}\nSPE {10}->{11}",
+            DaldedorAbility o = oldPkm.GetAbility();
+            DaldedorAbility n = newPkm.GetAbility();
+            labStats.text = string.Format(Localization.Get("k5257"),
                 o.health, n.health, o.attack, n.attack, o.defence, n.defence,
                 o.specificAttack, n.specificAttack, o.specificDefence, n.specificDefence, o.speed, n.speed);
         }
@@ -65,13 +89,30 @@ public class Panel_LevelUp : MonoBehaviour
     void Close()
     {
         int before = shown;
-        Action a = onClose, b = onClose2;
-        onClose = null; onClose2 = null;
-        if (a != null) a();
-        if (b != null) b();
+        Action a = onClose;
+        Action b = onClose2;
+        onClose = null;
+        onClose2 = null;
+        if (a != null)
+        {
+            a();
+        }
+        if (b != null)
+        {
+            b();
+        }
         // Shown again from a callback (the next step): stay.
-        if (shown != before) return;
-        if (GameUIControl.Instance != null) GameUIControl.Instance.DeletePanel(gameObject);
-        else Destroy(gameObject);
+        if (shown != before)
+        {
+            return;
+        }
+        if (GameUIControl.Instance != null)
+        {
+            GameUIControl.Instance.DeletePanel(gameObject);
+        }
+        else
+        {
+            Destroy(gameObject);
+        }
     }
 }

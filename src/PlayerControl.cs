@@ -287,7 +287,11 @@ public class PlayerControl : RoleBase
         {
             if (anim != null)
             {
-                anim.AnimationCompleted = (a, c) => { a.AnimationCompleted = null; CallFishingFinish(); };
+                anim.AnimationCompleted = (a, c) =>
+                {
+                    a.AnimationCompleted = null;
+                    CallFishingFinish();
+                };
             }
             else
             {

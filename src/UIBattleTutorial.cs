@@ -16,16 +16,25 @@ public class UIBattleTutorial : UISingleton<UIBattleTutorial>
 
     new void OnDestroy()
     {
-        if (_instance == this) _instance = null;
+        if (_instance == this)
+        {
+            _instance = null;
+        }
     }
 
     public void ShowTips(bool show)
     {
-        if (tips != null) tips.SetActive(show);
+        if (tips != null)
+        {
+            tips.SetActive(show);
+        }
     }
 
     public void EnableInput(bool enable)
     {
-        if (blocker != null) blocker.SetActive(!enable);
+        if (blocker != null)
+        {
+            blocker.SetActive(!enable);
+        }
     }
 }

@@ -13,30 +13,49 @@ public class UICapturedTip : UISingleton<UICapturedTip>
     [SerializeField] UILabel labLevel;
     [SerializeField] GameObject btnOk;
 
-    public DaldedorData data { get; private set; }
-
     Action onClose;
 
     void Awake()
     {
         _instance = this;
-        if (btnOk != null) UIEventListener.Get(btnOk).onClick = (go) => Close();
+        if (btnOk != null)
+        {
+            UIEventListener.Get(btnOk).onClick = (go) => Close();
+        }
     }
 
     new void OnDestroy()
     {
-        if (_instance == this) _instance = null;
+        if (_instance == this)
+        {
+            _instance = null;
+        }
     }
 
     public void Open(CapturedTitle title, DaldedorData data, Action onClose = null, bool flag = false)
     {
-        this.data = data;
         this.onClose = onClose;
         Show(true);
-        if (labTitle != null) labTitle.text = Localization.Get(title.ToString());
-        var db = data != null ? data.GetDatabase() : null;
-        if (labName != null) labName.text = db != null ? db.GetName() : (data != null ? data.hashId.ToString() : string.Empty);
-        if (labLevel != null) labLevel.text = data != null ? "Lv" + data.level : string.Empty;
+        if (labTitle != null)
+        {
+            labTitle.text = Localization.Get(title.ToString());
+        }
+        string pkmName = string.Empty;
+        string pkmLevel = string.Empty;
+        if (data != null)
+        {
+            DaldedorDataInDB db = data.GetDatabase();
+            pkmName = db != null ? db.GetName() : data.hashId.ToString();
+            pkmLevel = string.Format(Localization.Get("k5258"), data.level);
+        }
+        if (labName != null)
+        {
+            labName.text = pkmName;
+        }
+        if (labLevel != null)
+        {
+            labLevel.text = pkmLevel;
+        }
     }
 
     void Close()
@@ -44,9 +63,21 @@ public class UICapturedTip : UISingleton<UICapturedTip>
         Show(false);
         Action cb = onClose;
         onClose = null;
-        if (_instance == this) _instance = null;
-        if (GameUIControl.Instance != null) GameUIControl.Instance.DeletePanel(gameObject);
-        else Destroy(gameObject);
-        if (cb != null) cb();
+        if (_instance == this)
+        {
+            _instance = null;
+        }
+        if (GameUIControl.Instance != null)
+        {
+            GameUIControl.Instance.DeletePanel(gameObject);
+        }
+        else
+        {
+            Destroy(gameObject);
+        }
+        if (cb != null)
+        {
+            cb();
+        }
     }
 }

@@ -29,7 +29,7 @@ public class UIStoreMenu : UISingleton<UIStoreMenu>
         for (int i = 0; i < store.Count; i++)
         {
             DaldedorData data = store[i];
-            rows[i].text = string.Format("{0} Lv.{1}", data.GetDatabase().GetName(), data.level);
+            rows[i].text = string.Format(Localization.Get("k5259"), data.GetDatabase().GetName(), data.level);
         }
         labCount.text = store.Count.ToString();
         if (selected != null && !store.Contains(selected))

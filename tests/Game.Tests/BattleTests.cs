@@ -351,18 +351,18 @@ public class BattleTests
         BattleTutorial.Instance.Play(BattleTutorial.Mode.Capture, () => ended = true);
         for (int hit = 0; hit < 2; hit++)
         {
-            Assert.True(RunUntil(() => Active("Skill0") && Panel_Fighting.Instance.skillClick != null && UISingleton<UIBattleTutorial2>.Instance.inputEnabled), "attack " + hit);
+            Assert.True(RunUntil(() => Active("Skill0") && Panel_Fighting.Instance.skillClick != null && !Active("Tutorial2Blocker")), "attack " + hit);
             TestWorld.Click("Skill0", 2);
         }
         Assert.True(RunUntil(() => Active("TutorialContainer")), "container");
         TestWorld.Click("TutorialContainer", 2);
-        Assert.Equal(2, UISingleton<UIBattleTutorial2>.Instance.step);
+        Assert.True(Active("Tip2"));
         TestWorld.Click("BtnCatch", 2);
-        Assert.Equal(3, UISingleton<UIBattleTutorial2>.Instance.step);
+        Assert.True(Active("Tip3"));
         Assert.True(Active("Catch0"));
         TestWorld.Click("Catch0", 2);
         Assert.True(RunUntil(() => Active("BtnCapturedOk")), "captured tip");
-        Assert.Equal(10043, UISingleton<UICapturedTip>.Instance.data.hashId);
+        Assert.Equal(DaldedorMgr.Instance.GetDaldedorDataInDB(10043).GetName(), StandIn.FindActive("LabCapName").GetComponent<UILabel>().text);
         TestWorld.Click("BtnCapturedOk", 2);
         Assert.True(RunUntil(() => ended));
     }
