@@ -103,6 +103,27 @@ public class ItemsShopTests
         Assert.Null(Panel_Backpack_SelectPanel.Instance);
     }
 
+    /// <summary>The speed card from the bag: each use rolls one of the four tempers that raise speed.</summary>
+    [Fact]
+    public void ItemsShop_SpeedTemperCardFromTheBagRollsOnlySpeedRaisers()
+    {
+        DaldedorData pkm = NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.UpdateItemAmount(3024, 8);
+        var raisers = new[] { DaldedorTemper.Enums.HASTY, DaldedorTemper.Enums.TIMID, DaldedorTemper.Enums.JOLLY, DaldedorTemper.Enums.NAIVE };
+        var rolled = new System.Collections.Generic.HashSet<int>();
+        UnityEngine.Random.seed = 1;
+        GameObject select = UseFromBag(3024, 1);
+        for (int i = 0; i < 8; i++)
+        {
+            Click(PartyRow(select, 0));
+            Assert.Contains((DaldedorTemper.Enums)pkm.temper, raisers);
+            rolled.Add(pkm.temper);
+        }
+        Assert.Equal(4, rolled.Count);
+        Assert.Equal(0, gd.GetItemAmount(3024));
+    }
+
     [Fact]
     public void ItemsShop_MedicineUsesTheChosenCountAndAMachineIsEquipped()
     {

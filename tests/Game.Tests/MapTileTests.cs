@@ -4,7 +4,7 @@ using Xunit;
 /// <summary>
 /// The map-tile jobs of the shipped map (assets/views/TM_Wood.json): from a new game's start (164, 37) the
 /// player walks with the D-pad to the "game corner" on row 35 west of the start (layer 8 event tiles on
-/// walls, asked with A from row 36 facing down) and to the healing machine at (165, 36).
+/// walls, asked with A from row 36 facing down).
 /// Corner, x = 160..154: slot machine 50, five-colour bead 51, dig the chest 52, shop counter 64,
 /// LAN system 63, celestial challenge 68 (Wood, no gate), chaos streak battle 80.
 /// </summary>
@@ -79,18 +79,6 @@ public class MapTileTests
     {
         WalkToCorner(157);
         Assert.NotNull(AskFor("panel_Mall"));
-    }
-
-    [Fact]
-    public void MapTile_HealingMachineAsksToHeal()
-    {
-        PlayerControl pc = NewGame();
-        Press("BtnDown");
-        Press("BtnRight");
-        Assert.Equal(164, pc.tX);
-        Assert.Equal(RoleDir.right, pc.roleDir);
-        Press("BtnA", 10);
-        Assert.Equal(Localization.Get("k8296"), Panel("LabMsg").GetComponent<UILabel>().text);
     }
 
     [Fact]
@@ -199,9 +187,13 @@ public class MapTileTests
         Press("BtnDown");
         Assert.Equal(6, pc.tY);
         Panel("Panel_WindCity");
-        Press("BtnFloor1");
+        Press("BtnFloor2");
         Assert.Null(StandIn.FindActive("Panel_WindCity"));
-        Assert.Equal(1, DataManager.I.currData.currentFloor_windCity);
+        Assert.Equal(2, DataManager.I.currData.currentFloor_windCity);
+        // The second floor's use point: (10, 5) of its own area.
+        Assert.True(TestWorld.RunUntil(() => !pc.bTransfer, 600), "still moving floors");
+        Assert.Equal(GameAreaType.WI_T2_H5_L1, TransferManager.Instance.currGameArea);
+        Assert.Equal(10, pc.tX);
         Assert.Equal(5, pc.tY);
     }
 

@@ -323,9 +323,18 @@ public class OverworldTests : System.IDisposable
         PlayerControl pc = StartWorld();
         DaldedorData d = DataManager.I.currData.daldedors[0];
         d.health = 1;
-        Place(pc, 165, 37, RoleDir.down);
+        // The machine at (165, 36): one step down from the start, then face right.
+        Step("BtnDown");
+        Step("BtnRight");
+        Assert.Equal(164, pc.tX);
+        Assert.Equal(RoleDir.right, pc.roleDir);
         Step("BtnA", 10);
         Assert.Equal(Localization.Get("k8296"), Text("LabMsg"));
+        // Nothing is healed before the answer, nor on cancel.
+        Assert.Equal(1, d.health);
+        Step("BtnCancel");
+        Assert.Equal(1, d.health);
+        Step("BtnA", 10);
         Step("BtnAccept", 60);
         Assert.True(d.health > 1);
         Assert.Equal(Localization.Get("k8012"), Text("LabMsg"));
@@ -459,24 +468,6 @@ public class OverworldTests : System.IDisposable
         TransferManager.Instance.SetArea(MapAreaType.TM_Wood, GameAreaType.WO_T1_H4_L1);
         Step("BtnY", 2);
         Assert.Equal(PlayState.idle, pc.playState);
-    }
-
-    [Fact]
-    public void Overworld_WindCityLiftSetsTheFloor()
-    {
-        StartWorld();
-        Panel_WindCityPlay lift = null;
-        GameUIControl.Instance.LoadUINP(GameUIType.Panel_WindCity, (go) => lift = go.GetComponent<Panel_WindCityPlay>());
-        StandIn.Frames(5);
-        Assert.NotNull(lift);
-        bool closed = false;
-        lift.Show(() => closed = true);
-        Step("BtnFloor2");
-        Assert.True(closed);
-        Assert.Equal(2, DataManager.I.currData.currentFloor_windCity);
-        Assert.Null(StandIn.FindActive("Panel_WindCity"));
-        Assert.Equal(2, MonoSingleton<UsePointManager>.Instance.GetFloor(GameAreaType.WI_T2_H5_L1));
-        Assert.Equal(GameAreaType.WI_T2, MonoSingleton<UsePointManager>.Instance.GetPoint(1).area);
     }
 
     static void Steps(string btn, int n)

@@ -320,12 +320,15 @@ public class SideQuestTests
     [Fact]
     public void S28_ALevelFiftyCreatureHandedInForANewOne()
     {
-        // a save where the party holds the wanted creature at level 50
+        // a save where the party holds the wanted creature at level 50, twice
         PlayerControl pc = Play(MapAreaType.TM_Machinery, GameAreaType.MA_T1, 130, 113, gd =>
         {
             Giver(gd, "k10061", GameAreaType.MA_T1, 30281);
         });
-        Gd.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(50));
+        DaldedorData found = DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(50);
+        DaldedorData picked = DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(51);
+        Gd.CaptureDaldedor(found);
+        Gd.CaptureDaldedor(picked);
         FaceAndPressA(pc, 130, 114);
         Assert.EndsWith(Key(35281), Read());
         Assert.Equal(Mission.PickUped, Mm.GetMission(30281).state);
@@ -338,12 +341,14 @@ public class SideQuestTests
         TestWorld.Click("btnSelectConfirm", 5);
         Assert.True(Active("btnSelectConfirm"));
         Assert.Equal(Mission.Locked, Mm.GetMission(30282).state);
+        // the second of the two is picked: that one leaves, not the first the quest found
         TestWorld.Click("0", 2);
-        TestWorld.Click("1", 2);
+        TestWorld.Click("2", 2);
         int gold = Gd.GetGold();
         TestWorld.Click("btnSelectConfirm", 5);
         Assert.Equal(Mission.Finished, Mm.GetMission(30282).state);
-        Assert.DoesNotContain(Gd.GetDaldedors(), d => d.hashId == 10004);
+        Assert.Contains(found, Gd.GetDaldedors());
+        Assert.DoesNotContain(picked, Gd.GetDaldedors());
         Assert.EndsWith(Key(35283), Read());
         Assert.Equal(Mission.Awarded, Mm.GetMission(30283).state);
         Assert.Equal(Mission.Awarded, Mm.GetMission(3028).state);

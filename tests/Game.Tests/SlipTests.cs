@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G13's plain slips: each test shows the wrong result the slip gave, through the game's own code.
+/// G13's plain slips: each test shows the wrong result the slip gave, through the game's own code. The healing
+/// machine, S_28's hand-over, the speed temper card and the tower's revive offer are shown in their jobs' tests.
 /// </summary>
 public class SlipTests
 {
@@ -81,58 +82,6 @@ public class SlipTests
     }
 
     [Fact]
-    public void Slip_SpeedTemperCardListsOnlySpeedRaisers()
-    {
-        TestWorld.Start("Start");
-        var card = (TemperCard)ItemMgr.Instance.GetItem(3024);
-        Assert.Equal(new[] { DaldedorTemper.Enums.HASTY, DaldedorTemper.Enums.TIMID, DaldedorTemper.Enums.JOLLY, DaldedorTemper.Enums.NAIVE }, card.toTemper);
-    }
-
-    [Fact]
-    public void Slip_ANewSaveCanBeOfferedTheTimeSpaceRevive()
-    {
-        TestWorld.Start("Start");
-        DataManager.I.SetDefaultData();
-        GameData gd = DataManager.I.currData;
-        Assert.True(gd.tsLayerData.reviveTimes < TimeSpaceMgr.MaxReviveTimes);
-    }
-
-    [Fact]
-    public void Slip_HealingStationWaitsForTheAnswer()
-    {
-        TestWorld.Start("Start");
-        DataManager.I.SetDefaultData();
-        GameData gd = DataManager.I.currData;
-        StandIn.LoadView("pnl_confirmation");
-        DaldedorData pkm = DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5);
-        pkm.ResetHpAndPP();
-        gd.daldedors.Add(pkm);
-        pkm.health = 1;
-        typeof(MapManager).GetMethod("Zhiliaoyiqi", Any).Invoke(MapManager.Instance, null);
-        StandIn.Frames(2);
-        Assert.Equal(1, pkm.health);
-        TestWorld.Click("BtnCancel");
-        Assert.Equal(1, pkm.health);
-    }
-
-    [Fact]
-    public void Slip_HandingOverTakesThePickedCreature()
-    {
-        TestWorld.Start("Start");
-        DataManager.I.SetDefaultData();
-        GameData gd = DataManager.I.currData;
-        DaldedorData found = DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(50);
-        DaldedorData picked = DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(52);
-        gd.daldedors.Add(found);
-        gd.daldedors.Add(picked);
-        Mission_S_28_2 m = new GameObject("S_28_2").AddComponent<Mission_S_28_2>();
-        typeof(Mission_S_28_2).GetField("daldedor", Any).SetValue(m, found);
-        typeof(Mission_S_28_2).GetMethod("Process", Any).Invoke(m, new object[] { new List<DaldedorData> { picked }, null });
-        Assert.Contains(found, gd.daldedors);
-        Assert.DoesNotContain(picked, gd.daldedors);
-    }
-
-    [Fact]
     public void Slip_DiamondSingleDrawRollsItsOwnPool()
     {
         TestWorld.Start("Start");
@@ -172,23 +121,31 @@ public class SlipTests
     [Fact]
     public void Slip_MallRefusesAGoldOverflowAndKeepsItsOpenersMoneyBar()
     {
-        TestWorld.Start("Start");
-        DataManager.I.SetDefaultData();
+        TestWorld.NewGame();
+        TestWorld.EnterPlay(45);
         GameData gd = DataManager.I.currData;
-        Panel_Money bar = StandIn.LoadView("Panel_Money").GetComponent<Panel_Money>();
-        StandIn.LoadView("MallManager");
-        GameObject go = null;
-        GameUIControl.Instance.LoadUIToPoolNP(GameUIType.panel_Mall, g => go = g);
-        StandIn.Frames(5);
-        Panel_Mall pm = go.GetComponent<Panel_Mall>();
         gd.ChangeGold(GameData.MAXNUMBER);
-        Assert.False((bool)typeof(Panel_Mall).GetMethod("JudgeBuy", Any).Invoke(pm, new object[] { "pm_giftbag_3" }));
+        Panel_Money bar = UISingleton<Panel_Money>.Instance;
+        bar.Show(true);
+        // The money bar's diamond button opens the mall on its recharge page.
+        TestWorld.Click("BtnToBuyDiamond", 5);
+        Panel_Mall pm = Panel_Mall.Instance;
+        Assert.NotNull(pm);
+        UIMallItem pack = System.Array.Find(pm.item_table.GetComponentsInChildren<UIMallItem>(),
+            it => it.gameObject.activeSelf && it.GetItem() != null && it.GetItem().database.hashId == 3075);
+        Assert.NotNull(pack);
+        // The pack's 100000 gold would pass the cap: refused before the store is asked.
+        StandIn.Click(pack.btn_buy);
+        StandIn.Frames(5);
+        Assert.True(pm.tipsPanel_Buy.activeSelf);
+        StandIn.Click(pm.tipsPanel_Buy_Confirm);
+        StandIn.Frames(5);
+        Assert.Equal(Localization.Get("k4002"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
+        Assert.False(pm.panel_Mask.activeSelf);
+        TestWorld.Click("BtnAccept", 3);
 
-        pm.ShowInOtherPanel(Mall.GroupDType.GiftPackage, Panel_Mall.SelectType.GiftPackage);
-        StandIn.Frames(5);
-        bar.root.SetActive(true);
-        StandIn.Click(pm.btn_back);
-        StandIn.Frames(5);
+        TestWorld.Click("btn_back", 5);
+        Assert.Null(Panel_Mall.Instance);
         Assert.True(bar.root.activeSelf);
     }
 }
