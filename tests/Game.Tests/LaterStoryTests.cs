@@ -4,12 +4,13 @@ using Xunit;
 using static TestWorld;
 
 /// <summary>
-/// The later story chapters (Mission_M_13_2 .. M_17_2, M_32 .. M_37_1): a save placed at the mission's state,
-/// Play loaded from it, then the mission's own steps driven by the buttons (talk, walk, battle).
+/// The later story chapters (Mission_M_13_2 .. M_17_2, M_32 .. M_37_1): a save at the state the chapter before
+/// leaves, Play loaded from it, then the mission's own steps driven by the buttons (talk, walk through the doors, battle).
 /// </summary>
 public class LaterStoryTests
 {
     // mission ids of the shipped set-up (Boot/MissionManager)
+    const int M3_1 = 10031, M3_2 = 10032;
     const int M13_2 = 6132, M14_1 = 6141, M14_2 = 6142, M15_1 = 6151, M15_2 = 6152, M15_3 = 6153,
         M16_1 = 6161, M16_2 = 6162, M17_1 = 6171, M17_2 = 6172;
     const int M32_1 = 6321, M32_2 = 6322, M33_1 = 6331, M33_2 = 6332, M33_3 = 6333, M34_1 = 6341, M34_2 = 6342,
@@ -108,13 +109,29 @@ public class LaterStoryTests
     }
 
     [Fact]
-    public void LaterStory_Chapters13And14_CollineSendsThePlayerToAnnaInArea45()
+    public void LaterStory_Chapters13And14_TheReportInArea27ThenCollineSendsThePlayerToAnnaInArea45()
     {
+        // as chapter 3 leaves it: k10005 waits in area 27 with the report (10032) to hand in
         GameData gd = NewGame();
-        Taken(gd, M13_2);
-        TaskNpc(gd, "k10011", GameAreaType.WO_T1, M13_2, TaskSignType.AcceptM);
-        PlayerControl pc = EnterPlay(MapAreaType.TM_Wood, GameAreaType.WO_T1, 25, 19, RoleDir.up);
+        Taken(gd, M3_2, M3_1);
+        TaskNpc(gd, "k10005", (GameAreaType)27, 0, TaskSignType.FinishM);
+        PlayerControl pc = EnterPlay(MapAreaType.TM_Wood, (GameAreaType)27, 70, 19, RoleDir.up);
+        Assert.Equal(TaskSignType.FinishM, Npc("k10005").loadData.taskSignType);
+        TestWorld.Click("BtnA", 40);
+        Assert.Contains("k41032_0", StandIn.FindActive("LabDialog").GetComponent<UILabel>().text);
+        ReadDialog();
+        Assert.Equal(Mission.Awarded, M(M3_2).state);
         Assert.Equal(Mission.PickUped, M(M13_2).state);
+        NPCLoadData ld = gd.GetTaskNPCLoadData("k10011");
+        Assert.Equal(GameAreaType.WO_T1, ld.areaType);
+        Assert.Equal(LoadState.LoadAndActive, ld.loadState);
+        Assert.Equal(NPCBattleState.BattleAndSendMissionParam, ld.battleState);
+        Assert.Equal(M13_2, ld.missionId);
+        Assert.Equal(TaskSignType.AcceptM, ld.taskSignType);
+
+        // Colline in the town, talked to from above
+        pc = SaveAndEnter(MapAreaType.TM_Wood, GameAreaType.WO_T1, 25, 21, RoleDir.down);
+        gd = DataManager.I.currData;
         NPCBase colline = Npc("k10011");
         Assert.True(colline.gameObject.activeInHierarchy);
 
@@ -125,7 +142,7 @@ public class LaterStoryTests
         ReadDialog();
         Assert.Equal(Mission.Awarded, M(M13_2).state);
         Assert.Equal(Mission.PickUped, M(M14_1).state);
-        NPCLoadData ld = gd.GetTaskNPCLoadData("k10011");
+        ld = gd.GetTaskNPCLoadData("k10011");
         Assert.Equal(NPCBattleState.BattleAndSendMissionParam, ld.battleState);
         Assert.Equal(M14_1, ld.missionId);
         Assert.Equal(TaskSignType.AcceptM, colline.loadData.taskSignType);
@@ -143,9 +160,14 @@ public class LaterStoryTests
         Assert.Equal(TaskSignType.FinishM, anna.taskSignType);
         AssertSaved(M14_1, Mission.Awarded);
 
-        // 14_2 in area 45, from the save: Anna pays the chapter's gold and hands out 15_1
-        pc = SaveAndEnter(MapAreaType.TM_Wood, (GameAreaType)45, 50, 19, RoleDir.up);
-        Assert.Equal(Mission.PickUped, M(M14_2).state);
+        // 14_2 in area 45, through the town's first door: Anna pays the chapter's gold and hands out 15_1
+        Steps("BtnUp", 6);
+        Steps("BtnRight", 5);
+        Through("BtnDown", (GameAreaType)45);
+        Assert.Equal(50, pc.tX);
+        Assert.Equal(12, pc.tY);
+        Steps("BtnUp", 8);
+        Assert.Equal(19, pc.tY);
         NPCBase annaNpc = Npc("k10012");
         Assert.True(annaNpc.gameObject.activeInHierarchy);
         Assert.Equal(TaskSignType.FinishM, annaNpc.loadData.taskSignType);
@@ -198,9 +220,14 @@ public class LaterStoryTests
         Assert.Equal(LoadState.LoadAndActive, gd.GetItemLoadData(1, MapAreaType.TM_Wood, GameAreaType.WO_T3).loadState);
         Assert.False(pc.bAutomation);
 
-        // 15_2 in WO_T3: the pick-up counts the step, the notice is confirmed, Anna takes the mission back
-        pc = SaveAndEnter(MapAreaType.TM_Wood, GameAreaType.WO_T3, 62, 19, RoleDir.up);
-        gd = DataManager.I.currData;
+        // 15_2 in WO_T3, back through the town: the pick-up counts the step, the notice is confirmed, Anna takes the mission back
+        Steps("BtnDown", 7);
+        Through("BtnDown", GameAreaType.WO_T1);
+        Steps("BtnRight", 2);
+        Through("BtnDown", GameAreaType.WO_T3);
+        Steps("BtnUp", 8);
+        Assert.Equal(62, pc.tX);
+        Assert.Equal(19, pc.tY);
         Assert.NotNull(MapManager.Instance.GetMutObjCtrlInPoint(62, 20));
         TestWorld.Click("BtnA", 20);
         Assert.Null(MapManager.Instance.GetMutObjCtrlInPoint(62, 20));
@@ -218,8 +245,11 @@ public class LaterStoryTests
         Assert.Equal(Mission.PickUped, M(M15_3).state);
 
         // 15_3 back in area 45: Anna hands out chapter 16
-        pc = SaveAndEnter(MapAreaType.TM_Wood, (GameAreaType)45, 50, 19, RoleDir.up);
-        gd = DataManager.I.currData;
+        Steps("BtnDown", 7);
+        Through("BtnDown", GameAreaType.WO_T1);
+        Steps("BtnLeft", 2);
+        Through("BtnDown", (GameAreaType)45);
+        Steps("BtnUp", 8);
         Assert.Equal(Mission.PickUped, M(M15_3).state);
         Talk(M15_3);
         Assert.Equal(Mission.Awarded, M(M15_3).state);
@@ -230,7 +260,7 @@ public class LaterStoryTests
     }
 
     [Fact]
-    public void LaterStory_Chapters16And17_BackToCollineThenZoesBattleOpensArea200()
+    public void LaterStory_Chapters16And17_BackToCollineThenZoesBattleOpensArea200WhereMonikaHandsOnChapter32()
     {
         GameData gd = NewGame();
         Taken(gd, M16_1, M13_2, M14_1, M14_2, M15_1, M15_2, M15_3);
@@ -246,9 +276,13 @@ public class LaterStoryTests
         Assert.Equal(M16_2, colline.missionId);
         Assert.Equal(TaskSignType.FinishM, colline.taskSignType);
 
-        // 16_2 and 17_1 at Colline in WO_T1: he steps aside and Zoe waits in area 59
-        pc = SaveAndEnter(MapAreaType.TM_Wood, GameAreaType.WO_T1, 25, 19, RoleDir.up);
-        gd = DataManager.I.currData;
+        // 16_2 and 17_1 at Colline in WO_T1, through the door back to the town: he steps aside and Zoe waits in area 59
+        Steps("BtnDown", 7);
+        Through("BtnDown", GameAreaType.WO_T1);
+        Steps("BtnLeft", 5);
+        Steps("BtnDown", 7);
+        Assert.Equal(25, pc.tX);
+        Assert.Equal(21, pc.tY);
         Assert.Equal(TaskSignType.FinishM, Npc("k10011").loadData.taskSignType);
         Talk(M16_2);
         Assert.Equal(Mission.Awarded, M(M16_2).state);
@@ -271,9 +305,13 @@ public class LaterStoryTests
         Assert.Equal(TaskSignType.FinishM, zoe.taskSignType);
         Assert.False(pc.bAutomation);
 
-        // 17_2 in area 59: Zoe's story battle is won by the buttons; the wood town's people take their places
-        pc = SaveAndEnter(MapAreaType.TM_Wood, (GameAreaType)59, 52, 19, RoleDir.up);
-        gd = DataManager.I.currData;
+        // 17_2 in area 59, through the town's third door: Zoe's story battle is won by the buttons; the wood town's people take their places
+        Steps("BtnUp", 6);
+        Steps("BtnRight", 9);
+        Through("BtnDown", (GameAreaType)59);
+        Steps("BtnUp", 8);
+        Assert.Equal(52, pc.tX);
+        Assert.Equal(19, pc.tY);
         int gold = gd.GetGold();
         TestWorld.Click("BtnA", 40);
         ReadDialog();
@@ -287,6 +325,7 @@ public class LaterStoryTests
         NPCLoadData kardsan = gd.GetTaskNPCLoadData("k10033");
         Assert.Equal(GameAreaType.WO_F4_A1, kardsan.areaType);
         Assert.Equal(30013, kardsan.missionId);
+        Assert.Equal(30013, M(3005).childs[0].hashId);
         Assert.Equal(TaskSignType.AcceptS, kardsan.taskSignType);
         foreach (string key in new[] { "k10014", "k10015", "k10016", "k10036" })
             Assert.Equal((GameAreaType)200, gd.GetTaskNPCLoadData(key).areaType);
@@ -296,42 +335,43 @@ public class LaterStoryTests
         Assert.False(pc.bAutomation);
         AssertSaved(M17_2, Mission.Awarded);
 
-        // area 200 from the save: Monika, Billy and Eall stand there, Hetty waits hidden
-        pc = SaveAndEnter(MapAreaType.TM_Wood, (GameAreaType)200, 54, 19, RoleDir.up);
+        // area 200, through the town's fourth door: Monika, Billy and Eall stand there, Hetty waits hidden
+        Steps("BtnDown", 7);
+        Through("BtnDown", GameAreaType.WO_T1);
+        Steps("BtnRight", 2);
+        Through("BtnDown", (GameAreaType)200);
+        Steps("BtnUp", 8);
         Assert.True(Npc("k10014").gameObject.activeInHierarchy);
         Assert.Equal(TaskSignType.AcceptM, Npc("k10014").loadData.taskSignType);
         Assert.True(Npc("k10015").gameObject.activeInHierarchy);
         Assert.True(Npc("k10036").gameObject.activeInHierarchy);
         Assert.False(Npc("k10016").gameObject.activeInHierarchy);
-    }
 
-    static void Steps(string btn, int n)
-    {
-        for (int i = 0; i < n; i++)
-            TestWorld.Click(btn, 15);
-    }
-
-    [Fact]
-    public void LaterStory_Chapters32And33_FromXueliToDivesAndTheBattleWithDarkelu()
-    {
-        GameData gd = NewGame();
-        Taken(gd, M32_1);
-        TaskNpc(gd, "k10026", GameAreaType.FI_T1_H9_L1, M32_1, TaskSignType.AcceptM);
-        PlayerControl pc = EnterPlay(MapAreaType.TM_Fire, GameAreaType.FI_T1_H9_L1, 20, 29, RoleDir.up);
-
-        // 32_1: Xueli sends the player to Dives in the fire city; Kaisi is placed there hidden
+        // 32_1 at Monika, the mission 17_2 hands on: the player is sent to Dives in the fire city; Kaisi is placed there hidden
+        Assert.Equal(Mission.PickUped, M(M32_1).state);
+        Assert.Equal(M32_1, gd.GetTaskNPCLoadData("k10014").missionId);
         Talk(M32_1);
         Assert.Equal(Mission.Awarded, M(M32_1).state);
-        Assert.Equal(NPCBattleState.DoNotBattle, gd.GetTaskNPCLoadData("k10026").battleState);
+        Assert.Equal(NPCBattleState.DoNotBattle, gd.GetTaskNPCLoadData("k10014").battleState);
         NPCLoadData dives = gd.GetTaskNPCLoadData("k10027");
         Assert.Equal(GameAreaType.FI_T1, dives.areaType);
         Assert.Equal(M32_2, dives.missionId);
         Assert.Equal(TaskSignType.FinishM, dives.taskSignType);
         Assert.Equal(LoadState.LoadAndInactive, gd.GetTaskNPCLoadData("k10028").loadState);
+        AssertSaved(M32_1, Mission.Awarded);
+    }
+
+    [Fact]
+    public void LaterStory_Chapters32And33_FromDivesIntoHouseH3AndTheBattleWithDarkelu()
+    {
+        // as 32_1 leaves it: Dives waits in the fire city with the hand-in sign, Kaisi hidden beside him
+        GameData gd = NewGame();
+        Taken(gd, M32_2, M32_1);
+        TaskNpc(gd, "k10027", GameAreaType.FI_T1, M32_2, TaskSignType.FinishM);
+        TaskNpc(gd, "k10028", GameAreaType.FI_T1, 0).loadState = LoadState.LoadAndInactive;
+        PlayerControl pc = EnterPlay(MapAreaType.TM_Fire, GameAreaType.FI_T1, 20, 19, RoleDir.up);
 
         // 32_2 and 33_1 at Dives: Darkelu waits in house H3
-        pc = SaveAndEnter(MapAreaType.TM_Fire, GameAreaType.FI_T1, 20, 19, RoleDir.up);
-        gd = DataManager.I.currData;
         Assert.True(Npc("k10027").gameObject.activeInHierarchy);
         Assert.False(Npc("k10028").gameObject.activeInHierarchy);
         Talk(M32_2);
@@ -346,9 +386,13 @@ public class LaterStoryTests
         Assert.Equal(M33_2, darkelu.missionId);
         Assert.Equal(TaskSignType.ContinueM, darkelu.taskSignType);
 
-        // 33_2 in H3: the battle with Darkelu is won by the buttons; he walks off and is gone
-        pc = SaveAndEnter(MapAreaType.TM_Fire, GameAreaType.FI_T1_H3_L1, 40, 19, RoleDir.up);
-        gd = DataManager.I.currData;
+        // 33_2 in H3, through its door: the battle with Darkelu is won by the buttons; he walks off and is gone
+        Steps("BtnRight", 16);
+        Steps("BtnDown", 7);
+        Through("BtnDown", GameAreaType.FI_T1_H3_L1);
+        Steps("BtnUp", 6);
+        Assert.Equal(40, pc.tX);
+        Assert.Equal(19, pc.tY);
         NPCBase darkeluNpc = Npc("k10007");
         Assert.True(darkeluNpc.gameObject.activeInHierarchy);
         int gold = gd.GetGold();
@@ -361,7 +405,7 @@ public class LaterStoryTests
         Assert.False(darkeluNpc.gameObject.activeSelf);
         Assert.Equal(LoadState.DoNotLoad, gd.GetTaskNPCLoadData("k10007").loadState);
         Assert.Equal(gold + 800, gd.GetGold());
-        dives = gd.GetTaskNPCLoadData("k10027");
+        NPCLoadData dives = gd.GetTaskNPCLoadData("k10027");
         Assert.Equal(M33_3, dives.missionId);
         Assert.Equal(TaskSignType.FinishM, dives.taskSignType);
         Assert.False(pc.bAutomation);
@@ -467,9 +511,15 @@ public class LaterStoryTests
         Assert.Equal(M36_2, duke.missionId);
         Assert.Equal(TaskSignType.FinishM, duke.taskSignType);
 
-        // 36_2 and 37_1 at Duke: the last one pays its diamonds and ends the chain
-        pc = SaveAndEnter(MapAreaType.TM_Fire, GameAreaType.FI_T1_H10_L1, 50, 19, RoleDir.up);
-        gd = DataManager.I.currData;
+        // 36_2 and 37_1 at Duke, out of H1 and through the door of H10: the last one pays its diamonds and ends the chain
+        Steps("BtnDown", 3);
+        Through("BtnDown", GameAreaType.FI_T1);
+        Steps("BtnRight", 16);
+        Steps("BtnDown", 9);
+        Through("BtnDown", GameAreaType.FI_T1_H10_L1);
+        Steps("BtnUp", 6);
+        Assert.Equal(50, pc.tX);
+        Assert.Equal(19, pc.tY);
         Talk(M36_2);
         Assert.Equal(Mission.Awarded, M(M36_2).state);
         Assert.Equal(M37_1, gd.GetTaskNPCLoadData("k10030").missionId);

@@ -6,8 +6,9 @@ using static TestWorld;
 /// <summary>
 /// The side quests (Mission_S_*): each is a Side mission under Boot/MissionManager with its parts as children, its
 /// giver, dialogs, hidden items and gold award in the shipped data. A new game does not place the givers (the story
-/// does), so each test starts from a new game saved with the giver placed (S_22 then walks into the fire city's
-/// second area), then accepts the quest by talking (A), plays its steps by the buttons, gets the award and finds the state in the save.
+/// does), so each test starts from a new game saved with the giver placed as the story leaves it (S_05 and Yasi's
+/// errand, placed by Mission_M_17_2, then walk through the town's doors; S_22 walks into the fire city's second area),
+/// then accepts the quest by talking (A), plays its steps by the buttons, gets the award and finds the state in the save.
 /// </summary>
 public class SideQuestTests
 {
@@ -151,46 +152,74 @@ public class SideQuestTests
         Assert.Equal(endArea, Gd.GetTaskNPCLoadData(npc).areaType);
     }
 
-    [Fact]
-    public void S05_LedAwayThenAStoryBattleByTheButtonsThenHandedIn()
+    /// <summary>A giver as Mission_M_17_2 leaves it: standing in its area with the side-quest sign.</summary>
+    static NPCLoadData PlacedBy17_2(GameData gd, string key, GameAreaType area, int missionId)
     {
-        PlayerControl pc = Play(MapAreaType.TM_Wood, GameAreaType.WO_T1, 36, 19, gd =>
+        NPCLoadData ld = gd.GetTaskNPCLoadData(key);
+        ld.areaType = area;
+        ld.loadState = LoadState.LoadAndActive;
+        ld.battleState = missionId > 0 ? NPCBattleState.BattleAndSendMissionParam : NPCBattleState.DoNotBattle;
+        ld.missionId = missionId;
+        ld.taskSignType = TaskSignType.AcceptS;
+        return ld;
+    }
+
+    [Fact]
+    public void S05_KardsanAsTheStoryLeavesHimLeadsAwayThenAStoryBattleThenHandedIn()
+    {
+        // on the town's fifth door, Kardsan waiting on the route behind it with the part Mission_M_17_2 hands him
+        PlayerControl pc = Play(MapAreaType.TM_Wood, GameAreaType.WO_T1, 38, 27, gd =>
         {
             gd.daldedors.Clear();
             gd.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(15));
-            Giver(gd, "k10033", GameAreaType.WO_T1, 30051);
+            PlacedBy17_2(gd, "k10033", GameAreaType.WO_F4_A1, 30013);
         });
         UnityEngine.Random.seed = 7;
+        Through("BtnDown", GameAreaType.WO_F4_A1);
+        Assert.Equal(66, pc.tX);
+        Assert.Equal(12, pc.tY);
         NPCBase kardsan = RoleManager.Instance.GetNPCByNameKey("k10033");
         Assert.True(kardsan.gameObject.activeInHierarchy);
         NPCLoadData ld = Gd.GetTaskNPCLoadData("k10033");
 
         // accepted: the character walks right and up, then waits there for a fight
-        FaceAndPressA(pc, 36, 20);
+        Steps("BtnUp", 8);
+        Assert.Equal(19, pc.tY);
+        TestWorld.Click("BtnA", 10);
         Assert.EndsWith(Key(35051), Read());
-        Assert.True(RunUntil(() => Mm.GetMission(30051).state == Mission.Finished, 600), "no lead-away");
-        Assert.Equal(42, kardsan.tX);
+        Assert.True(RunUntil(() => Mm.GetMission(30013).state == Mission.Finished, 600), "no lead-away");
+        Assert.Equal(72, kardsan.tX);
         Assert.Equal(26, kardsan.tY);
         Assert.Equal(30052, ld.missionId);
         Assert.Equal(GameAreaType.WO_F4_A1, ld.areaType);
         Assert.Equal(NPCBattleState.BattleAndSendMissionParam, ld.battleState);
         Assert.True(ld.usePositionSettings);
-        Assert.Equal(42, ld.x);
+        Assert.Equal(72, ld.x);
         Assert.Equal(TaskSignType.ContinueS, ld.taskSignType);
         Assert.Equal(Mission.PickUped, Mm.GetMission(30052).state);
 
-        // the story battle, won by the skill buttons; then the character walks back
-        FaceAndPressA(pc, 42, 26);
+        // followed; the story battle, won by the skill buttons; then the character walks back
+        Assert.True(RunUntil(() => pc.CanControl(), 300));
+        Steps("BtnRight", 6);
+        Steps("BtnUp", 7);
+        Assert.Equal(25, pc.tY);
+        TestWorld.Click("BtnA", 10);
         Assert.EndsWith(Key(35052), Read());
         WinBattle(() => Mm.GetMission(30052).state == Mission.Finished);
-        Assert.Equal(36, kardsan.tX);
+        Assert.Equal(66, kardsan.tX);
         Assert.Equal(20, kardsan.tY);
         Assert.Equal(30053, ld.missionId);
         Assert.Equal(TaskSignType.FinishS, ld.taskSignType);
 
-        // handed in: paid once, then the character leaves and is no longer loaded
+        // handed in where he stood: paid once, then the character leaves and is no longer loaded
+        Assert.True(RunUntil(() => pc.CanControl(), 300));
+        Steps("BtnDown", 6);
+        Steps("BtnLeft", 6);
+        Steps("BtnUp", 1);
+        Assert.Equal(66, pc.tX);
+        Assert.Equal(19, pc.tY);
         int gold = Gd.GetGold();
-        FaceAndPressA(pc, 36, 20);
+        TestWorld.Click("BtnA", 10);
         Assert.EndsWith(Key(35053), Read());
         Assert.True(RunUntil(() => !kardsan.gameObject.activeSelf, 600), "did not leave");
         Assert.Equal(Mission.Awarded, Mm.GetMission(30053).state);
@@ -198,7 +227,59 @@ public class SideQuestTests
         Assert.Equal(gold + 300, Gd.GetGold());
         Assert.Equal(LoadState.DoNotLoad, ld.loadState);
         Assert.Equal(NPCBattleState.DoNotBattle, ld.battleState);
-        SavedAndReadBack(3005, Mission.Awarded, 30051, Mission.Finished, 30052, Mission.Finished, 30053, Mission.Awarded);
+        SavedAndReadBack(3005, Mission.Awarded, 30013, Mission.Finished, 30052, Mission.Finished, 30053, Mission.Awarded);
+    }
+
+    [Fact]
+    public void S10_YasisErrandToCollineInTownThreePaysAnItemThenCollineOffersTheCatch()
+    {
+        // on the town's second door, Yasi and Colline standing behind it as Mission_M_17_2 leaves them
+        PlayerControl pc = Play(MapAreaType.TM_Wood, GameAreaType.WO_T1, 32, 27, gd =>
+        {
+            PlacedBy17_2(gd, "k10010", GameAreaType.WO_T3, 0);
+            NPCLoadData colline = PlacedBy17_2(gd, "k10011", GameAreaType.WO_T3, 0);
+            // where Mission_M_17_1 left him standing
+            colline.usePositionSettings = true;
+            colline.x = 24;
+            colline.y = 20;
+        });
+        Through("BtnDown", GameAreaType.WO_T3);
+        Steps("BtnUp", 7);
+        Steps("BtnLeft", 3);
+        Steps("BtnUp", 1);
+        Assert.Equal(59, pc.tX);
+        Assert.Equal(19, pc.tY);
+
+        // taken at Yasi: the hand-in sign moves over to Colline
+        TestWorld.Click("BtnA", 10);
+        Assert.EndsWith(Key(35101), Read());
+        StandIn.Frames(5);
+        Assert.Equal(Mission.PickUped, Mm.GetMission(3010).state);
+        Assert.Equal(TaskSignType.None, Gd.GetTaskNPCLoadData("k10010").taskSignType);
+        Assert.Equal(TaskSignType.FinishS, Gd.GetTaskNPCLoadData("k10011").taskSignType);
+
+        // handed in at Colline, picked from his list beside the catch quest: the item lands in the bag
+        Steps("BtnLeft", 35);
+        Steps("BtnUp", 1);
+        Assert.Equal(24, pc.tX);
+        int items = Gd.GetItemAmount(3001);
+        TestWorld.Click("BtnA", 10);
+        Assert.True(RunUntil(() => Active("LabTitle"), 120), "no list");
+        UILabel row = StandIn.FindActive("LabTitle").GetComponent<UILabel>();
+        Assert.Contains("s3010_title", row.text);
+        TestWorld.Click("LabTitle", 10);
+        Assert.EndsWith(Key(35102), Read());
+        StandIn.Frames(5);
+        Assert.Equal(Mission.Awarded, Mm.GetMission(3010).state);
+        Assert.Equal(items + 1, Gd.GetItemAmount(3001));
+        Assert.Equal(TaskSignType.None, Gd.GetTaskNPCLoadData("k10011").taskSignType);
+
+        // talked to again, Colline has the catch quest alone to offer
+        TestWorld.Click("BtnA", 10);
+        Assert.EndsWith(Key(42100), Read());
+        StandIn.Frames(5);
+        Assert.Equal(Mission.PickUped, Mm.GetMission(2100).state);
+        SavedAndReadBack(3010, Mission.Awarded, 2100, Mission.PickUped);
     }
 
     [Fact]

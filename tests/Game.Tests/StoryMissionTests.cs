@@ -323,6 +323,9 @@ public class StoryMissionTests
         Assert.Equal((GameAreaType)27, Load("k10005").areaType);
         Assert.Equal(LoadState.LoadAndActive, Load("k10005").loadState);
         Assert.Contains(GameAreaType.WO_T2_H4_L1, MapManager.Instance.areaRestrict.allowAreas);
+        // the report to k10005 in area 27 is taken at once: the next chapter starts there
+        Assert.Equal(Mission.PickUped, M(10032).state);
+        Assert.Equal(TaskSignType.FinishM, Load("k10005").taskSignType);
 
         // The save tutorial: its finger leads to the menu, the save button and the save screen.
         Assert.True(RunUntil(() => Active("ClickPanel")), "save tutorial " + Logs());

@@ -106,6 +106,20 @@ public static class TestWorld
         }, 6000);
     }
 
+    /// <summary>n presses of a direction button, one tile each.</summary>
+    public static void Steps(string btn, int n)
+    {
+        for (int i = 0; i < n; i++)
+            Click(btn, 15);
+    }
+
+    /// <summary>A press on a door or map switch, then the frames until the player stands in that area with control back.</summary>
+    public static void Through(string btn, GameAreaType area)
+    {
+        Click(btn, 15);
+        Assert.True(RunUntil(() => TransferManager.Instance.currGameArea == area && PlayerControl.Instance.CanControl(), 600), "not in " + area);
+    }
+
     /// <summary>Clicks the active object of that name, then runs frames.</summary>
     public static void Click(string name, int frames = 10)
     {
