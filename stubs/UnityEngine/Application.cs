@@ -12,6 +12,8 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         static LogCallback logCallback;
+        static int mainThread;
+        static bool inLogCallback;
         internal static string _persistentDataPath = "";
         internal static string _streamingAssetsPath = "";
         static string _loadedLevelName = "";
@@ -25,8 +27,12 @@ namespace UnityEngine
         public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
         internal static void RaiseLog(string condition, string stack, LogType type)
         {
+            // As in the engine, the callback hears the main thread's logs, and not the ones it raises itself.
             LogCallback cb = logCallback;
-            if (cb != null) cb(condition, stack, type);
+            if (cb == null || inLogCallback || Environment.CurrentManagedThreadId != mainThread) return;
+            inLogCallback = true;
+            try { cb(condition, stack, type); }
+            finally { inLogCallback = false; }
         }
 
         /// <summary>Destroys every root not kept with DontDestroyOnLoad, then loads assets/scenes/&lt;name&gt;.json's views as live roots.</summary>
@@ -42,6 +48,7 @@ namespace UnityEngine
         {
             _loadedLevelName = "";
             logCallback = null;
+            mainThread = Environment.CurrentManagedThreadId;
             _persistentDataPath = Environment.GetEnvironmentVariable("GAME_SAVE_PATH") is string s && s.Length > 0 ? s : dataFolder;
             _streamingAssetsPath = Environment.GetEnvironmentVariable("GAME_STREAMING_PATH") is string p && p.Length > 0 ? p : Path.Combine(assetsRoot, "streaming");
         }
