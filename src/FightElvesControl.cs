@@ -53,7 +53,10 @@ public class FightElvesControl : MonoBehaviour
         this.left = left;
         gameObject.SetActive(true);
         transform.localPosition = homePosition;
-        if (image != null) image.mainTexture = tex;
+        if (image != null)
+        {
+            image.mainTexture = tex;
+        }
         ShowInfo(info);
         RefreshIcons(string.Empty, new List<string>());
         StartCoroutine(Run(AnimFrames, entered));
@@ -65,7 +68,10 @@ public class FightElvesControl : MonoBehaviour
         StartCoroutine(Run(AnimFrames, () =>
         {
             gameObject.SetActive(false);
-            if (done != null) done();
+            if (done != null)
+            {
+                done();
+            }
         }));
     }
 
@@ -75,7 +81,10 @@ public class FightElvesControl : MonoBehaviour
         if (!gameObject.activeSelf)
         {
             ShowInfo(info);
-            if (done != null) done();
+            if (done != null)
+            {
+                done();
+            }
             return;
         }
         StartCoroutine(RefreshBar(info, done));
@@ -87,20 +96,41 @@ public class FightElvesControl : MonoBehaviour
         float to = info.maxHp > 0 ? 1f * info.hp / info.maxHp : 0f;
         for (int i = 1; i <= AnimFrames; i++)
         {
-            if (hpBar != null) hpBar.fillAmount = Mathf.Lerp(from, to, 1f * i / AnimFrames);
+            if (hpBar != null)
+            {
+                hpBar.fillAmount = Mathf.Lerp(from, to, 1f * i / AnimFrames);
+            }
             yield return null;
         }
         ShowInfo(info);
-        if (done != null) done();
+        if (done != null)
+        {
+            done();
+        }
     }
 
     void ShowInfo(UIPkmNotInBag info)
     {
-        if (info == null) return;
-        if (labName != null) labName.text = info.pkmName;
-        if (labLevel != null) labLevel.text = "Lv" + info.level;
-        if (labHp != null) labHp.text = string.Format("{0}/{1}", info.hp, info.maxHp);
-        if (hpBar != null) hpBar.fillAmount = info.maxHp > 0 ? 1f * info.hp / info.maxHp : 0f;
+        if (info == null)
+        {
+            return;
+        }
+        if (labName != null)
+        {
+            labName.text = info.pkmName;
+        }
+        if (labLevel != null)
+        {
+            labLevel.text = "Lv" + info.level;
+        }
+        if (labHp != null)
+        {
+            labHp.text = string.Format("{0}/{1}", info.hp, info.maxHp);
+        }
+        if (hpBar != null)
+        {
+            hpBar.fillAmount = info.maxHp > 0 ? 1f * info.hp / info.maxHp : 0f;
+        }
     }
 
     /// <summary>Status icon plus the buff and rank icons under the HP bar.</summary>
@@ -111,7 +141,10 @@ public class FightElvesControl : MonoBehaviour
             this.statusIcon.spriteName = statusIcon;
             this.statusIcon.gameObject.SetActive(!string.IsNullOrEmpty(statusIcon));
         }
-        if (labIcons != null) labIcons.text = icons == null ? string.Empty : string.Join(" ", icons.ToArray());
+        if (labIcons != null)
+        {
+            labIcons.text = icons == null ? string.Empty : string.Join(" ", icons.ToArray());
+        }
     }
 
     /// <summary>Steps toward the target (or forward) and back.</summary>
@@ -127,8 +160,14 @@ public class FightElvesControl : MonoBehaviour
         Vector3 dir = new Vector3(left ? -1f : 1f, 0f, 0f);
         StartCoroutine(Move(dir, () =>
         {
-            if (success) gameObject.SetActive(false);
-            if (done != null) done();
+            if (success)
+            {
+                gameObject.SetActive(false);
+            }
+            if (done != null)
+            {
+                done();
+            }
         }, !success));
     }
 
@@ -144,7 +183,10 @@ public class FightElvesControl : MonoBehaviour
         {
             transform.localPosition = start;
         }
-        if (done != null) done();
+        if (done != null)
+        {
+            done();
+        }
     }
 
     /// <summary>Hit blink: toggles the picture times times within seconds.</summary>
@@ -158,11 +200,20 @@ public class FightElvesControl : MonoBehaviour
         float step = times > 0 ? seconds / times : 0f;
         for (int i = 0; i < times; i++)
         {
-            if (image != null) image.alpha = (i % 2 == 0) ? 0.3f : 1f;
+            if (image != null)
+            {
+                image.alpha = (i % 2 == 0) ? 0.3f : 1f;
+            }
             yield return new WaitForSeconds(step);
         }
-        if (image != null) image.alpha = 1f;
-        if (done != null) done();
+        if (image != null)
+        {
+            image.alpha = 1f;
+        }
+        if (done != null)
+        {
+            done();
+        }
     }
 
     /// <summary>Stat up/down mask sweep.</summary>
@@ -173,7 +224,13 @@ public class FightElvesControl : MonoBehaviour
 
     IEnumerator Run(int frames, Action done)
     {
-        for (int i = 0; i < frames; i++) yield return null;
-        if (done != null) done();
+        for (int i = 0; i < frames; i++)
+        {
+            yield return null;
+        }
+        if (done != null)
+        {
+            done();
+        }
     }
 }

@@ -13,25 +13,55 @@ public class FightManager : MonoSingleton<FightManager>
 
     public void EnterFighting(FightSceneType scene, int leftSize, int rightSize, Action loaded)
     {
-        if (MapCameraControl.Instance != null) MapCameraControl.Instance.ShowMap(false);
+        if (MapCameraControl.Instance != null)
+        {
+            MapCameraControl.Instance.ShowMap(false);
+        }
         hiddenPad = Panel_Control.Instance;
-        if (hiddenPad != null) hiddenPad.ShowUI(false);
-        if (Panel_Information.Instance != null) Panel_Information.Instance.Close_RootAll();
-        if (FightScenes.Instance != null) FightScenes.Instance.Open(scene, leftSize, rightSize);
+        if (hiddenPad != null)
+        {
+            hiddenPad.ShowUI(false);
+        }
+        if (Panel_Information.Instance != null)
+        {
+            Panel_Information.Instance.Close_RootAll();
+        }
+        if (FightScenes.Instance != null)
+        {
+            FightScenes.Instance.Open(scene, leftSize, rightSize);
+        }
         Panel_Fighting ui = Panel_Fighting.Instance;
-        if (ui != null) ui.Open();
+        if (ui != null)
+        {
+            ui.Open();
+        }
         LogicHelper.WaitFor(loaded);
     }
 
     public void ExitFighting(Action done)
     {
         Panel_Fighting ui = Panel_Fighting.Instance;
-        if (ui != null) ui.Close();
-        if (FightScenes.Instance != null) FightScenes.Instance.Close();
-        if (MapCameraControl.Instance != null) MapCameraControl.Instance.ShowMap(true);
-        if (hiddenPad != null) hiddenPad.ShowUI(true);
+        if (ui != null)
+        {
+            ui.Close();
+        }
+        if (FightScenes.Instance != null)
+        {
+            FightScenes.Instance.Close();
+        }
+        if (MapCameraControl.Instance != null)
+        {
+            MapCameraControl.Instance.ShowMap(true);
+        }
+        if (hiddenPad != null)
+        {
+            hiddenPad.ShowUI(true);
+        }
         hiddenPad = null;
-        if (Panel_Information.Instance != null) Panel_Information.Instance.Open_RootAll();
+        if (Panel_Information.Instance != null)
+        {
+            Panel_Information.Instance.Open_RootAll();
+        }
         LogicHelper.WaitFor(done);
     }
 }
