@@ -46,6 +46,10 @@ public class Panel_Fighting : MonoBehaviour
     [SerializeField] List<UILabel> elvesList = new List<UILabel>();
     [SerializeField] List<UILabel> recoverList = new List<UILabel>();
 
+    /// <summary>Rows of the creatures a skill may be aimed at, when it needs a choice.</summary>
+    [SerializeField] GameObject targetListRoot;
+    [SerializeField] List<UILabel> targetList = new List<UILabel>();
+
     /// <summary>Ball rows (the tutorial binds the first one).</summary>
     public List<UILabel> catchList = new List<UILabel>();
 
@@ -76,6 +80,9 @@ public class Panel_Fighting : MonoBehaviour
     List<UIPkmInBag> elves = new List<UIPkmInBag>();
     List<ItemData> recovers = new List<ItemData>();
     List<ItemData> balls = new List<ItemData>();
+    List<int> targetPlaces = new List<int>();
+    int targetSkillId;
+    bool targetLeft;
     bool[] btnEnabled = new bool[5];
     FSelectType selected = FSelectType.Fight;
     bool allowResetAll;
@@ -90,35 +97,65 @@ public class Panel_Fighting : MonoBehaviour
         Bind(btnCatch, () => Select(FSelectType.Catch));
         Bind(btnRunaway, ClickRunaway);
 
-        for (int i = 0; i < skillList.Count; i++) { int k = i; BindRow(skillList[i], () => ClickSkill(k)); }
-        for (int i = 0; i < elvesList.Count; i++) { int k = i; BindRow(elvesList[i], () => ClickElves(k)); }
-        for (int i = 0; i < recoverList.Count; i++) { int k = i; BindRow(recoverList[i], () => ClickRecover(k)); }
-        for (int i = 0; i < catchList.Count; i++) { int k = i; BindRow(catchList[i], () => ClickCatch(k)); }
+        BindRows(skillList, ClickSkill);
+        BindRows(elvesList, ClickElves);
+        BindRows(recoverList, ClickRecover);
+        BindRows(catchList, ClickCatch);
+        BindRows(targetList, ClickTarget);
 
         var ok = FindButtons("BtnResultOk");
-        for (int i = 0; i < ok.Count; i++) UIEventListener.Get(ok[i]).onClick = (go) => CloseResult(false);
+        for (int i = 0; i < ok.Count; i++)
+        {
+            UIEventListener.Get(ok[i]).onClick = (go) => CloseResult(false);
+        }
         Bind(btnResetAll, () => CloseResult(true));
     }
 
     void OnDestroy()
     {
-        if (Instance == this) Instance = null;
-        skillClick = null; elvesClick = null; recoverClick = null; catchClick = null; runawayClick = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
+        skillClick = null;
+        elvesClick = null;
+        recoverClick = null;
+        catchClick = null;
+        runawayClick = null;
         finishShowResult = null;
     }
 
     List<GameObject> FindButtons(string name)
     {
         var list = new List<GameObject>();
-        if (winRoot != null && winRoot.transform.FindChild(name) != null) list.Add(winRoot.transform.FindChild(name).gameObject);
-        if (loseRoot != null && loseRoot.transform.FindChild(name) != null) list.Add(loseRoot.transform.FindChild(name).gameObject);
+        if (winRoot != null && winRoot.transform.FindChild(name) != null)
+        {
+            list.Add(winRoot.transform.FindChild(name).gameObject);
+        }
+        if (loseRoot != null && loseRoot.transform.FindChild(name) != null)
+        {
+            list.Add(loseRoot.transform.FindChild(name).gameObject);
+        }
         return list;
     }
 
     void Bind(UIButton btn, Action act)
     {
-        if (btn == null) return;
+        if (btn == null)
+        {
+            return;
+        }
         UIEventListener.Get(btn.gameObject).onClick = (go) => act();
+    }
+
+    /// <summary>Row i of the list calls click(i).</summary>
+    void BindRows(List<UILabel> rows, Action<int> click)
+    {
+        for (int i = 0; i < rows.Count; i++)
+        {
+            int k = i;
+            BindRow(rows[i], () => click(k));
+        }
     }
 
     /// <summary>
@@ -127,17 +164,26 @@ public class Panel_Fighting : MonoBehaviour
     /// </summary>
     void BindRow(Component row, Action act)
     {
-        if (row == null) return;
+        if (row == null)
+        {
+            return;
+        }
         UIEventListener.Get(row.gameObject).onClick = (go) => LogicHelper.WaitFor(act);
     }
 
     /// <summary>Shows the HUD for a battle (FightManager).</summary>
     public void Open()
     {
-        if (root != null) root.SetActive(true);
+        SetActive(root, true);
         msgLines.Clear();
-        if (labMsg != null) labMsg.text = string.Empty;
-        if (labRise != null) labRise.text = string.Empty;
+        if (labMsg != null)
+        {
+            labMsg.text = string.Empty;
+        }
+        if (labRise != null)
+        {
+            labRise.text = string.Empty;
+        }
         SetActive(vsRoot, false);
         SetActive(msgRoot, false);
         SetActive(dieingTip, false);
@@ -152,28 +198,43 @@ public class Panel_Fighting : MonoBehaviour
         ShowSelectPanel(false);
         SetActive(winRoot, false);
         SetActive(loseRoot, false);
-        if (root != null) root.SetActive(false);
+        SetActive(root, false);
     }
 
     static void SetActive(GameObject go, bool active)
     {
-        if (go != null) go.SetActive(active);
+        if (go != null)
+        {
+            go.SetActive(active);
+        }
     }
 
     #region intro and log
     public void PlayVSAnim(VSAnimInfo info, Action done)
     {
         SetActive(vsRoot, true);
-        if (labVSLeft != null) labVSLeft.text = info.leftName;
-        if (labVSRight != null) labVSRight.text = info.rightName;
+        if (labVSLeft != null)
+        {
+            labVSLeft.text = info.leftName;
+        }
+        if (labVSRight != null)
+        {
+            labVSRight.text = info.rightName;
+        }
         StartCoroutine(VSAnim(done));
     }
 
     IEnumerator VSAnim(Action done)
     {
-        for (int i = 0; i < VSAnimFrames; i++) yield return null;
+        for (int i = 0; i < VSAnimFrames; i++)
+        {
+            yield return null;
+        }
         SetActive(vsRoot, false);
-        if (done != null) done();
+        if (done != null)
+        {
+            done();
+        }
     }
 
     public void ShowMsgBoxPanel(bool show)
@@ -186,8 +247,14 @@ public class Panel_Fighting : MonoBehaviour
     {
         msgLines.Add(msg);
         Debug.Log("[battle] " + msg);
-        while (msgLines.Count > MaxMsgLines) msgLines.RemoveAt(0);
-        if (labMsg != null) labMsg.text = string.Join("\n", msgLines.ToArray());
+        while (msgLines.Count > MaxMsgLines)
+        {
+            msgLines.RemoveAt(0);
+        }
+        if (labMsg != null)
+        {
+            labMsg.text = string.Join("\n", msgLines.ToArray());
+        }
     }
 
     /// <summary>Picture words of RiseText: 1 critical, 2 super effective, 3 immune, 4 miss, 5 weak.</summary>
@@ -195,14 +262,26 @@ public class Panel_Fighting : MonoBehaviour
 
     public void PlayRiseText(Vector3 pos, int kind)
     {
-        if (labRise != null) labRise.text = (kind >= 0 && kind < riseWords.Length) ? riseWords[kind] : string.Empty;
-        if (riseTextMar != null) riseTextMar.PlayRiseText(pos, kind);
+        if (labRise != null)
+        {
+            labRise.text = (kind >= 0 && kind < riseWords.Length) ? riseWords[kind] : string.Empty;
+        }
+        if (riseTextMar != null)
+        {
+            riseTextMar.PlayRiseText(pos, kind);
+        }
     }
 
     public void PlayRiseText(Vector3 pos, string text)
     {
-        if (labRise != null) labRise.text = text;
-        if (riseTextMar != null) riseTextMar.PlayRiseText(pos, text);
+        if (labRise != null)
+        {
+            labRise.text = text;
+        }
+        if (riseTextMar != null)
+        {
+            riseTextMar.PlayRiseText(pos, text);
+        }
     }
 
     /// <summary>Warns that the foe will fall at the end of this turn.</summary>
@@ -216,7 +295,10 @@ public class Panel_Fighting : MonoBehaviour
     public void ShowSelectPanel(bool show)
     {
         SetActive(selectRoot, show);
-        if (show) ShowList(selected);
+        if (show)
+        {
+            ShowList(selected);
+        }
     }
 
     UIButton GetBtn(FSelectType type)
@@ -235,7 +317,10 @@ public class Panel_Fighting : MonoBehaviour
     {
         btnEnabled[(int)btn] = enabled;
         UIButton b = GetBtn(btn);
-        if (b != null) b.isEnabled = enabled;
+        if (b != null)
+        {
+            b.isEnabled = enabled;
+        }
         // A disabled button can be marked selected (the tutorial does) without taking the list.
         if (selected && enabled && btn != FSelectType.Runaway)
         {
@@ -246,7 +331,10 @@ public class Panel_Fighting : MonoBehaviour
 
     void Select(FSelectType type)
     {
-        if (!btnEnabled[(int)type]) return;
+        if (!btnEnabled[(int)type])
+        {
+            return;
+        }
         selected = type;
         ShowList(type);
     }
@@ -257,11 +345,15 @@ public class Panel_Fighting : MonoBehaviour
         SetActive(elvesListRoot, type == FSelectType.Elves);
         SetActive(recoverListRoot, type == FSelectType.Recover);
         SetActive(catchListRoot, type == FSelectType.Catch);
+        SetActive(targetListRoot, false);
     }
 
     void ClickRunaway()
     {
-        if (!btnEnabled[(int)FSelectType.Runaway] || runawayClick == null) return;
+        if (!btnEnabled[(int)FSelectType.Runaway] || runawayClick == null)
+        {
+            return;
+        }
         ShowSelectPanel(false);
         runawayClick();
     }
@@ -283,9 +375,11 @@ public class Panel_Fighting : MonoBehaviour
         FillRows(skillList, skills, sk =>
         {
             SkillDataInDB db = sk.GetDatabase();
-            string text = string.Format("{0} {1}/{2}", db != null ? db.GetName() : sk.hashId.ToString(), sk.times, sk.MaxTimes());
+            string text = string.Format(Localization.Get("k5291"), db != null ? db.GetName() : sk.hashId.ToString(), sk.times, sk.MaxTimes());
             if (attribute >= 0 && db != null && db.damageType != DamageType.Buff)
-                text += string.Format(" x{0}", BattleDataMgr.Instance.GetBADS(db.attribute, attribute));
+            {
+                text += string.Format(Localization.Get("k5292"), BattleDataMgr.Instance.GetBADS(db.attribute, attribute));
+            }
             return text;
         });
     }
@@ -301,31 +395,79 @@ public class Panel_Fighting : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A skill that needs a choice (more than one creature it may be aimed at) shows those creatures
+    /// in place of the skill list; otherwise it goes to the first place of its side.
+    /// </summary>
     void ClickSkill(int index)
     {
-        if (index >= skills.Count || skillClick == null) return;
+        if (index >= skills.Count || skillClick == null)
+        {
+            return;
+        }
         SkillData sk = skills[index];
-        if (sk.times <= 0) return;
-        bool left = false;
+        if (sk.times <= 0)
+        {
+            return;
+        }
+        SelectTargetInfo info = new SelectTargetInfo();
         SkillDataInDB db = sk.GetDatabase();
         if (db != null)
         {
-            SelectTargetInfo info = db.GetSelectTargetInfo();
-            left = info.selectLeft;
+            info = db.GetSelectTargetInfo();
+        }
+        if (info.needSelect)
+        {
+            ShowTargetList(sk.hashId, info.selectLeft);
+            return;
         }
         ShowSelectPanel(false);
-        skillClick(sk.hashId, left, 0);
+        skillClick(sk.hashId, info.selectLeft, 0);
+    }
+
+    /// <summary>A row for each place of that side with a creature on the field, in place order.</summary>
+    void ShowTargetList(int skillId, bool left)
+    {
+        targetSkillId = skillId;
+        targetLeft = left;
+        targetPlaces.Clear();
+        var names = new List<string>();
+        for (int place = 0; place < targetList.Count; place++)
+        {
+            BattlePkm pkm;
+            if (BattlePkm.Get(left, place, out pkm))
+            {
+                targetPlaces.Add(place);
+                names.Add(string.Format(Localization.Get("k5294"), pkm.pkmName, pkm.level));
+            }
+        }
+        FillRows(targetList, names, name => name);
+        SetActive(skillListRoot, false);
+        SetActive(targetListRoot, true);
+    }
+
+    void ClickTarget(int index)
+    {
+        if (index >= targetPlaces.Count || skillClick == null)
+        {
+            return;
+        }
+        ShowSelectPanel(false);
+        skillClick(targetSkillId, targetLeft, targetPlaces[index]);
     }
 
     public void UpdateElvesList(List<UIPkmInBag> list, List<string> messages)
     {
         elves = list ?? new List<UIPkmInBag>();
-        FillRows(elvesList, elves, p => string.Format("{0} Lv{1} {2}%", p.pkmName, p.level, Mathf.RoundToInt(p.hpRate * 100f)));
+        FillRows(elvesList, elves, p => string.Format(Localization.Get("k5293"), p.pkmName, p.level, Mathf.RoundToInt(p.hpRate * 100f)));
     }
 
     void ClickElves(int index)
     {
-        if (index >= elves.Count || elvesClick == null) return;
+        if (index >= elves.Count || elvesClick == null)
+        {
+            return;
+        }
         ShowSelectPanel(false);
         elvesClick(elves[index].inBagIndex);
     }
@@ -348,19 +490,28 @@ public class Panel_Fighting : MonoBehaviour
         {
             Item item = d.Get();
             string name = (item != null && item.database != null) ? item.GetName() : d.hashId.ToString();
-            return string.Format("{0} x{1}", name, d.amount);
+            return string.Format(Localization.Get("k5298"), name, d.amount);
         });
     }
 
     void ClickRecover(int index)
     {
-        if (index >= recovers.Count || recoverClick == null) return;
-        if (recoverClick(recovers[index].hashId) >= 0) ShowSelectPanel(false);
+        if (index >= recovers.Count || recoverClick == null)
+        {
+            return;
+        }
+        if (recoverClick(recovers[index].hashId) >= 0)
+        {
+            ShowSelectPanel(false);
+        }
     }
 
     void ClickCatch(int index)
     {
-        if (index >= balls.Count || catchClick == null) return;
+        if (index >= balls.Count || catchClick == null)
+        {
+            return;
+        }
         ShowSelectPanel(false);
         catchClick(balls[index].hashId);
     }
@@ -374,15 +525,23 @@ public class Panel_Fighting : MonoBehaviour
         for (int i = 0, size = infos.Count; i < size; i++)
         {
             UIInfo u = infos[i];
-            string line = string.Format("{0} Lv{1}", u.daldedorName, u.newLevel);
-            if (u.LevelUped()) line = string.Format("{0} Lv{1}->Lv{2}", u.daldedorName, u.oldLevel, u.newLevel);
-            line += string.Format(" EXP {0}/{1}", u.curExp, u.expMax);
+            string line = string.Format(Localization.Get("k5294"), u.daldedorName, u.newLevel);
+            if (u.LevelUped())
+            {
+                line = string.Format(Localization.Get("k5295"), u.daldedorName, u.oldLevel, u.newLevel);
+            }
+            line += string.Format(Localization.Get("k5296"), u.curExp, u.expMax);
             if (u.abilitiesUp != null && !DaldedorAbility.IsEmptyOrNull(u.abilitiesUp))
-                line += string.Format(" HP+{0} ATK+{1} DEF+{2} SATK+{3} SDEF+{4} SPE+{5}", u.abilitiesUp.health, u.abilitiesUp.attack,
+            {
+                line += string.Format(Localization.Get("k5297"), u.abilitiesUp.health, u.abilitiesUp.attack,
                     u.abilitiesUp.defence, u.abilitiesUp.specificAttack, u.abilitiesUp.specificDefence, u.abilitiesUp.speed);
+            }
             lines.Add(line);
         }
-        if (labWin != null) labWin.text = string.Join("\n", lines.ToArray());
+        if (labWin != null)
+        {
+            labWin.text = string.Join("\n", lines.ToArray());
+        }
         SetActive(winRoot, true);
     }
 
@@ -391,7 +550,10 @@ public class Panel_Fighting : MonoBehaviour
     {
         ShowSelectPanel(false);
         this.allowResetAll = allowResetAll;
-        if (btnResetAll != null) btnResetAll.gameObject.SetActive(allowResetAll);
+        if (btnResetAll != null)
+        {
+            btnResetAll.gameObject.SetActive(allowResetAll);
+        }
         SetActive(loseRoot, true);
     }
 
@@ -406,7 +568,10 @@ public class Panel_Fighting : MonoBehaviour
         allowResetAll = false;
         Action cb = finishShowResult;
         finishShowResult = null;
-        if (cb != null) cb();
+        if (cb != null)
+        {
+            cb();
+        }
     }
     #endregion
 }

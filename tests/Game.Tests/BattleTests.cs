@@ -84,6 +84,10 @@ public class BattleTests
             string row = SkillWithPP();
             Assert.NotNull(row);
             TestWorld.Click(row, 2);
+            if (Active("Target0"))
+            {
+                TestWorld.Click("Target0", 2);
+            }
             Assert.False(Active("BattleSelect"));
         }
     }
@@ -318,6 +322,36 @@ public class BattleTests
         Assert.True(RunUntil(MenuOpen));
         Assert.Equal(BattleMode.Story, BattleMgr.Instance.mode);
         Assert.False(StandIn.FindActive("BtnCatch").GetComponent<UIButton>().isEnabled);
+        FightWithSkills();
+        FinishPanels();
+        Assert.True(won.Value);
+    }
+
+    [Fact]
+    public void TheStoryBattleWithTwoFoesLetsThePlayerPickTheFoeThatTakesTheHit()
+    {
+        SetUp(10);
+        bool? won = null;
+        // Chapter 17's story battle in assets/data/MissionDataMgr.json: water Lv3 at place 0, wind Lv2 at place 1.
+        MonoSingleton<MissionManager>.Instance.GetStoryBattle(6172).StartBattle(w => won = w);
+        holder = () => won.HasValue ? new BattleResult { leftWinner = won.Value } : null;
+        Assert.True(RunUntil(MenuOpen), Logs());
+        Assert.True(Active("RightElves0") && Active("RightElves1"));
+        BattlePkm near, far;
+        Assert.True(BattlePkm.Get(false, 0, out near));
+        Assert.True(BattlePkm.Get(false, 1, out far));
+
+        // The skill asks for its foe; the skill list gives way to the two foes, in place order.
+        TestWorld.Click("Skill0", 2);
+        Assert.False(Active("Skill0"));
+        Assert.EndsWith("Lv3", StandIn.FindActive("Target0").GetComponent<UILabel>().text);
+        Assert.EndsWith("Lv2", StandIn.FindActive("Target1").GetComponent<UILabel>().text);
+        Assert.False(Active("Target2"));
+        TestWorld.Click("Target1", 2);
+        Assert.False(Active("BattleSelect"));
+        Assert.True(RunUntil(() => MenuOpen() || Active("BtnResultOk")), Logs());
+        Assert.True(far.health < far.maxHealth);
+        Assert.Equal(near.maxHealth, near.health);
         FightWithSkills();
         FinishPanels();
         Assert.True(won.Value);

@@ -170,6 +170,7 @@ public class LaterStoryTests
             string row = SkillWithPP();
             Assert.NotNull(row);
             TestWorld.Click(row, 2);
+            if (Active("Target0")) TestWorld.Click("Target0", 2);
         }
         Assert.Equal("Win", StandIn.FindActive("LabWinTitle").GetComponent<UILabel>().text);
         Assert.True(RunUntil(() =>
