@@ -64,7 +64,7 @@ public class Panel_Main : UISingleton<Panel_Main>
             return;
         if (Enum.IsDefined(typeof(GameUIType), panel))
         {
-            // the party menu, the save list and the lottery fill themselves only when asked, as their other openers do
+            // the party menu, the save list and the lottery fill themselves only when asked, and the mall takes the money bar, as their other openers do
             GameUIControl.Instance.LoadUI((GameUIType)Enum.Parse(typeof(GameUIType), panel), (go) =>
             {
                 if (go.GetComponent<UIDaldedorMenu>() != null)
@@ -73,6 +73,8 @@ public class Panel_Main : UISingleton<Panel_Main>
                     go.GetComponent<Panel_SaveOrLoad>().UpdatePanel();
                 if (go.GetComponent<Panel_lottery>() != null)
                     go.GetComponent<Panel_lottery>().Show();
+                if (go.GetComponent<Panel_Mall>() != null)
+                    UISingleton<Panel_Money>.Instance.Show(true);
             });
             return;
         }

@@ -701,7 +701,7 @@ public class Panel_lottery : MonoBehaviour
     public void Show()
     {
         lotterymgr = LotteryManager.Instance;
-        UISingleton<Panel_Money>.Instance.Show();
+        UISingleton<Panel_Money>.Instance.Show(true);
         box1 = lotterymgr.GetBox(1);
         box2 = lotterymgr.GetBox(2);
         box3 = lotterymgr.GetBox(3);

@@ -163,6 +163,10 @@ public class ItemsShopTests
         TestWorld.Click("BtnShop");
         Panel_Mall pm = Panel_Mall.Instance;
         Assert.NotNull(pm);
+        // The money bar comes with the shop, with its amounts.
+        Assert.True(UISingleton<Panel_Money>.Instance.root.activeSelf);
+        Assert.Equal("[b]1000[/b]", StandIn.FindActive("LabGold").GetComponent<UILabel>().text);
+        Assert.Equal("[b]0[/b]", StandIn.FindActive("LabCrystal").GetComponent<UILabel>().text);
         TestWorld.Click("btn_CheapGoods", 5);
         UIMallItem medicine = System.Array.Find(pm.item_table.GetComponentsInChildren<UIMallItem>(),
             it => it.gameObject.activeSelf && it.GetItem() != null && it.GetItem().database.hashId == 3005);
@@ -196,7 +200,6 @@ public class ItemsShopTests
         Assert.Equal(68, gd.GetDiamond());
 
         // Closing the shop opened from the menu hides the money bar.
-        UISingleton<Panel_Money>.Instance.Show(true);
         TestWorld.Click("btn_back", 3);
         Assert.Null(Panel_Mall.Instance);
         Assert.False(UISingleton<Panel_Money>.Instance.root.activeSelf);
@@ -209,10 +212,13 @@ public class ItemsShopTests
         GameData gd = DataManager.I.currData;
         gd.ChangeGold(5000);
         gd.ChangeDiamond(300 - gd.GetDiamond());
-        GameObject go = Open(GameUIType.Panel_lottery);
-        Panel_lottery lottery = go.GetComponent<Panel_lottery>();
-        lottery.Show();
-        StandIn.Frames(3);
+        TestWorld.Click("BtnShow");
+        TestWorld.Click("BtnLottery");
+        GameObject go = StandIn.FindActive("Panel_lottery");
+        Assert.NotNull(go);
+        // The money bar shows with the lottery, with its amounts.
+        Assert.Equal("[b]" + gd.GetGold() + "[/b]", StandIn.FindActive("LabGold").GetComponent<UILabel>().text);
+        Assert.Equal("[b]300[/b]", StandIn.FindActive("LabCrystal").GetComponent<UILabel>().text);
         Assert.Equal("1000", Find(go, "root/lab_gold_one").GetComponent<UILabel>().text);
 
         int itemsBefore = gd.GetItems().Count;
