@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -46,8 +47,9 @@ public class ProjFileManager : MonoSingleton<ProjFileManager>
     }
 
     /// <summary>
-    /// Goes through the file list one file a frame, reporting (current, count, isFirst); isFirst is
-    /// true until one check has finished on this install.
+    /// Goes through the file list, bringing each file into pdPath and reporting (current, count,
+    /// isFirst), then finishes on the next frame; isFirst is true until one check has finished on
+    /// this install.
     /// </summary>
     public void CheckFile(Action onFinish, Action<int, int, bool> onProgress)
     {
@@ -57,24 +59,51 @@ public class ProjFileManager : MonoSingleton<ProjFileManager>
     IEnumerator CheckFileIn(Action onFinish, Action<int, int, bool> onProgress)
     {
         bool isFirst = !PlayerPrefs.HasKey(CheckedKey);
-        if (!System.IO.Directory.Exists(pdPath))
+        if (!Directory.Exists(pdPath))
         {
-            System.IO.Directory.CreateDirectory(pdPath);
+            Directory.CreateDirectory(pdPath);
         }
         int max = fileRecords.Count;
         for (int i = 0; i < max; i++)
         {
+            BringIn(fileRecords[i]);
             if (onProgress != null)
             {
                 onProgress(i + 1, max, isFirst);
             }
-            yield return null;
         }
+        yield return null;
         PlayerPrefs.SetInt(CheckedKey, 1);
         PlayerPrefs.Save();
         if (onFinish != null)
         {
             onFinish();
+        }
+    }
+
+    /// <summary>
+    /// Where pdPath lacks the file of this record, the files of other records are removed and the
+    /// streaming path's name.unity3d is copied in, or a blank file where the streaming path has none.
+    /// </summary>
+    void BringIn(FileRecord fr)
+    {
+        string file = string.Format("{0}/{1}__{2}.unity3d", pdPath, fr.name, fr.record);
+        if (File.Exists(file))
+        {
+            return;
+        }
+        foreach (string old in Directory.GetFiles(pdPath, fr.name + "__*.unity3d"))
+        {
+            File.Delete(old);
+        }
+        string source = Paths.loadPath + fr.name + ".unity3d";
+        if (File.Exists(source))
+        {
+            File.Copy(source, file);
+        }
+        else
+        {
+            File.WriteAllBytes(file, new byte[0]);
         }
     }
 }

@@ -92,10 +92,11 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }
 
-    /// <summary>A bundle named after its file; Load gives the view template of that name, else a blank placeholder.</summary>
+    /// <summary>A bundle named after its file (none where there is no file, as the engine gives); Load gives the view template of that name, else a blank placeholder.</summary>
     public class AssetBundle : Object
     {
-        public static AssetBundle CreateFromFile(string path) { return new AssetBundle { name = AssetLoader.BundleName(path) }; }
+        public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? Named(path) : null; }
+        internal static AssetBundle Named(string path) { return new AssetBundle { name = AssetLoader.BundleName(path) }; }
         public Object Load(string name, Type type) { return destroyed ? null : AssetLoader.BundleLoad(name, type); }
         public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { _asset = Load(name, type) }; }
         public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
@@ -115,7 +116,7 @@ namespace UnityEngine
             string lower = _url.ToLowerInvariant();
             if (lower.StartsWith("http://") || lower.StartsWith("https://")) { _error = "no network"; return; }
             string path = lower.StartsWith("file://") ? _url.Substring(7) : _url;
-            if (lower.Contains(".unity3d")) { _bundle = AssetBundle.CreateFromFile(path); return; }
+            if (lower.Contains(".unity3d")) { _bundle = AssetBundle.Named(path); return; }
             if (File.Exists(path)) _text = File.ReadAllText(path);
             else _error = "Couldn't open file " + path;
         }

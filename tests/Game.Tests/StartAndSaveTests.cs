@@ -54,7 +54,7 @@ public class StartAndSaveTests
         Application.LoadLevel("Start");
         StandIn.Frames(1);
         Assert.Null(StandIn.FindActive("BtnPanel"));
-        Assert.StartsWith(Localization.Get("k113000") + "（1/", Label("ShowText").text);
+        Assert.StartsWith(Localization.Get("k113000") + "（", Label("ShowText").text);
         StandIn.Frames(20);
         Assert.Equal("Version 2.2.7", Label("LabVers").text);
         Assert.NotNull(StandIn.FindActive("pnl_update_notice"));
@@ -80,6 +80,61 @@ public class StartAndSaveTests
 
         TestWorld.Click("BtnStart", 5);
         Assert.Equal("CreateRole", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void StartAndSave_FileCheckFillsPdOnTheFirstStartAndBringsARemovedFileBackOnTheNext()
+    {
+        string save = TestWorld.Start();
+        string streaming = Path.Combine(save, "streaming");
+        Directory.CreateDirectory(streaming);
+        File.WriteAllText(Path.Combine(streaming, "bgm_start.unity3d"), "bundle");
+        System.Environment.SetEnvironmentVariable("GAME_STREAMING_PATH", streaming);
+        try
+        {
+            StandIn.Init(TestWorld.Assets, save);
+            Application.LoadLevel("Start");
+            StandIn.Frames(20);
+            string pd = ProjFileManager.Instance.pdPath + "/";
+            // Copied from the streaming path where it has the file, blank where it has none.
+            Assert.Equal("bundle", File.ReadAllText(pd + "bgm_start__1.unity3d"));
+            Assert.Equal(0, new FileInfo(pd + "icon_10001__1.unity3d").Length);
+            Assert.NotNull(Load("icon_10001"));
+
+            // A removed file gives no bundle; one of an older record is replaced on the next start.
+            File.Delete(pd + "icon_10001__1.unity3d");
+            File.Move(pd + "bust_10001__1.unity3d", pd + "bust_10001__0.unity3d");
+            Assert.Null(Load("icon_10001"));
+            StandIn.Init(TestWorld.Assets, save);
+            Application.LoadLevel("Start");
+            StandIn.Frames(1);
+            Assert.StartsWith(Localization.Get("k113001") + "（", Label("ShowText").text);
+            StandIn.Frames(20);
+            Assert.True(File.Exists(pd + "icon_10001__1.unity3d"));
+            Assert.True(File.Exists(pd + "bust_10001__1.unity3d"));
+            Assert.False(File.Exists(pd + "bust_10001__0.unity3d"));
+            Assert.NotNull(Load("icon_10001"));
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("GAME_STREAMING_PATH", null);
+        }
+    }
+
+    /// <summary>A texture through TextureMgr's local bundles, as the panels load icons (not from its cache).</summary>
+    static Texture Load(string name)
+    {
+        Texture got = null;
+        bool done = false;
+        TextureMgr mgr = ResourceMgr<Texture, TextureMgr>.Instance;
+        mgr.UnLoad(1);
+        mgr.LoadUncompressed(name, 1, tex =>
+        {
+            got = tex;
+            done = true;
+        });
+        Assert.True(TestWorld.RunUntil(() => done, 30));
+        return got;
     }
 
     [Fact]
