@@ -90,7 +90,7 @@ public static class TestWorld
         return null;
     }
 
-    /// <summary>Fights with the first skill that has PP left (at the first foe offered) until the battle is over, closing the result panels.</summary>
+    /// <summary>Fights with the first skill that has PP left until the battle is over, closing the result panels.</summary>
     public static bool FightToTheEnd()
     {
         return RunUntil(() =>
@@ -100,8 +100,6 @@ public static class TestWorld
             {
                 if (Active(b)) { Click(b, 1); return false; }
             }
-            // a skill with a choice of foes goes to the first one offered
-            if (Active("Target0")) { Click("Target0", 2); return false; }
             string skill = Active("BtnSkill") ? SkillWithPP() : null;
             if (skill != null) Click(skill, 2);
             return false;
