@@ -87,19 +87,18 @@ public class DialogueMissionTests
         Assert.True(main.state < MissionState.taken);
 
         // Accepted, then finished: the award is paid at once and the side quest is handed out. The task
-        // sign over the mission's NPC (not in this area, so kept in its load data) follows the state.
-        NPCLoadData mom = new NPCLoadData { key = "npc_mom", taskSignType = TaskSignType.AcceptM };
-        DataManager.I.currData.taskNpcLoadData.Add(mom);
+        // sign over the mission's NPC, the doctor (not in this area, so kept in its load data), follows the state.
+        NPCLoadData doctor = DataManager.I.currData.GetTaskNPCLoadData("k10001");
         int gold = DataManager.I.currData.GetGold();
         int exp = DataManager.I.currData.exp;
         Assert.True(main.SetState(MissionState.taken));
         Assert.Equal(MissionState.canFinish, main.state);
         Assert.False(main.SetState(Mission.UnLocked));
-        Assert.Equal(TaskSignType.ContinueM, mom.taskSignType);
+        Assert.Equal(TaskSignType.ContinueM, doctor.taskSignType);
         main.SetState(MissionState.finished);
         StandIn.Frames(3);
         Assert.Equal(Mission.Awarded, main.state);
-        Assert.Equal(TaskSignType.None, mom.taskSignType);
+        Assert.Equal(TaskSignType.None, doctor.taskSignType);
         Assert.Equal(gold + 500, DataManager.I.currData.GetGold());
         Assert.Equal(exp + 100, DataManager.I.currData.exp);
         Assert.Equal(Mission.PickUped, side.state);

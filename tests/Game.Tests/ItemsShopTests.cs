@@ -349,7 +349,7 @@ public class ItemsShopTests
     {
         DaldedorData first = NewGame();
         GameData gd = DataManager.I.currData;
-        DaldedorData second = DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(5);
+        DaldedorData second = DaldedorMgr.Instance.GetDaldedorDataInDB(10043).RandomDaldedor(5);
         Assert.True(gd.CaptureDaldedor(second));
         gd.ChangeDiamond(150 - gd.GetDiamond());
 
@@ -363,7 +363,7 @@ public class ItemsShopTests
         Assert.Equal(second.GetDatabase().GetName(), Text(details, "elvesName"));
         Assert.True(Find(details, "skill/0").activeSelf);
         Assert.Equal(Localization.Get(second.skillEquiped[0].GetDatabase().nameKey), Text(details, "skill/0/skillName"));
-        Assert.False(Find(details, "skill/3").activeSelf);
+        Assert.False(Find(details, "skill/1").activeSelf);
         Assert.True(Find(details, "equipItem/unload").activeSelf);
 
         // Storage is locked: the confirm unlocks it for 100 diamonds.
@@ -421,6 +421,10 @@ public class ItemsShopTests
         UISingleton<UIDaldedorMenu>.Instance.OpenMenu();
         Click(Find(elves, "root/slot0"));
         GameObject details = Panel_Details.Instance.gameObject;
+        // A new game's starter knows four skills: the skill settings are refused until a fifth is learned.
+        Click(Find(details, "skillBtn"));
+        Assert.Equal(Localization.Get("k8254"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
+        AcceptBox();
         Click(Find(details, "levelAdd"));
         Assert.True(Find(details, "expAllotPanel").activeSelf);
         Click(Find(details, "maxBtn"));
@@ -432,9 +436,10 @@ public class ItemsShopTests
         Assert.Equal(100000 - allot, gd.exp);
         Assert.Equal(pkm.level.ToString(), Text(details, "levelVal"));
 
-        // Skill settings: a learned skill swaps with the picked equipped one.
-        SkillData learned = new SkillData() { hashId = pkm.skillEquiped[0].hashId == 1001 ? 1011 : 1001, times = 5 };
-        pkm.skillLearned.Add(learned);
+        // Skill settings: the skill learned at level 6 (poison, 1005) waits in the learned list and
+        // swaps with the picked equipped one.
+        Assert.Contains(pkm.skillLearned, s => s.hashId == 1005);
+        SkillData learned = pkm.skillLearned[0];
         SkillData equiped = pkm.skillEquiped[0];
         Click(Find(details, "skillBtn"));
         GameObject skill = UISingleton<UISkillSettings>.Instance.gameObject;
@@ -501,15 +506,15 @@ public class ItemsShopTests
         pkm.ResetHpAndPP();
         gd.ChangeDiamond(50 - gd.GetDiamond());
         GameObject go = OpenNP(GameUIType.Panel_CelestialMonstersChallange);
-        go.GetComponent<Panel_CelestialMonstersChallange>().InitChallangePanel("Fire");
+        go.GetComponent<Panel_CelestialMonstersChallange>().InitChallangePanel("Wood");
         StandIn.Frames(2);
         Assert.Equal("[b]0%[/b]", Text(go, "currentUpAttributeLab"));
         Click(Find(go, "inspireBtn"));
         Assert.Equal(30, gd.GetDiamond());
-        Assert.Equal(1, gd.fireInspire);
+        Assert.Equal(1, gd.woodInspire);
         Assert.Equal("[b]5%[/b]", Text(go, "currentUpAttributeLab"));
         Click(Find(go, "inspireBtn"));
-        Assert.Equal(2, gd.fireInspire);
+        Assert.Equal(2, gd.woodInspire);
         Assert.Equal("[b]10%[/b]", Text(go, "currentUpAttributeLab"));
         // Too few diamonds: the box offers the mall, nothing is spent.
         Click(Find(go, "inspireBtn"));
@@ -532,8 +537,10 @@ public class ItemsShopTests
         Click(Find(go, "beginChallange"), 10);
         Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
         Assert.True(FightToTheEnd(), "battle did not end");
-        Assert.True(gd.isChallangeFireCelestialMonster);
+        Assert.True(gd.isChallangeWoodCelestialMonster);
         Assert.Equal(1, gd.challangeCelestialMonsterCount);
+        // The won creature is the one whose flag the code checks for wood (BattleMgr.GetCelestial).
+        Assert.Contains(gd.daldedors, d => d.hashId == 10073);
         Assert.True(pkm.IsFullHpAndPP());
     }
 

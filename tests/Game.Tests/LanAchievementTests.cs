@@ -281,17 +281,31 @@ public class LanAchievementTests
         int points = gd.achiPoint, diamond = gd.GetDiamond();
         StandIn.Click(boxItem.transform.Find("GetBtn").gameObject);
         StandIn.Frames(2);
-        Assert.Equal(points + 10, gd.achiPoint);
+        Assert.Equal(points + 300, gd.achiPoint);
         Assert.Equal(diamond + 5, gd.GetDiamond());
         Assert.True(tool.GetAchiDataByID(1101).isGet);
         Assert.Equal(gd.achiPoint.ToString(), panel.transform.Find("Root/AchiLabel").GetComponent<UILabel>().text);
         Assert.True(boxItem.transform.Find("Complete").gameObject.activeSelf);
 
-        // Chests: closed below 1500 points, opened once at 1500.
+        // Chests: closed below 1500 points, opened once the other early achievements (first creature,
+        // an NPC beaten, a main and a side mission) are claimed too.
         int gold = gd.GetGold();
         TestWorld.Click("Sprite1", 2);
         Assert.Equal(gold, gd.GetGold());
-        gd.achiPoint = 1500;
+        foreach (string tab in new[] { "PmBtn", "FightBtn", "MissionBtn" })
+        {
+            TestWorld.Click(tab, 2);
+            foreach (AchievementItem item in UnityEngine.Object.FindObjectsOfType<AchievementItem>())
+            {
+                GameObject get = item.transform.Find("GetBtn").gameObject;
+                if (get.activeInHierarchy && item.achievement.point == 300)
+                {
+                    StandIn.Click(get);
+                    StandIn.Frames(2);
+                }
+            }
+        }
+        Assert.Equal(1500, gd.achiPoint);
         TestWorld.Click("Sprite1", 2);
         Assert.Equal(gold + 2000, gd.GetGold());
         Assert.True(gd.achiBoxStateList[0]);

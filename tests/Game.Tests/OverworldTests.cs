@@ -125,6 +125,24 @@ public class OverworldTests : System.IDisposable
         return go.GetComponent<UILabel>().text;
     }
 
+    /// <summary>Whether the dialogue window shows the line of that key typed out.</summary>
+    static bool Typed(string key)
+    {
+        foreach (UILabel l in Object.FindObjectsOfType<UILabel>())
+        {
+            if (l.name == "LabDialog" && l.gameObject.activeInHierarchy && l.text.Contains(key))
+                return true;
+        }
+        return false;
+    }
+
+    /// <summary>Waits until the dialogue window has typed out the line of that key and takes a click.</summary>
+    static void Says(string key)
+    {
+        Assert.True(TestWorld.RunUntil(() => Typed(key), 300), "no line " + key);
+        StandIn.Frames(2);
+    }
+
     [Fact]
     public void Overworld_DoorMovesPlayerToTheOtherAreaAndShowsItsName()
     {
@@ -404,14 +422,22 @@ public class OverworldTests : System.IDisposable
         Step("BtnDown", 5);
         Assert.Equal(23, pc.tY);
         bool walkedUp = false, locked = false;
-        for (int i = 0; i < 150; i++)
+        bool said = false;
+        for (int i = 0; i < 400 && !(said && blocker.tY == 20 && !pc.bAutomation); i++)
         {
             StandIn.Frame();
             walkedUp |= blocker.tY == 22;
             locked |= pc.bAutomation;
+            // the blocker says why the way is shut before it steps the player back
+            if (Typed("k40008_0"))
+            {
+                said = true;
+                Step("BtnNext", 1);
+            }
         }
         Assert.True(walkedUp);
         Assert.True(locked);
+        Assert.True(said);
         Assert.Equal(24, pc.tY);
         Assert.Equal(20, blocker.tY);
         Assert.Equal(RoleDir.up, blocker.roleDir);
@@ -435,7 +461,16 @@ public class OverworldTests : System.IDisposable
         StandIn.Frames(120);
         Assert.Equal(23, trainer.tY);
         Assert.Equal(RoleDir.down, pc.roleDir);
+        // the trainer speaks before the battle, pays its award when beaten and speaks again after
+        Says("k40005_0");
+        Step("BtnNext", 20);
         Assert.True(BattleMgr.Instance.battling);
+        int gold = DataManager.I.currData.GetGold();
+        Assert.True(TestWorld.FightToTheEnd());
+        Assert.Equal(gold + 200, DataManager.I.currData.GetGold());
+        Says("k40006_0");
+        Step("BtnNext", 20);
+        Assert.Equal(NPCBattleState.DoNotBattle, DataManager.I.currData.GetNPCLoadData(Trainer).battleState);
     }
 
     [Fact]
