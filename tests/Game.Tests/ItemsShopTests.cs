@@ -203,6 +203,56 @@ public class ItemsShopTests
     }
 
     [Fact]
+    public void ItemsShop_Pack3077IsCreditedOnlyByAPaidPurchase()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.ChangeGold(100000 - gd.GetGold());
+        gd.ChangeDiamond(1000 - gd.GetDiamond());
+        // The diamond pack (pm_giftbag_1) is sold on the recharge page only, with no in-game price, and
+        // no chest, award, prize or other row of the data names it.
+        Mall pack = MonoSingleton<MallManager>.Instance.GetMallItemByHashId(3077);
+        Assert.Equal(Mall.GroupDType.DiamondRecharge, pack.group);
+        Assert.Equal(Mall.TypeForBuy.None, pack.buyType);
+        foreach (string file in System.IO.Directory.GetFiles(TestWorld.Assets, "*.json", System.IO.SearchOption.AllDirectories))
+        {
+            if (System.IO.File.ReadAllText(file).Contains("3077"))
+                Assert.Contains(System.IO.Path.GetFileName(file), new[] { "ItemDataMgr.json", "MallDataMgr.json" });
+        }
+
+        // Every row of every shop page bought and confirmed: the pack goes to the billing stand-in,
+        // which answers unpaid, and nothing credits it or its diamonds.
+        TestWorld.Click("BtnShow");
+        TestWorld.Click("BtnShop");
+        Panel_Mall pm = Panel_Mall.Instance;
+        foreach (string page in new[] { "btn_SuperGiftPackage", "btn_CheapGoods", "btn_SelectedExquisiteGoods", "btn_DiamondRecharge" })
+        {
+            TestWorld.Click(page, 5);
+            foreach (UIMallItem row in pm.GetComponentsInChildren<UIMallItem>())
+            {
+                if (!row.gameObject.activeInHierarchy)
+                    continue;
+                Click(row.btn_buy);
+                if (pm.tipsPanel_Buy.activeSelf)
+                    Click(pm.tipsPanel_Buy_Confirm, 45);
+                if (UISingleton<UIConfirmationBox>.Instance.root.activeSelf)
+                    Click(UISingleton<UIConfirmationBox>.Instance.BtnAccept);
+            }
+        }
+        Assert.Equal(0, gd.GetItemAmount(3077));
+        Assert.True(gd.GetDiamond() <= 1000);
+        Assert.False(pm.panel_Mask.activeSelf);
+
+        // The only credit: a purchase the store reports paid (here the test's own call).
+        int diamonds = gd.GetDiamond();
+        OpenIABEventManager.RaisePurchaseSucceeded(new Purchase("pm_giftbag_1"));
+        StandIn.Frames(5);
+        if (UISingleton<UIConfirmationBox>.Instance.root.activeSelf)
+            Click(UISingleton<UIConfirmationBox>.Instance.BtnAccept);
+        Assert.True(gd.GetDiamond() > diamonds);
+    }
+
+    [Fact]
     public void ItemsShop_LotteryDrawChargesAndGrantsAPrizeAndTheDiamondTenDrawFillsTenSlotsAndSaves()
     {
         NewGame();
@@ -421,10 +471,6 @@ public class ItemsShopTests
         UISingleton<UIDaldedorMenu>.Instance.OpenMenu();
         Click(Find(elves, "root/slot0"));
         GameObject details = Panel_Details.Instance.gameObject;
-        // A new game's starter knows four skills: the skill settings are refused until a fifth is learned.
-        Click(Find(details, "skillBtn"));
-        Assert.Equal(Localization.Get("k8254"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
-        AcceptBox();
         Click(Find(details, "levelAdd"));
         Assert.True(Find(details, "expAllotPanel").activeSelf);
         Click(Find(details, "maxBtn"));
@@ -436,10 +482,11 @@ public class ItemsShopTests
         Assert.Equal(100000 - allot, gd.exp);
         Assert.Equal(pkm.level.ToString(), Text(details, "levelVal"));
 
-        // Skill settings: the skill learned at level 6 (poison, 1005) waits in the learned list and
-        // swaps with the picked equipped one.
-        Assert.Contains(pkm.skillLearned, s => s.hashId == 1005);
+        // Skill settings: a new game's starter learns five skills, so the fifth (the poison 1005) waits
+        // in the learned list and swaps with the picked equipped one.
+        Assert.Contains(pkm.skillEquiped, s => s.hashId == 1004);
         SkillData learned = pkm.skillLearned[0];
+        Assert.Equal(1005, learned.hashId);
         SkillData equiped = pkm.skillEquiped[0];
         Click(Find(details, "skillBtn"));
         GameObject skill = UISingleton<UISkillSettings>.Instance.gameObject;
@@ -630,7 +677,8 @@ public class ItemsShopTests
         Assert.Equal(balls + 8, gd.GetItemAmount(3001));
         Assert.Equal(0, gd.GetItemAmount(3101));
 
-        // Tickets: a creature, shown under the panel's item root.
+        // Tickets: a creature (award 4101, titled with its name), shown under the panel's item root.
+        Assert.Equal("[b]" + Localization.Get("pm10001"), Text(rows[2].gameObject, "lab_Name"));
         int owned = gd.daldedors.Count + gd.store.Count;
         Click(Find(rows[2].gameObject, "btn_Buy"), 10);
         Assert.Equal(owned + 1, gd.daldedors.Count + gd.store.Count);
@@ -736,6 +784,13 @@ public class ItemsShopTests
         Assert.Equal(gold + 40, gd.GetGold());
         Assert.Equal(1, gd.GetItemAmount(3055));
         Assert.False(pb.sellPanel.activeSelf);
+        // The closed panel takes its controls with it: nothing more can be sold from it.
+        Assert.False(pb.btn_SellConfirm.activeInHierarchy);
+        Assert.False(pb.btnMax.activeInHierarchy);
+
+        // The tip panel, closed too, holds its button and text.
+        Assert.False(pb.Tips_panel.activeSelf);
+        Assert.False(pb.btn_tips_Confirm.activeInHierarchy);
     }
 
     [Fact]

@@ -478,6 +478,13 @@ public class LanAchievementTests
         Assert.Equal(Localization.Get("k8363"), Tips(panel));
         Assert.True(panel.GetComponentInChildren<UIFilter>().gameObject.activeSelf);
         Assert.False(done);
+        // The Boutique: the last step points at the learning machine (item 3033) and waits for a tap.
+        TestWorld.Click("ClickPanel", 30);
+        Assert.Equal(Localization.Get("k8364"), Tips(panel));
+        Assert.NotNull(Panel_Mall.Instance.GetMallItem(3033, Panel_Mall.SelectType.Boutique));
+        Assert.False(done);
+        TestWorld.Click("ClickPanel", 5);
+        Assert.True(done);
     }
 
     [Fact]

@@ -5,8 +5,9 @@ using Xunit;
 /// The map-tile jobs of the shipped map (assets/views/TM_Wood.json): from a new game's start (164, 37) the
 /// player walks with the D-pad to the "game corner" on row 35 west of the start (layer 8 event tiles on
 /// walls, asked with A from row 36 facing down) and to the healing machine at (165, 36).
-/// Corner, x = 160..154: slot machine 50, five-colour bead 51, dig the chest 52, shop counter 64,
-/// LAN system 63, celestial challenge 68 (Wood, no gate), chaos streak battle 80.
+/// Corner, x = 160..149: slot machine 50, five-colour bead 51, dig the chest 52, shop counter 64,
+/// LAN system 63, celestial challenge 68 (Wood, no gate), chaos streak battle 80, and the other celestial
+/// challenges 66 (Fire), 67 (Water), 69 (Wind), 70 (Machine), 71 (Thunder).
 /// </summary>
 public class MapTileTests
 {
@@ -121,6 +122,33 @@ public class MapTileTests
         Assert.True(wood, "not the Wood challenge");
     }
 
+    /// <summary>
+    /// West of the chaos battle, x = 153..149: each gated challenge refuses until the one before it is won
+    /// (MapManager.CelestialMonsterChallange), the Machine one opens, and Thunder asks for all five creatures.
+    /// </summary>
+    [Fact]
+    public void MapTile_OtherCelestialChallengesRefuseUntilTheirGateOrOpen()
+    {
+        PlayerControl pc = WalkToCorner(153);
+        foreach (string refusal in new[] { "k6076", "k6077", "k6078" })
+        {
+            Press("BtnA");
+            Assert.Equal(Localization.Get(refusal), Panel("LabMsg").GetComponent<UILabel>().text);
+            Press("BtnAccept");
+            Press("BtnLeft");
+            Press("BtnDown");
+        }
+        Assert.Equal(150, pc.tX);
+        GameObject p = AskFor("Panel_CelestialMonstersChallange");
+        Assert.Equal(Localization.Get("k60089"), p.transform.Find("celestialMonsterNameLab").GetComponent<UILabel>().text);
+        GameUIControl.Instance.DeletePanel(p);
+        StandIn.Frames(5);
+        Press("BtnLeft");
+        Press("BtnDown");
+        Press("BtnA");
+        Assert.True(TestWorld.RunUntil(() => TestWorld.Active("LabDialog") && Panel("LabDialog").GetComponent<UILabel>().text.Contains("k40345_0"), 200));
+    }
+
     [Fact]
     public void MapTile_ChaosStreakBattleOpensItsStartPanel()
     {
@@ -187,6 +215,23 @@ public class MapTileTests
         Assert.NotNull(Panel("Panel_BrainGame").GetComponent<BrainGame>());
     }
 
+    /// <summary>West of the gate's row, the fire city's villager k12131 at (10, 10) speaks its default line.</summary>
+    [Fact]
+    public void MapTile_FireCityVillagerSpeaks()
+    {
+        PlayerControl pc = WalkToCity(168, MapAreaType.TM_Fire);
+        Press("BtnRight");
+        for (int i = 0; i < 5; i++)
+            Press("BtnDown");
+        Press("BtnLeft");
+        Press("BtnDown");
+        Assert.Equal(10, pc.tX);
+        Assert.Equal(11, pc.tY);
+        Assert.Null(StandIn.FindActive("Panel_BrainGame"));
+        Press("BtnA");
+        Assert.True(TestWorld.RunUntil(() => TestWorld.Active("LabDialog") && Panel("LabDialog").GetComponent<UILabel>().text.Contains("k40009_0"), 200));
+    }
+
     /// <summary>The wind city's lift (layer 9 code 30 at (10, 6) of TM_Wind), three steps south of the arrival.</summary>
     [Fact]
     public void MapTile_WindCityLiftOpensTheFloorPanel()
@@ -203,6 +248,18 @@ public class MapTileTests
         Assert.Null(StandIn.FindActive("Panel_WindCity"));
         Assert.Equal(1, DataManager.I.currData.currentFloor_windCity);
         Assert.Equal(5, pc.tY);
+
+        // Up on the lift again to the third floor (a use point of its own), and back down from its lift.
+        Press("BtnUp");
+        Press("BtnFloor3", 60);
+        Assert.Equal(3, DataManager.I.currData.currentFloor_windCity);
+        Assert.Equal(20, pc.tX);
+        Assert.Equal(5, pc.tY);
+        Assert.Equal(GameAreaType.WI_T2_H5_L1, TransferManager.Instance.currGameArea);
+        Press("BtnUp");
+        Press("BtnFloor1", 60);
+        Assert.Equal(10, pc.tX);
+        Assert.Equal(GameAreaType.WI_T2, TransferManager.Instance.currGameArea);
     }
 
     /// <summary>The machine city's switch lands in the tower yard (139, 118); up to the stairs (139, 124) opens the tower menu.</summary>

@@ -373,10 +373,12 @@ public class MiniGameTests
         Assert.True(RunUntil(() => gd.tsLayerData.IsCleaned(), 120), "chest not opened");
         StandIn.Frames(2);
         Assert.Empty(FloorObjects());
-        // One grade of the layer's award table: 200 gold and one ball, 400 and two, or 800 and three.
+        // One grade of the layer's award table: 200 gold, one ball and 10 time-space debris (item 3101,
+        // what the tower's exchange takes), 400, two and 12, or 800, three and 15.
         int grade = gd.GetItemAmount(3001) - balls;
         Assert.InRange(grade, 1, 3);
         Assert.Equal(gold + (100 << grade), gd.GetGold());
+        Assert.Equal(new[] { 10, 12, 15 }[grade - 1], gd.GetItemAmount(3101));
         // A cleaned layer offers nothing more.
         Assert.False(MonoSingleton<TimeSpaceMgr>.Instance.TryTriggerClickEvent(108, RoleDir.up));
         // The top of a layer that is not cleaned refuses the stairs.

@@ -374,6 +374,22 @@ public class OverworldTests : System.IDisposable
         Step("BtnDown");
         Assert.Equal(40, pc.tY);
         Assert.False(pc.bSwim);
+
+        // Every edge of the water is a shore: out to the west, the north and the east.
+        Step("BtnUp", 30);
+        Assert.True(pc.bSwim);
+        Steps("BtnLeft", 5);
+        Assert.Equal(159, pc.tX);
+        Assert.False(pc.bSwim);
+        Step("BtnRight", 30);
+        Steps("BtnUp", 3);
+        Assert.Equal(44, pc.tY);
+        Assert.False(pc.bSwim);
+        Step("BtnDown", 30);
+        Steps("BtnRight", 11);
+        Assert.Equal(171, pc.tX);
+        Assert.False(pc.bSwim);
+        Assert.Equal(PlayState.idle, pc.playState);
     }
 
     [Fact]
@@ -384,14 +400,31 @@ public class OverworldTests : System.IDisposable
         Assert.True(MapManager.Instance.AllowFishingAction());
         Place(pc, 164, 39, RoleDir.up);
         Assert.False(MapManager.Instance.AllowFishingAction());
-        Place(pc, 164, 40, RoleDir.up);
-        pc.ChangePlayState(PlayState.fishing);
-        bool finished = false;
-        pc.fishingfinish = () => finished = true;
-        pc.ChangePlayState(PlayState.fishing_finish);
-        StandIn.Frames(30);
-        Assert.True(finished);
-        Assert.Null(pc.fishingfinish);
+
+        // The rod is in the chest west of the water; used from the bag on the shore, it bites after
+        // four seconds, and A within the next second lands the area's fish.
+        Place(pc, 159, 39, RoleDir.left);
+        Step("BtnA", 30);
+        Step("BtnAccept");
+        Assert.Equal(1, DataManager.I.currData.GetItemAmount(3051));
+        Step("BtnRight");
+        Step("BtnUp");
+        Assert.Equal(40, pc.tY);
+        Step("BtnShow");
+        Step("BtnBag");
+        Panel_Backpack bag = Panel_Backpack.Instance;
+        StandIn.Click(bag.selFordList[2].gameObject);
+        StandIn.Click(bag.itemNodeList.Find(n => n.data != null && n.data.hashId == 3051).gameObject);
+        StandIn.Frames(5);
+        Assert.True(bag.btnUse.activeSelf);
+        Step("btnUse");
+        Assert.Equal(PlayState.fishing, pc.playState);
+        StandIn.Frames(110);
+        Step("BtnA");
+        Says("k6004_0");
+        Step("BtnNext", 30);
+        Assert.True(BattleMgr.Instance.battling);
+        Assert.Equal(10004, BattlePkm.GetAll(false)[0].hashId);
     }
 
     [Fact]
@@ -442,6 +475,45 @@ public class OverworldTests : System.IDisposable
         Assert.Equal(20, blocker.tY);
         Assert.Equal(RoleDir.up, blocker.roleDir);
         Assert.False(pc.bAutomation);
+    }
+
+    [Fact]
+    public void Overworld_PondCreatureBeatenTwiceFinishesMission2000AndLiftsTheBlocker()
+    {
+        PlayerControl pc = StartWorld();
+        GameData gd = DataManager.I.currData;
+        Mission m = MissionManager.Instance.GetMission(2000);
+        // handed out when the doctor takes mission 1000 back
+        m.SetState(Mission.PickUped);
+        int gold = gd.GetGold();
+        Place(pc, 171, 44, RoleDir.right);
+        for (int won = 0; won < 2; won++)
+        {
+            // as the healing machine beside the door leaves the party
+            gd.ResetAllHpAndPP();
+            Step("BtnRight", 60);
+            Assert.Equal(172, pc.tX);
+            Assert.True(BattleMgr.Instance.battling);
+            Assert.Equal(10001, BattlePkm.GetAll(false)[0].hashId);
+            // its first move is the poison skill 1005
+            Assert.True(TestWorld.RunUntil(() => TestWorld.Active("Skill0")));
+            Step("Skill0", 2);
+            Assert.True(TestWorld.RunUntil(() => TestWorld.Active("Skill0") || !BattleMgr.Instance.battling));
+            Assert.Equal(AbnormalState.Poisoning, BattlePkm.GetAll(true, false, false)[0].abnormal);
+            Assert.True(TestWorld.FightToTheEnd());
+            if (TestWorld.Active("BtnAccept"))
+                Step("BtnAccept");
+            Step("BtnLeft");
+        }
+        Assert.Equal(Mission.Awarded, m.state);
+        Assert.Equal(gold + 300, gd.GetGold());
+
+        // the mission names the blocker: it is gone, and stays gone, and the way south is open
+        Assert.False(RoleManager.Instance.GetNPCByNameKey(Blocker).gameObject.activeSelf);
+        Assert.Equal(LoadState.DoNotLoad, gd.GetNPCLoadData(Blocker, GameAreaType.WO_T1_H4_L2).loadState);
+        Place(pc, 140, 24, RoleDir.down);
+        Steps("BtnDown", 5);
+        Assert.Equal(19, pc.tY);
     }
 
     [Fact]

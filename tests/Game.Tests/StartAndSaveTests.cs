@@ -101,7 +101,7 @@ public class StartAndSaveTests
         TestWorld.Click("Girl");
         StandIn.FindActive("InputName").GetComponent<UIInput>().value = "";
         TestWorld.Click("BtnNameConfirm");
-        Assert.NotNull(StandIn.FindActive("NameTips"));
+        Assert.Equal(Localization.Get("k_nametips"), StandIn.FindActive("NameTips").GetComponent<UILabel>().text);
         StandIn.FindActive("InputName").GetComponent<UIInput>().value = "ABCDEFG";
         TestWorld.Click("BtnNameConfirm");
         Assert.NotNull(StandIn.FindActive("NameTips"));
