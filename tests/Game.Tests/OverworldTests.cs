@@ -609,6 +609,9 @@ public class OverworldTests : System.IDisposable
         Assert.Equal(MissionState.Active, MissionManager.Instance.GetMission(1000).state);
         Step("BtnNext", 20);
         Assert.Equal(Mission.PickUped, MissionManager.Instance.GetMission(1000).state);
+        // the mission's task sign goes over the doctor who gave it
+        Assert.NotNull(npc.taskSign);
+        Assert.Equal(TaskSignType.ContinueM, npc.loadData.taskSignType);
 
         Step("BtnShow");
         Step("BtnMission");
@@ -625,6 +628,7 @@ public class OverworldTests : System.IDisposable
         Step("BtnNext", 20);
         Assert.Equal(Mission.Awarded, MissionManager.Instance.GetMission(1000).state);
         Assert.Equal(gold + 500, DataManager.I.currData.GetGold());
+        Assert.Equal(TaskSignType.None, npc.loadData.taskSignType);
     }
 
     [Fact]
