@@ -227,6 +227,56 @@ public class ItemsShopTests
     }
 
     [Fact]
+    public void ItemsShop_Pack3077IsCreditedOnlyByAPaidPurchase()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.ChangeGold(100000 - gd.GetGold());
+        gd.ChangeDiamond(1000 - gd.GetDiamond());
+        // The diamond pack (pm_giftbag_1) is sold on the recharge page only, with no in-game price, and
+        // no chest, award, prize or other row of the data names it.
+        Mall pack = MonoSingleton<MallManager>.Instance.GetMallItemByHashId(3077);
+        Assert.Equal(Mall.GroupDType.DiamondRecharge, pack.group);
+        Assert.Equal(Mall.TypeForBuy.None, pack.buyType);
+        foreach (string file in System.IO.Directory.GetFiles(TestWorld.Assets, "*.json", System.IO.SearchOption.AllDirectories))
+        {
+            if (System.IO.File.ReadAllText(file).Contains("3077"))
+                Assert.Contains(System.IO.Path.GetFileName(file), new[] { "ItemDataMgr.json", "MallDataMgr.json" });
+        }
+
+        // Every row of every shop page bought and confirmed: the pack goes to the billing stand-in,
+        // which answers unpaid, and nothing credits it or its diamonds.
+        TestWorld.Click("BtnShow");
+        TestWorld.Click("BtnShop");
+        Panel_Mall pm = Panel_Mall.Instance;
+        foreach (string page in new[] { "btn_SuperGiftPackage", "btn_CheapGoods", "btn_SelectedExquisiteGoods", "btn_DiamondRecharge" })
+        {
+            TestWorld.Click(page, 5);
+            foreach (UIMallItem row in pm.GetComponentsInChildren<UIMallItem>())
+            {
+                if (!row.gameObject.activeInHierarchy)
+                    continue;
+                Click(row.btn_buy);
+                if (pm.tipsPanel_Buy.activeSelf)
+                    Click(pm.tipsPanel_Buy_Confirm, 45);
+                if (UISingleton<UIConfirmationBox>.Instance.root.activeSelf)
+                    Click(UISingleton<UIConfirmationBox>.Instance.BtnAccept);
+            }
+        }
+        Assert.Equal(0, gd.GetItemAmount(3077));
+        Assert.True(gd.GetDiamond() <= 1000);
+        Assert.False(pm.panel_Mask.activeSelf);
+
+        // The only credit: a purchase the store reports paid (here the test's own call).
+        int diamonds = gd.GetDiamond();
+        OpenIABEventManager.RaisePurchaseSucceeded(new Purchase("pm_giftbag_1"));
+        StandIn.Frames(5);
+        if (UISingleton<UIConfirmationBox>.Instance.root.activeSelf)
+            Click(UISingleton<UIConfirmationBox>.Instance.BtnAccept);
+        Assert.True(gd.GetDiamond() > diamonds);
+    }
+
+    [Fact]
     public void ItemsShop_LotteryDrawChargesAndGrantsAPrizeAndTheDiamondTenDrawFillsTenSlotsAndSaves()
     {
         NewGame();
@@ -376,7 +426,7 @@ public class ItemsShopTests
     {
         DaldedorData first = NewGame();
         GameData gd = DataManager.I.currData;
-        DaldedorData second = DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(5);
+        DaldedorData second = DaldedorMgr.Instance.GetDaldedorDataInDB(10043).RandomDaldedor(5);
         Assert.True(gd.CaptureDaldedor(second));
         gd.ChangeDiamond(150 - gd.GetDiamond());
 
@@ -390,7 +440,7 @@ public class ItemsShopTests
         Assert.Equal(second.GetDatabase().GetName(), Text(details, "elvesName"));
         Assert.True(Find(details, "skill/0").activeSelf);
         Assert.Equal(Localization.Get(second.skillEquiped[0].GetDatabase().nameKey), Text(details, "skill/0/skillName"));
-        Assert.False(Find(details, "skill/3").activeSelf);
+        Assert.False(Find(details, "skill/1").activeSelf);
         Assert.True(Find(details, "equipItem/unload").activeSelf);
 
         // Storage is locked: the confirm unlocks it for 100 diamonds.
@@ -459,9 +509,11 @@ public class ItemsShopTests
         Assert.Equal(100000 - allot, gd.exp);
         Assert.Equal(pkm.level.ToString(), Text(details, "levelVal"));
 
-        // Skill settings: a learned skill swaps with the picked equipped one.
-        SkillData learned = new SkillData() { hashId = pkm.skillEquiped[0].hashId == 1001 ? 1011 : 1001, times = 5 };
-        pkm.skillLearned.Add(learned);
+        // Skill settings: a new game's starter learns five skills, so the fifth (the poison 1005) waits
+        // in the learned list and swaps with the picked equipped one.
+        Assert.Contains(pkm.skillEquiped, s => s.hashId == 1004);
+        SkillData learned = pkm.skillLearned[0];
+        Assert.Equal(1005, learned.hashId);
         SkillData equiped = pkm.skillEquiped[0];
         Click(Find(details, "skillBtn"));
         GameObject skill = UISingleton<UISkillSettings>.Instance.gameObject;
@@ -528,15 +580,15 @@ public class ItemsShopTests
         pkm.ResetHpAndPP();
         gd.ChangeDiamond(50 - gd.GetDiamond());
         GameObject go = OpenNP(GameUIType.Panel_CelestialMonstersChallange);
-        go.GetComponent<Panel_CelestialMonstersChallange>().InitChallangePanel("Fire");
+        go.GetComponent<Panel_CelestialMonstersChallange>().InitChallangePanel("Wood");
         StandIn.Frames(2);
         Assert.Equal("[b]0%[/b]", Text(go, "currentUpAttributeLab"));
         Click(Find(go, "inspireBtn"));
         Assert.Equal(30, gd.GetDiamond());
-        Assert.Equal(1, gd.fireInspire);
+        Assert.Equal(1, gd.woodInspire);
         Assert.Equal("[b]5%[/b]", Text(go, "currentUpAttributeLab"));
         Click(Find(go, "inspireBtn"));
-        Assert.Equal(2, gd.fireInspire);
+        Assert.Equal(2, gd.woodInspire);
         Assert.Equal("[b]10%[/b]", Text(go, "currentUpAttributeLab"));
         // Too few diamonds: the box offers the mall, nothing is spent.
         Click(Find(go, "inspireBtn"));
@@ -559,8 +611,10 @@ public class ItemsShopTests
         Click(Find(go, "beginChallange"), 10);
         Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
         Assert.True(FightToTheEnd(), "battle did not end");
-        Assert.True(gd.isChallangeFireCelestialMonster);
+        Assert.True(gd.isChallangeWoodCelestialMonster);
         Assert.Equal(1, gd.challangeCelestialMonsterCount);
+        // The won creature is the one whose flag the code checks for wood (BattleMgr.GetCelestial).
+        Assert.Contains(gd.daldedors, d => d.hashId == 10073);
         Assert.True(pkm.IsFullHpAndPP());
     }
 
@@ -677,7 +731,8 @@ public class ItemsShopTests
         Assert.Equal(balls + 8, gd.GetItemAmount(3001));
         Assert.Equal(0, gd.GetItemAmount(3101));
 
-        // Tickets: a creature, shown under the panel's item root.
+        // Tickets: a creature (award 4101, titled with its name), shown under the panel's item root.
+        Assert.Equal("[b]" + Localization.Get("pm10001"), Text(rows[2].gameObject, "lab_Name"));
         int owned = gd.daldedors.Count + gd.store.Count;
         Click(Find(rows[2].gameObject, "btn_Buy"), 10);
         Assert.Equal(owned + 1, gd.daldedors.Count + gd.store.Count);
@@ -783,6 +838,13 @@ public class ItemsShopTests
         Assert.Equal(gold + 40, gd.GetGold());
         Assert.Equal(1, gd.GetItemAmount(3055));
         Assert.False(pb.sellPanel.activeSelf);
+        // The closed panel takes its controls with it: nothing more can be sold from it.
+        Assert.False(pb.btn_SellConfirm.activeInHierarchy);
+        Assert.False(pb.btnMax.activeInHierarchy);
+
+        // The tip panel, closed too, holds its button and text.
+        Assert.False(pb.Tips_panel.activeSelf);
+        Assert.False(pb.btn_tips_Confirm.activeInHierarchy);
     }
 
     [Fact]
