@@ -240,7 +240,7 @@ public class ItemsShopTests
         Assert.Equal(Mall.TypeForBuy.None, pack.buyType);
         foreach (string file in System.IO.Directory.GetFiles(TestWorld.Assets, "*.json", System.IO.SearchOption.AllDirectories))
         {
-            if (System.IO.File.ReadAllText(file).Contains("3077"))
+            if (System.Text.RegularExpressions.Regex.IsMatch(System.IO.File.ReadAllText(file), @"\b3077\b"))
                 Assert.Contains(System.IO.Path.GetFileName(file), new[] { "ItemDataMgr.json", "MallDataMgr.json" });
         }
 
