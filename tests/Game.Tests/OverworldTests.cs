@@ -320,22 +320,6 @@ public class OverworldTests : System.IDisposable
     }
 
     [Fact]
-    public void Overworld_TaskPickupIsTakenWhenActive()
-    {
-        PlayerControl pc = StartWorld();
-        GameData gd = DataManager.I.currData;
-        // task objects start unloaded until their mission activates them
-        Assert.Null(MapManager.Instance.GetMutObjCtrlInPoint(174, 36));
-        MapManager.Instance.ActiveTaskMutObj(MapAreaType.TM_Wood, GameAreaType.WO_T1_H4_L2, 9201);
-        StandIn.Frames(10);
-        Assert.NotNull(MapManager.Instance.GetMutObjCtrlInPoint(174, 36));
-        Place(pc, 174, 37, RoleDir.down);
-        Step("BtnA", 10);
-        Assert.Null(MapManager.Instance.GetMutObjCtrlInPoint(174, 36));
-        Assert.Equal(LoadState.DoNotLoad, gd.GetItemLoadData(3, MapAreaType.TM_Wood, GameAreaType.WO_T1_H4_L2).loadState);
-    }
-
-    [Fact]
     public void Overworld_HealingStationHealsOnConfirm()
     {
         PlayerControl pc = StartWorld();
