@@ -112,21 +112,23 @@ public class DialogueMissionTests
         Assert.Equal(Mission.Awarded, side.state);
         Assert.Equal(gold + 800, DataManager.I.currData.GetGold());
 
-        // A catch mission counts the caught target up to its last step, then waits to be handed in.
+        // A catch mission counts the caught target up to its last step, then pays at once (5 diamonds).
         Mission catching = mm.GetMission(2100);
         catching.SetState(MissionState.taken);
+        int diamonds = DataManager.I.currData.GetDiamond();
         mm.SendParam(new MonsterID { hashId = 2100, monsterId = 10002 });
         mm.SendParam(new MonsterID { hashId = 2100, monsterId = 10001 });
         Assert.Equal(Mission.PickUped, catching.state);
         mm.SendParam(new GetDaldedorNum { hashId = 2100, count = 3 });
-        Assert.Equal(Mission.StateComplete, catching.state);
+        Assert.Equal(Mission.Awarded, catching.state);
+        Assert.Equal(diamonds + 5, DataManager.I.currData.GetDiamond());
 
         // Saved into the game data, and read back into fresh missions.
         mm.SaveData();
         List<MissionData> saved = DataManager.I.currData.missions;
         Assert.Contains(saved, m => m.hashId == 1000 && m.state == 4);
         Assert.Contains(saved, m => m.hashId == 2000 && m.state == 4);
-        Assert.Contains(saved, m => m.hashId == 2100 && m.state == 3);
+        Assert.Contains(saved, m => m.hashId == 2100 && m.state == 4);
         main.SetUpDefaultData();
         Assert.Equal(Mission.UnLocked, main.state);
         mm.LoadData();
