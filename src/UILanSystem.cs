@@ -110,7 +110,6 @@ public class UILanSystem : UISingleton<UILanSystem>
         rpcInRoom.refreshPlayers = this.RefreshPlayers;
         rpcInRoom.tryReceiveGift = this.TryReceiveGift;
 
-        this.labRoomName.text = ConnectManager.Instance.roomName;
         this.RefreshPlayers(rpcInRoom.GetPlayerNodes());
     }
 
@@ -128,6 +127,8 @@ public class UILanSystem : UISingleton<UILanSystem>
 
     void RefreshPlayers(List<PlayerNode> players)
     {
+        // A joining player learns the room's name from the host after the page is up.
+        this.labRoomName.text = ConnectManager.Instance.roomName;
         this.ModifyListSize(players.Count, this.playerNodes, this.playerGrid.gameObject, this.playerPrefab, null, null, true);
         for (int i = 0, max = players.Count; i < max; ++i)
         {
@@ -322,8 +323,9 @@ public class UILanSystem : UISingleton<UILanSystem>
             this.pkmPage.SetActive(false);
             if (success)
             {
-                // Sends the new creature count to the room.
+                // Sends the new creature count to the room, and shows it on this player's row.
                 MonoSingleton<RoomMgr>.Instance.SetState(RoomMgr.state, true);
+                this.RefreshPlayers(MonoSingleton<RPCInRoom>.Instance.GetPlayerNodes());
             }
             else
             {
@@ -341,13 +343,14 @@ public class UILanSystem : UISingleton<UILanSystem>
         RoomMgr roomMgr = MonoSingleton<RoomMgr>.Instance;
         roomMgr.SetState(2, true);
         PlayerNode sender = rpcInRoom.GetPlayerNode(other);
-        string msg = string.Format("{0}: {1} Lv.{2}",
+        string msg = string.Format(Localization.Get("k8338"),
             sender == null ? string.Empty : sender.nick, pkm.GetDatabase().GetName(), pkm.level);
         UISingleton<UIConfirmationBox>.Instance.Show(msg, () =>
         {
             rpcInRoom.TryReceiveGiftSuccess(other, pkm, () =>
             {
                 roomMgr.SetState(RoomStateType.Enter, true);
+                this.RefreshPlayers(rpcInRoom.GetPlayerNodes());
             });
         }, () =>
         {
@@ -412,10 +415,13 @@ public class UILanSystem : UISingleton<UILanSystem>
     }
 
     /// <summary>
-    /// The battle takes the screen: the rows are cleared and the panel hidden.
+    /// The battle takes the screen: the rows are cleared and the panel hidden. Every player in the room is
+    /// now in battle (4), so a lost player ends the battle.
     /// </summary>
     public void CleanAndHide()
     {
+        MonoSingleton<RoomMgr>.Instance.SetState(4, false);
+        MonoSingleton<RPCInRoom>.Instance.AllPlayersInBattle();
         this.ModifyListSize(0, this.pkmNodes, this.pkmGrid.gameObject, this.pkmPrefab, null, null, true);
         this.ModifyListSize(0, this.itemNodes, this.itemGrid.gameObject, this.itemPrefab, null, null, true);
         this.pkmPage.SetActive(false);

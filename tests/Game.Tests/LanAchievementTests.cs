@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using Process = System.Diagnostics.Process;
+using ProcessStartInfo = System.Diagnostics.ProcessStartInfo;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -7,8 +10,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// LAN play on this one peer (room, UDP search on 127.0.0.1, player list, look-up, gift, object sync),
-/// then achievements, audio, settings, tutorials and the log.
+/// LAN play (room, UDP search on 127.0.0.1, player list, look-up, object sync; join, gift and battle
+/// with a host process as the other peer), then achievements, audio, settings, tutorials and the log.
 /// </summary>
 public class LanAchievementTests
 {
@@ -128,8 +131,176 @@ public class LanAchievementTests
         UDPSearch.Instance.CloseSearch();
     }
 
+    /// <summary>
+    /// The built host (host/), fed typed commands, as the other peer on this machine with its own save
+    /// folder: the engine stand-in is one world per process.
+    /// </summary>
+    sealed class HostPeer : IDisposable
+    {
+        readonly Process process;
+        readonly StringBuilder output = new StringBuilder();
+        int marks;
+        int sent;
+
+        public HostPeer()
+        {
+            string root = Path.GetDirectoryName(TestWorld.Assets);
+            string build = Path.GetRelativePath(Path.Combine(root, "tests", "Game.Tests"), AppContext.BaseDirectory);
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(root, "host", build, "Host.dll") + "\"");
+            start.WorkingDirectory = root;
+            start.RedirectStandardInput = true;
+            start.RedirectStandardOutput = true;
+            start.RedirectStandardError = true;
+            start.Environment["GAME_SAVE_PATH"] = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            start.Environment["GAME_UDP_ADDRESS"] = "127.0.0.1";
+            start.Environment["GAME_QUIET"] = "1";
+            process = Process.Start(start);
+            process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            process.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+        }
+
+        /// <summary>Types the commands and waits until the host has run them; returns what it printed meanwhile.</summary>
+        public string Type(params string[] commands)
+        {
+            return Wait(Send(commands));
+        }
+
+        /// <summary>Types the commands and a mark the host answers once it has run them.</summary>
+        public string Send(params string[] commands)
+        {
+            string mark = "Mark" + (++marks);
+            lock (output) sent = output.Length;
+            foreach (string c in commands) process.StandardInput.WriteLine(c);
+            process.StandardInput.WriteLine("type " + mark + " x");
+            process.StandardInput.Flush();
+            return mark;
+        }
+
+        public string Wait(string mark)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(120); DateTime.Now < end; System.Threading.Thread.Sleep(5))
+            {
+                lock (output)
+                {
+                    string said = output.ToString(sent, output.Length - sent);
+                    int at = said.IndexOf("no active input named " + mark);
+                    if (at >= 0) return said.Substring(0, at);
+                }
+            }
+            throw new TimeoutException("the host did not answer: " + output);
+        }
+
+        public void Dispose()
+        {
+            if (process.HasExited)
+            {
+                return;
+            }
+            process.StandardInput.WriteLine("quit");
+            process.StandardInput.Flush();
+            if (!process.WaitForExit(20000)) process.Kill();
+        }
+    }
+
+    /// <summary>Both peers run frames side by side until done holds (about two minutes at most).</summary>
+    static bool Together(HostPeer host, Func<bool> done)
+    {
+        for (int i = 0; i < 600; i++)
+        {
+            if (done()) return true;
+            string mark = host.Send("frames 5");
+            StandIn.Frames(5);
+            host.Wait(mark);
+        }
+        return done();
+    }
+
+    static UIPlayerNode PlayerRow(string nick)
+    {
+        foreach (UIPlayerNode row in UnityEngine.Object.FindObjectsOfType<UIPlayerNode>())
+            if (row.transform.Find("LabName").GetComponent<UILabel>().text == nick) return row;
+        return null;
+    }
+
     [Fact]
-    public void LanAchievement_LookUpResetAndGiftOnThisPeer()
+    public void LanAchievement_TwoPeersJoinGiveAndPlayABattleTurn()
+    {
+        // This peer: two creatures, in the LAN scene. The other: a host started from its title, whose
+        // player walks to the LAN tile and creates a room.
+        NewGame("Dee");
+        DataManager.I.currData.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(5));
+        EnterLanSys();
+        using (HostPeer host = new HostPeer())
+        {
+            host.Type("click BtnNotice", "click BtnStart", "frames 30", "click DialogBox", "click DialogBox", "click DialogBox",
+                "click DialogBox", "type InputName Cara", "click BtnNameConfirm", "frames 30", "click DialogBox", "click DialogBox",
+                "click DialogBox", "click BtnRandName", "click BtnNameConfirm", "frames 30", "click DialogBox", "click DialogBox",
+                "click Group2", "click BtnDaldedorConfirm", "frames 30", "click DialogBox", "frames 60", "click BtnDown");
+            for (int i = 164; i > 156; i--) host.Type("click BtnLeft");
+            Assert.Contains("button BtnCreate", host.Type("click BtnDown", "click BtnA", "click BtnAccept", "frames 60", "show"));
+            Assert.Contains("LabRoomName: Cara", host.Type("click BtnCreate", "show"));
+
+            // The search over UDP on 127.0.0.1 lists the room (other rooms on this machine may answer too).
+            UISearchNode room = null;
+            for (int i = 0; i < 5 && room == null; i++)
+            {
+                TestWorld.Click("BtnSearch", 0);
+                for (int f = 0; f < 40; f++)
+                {
+                    System.Threading.Thread.Sleep(20);
+                    StandIn.Frame();
+                }
+                foreach (UISearchNode row in UnityEngine.Object.FindObjectsOfType<UISearchNode>())
+                    if (row.transform.Find("LabTitle").GetComponent<UILabel>().text == "Cara") room = row;
+            }
+            Assert.NotNull(room);
+            StandIn.Click(room.transform.Find("BtnJoin").gameObject);
+            RPCInRoom rpcInRoom = MonoSingleton<RPCInRoom>.Instance;
+            Assert.True(Together(host, () => rpcInRoom.GetPlayerNodeSize() == 2 && PlayerRow("Cara") != null));
+            Assert.True(Network.isClient);
+            Assert.Equal(0, RoomMgr.state);
+            Assert.Equal("Cara", Text("Root/RoomPage/LabRoomName"));
+            Assert.Contains("LabName: Dee", host.Type("frames 5", "show"));
+
+            // A gift: the other player's box asks, and once accepted the creature is in its bag.
+            StandIn.Click(PlayerRow("Cara").transform.Find("BtnSendGift").gameObject);
+            TestWorld.Click("BtnGift", 2);
+            Assert.True(Together(host, () => host.Type("show").Contains("LabMsg: Dee: ")));
+            host.Type("click BtnAccept");
+            Assert.True(Together(host, () => DataManager.I.currData.GetDaldedorSize() == 1));
+            Assert.Equal(10004, DataManager.I.currData.GetDaldedors()[0].hashId);
+            Assert.True(Together(host, () => rpcInRoom.GetPlayerNode(new NetworkPlayer()).pkmNum == 2));
+
+            // Both ready: this player reports ready, the host starts, and both get the skill rows.
+            StandIn.Click(PlayerRow("Dee").transform.Find("BtnReady").gameObject);
+            host.Type("frames 5", "click BtnReady");
+            Assert.True(Together(host, () => TestWorld.Active("Skill0") && host.Type("show").Contains("button Skill0")));
+            Assert.Equal(4, RoomMgr.state);
+            LBattlePkm mine = MonoSingleton<LBattleMgr>.Instance.GetActioner(Network.player);
+            LBattlePkm theirs = MonoSingleton<LBattleMgr>.Instance.GetActioner(new NetworkPlayer());
+            Assert.Equal(mine.maxHealth, mine.health);
+
+            // A turn: both pick a skill, the server plays it out on both sides, and the next turn asks again.
+            TestWorld.Click("Skill0", 1);
+            host.Type("click Skill0");
+            Assert.True(Together(host, () => !TestWorld.Active("Skill0")));
+            Assert.True(Together(host, () => TestWorld.Active("Skill0") && host.Type("show").Contains("button Skill0")));
+            Assert.True(mine.health < mine.maxHealth);
+            Assert.True(theirs.health < theirs.maxHealth);
+
+            // The other host leaves mid-battle: the battle ends with the lost-host box.
+            host.Dispose();
+            Assert.True(TestWorld.RunUntil(() => TestWorld.Active("LabMsg"), 300));
+            Assert.Equal(Localization.Get("k5175"), Active("LabMsg").GetComponent<UILabel>().text);
+            Assert.False(Network.isClient);
+        }
+        UDPSearch.Instance.CloseSearch();
+    }
+
+    [Fact]
+    public void LanAchievement_LookUpResetAndUseAnItemOnThisPeer()
     {
         NewGame("Dan");
         EnterLanSys();
@@ -167,19 +338,6 @@ public class LanAchievementTests
         Assert.NotNull(Active("LabMsg"));
         TestWorld.Click("BtnAccept");
         TestWorld.Click("BtnClose");
-
-        // A gift sent to this same player: the box asks, accepting keeps the creature and saves.
-        UIPlayerNode self = UnityEngine.Object.FindObjectOfType<UIPlayerNode>();
-        UISingleton<UILanSystem>.Instance.OpenSendGiftPanel(self);
-        Assert.NotNull(Active("BtnGift"));
-        TestWorld.Click("BtnGift", 3);
-        Assert.Equal(2, RoomMgr.state);
-        Assert.Contains("Dan", Active("LabMsg").GetComponent<UILabel>().text);
-        TestWorld.Click("BtnAccept", 10);
-        Assert.Equal(0, RoomMgr.state);
-        Assert.Single(DataManager.I.currData.GetDaldedors());
-        Assert.Equal(10001, DataManager.I.currData.GetDaldedors()[0].hashId);
-        Assert.Null(StandIn.FindActive("PkmPage"));
 
         MonoSingleton<RoomMgr>.Instance.ExitRoom();
         UDPSearch.Instance.CloseSearch();
@@ -487,28 +645,6 @@ public class LanAchievementTests
         Assert.False(view.transform.Find("Root/Container").gameObject.activeSelf);
         Assert.True(view.transform.Find("Root/Finger").gameObject.activeSelf);
         Assert.True(view.GetComponentInChildren<UIFilter>().gameObject.activeSelf);
-    }
-
-    [Fact]
-    public void LanAchievement_LanBattleStartsOnTheServerAsFarAsOnePeerAllows()
-    {
-        NewGame("Lee");
-        EnterLanSys();
-        TestWorld.Click("BtnCreate", 5);
-
-        // Normally TryStartBattleOnServer does this once every player is ready; one peer is never a
-        // full room, so the server's battle start is called directly.
-        MonoSingleton<RPCInBattle>.Instance.StartBattle();
-        StandIn.Frames(60);
-        Assert.False(UISingleton<UILanSystem>.Instance.root.activeSelf);
-        Assert.Equal(1, MonoSingleton<LBattleMgr>.Instance.GetPkmsInBagNotDeadSize(Network.player));
-        Assert.NotNull(Panel_Fighting.Instance.skillClick);
-
-        // After the battle the room panel comes back.
-        UISingleton<UILanSystem>.Instance.ReopenRoomPanel();
-        Assert.NotNull(Active("RoomPage"));
-        MonoSingleton<RoomMgr>.Instance.ExitRoom();
-        UDPSearch.Instance.CloseSearch();
     }
 
     [Fact]
