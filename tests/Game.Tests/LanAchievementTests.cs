@@ -228,19 +228,21 @@ public class LanAchievementTests
     public void LanAchievement_TwoPeersJoinGiveAndPlayABattleTurn()
     {
         // This peer: two creatures, in the LAN scene. The other: a host started from its title, whose
-        // player walks to the LAN tile and creates a room.
+        // player walks to the LAN tile and creates a room, named so that it stands out among rooms that
+        // other runs on this machine may have open.
+        string cara = "C" + Environment.ProcessId % 100000;
         NewGame("Dee");
         DataManager.I.currData.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(5));
         EnterLanSys();
         using (HostPeer host = new HostPeer())
         {
             host.Type("click BtnNotice", "click BtnStart", "frames 30", "click DialogBox", "click DialogBox", "click DialogBox",
-                "click DialogBox", "type InputName Cara", "click BtnNameConfirm", "frames 30", "click DialogBox", "click DialogBox",
+                "click DialogBox", "type InputName " + cara, "click BtnNameConfirm", "frames 30", "click DialogBox", "click DialogBox",
                 "click DialogBox", "click BtnRandName", "click BtnNameConfirm", "frames 30", "click DialogBox", "click DialogBox",
                 "click Group2", "click BtnDaldedorConfirm", "frames 30", "click DialogBox", "frames 60", "click BtnDown");
             for (int i = 164; i > 156; i--) host.Type("click BtnLeft");
             Assert.Contains("button BtnCreate", host.Type("click BtnDown", "click BtnA", "click BtnAccept", "frames 60", "show"));
-            Assert.Contains("LabRoomName: Cara", host.Type("click BtnCreate", "show"));
+            Assert.Contains("LabRoomName: " + cara, host.Type("click BtnCreate", "show"));
 
             // The search over UDP on 127.0.0.1 lists the room (other rooms on this machine may answer too).
             UISearchNode room = null;
@@ -253,19 +255,19 @@ public class LanAchievementTests
                     StandIn.Frame();
                 }
                 foreach (UISearchNode row in UnityEngine.Object.FindObjectsOfType<UISearchNode>())
-                    if (row.transform.Find("LabTitle").GetComponent<UILabel>().text == "Cara") room = row;
+                    if (row.transform.Find("LabTitle").GetComponent<UILabel>().text == cara) room = row;
             }
             Assert.NotNull(room);
             StandIn.Click(room.transform.Find("BtnJoin").gameObject);
             RPCInRoom rpcInRoom = MonoSingleton<RPCInRoom>.Instance;
-            Assert.True(Together(host, () => rpcInRoom.GetPlayerNodeSize() == 2 && PlayerRow("Cara") != null));
+            Assert.True(Together(host, () => rpcInRoom.GetPlayerNodeSize() == 2 && PlayerRow(cara) != null));
             Assert.True(Network.isClient);
             Assert.Equal(0, RoomMgr.state);
-            Assert.Equal("Cara", Text("Root/RoomPage/LabRoomName"));
+            Assert.Equal(cara, Text("Root/RoomPage/LabRoomName"));
             Assert.Contains("LabName: Dee", host.Type("frames 5", "show"));
 
             // A gift: the other player's box asks, and once accepted the creature is in its bag.
-            StandIn.Click(PlayerRow("Cara").transform.Find("BtnSendGift").gameObject);
+            StandIn.Click(PlayerRow(cara).transform.Find("BtnSendGift").gameObject);
             TestWorld.Click("BtnGift", 2);
             Assert.True(Together(host, () => host.Type("show").Contains("LabMsg: Dee: ")));
             host.Type("click BtnAccept");
