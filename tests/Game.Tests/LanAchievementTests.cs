@@ -65,17 +65,24 @@ public class LanAchievementTests
         Assert.NotNull(Active("BtnLookUpSelf"));
         Assert.Null(StandIn.FindActive("BtnSendGift"));
 
-        // The room answers a search on 127.0.0.1 with its name, size and version.
+        // The room answers a search on 127.0.0.1 (on the first free of its three ports; rooms of other runs
+        // on this machine may answer too) with its address, real port, name, size and version.
         StandIn.Frames(5);
         using (UdpClient client = new UdpClient(0))
         {
             client.Client.ReceiveTimeout = 3000;
             byte[] ask = Encoding.UTF8.GetBytes("SearchGame");
-            client.Send(ask, ask.Length, new IPEndPoint(IPAddress.Loopback, 8001));
-            IPEndPoint from = null;
-            string reply = Encoding.UTF8.GetString(client.Receive(ref from));
-            string[] fields = reply.Split('#');
+            for (int port = 8001; port <= 8003; port++)
+                client.Send(ask, ask.Length, new IPEndPoint(IPAddress.Loopback, port));
+            string[] fields;
+            do
+            {
+                IPEndPoint from = null;
+                fields = Encoding.UTF8.GetString(client.Receive(ref from)).Split('#');
+            }
+            while (fields[2] != Network.player.port.ToString());
             Assert.Equal("SearchReturn", fields[0]);
+            Assert.Equal("127.0.0.1", fields[1]);
             Assert.Equal("Ann", fields[3]);
             Assert.Equal("2", fields[6]);
             Assert.Equal("1", fields[7]);
@@ -114,17 +121,16 @@ public class LanAchievementTests
             StandIn.Frames(40);
         }
 
-        List<CacheRoom> rooms = MonoSingleton<RoomMgr>.Instance.GetRooms();
-        Assert.Single(rooms);
-        Assert.Equal("Cara", rooms[0].roomName);
-        Assert.Equal(25001, rooms[0].port);
-        Assert.Equal("1+2.2.7", rooms[0].extraMsg);
-        UISearchNode row = UnityEngine.Object.FindObjectOfType<UISearchNode>();
-        Assert.Equal("Cara", row.transform.Find("LabTitle").GetComponent<UILabel>().text);
-        Assert.NotNull(Active("BtnJoin"));
+        CacheRoom room = MonoSingleton<RoomMgr>.Instance.GetRooms().Find(r => r.roomName == "Cara");
+        Assert.NotNull(room);
+        Assert.Equal(25001, room.port);
+        Assert.Equal("1+2.2.7", room.extraMsg);
+        UISearchNode row = SearchRow("Cara");
+        Assert.NotNull(row);
 
-        // No server runs in this process: the connection fails and the main page stays.
-        TestWorld.Click("BtnJoin", 5);
+        // No server listens there: the connection fails and the main page stays.
+        StandIn.Click(row.transform.Find("BtnJoin").gameObject);
+        StandIn.Frames(5);
         Assert.Equal(-1, RoomMgr.state);
         Assert.NotNull(Active("MainPage"));
         Assert.Null(StandIn.FindActive("RoomPage"));
@@ -217,6 +223,13 @@ public class LanAchievementTests
         return done();
     }
 
+    static UISearchNode SearchRow(string title)
+    {
+        foreach (UISearchNode row in UnityEngine.Object.FindObjectsOfType<UISearchNode>())
+            if (row.transform.Find("LabTitle").GetComponent<UILabel>().text == title) return row;
+        return null;
+    }
+
     static UIPlayerNode PlayerRow(string nick)
     {
         foreach (UIPlayerNode row in UnityEngine.Object.FindObjectsOfType<UIPlayerNode>())
@@ -254,8 +267,7 @@ public class LanAchievementTests
                     System.Threading.Thread.Sleep(20);
                     StandIn.Frame();
                 }
-                foreach (UISearchNode row in UnityEngine.Object.FindObjectsOfType<UISearchNode>())
-                    if (row.transform.Find("LabTitle").GetComponent<UILabel>().text == cara) room = row;
+                room = SearchRow(cara);
             }
             Assert.NotNull(room);
             StandIn.Click(room.transform.Find("BtnJoin").gameObject);
