@@ -363,6 +363,36 @@ public class LaterStoryTests
     }
 
     [Fact]
+    public void LaterStory_Chapter17_ZoesBattleLostSendsThePlayerToTheStartWhereControlComesBackAndZoeWaitsAgain()
+    {
+        // a weak creature against Zoe's two foes in area 59; the start area was walked through before, as in play
+        GameData gd = NewGame();
+        gd.daldedors.Clear();
+        gd.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(2));
+        gd.mapActAreas.Add(new MapActNode() { mapArea = MapAreaType.TM_Wood, actionAreas = new System.Collections.Generic.List<GameAreaType>() { GameAreaType.WO_T1_H4_L2 } });
+        Taken(gd, M17_2, M13_2, M14_1, M14_2, M15_1, M15_2, M15_3, M16_1, M16_2, M17_1);
+        TaskNpc(gd, "k10013", (GameAreaType)59, M17_2, TaskSignType.FinishM);
+        PlayerControl pc = EnterPlay(MapAreaType.TM_Wood, (GameAreaType)59, 52, 19, RoleDir.up);
+        TestWorld.Click("BtnA", 40);
+        ReadDialog();
+        Assert.True(RunUntil(() =>
+        {
+            if (Active("Target0")) TestWorld.Click("Target0", 2);
+            else if (Active("BtnSkill") && Active("Skill0")) TestWorld.Click("Skill0", 2);
+            return Active("BtnResultOk");
+        }), "no result");
+        Assert.True(Active("BattleLose"));
+
+        // the nearest born point of area 59 is the start: the player is taken there and can walk back to Zoe
+        TestWorld.Click("BtnResultOk", 2);
+        Assert.True(RunUntil(() => TransferManager.Instance.currGameArea == GameAreaType.WO_T1_H4_L2 && pc.CanControl()), "not back at the start");
+        Assert.Equal(164, pc.tX);
+        Assert.Equal(37, pc.tY);
+        Assert.Equal(Mission.PickUped, M(M17_2).state);
+        Assert.Equal(TaskSignType.FinishM, gd.GetTaskNPCLoadData("k10013").taskSignType);
+    }
+
+    [Fact]
     public void LaterStory_Chapters32And33_FromDivesIntoHouseH3AndTheBattleWithDarkelu()
     {
         // as 32_1 leaves it: Dives waits in the fire city with the hand-in sign, Kaisi hidden beside him
