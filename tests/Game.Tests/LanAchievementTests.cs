@@ -108,7 +108,21 @@ public class LanAchievementTests
         NewGame("Bob");
         EnterLanSys();
 
-        using (UdpClient server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 8001)))
+        // The search asks ports 8001-8003: the answer comes from the first one free, as a room's does
+        // (a room open on this machine may hold 8001).
+        UdpClient server = null;
+        for (int port = 8001; server == null; port++)
+        {
+            try
+            {
+                server = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
+            }
+            catch (SocketException)
+            {
+                if (port == 8003) throw;
+            }
+        }
+        using (server)
         {
             server.Client.ReceiveTimeout = 3000;
             TestWorld.Click("BtnSearch", 2);
