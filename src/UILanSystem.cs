@@ -11,8 +11,8 @@ using System.Collections.Generic;
 public class UILanSystem : UISingleton<UILanSystem>
 {
     /// <summary>
-    /// Seconds between the search request and reading the answers, which UDPSearch collects on its
-    /// own thread.
+    /// Real seconds between the search request and reading the answers, which UDPSearch collects on its
+    /// own thread as they come over the network.
     /// </summary>
     const float searchWait = 1f;
 
@@ -209,7 +209,11 @@ public class UILanSystem : UISingleton<UILanSystem>
         RoomMgr roomMgr = MonoSingleton<RoomMgr>.Instance;
         roomMgr.CleanRooms();
         roomMgr.SearchRooms();
-        yield return new WaitForSeconds(searchWait);
+        float until = Time.realtimeSinceStartup + searchWait;
+        while (Time.realtimeSinceStartup < until)
+        {
+            yield return null;
+        }
         roomMgr.SearchRooms();
         this.RefreshSearchList();
     }

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Time: a fixed step of 1/30 s a frame.
+// Stands in for UnityEngine.Time: a fixed step of 1/30 s a frame; realtimeSinceStartup is the wall clock.
 namespace UnityEngine
 {
     public static class Time
@@ -10,6 +10,8 @@ namespace UnityEngine
         public static float deltaTime { get { return dt; } }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get { return frames; } }
+        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
+        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 
         internal static void Advance(float step)
         {

@@ -131,8 +131,7 @@ public class LanAchievementTests
             Assert.Equal("SearchGame", ask);
             byte[] answer = Encoding.UTF8.GetBytes("SearchReturn#127.0.0.1#25001#Cara#desc#False#2#1#1+2.2.7");
             server.Send(answer, answer.Length, from);
-            System.Threading.Thread.Sleep(200);
-            StandIn.Frames(40);
+            SearchWait();
         }
 
         CacheRoom room = MonoSingleton<RoomMgr>.Instance.GetRooms().Find(r => r.roomName == "Cara");
@@ -237,6 +236,16 @@ public class LanAchievementTests
         return done();
     }
 
+    /// <summary>Frames over a little more than the search's real second.</summary>
+    static void SearchWait()
+    {
+        for (int f = 0; f < 30; f++)
+        {
+            System.Threading.Thread.Sleep(40);
+            StandIn.Frame();
+        }
+    }
+
     static UISearchNode SearchRow(string title)
     {
         foreach (UISearchNode row in UnityEngine.Object.FindObjectsOfType<UISearchNode>())
@@ -271,18 +280,13 @@ public class LanAchievementTests
             Assert.Contains("button BtnCreate", host.Type("click BtnDown", "click BtnA", "click BtnAccept", "frames 60", "show"));
             Assert.Contains("LabRoomName: " + cara, host.Type("click BtnCreate", "show"));
 
-            // The search over UDP on 127.0.0.1 lists the room (other rooms on this machine may answer too).
-            UISearchNode room = null;
-            for (int i = 0; i < 5 && room == null; i++)
-            {
-                TestWorld.Click("BtnSearch", 0);
-                for (int f = 0; f < 40; f++)
-                {
-                    System.Threading.Thread.Sleep(20);
-                    StandIn.Frame();
-                }
-                room = SearchRow(cara);
-            }
+            // The first search over UDP on 127.0.0.1 lists the room once a real second has passed (other
+            // rooms on this machine may answer too).
+            TestWorld.Click("BtnSearch", 0);
+            StandIn.Frames(40);
+            Assert.Null(SearchRow(cara));
+            SearchWait();
+            UISearchNode room = SearchRow(cara);
             Assert.NotNull(room);
             StandIn.Click(room.transform.Find("BtnJoin").gameObject);
             RPCInRoom rpcInRoom = MonoSingleton<RPCInRoom>.Instance;
