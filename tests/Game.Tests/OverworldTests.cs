@@ -229,6 +229,45 @@ public class OverworldTests : System.IDisposable
         }
     }
 
+    /// <summary>
+    /// The map opens in each city (machine, fire, wind, then water) on the node that stands at the city's id,
+    /// with the city's name and description.
+    /// </summary>
+    [Fact]
+    public void Overworld_MapOpensInEachCityOnItsNode()
+    {
+        StartWorld();
+        Step("BtnRight");
+        Step("BtnRight");
+        int[] ids = { 9, 10, 11, 25 };
+        string[] back = { "BtnDown", "BtnUp", "BtnUp" };
+        for (int i = 0; i < ids.Length; i++)
+        {
+            if (i < back.Length)
+            {
+                Step("BtnRight");
+                Step("BtnDown", 300);
+            }
+            else
+            {
+                Steps("BtnLeft", 3);
+                Step("BtnUp");
+                Step("BtnRight", 300);
+            }
+            Step("BtnShow");
+            Step("BtnMap", 10);
+            Panel_Map map = Panel_Map.Instance;
+            Assert.Equal(TransferManager.Instance.currGameArea, map.areas[ids[i]].gameArea);
+            Assert.Equal(Localization.Get("k" + (100001 + ids[i])), map.areaName.text);
+            Assert.Equal(Localization.Get("k" + (102001 + ids[i])), map.areaDes.text);
+            Step("BtnClose");
+            Step("BtnShow");
+            if (i < back.Length)
+                Step(back[i], 300);
+        }
+        Assert.Equal(GameAreaType.WA_T1, TransferManager.Instance.currGameArea);
+    }
+
     [Fact]
     public void Overworld_FlyFromTheWorldMapNeedsItem3049()
     {
@@ -238,7 +277,7 @@ public class OverworldTests : System.IDisposable
         Step("BtnShow");
         Step("BtnMap", 10);
         Assert.NotNull(Panel_Map.Instance);
-        Step("1");
+        Step("25");
         Step("BtnEnter");
         Assert.Equal(Localization.Get("k111018"), Text("LabMsg"));
         Step("BtnAccept");
