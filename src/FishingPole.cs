@@ -198,7 +198,7 @@ public class FishingPole : Item
         var ctrl = Panel_Control.Instance;
         Panel_ControlExtends.ResetBtnAEvent(ctrl);
         Panel_ControlExtends.SetupBtnStates(ctrl);
-        ctrl.ShowUI(false);
+        ctrl.ShowUI(true);
     }
 
     void ToNormalState(System.Action callback)

@@ -459,6 +459,33 @@ public class OverworldTests : System.IDisposable
         Assert.Equal(10004, BattlePkm.GetAll(false)[0].hashId);
     }
 
+    /// <summary>A cast ended too early hands the direction pad and the A/B/Y buttons back, and the player walks on.</summary>
+    [Fact]
+    public void Overworld_FishingEndedTooEarlyGivesTheControlsBack()
+    {
+        PlayerControl pc = StartWorld();
+        // A fishing battle an earlier test left unfinished keeps the saved A handler in a static; a new program
+        // starts without it.
+        typeof(Panel_ControlExtends).GetField("btnAEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        DataManager.I.currData.UpdateItemAmount(3051, 1);
+        Place(pc, 164, 40, RoleDir.up);
+        Step("BtnShow");
+        Step("BtnBag");
+        Panel_Backpack bag = Panel_Backpack.Instance;
+        StandIn.Click(bag.selFordList[2].gameObject);
+        StandIn.Click(bag.itemNodeList.Find(n => n.data != null && n.data.hashId == 3051).gameObject);
+        Step("btnUse");
+        Assert.Equal(PlayState.fishing, pc.playState);
+        Step("BtnA");
+        Says("k6002_0");
+        Step("BtnNext", 30);
+        Assert.Equal(PlayState.idle, pc.playState);
+        Assert.NotNull(StandIn.FindActive("BtnA"));
+        Assert.NotNull(StandIn.FindActive("BtnB"));
+        Step("BtnRight");
+        Assert.Equal(165, pc.tX);
+    }
+
     [Fact]
     public void Overworld_AreaNPCsAreLoadedFromTheirViews()
     {
