@@ -9,7 +9,11 @@ public class Panel_ExChangeReward : MonoSingleton<Panel_ExChangeReward>
 
     void Awake()
     {
-        UIEventListener.Get(btnClose).onClick = go => GameUIControl.Instance.DeletePanel(gameObject);
+        UIEventListener.Get(btnClose).onClick = go =>
+        {
+            GameUIControl.Instance.AllowControl();
+            GameUIControl.Instance.DeletePanel(gameObject);
+        };
     }
 
     void OnDestroy()

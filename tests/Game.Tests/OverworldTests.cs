@@ -486,6 +486,20 @@ public class OverworldTests : System.IDisposable
         Assert.Equal(165, pc.tX);
     }
 
+    /// <summary>DevelopTest's F6 opens the exchange-reward panel without the controls; its close hands them back.</summary>
+    [Fact]
+    public void Overworld_ExchangeRewardPanelOfF6GivesTheControlsBackOnClose()
+    {
+        PlayerControl pc = StartWorld();
+        StandIn.KeyDown(KeyCode.F6);
+        StandIn.Frames(5);
+        Assert.Null(StandIn.FindActive("BtnRight"));
+        Step("btnClose");
+        Assert.False(pc.bAutomation);
+        Step("BtnRight");
+        Assert.Equal(165, pc.tX);
+    }
+
     [Fact]
     public void Overworld_AreaNPCsAreLoadedFromTheirViews()
     {
