@@ -847,6 +847,24 @@ public class ItemsShopTests
         Assert.False(pb.btn_tips_Confirm.activeInHierarchy);
     }
 
+    /// <summary>The key items (the rod, the surf item) are not for sale: the bag offers no sell button for them.</summary>
+    [Fact]
+    public void ItemsShop_BagOffersNoSaleOfTheKeyItems()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.UpdateItemAmount(3051, 1);
+        gd.UpdateItemAmount(3048, 1);
+        Panel_Backpack pb = Open(GameUIType.Panel_Backpack).GetComponent<Panel_Backpack>();
+        Click(pb.selFordList[2].gameObject);
+        foreach (int id in new[] { 3051, 3048 })
+        {
+            Click(pb.itemNodeList.Find(n => n.data != null && n.data.hashId == id).gameObject);
+            Assert.Equal(Localization.Get("item" + id), pb.itemName.text);
+            Assert.False(pb.btnSell.activeSelf);
+        }
+    }
+
     [Fact]
     public void ItemsShop_TimeSpaceScreenAndItsFragmentExchange()
     {
