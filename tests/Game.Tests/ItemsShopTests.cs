@@ -500,11 +500,13 @@ public class ItemsShopTests
         GameObject details = Panel_Details.Instance.gameObject;
         Click(Find(details, "levelAdd"));
         Assert.True(Find(details, "expAllotPanel").activeSelf);
-        Click(Find(details, "maxBtn"));
-        int allot = int.Parse(Find(details, "allotExp").GetComponent<UIInput>().value);
+        Click(Find(details, "expAllotPanel/maxBtn"));
+        int allot = int.Parse(Find(details, "expAllotPanel/allotExp").GetComponent<UIInput>().value);
         Assert.Equal(pkm.GetMaxExpCanUse(), allot);
         Assert.True(allot > 0);
-        Click(Find(details, "applyBtn"), 10);
+        Click(Find(details, "expAllotPanel/applyBtn"), 10);
+        // The allot widgets go with their panel, so the old pool figure is no longer shown.
+        Assert.False(Find(details, "expAllotPanel/haveExp").activeInHierarchy);
         Assert.True(pkm.level > 5);
         Assert.Equal(100000 - allot, gd.exp);
         Assert.Equal(pkm.level.ToString(), Text(details, "levelVal"));
