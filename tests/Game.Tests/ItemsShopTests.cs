@@ -500,11 +500,13 @@ public class ItemsShopTests
         GameObject details = Panel_Details.Instance.gameObject;
         Click(Find(details, "levelAdd"));
         Assert.True(Find(details, "expAllotPanel").activeSelf);
-        Click(Find(details, "maxBtn"));
-        int allot = int.Parse(Find(details, "allotExp").GetComponent<UIInput>().value);
+        Click(Find(details, "expAllotPanel/maxBtn"));
+        int allot = int.Parse(Find(details, "expAllotPanel/allotExp").GetComponent<UIInput>().value);
         Assert.Equal(pkm.GetMaxExpCanUse(), allot);
         Assert.True(allot > 0);
-        Click(Find(details, "applyBtn"), 10);
+        Click(Find(details, "expAllotPanel/applyBtn"), 10);
+        // The allot widgets go with their panel, so the old pool figure is no longer shown.
+        Assert.False(Find(details, "expAllotPanel/haveExp").activeInHierarchy);
         Assert.True(pkm.level > 5);
         Assert.Equal(100000 - allot, gd.exp);
         Assert.Equal(pkm.level.ToString(), Text(details, "levelVal"));
@@ -845,6 +847,24 @@ public class ItemsShopTests
         // The tip panel, closed too, holds its button and text.
         Assert.False(pb.Tips_panel.activeSelf);
         Assert.False(pb.btn_tips_Confirm.activeInHierarchy);
+    }
+
+    /// <summary>The key items (the rod, the surf item) are not for sale: the bag offers no sell button for them.</summary>
+    [Fact]
+    public void ItemsShop_BagOffersNoSaleOfTheKeyItems()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.UpdateItemAmount(3051, 1);
+        gd.UpdateItemAmount(3048, 1);
+        Panel_Backpack pb = Open(GameUIType.Panel_Backpack).GetComponent<Panel_Backpack>();
+        Click(pb.selFordList[2].gameObject);
+        foreach (int id in new[] { 3051, 3048 })
+        {
+            Click(pb.itemNodeList.Find(n => n.data != null && n.data.hashId == id).gameObject);
+            Assert.Equal(Localization.Get("item" + id), pb.itemName.text);
+            Assert.False(pb.btnSell.activeSelf);
+        }
     }
 
     [Fact]

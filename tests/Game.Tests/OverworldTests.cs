@@ -229,6 +229,45 @@ public class OverworldTests : System.IDisposable
         }
     }
 
+    /// <summary>
+    /// The map opens in each city (machine, fire, wind, then water) on the node that stands at the city's id,
+    /// with the city's name and description.
+    /// </summary>
+    [Fact]
+    public void Overworld_MapOpensInEachCityOnItsNode()
+    {
+        StartWorld();
+        Step("BtnRight");
+        Step("BtnRight");
+        int[] ids = { 9, 10, 11, 25 };
+        string[] back = { "BtnDown", "BtnUp", "BtnUp" };
+        for (int i = 0; i < ids.Length; i++)
+        {
+            if (i < back.Length)
+            {
+                Step("BtnRight");
+                Step("BtnDown", 300);
+            }
+            else
+            {
+                Steps("BtnLeft", 3);
+                Step("BtnUp");
+                Step("BtnRight", 300);
+            }
+            Step("BtnShow");
+            Step("BtnMap", 10);
+            Panel_Map map = Panel_Map.Instance;
+            Assert.Equal(TransferManager.Instance.currGameArea, map.areas[ids[i]].gameArea);
+            Assert.Equal(Localization.Get("k" + (100001 + ids[i])), map.areaName.text);
+            Assert.Equal(Localization.Get("k" + (102001 + ids[i])), map.areaDes.text);
+            Step("BtnClose");
+            Step("BtnShow");
+            if (i < back.Length)
+                Step(back[i], 300);
+        }
+        Assert.Equal(GameAreaType.WA_T1, TransferManager.Instance.currGameArea);
+    }
+
     [Fact]
     public void Overworld_FlyFromTheWorldMapNeedsItem3049()
     {
@@ -238,7 +277,7 @@ public class OverworldTests : System.IDisposable
         Step("BtnShow");
         Step("BtnMap", 10);
         Assert.NotNull(Panel_Map.Instance);
-        Step("1");
+        Step("25");
         Step("BtnEnter");
         Assert.Equal(Localization.Get("k111018"), Text("LabMsg"));
         Step("BtnAccept");
@@ -418,6 +457,47 @@ public class OverworldTests : System.IDisposable
         Step("BtnNext", 30);
         Assert.True(BattleMgr.Instance.battling);
         Assert.Equal(10004, BattlePkm.GetAll(false)[0].hashId);
+    }
+
+    /// <summary>A cast ended too early hands the direction pad and the A/B/Y buttons back, and the player walks on.</summary>
+    [Fact]
+    public void Overworld_FishingEndedTooEarlyGivesTheControlsBack()
+    {
+        PlayerControl pc = StartWorld();
+        // A fishing battle an earlier test left unfinished keeps the saved A handler in a static; a new program
+        // starts without it.
+        typeof(Panel_ControlExtends).GetField("btnAEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        DataManager.I.currData.UpdateItemAmount(3051, 1);
+        Place(pc, 164, 40, RoleDir.up);
+        Step("BtnShow");
+        Step("BtnBag");
+        Panel_Backpack bag = Panel_Backpack.Instance;
+        StandIn.Click(bag.selFordList[2].gameObject);
+        StandIn.Click(bag.itemNodeList.Find(n => n.data != null && n.data.hashId == 3051).gameObject);
+        Step("btnUse");
+        Assert.Equal(PlayState.fishing, pc.playState);
+        Step("BtnA");
+        Says("k6002_0");
+        Step("BtnNext", 30);
+        Assert.Equal(PlayState.idle, pc.playState);
+        Assert.NotNull(StandIn.FindActive("BtnA"));
+        Assert.NotNull(StandIn.FindActive("BtnB"));
+        Step("BtnRight");
+        Assert.Equal(165, pc.tX);
+    }
+
+    /// <summary>DevelopTest's F6 opens the exchange-reward panel without the controls; its close hands them back.</summary>
+    [Fact]
+    public void Overworld_ExchangeRewardPanelOfF6GivesTheControlsBackOnClose()
+    {
+        PlayerControl pc = StartWorld();
+        StandIn.KeyDown(KeyCode.F6);
+        StandIn.Frames(5);
+        Assert.Null(StandIn.FindActive("BtnRight"));
+        Step("btnClose");
+        Assert.False(pc.bAutomation);
+        Step("BtnRight");
+        Assert.Equal(165, pc.tX);
     }
 
     [Fact]
