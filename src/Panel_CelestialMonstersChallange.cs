@@ -420,7 +420,7 @@ public class Panel_CelestialMonstersChallange : MonoBehaviour
                 celestialMonsterAttribute.spriteName = "icon_shui";
                 celestialMonsterNameLab.text = Localization.Get("k60070");
                 challangedGetNameLab.text = string.Format(Localization.Get("k6042"), Localization.Get("k60070"));
-                celestialMonsterDes.text = string.Format(Localization.Get("k6044"));
+                celestialMonsterDes.text = string.Format(Localization.Get("k6045"));
                 // This default is replaced right away by the flag check below. Water is the only
                 // monster whose start label depends on its saved progress.
                 SetBeginChallangeLab(lab1: false, lab2: true);

@@ -101,7 +101,7 @@ public class BattleTests
         StartWild(WildWater);
         Assert.True(RunUntil(MenuOpen), "command menu never opened");
         Assert.True(Active("LeftElves0") && Active("RightElves0"));
-        Assert.True(LogHas("k5086"));   // the turn line of the battle log
+        Assert.True(LogHas(string.Format(Localization.Get("k5086"), 1)));   // the turn line of the battle log
         FightWithSkills();
         Assert.True(RunUntil(() => Active("BtnResultOk")), "no result panel; log: " + Logs());
         Assert.False(string.IsNullOrEmpty(StandIn.FindActive("LabWin").GetComponent<UILabel>().text));
@@ -434,7 +434,7 @@ public class BattleTests
         Assert.True(RunUntil(() => MenuOpen() || holder() != null));
         BattlePkm foe = BattlePkm.GetAll(false)[0];
         Assert.Equal(AbnormalState.Poisoning, foe.abnormal);
-        Assert.True(LogHas("k5110"), Logs());   // poison damage line
+        Assert.True(LogHas(string.Format(Localization.Get("k5110"), foe.pkmName, "")), Logs());   // poison damage line
         Assert.False(string.IsNullOrEmpty(StandIn.FindActive("RightElves0").transform.Find("ElvesStatusIcon").GetComponent<UISprite>().spriteName));
     }
 

@@ -225,6 +225,25 @@ public class MiniGameTests
         Assert.Null(Object.FindObjectOfType<UIAnswerQuestion>());
     }
 
+    /// <summary>The game corner's slot machine (A at (160, 36) facing down): a triple shows the tickets won in the box.</summary>
+    [Fact]
+    public void MiniGame_SlotMachineTripleShowsTheTicketsWonInTheBox()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.ChangeGold(50);
+        int tickets = gd.GetGameCenterTicket();
+        foreach (string b in new[] { "BtnDown", "BtnLeft", "BtnLeft", "BtnLeft", "BtnLeft", "BtnDown", "BtnA" }) Press(b);
+        GameObject go = StandIn.FindActive("Panel_SlotMachine");
+        UnityEngine.Random.seed = 14;
+        Click(Find(go, "root/bet50"), 30 * 8);
+        int won = gd.GetGameCenterTicket() - tickets;
+        Assert.True(won > 0, "no triple");
+        string text = StandIn.FindActive("LabMsg").GetComponent<UILabel>().text;
+        Assert.Equal(string.Format(Localization.Get("k6032"), won), text);
+        Assert.NotEqual(Localization.Get("k6032"), text);
+    }
+
     /// <summary>A D-pad or A press on the map, then the frames of one step.</summary>
     static void Press(string button)
     {
