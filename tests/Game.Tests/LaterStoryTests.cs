@@ -139,6 +139,8 @@ public class LaterStoryTests
         TestWorld.Click("BtnA", 40);
         Assert.True(MonoSingleton<UIDialogMenu>.Instance.opening);
         Assert.True(pc.bAutomation);
+        // the page is headed with the speaker's name
+        Assert.Equal("k10011:", StandIn.FindActive("LabName").GetComponent<UILabel>().text);
         ReadDialog();
         Assert.Equal(Mission.Awarded, M(M13_2).state);
         Assert.Equal(Mission.PickUped, M(M14_1).state);

@@ -283,6 +283,24 @@ public class SideQuestTests
     }
 
     [Fact]
+    public void S10_CollineTalkedToWhileTheCatchIsTakenReminds()
+    {
+        // below Colline where Mission_M_17_1 left him, his errand handed in and the catch taken at him
+        Play(MapAreaType.TM_Wood, GameAreaType.WO_T3, 24, 19, gd =>
+        {
+            NPCLoadData colline = PlacedBy17_2(gd, "k10011", GameAreaType.WO_T3, 0);
+            colline.usePositionSettings = true;
+            colline.x = 24;
+            colline.y = 20;
+            gd.missions.Add(new MissionData { hashId = 3010, state = Mission.Awarded });
+            gd.missions.Add(new MissionData { hashId = 2100, state = Mission.PickUped });
+        });
+        TestWorld.Click("BtnA", 10);
+        Assert.EndsWith(Key(42105), Read());
+        Assert.Equal(Mission.PickUped, Mm.GetMission(2100).state);
+    }
+
+    [Fact]
     public void S08_WaterCityItemQuest()
     {
         FindItemQuest(8, "k10020", MapAreaType.TM_Water, GameAreaType.WA_T1, 26, 26, 22, 26,
