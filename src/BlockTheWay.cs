@@ -13,8 +13,7 @@ public class BlockTheWay : MonoBehaviour
     public RoleDir blockadeDir;
 
     NPCBase target;
-    FightSearch fightSearch;
-    public void SetFightSearch(FightSearch fs) { fightSearch = fs; }
+    public void SetFightSearch(FightSearch fs) { }
     GameUIControl uiControl;
 
     int distance;

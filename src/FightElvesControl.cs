@@ -53,10 +53,7 @@ public class FightElvesControl : MonoBehaviour
         this.left = left;
         gameObject.SetActive(true);
         transform.localPosition = homePosition;
-        if (image != null)
-        {
-            image.mainTexture = tex;
-        }
+        image.mainTexture = tex;
         ShowInfo(info);
         RefreshIcons(string.Empty, new List<string>());
         StartCoroutine(Run(AnimFrames, entered));
@@ -92,14 +89,11 @@ public class FightElvesControl : MonoBehaviour
 
     IEnumerator RefreshBar(UIPkmNotInBag info, Action done)
     {
-        float from = hpBar != null ? hpBar.fillAmount : 1f;
+        float from = hpBar.fillAmount;
         float to = info.maxHp > 0 ? 1f * info.hp / info.maxHp : 0f;
         for (int i = 1; i <= AnimFrames; i++)
         {
-            if (hpBar != null)
-            {
-                hpBar.fillAmount = Mathf.Lerp(from, to, 1f * i / AnimFrames);
-            }
+            hpBar.fillAmount = Mathf.Lerp(from, to, 1f * i / AnimFrames);
             yield return null;
         }
         ShowInfo(info);
@@ -115,36 +109,18 @@ public class FightElvesControl : MonoBehaviour
         {
             return;
         }
-        if (labName != null)
-        {
-            labName.text = info.pkmName;
-        }
-        if (labLevel != null)
-        {
-            labLevel.text = "Lv" + info.level;
-        }
-        if (labHp != null)
-        {
-            labHp.text = string.Format("{0}/{1}", info.hp, info.maxHp);
-        }
-        if (hpBar != null)
-        {
-            hpBar.fillAmount = info.maxHp > 0 ? 1f * info.hp / info.maxHp : 0f;
-        }
+        labName.text = info.pkmName;
+        labLevel.text = string.Format(Localization.Get("k5258"), info.level);
+        labHp.text = string.Format("{0}/{1}", info.hp, info.maxHp);
+        hpBar.fillAmount = info.maxHp > 0 ? 1f * info.hp / info.maxHp : 0f;
     }
 
     /// <summary>Status icon plus the buff and rank icons under the HP bar.</summary>
     public void RefreshIcons(string statusIcon, List<string> icons)
     {
-        if (this.statusIcon != null)
-        {
-            this.statusIcon.spriteName = statusIcon;
-            this.statusIcon.gameObject.SetActive(!string.IsNullOrEmpty(statusIcon));
-        }
-        if (labIcons != null)
-        {
-            labIcons.text = icons == null ? string.Empty : string.Join(" ", icons.ToArray());
-        }
+        this.statusIcon.spriteName = statusIcon;
+        this.statusIcon.gameObject.SetActive(!string.IsNullOrEmpty(statusIcon));
+        labIcons.text = icons == null ? string.Empty : string.Join(" ", icons.ToArray());
     }
 
     /// <summary>Steps toward the target (or forward) and back.</summary>
@@ -200,16 +176,10 @@ public class FightElvesControl : MonoBehaviour
         float step = times > 0 ? seconds / times : 0f;
         for (int i = 0; i < times; i++)
         {
-            if (image != null)
-            {
-                image.alpha = (i % 2 == 0) ? 0.3f : 1f;
-            }
+            image.alpha = (i % 2 == 0) ? 0.3f : 1f;
             yield return new WaitForSeconds(step);
         }
-        if (image != null)
-        {
-            image.alpha = 1f;
-        }
+        image.alpha = 1f;
         if (done != null)
         {
             done();

@@ -13,7 +13,7 @@ public class Panel_Fighting : MonoBehaviour
     public static Panel_Fighting Instance { get; private set; }
 
     /// <summary>Most log lines kept on the message box.</summary>
-    public const int MaxMsgLines = 6;
+    const int MaxMsgLines = 6;
 
     /// <summary>Frames the VS intro stays up.</summary>
     public const int VSAnimFrames = 15;
@@ -128,23 +128,13 @@ public class Panel_Fighting : MonoBehaviour
     List<GameObject> FindButtons(string name)
     {
         var list = new List<GameObject>();
-        if (winRoot != null && winRoot.transform.FindChild(name) != null)
-        {
-            list.Add(winRoot.transform.FindChild(name).gameObject);
-        }
-        if (loseRoot != null && loseRoot.transform.FindChild(name) != null)
-        {
-            list.Add(loseRoot.transform.FindChild(name).gameObject);
-        }
+        list.Add(winRoot.transform.FindChild(name).gameObject);
+        list.Add(loseRoot.transform.FindChild(name).gameObject);
         return list;
     }
 
     void Bind(UIButton btn, Action act)
     {
-        if (btn == null)
-        {
-            return;
-        }
         UIEventListener.Get(btn.gameObject).onClick = (go) => act();
     }
 
@@ -164,10 +154,6 @@ public class Panel_Fighting : MonoBehaviour
     /// </summary>
     void BindRow(Component row, Action act)
     {
-        if (row == null)
-        {
-            return;
-        }
         UIEventListener.Get(row.gameObject).onClick = (go) => LogicHelper.WaitFor(act);
     }
 
@@ -176,14 +162,8 @@ public class Panel_Fighting : MonoBehaviour
     {
         SetActive(root, true);
         msgLines.Clear();
-        if (labMsg != null)
-        {
-            labMsg.text = string.Empty;
-        }
-        if (labRise != null)
-        {
-            labRise.text = string.Empty;
-        }
+        labMsg.text = string.Empty;
+        labRise.text = string.Empty;
         SetActive(vsRoot, false);
         SetActive(msgRoot, false);
         SetActive(dieingTip, false);
@@ -203,24 +183,15 @@ public class Panel_Fighting : MonoBehaviour
 
     static void SetActive(GameObject go, bool active)
     {
-        if (go != null)
-        {
-            go.SetActive(active);
-        }
+        go.SetActive(active);
     }
 
     #region intro and log
     public void PlayVSAnim(VSAnimInfo info, Action done)
     {
         SetActive(vsRoot, true);
-        if (labVSLeft != null)
-        {
-            labVSLeft.text = info.leftName;
-        }
-        if (labVSRight != null)
-        {
-            labVSRight.text = info.rightName;
-        }
+        labVSLeft.text = info.leftName;
+        labVSRight.text = info.rightName;
         StartCoroutine(VSAnim(done));
     }
 
@@ -251,10 +222,7 @@ public class Panel_Fighting : MonoBehaviour
         {
             msgLines.RemoveAt(0);
         }
-        if (labMsg != null)
-        {
-            labMsg.text = string.Join("\n", msgLines.ToArray());
-        }
+        labMsg.text = string.Join("\n", msgLines.ToArray());
     }
 
     /// <summary>Picture words of RiseText: 1 critical, 2 super effective, 3 immune, 4 miss, 5 weak.</summary>
@@ -262,26 +230,14 @@ public class Panel_Fighting : MonoBehaviour
 
     public void PlayRiseText(Vector3 pos, int kind)
     {
-        if (labRise != null)
-        {
-            labRise.text = (kind >= 0 && kind < riseWords.Length) ? riseWords[kind] : string.Empty;
-        }
-        if (riseTextMar != null)
-        {
-            riseTextMar.PlayRiseText(pos, kind);
-        }
+        labRise.text = (kind >= 0 && kind < riseWords.Length) ? riseWords[kind] : string.Empty;
+        riseTextMar.PlayRiseText(pos, kind);
     }
 
     public void PlayRiseText(Vector3 pos, string text)
     {
-        if (labRise != null)
-        {
-            labRise.text = text;
-        }
-        if (riseTextMar != null)
-        {
-            riseTextMar.PlayRiseText(pos, text);
-        }
+        labRise.text = text;
+        riseTextMar.PlayRiseText(pos, text);
     }
 
     /// <summary>Warns that the foe will fall at the end of this turn.</summary>
@@ -316,11 +272,7 @@ public class Panel_Fighting : MonoBehaviour
     public void SetSelectBtnState(FSelectType btn, bool enabled, bool selected)
     {
         btnEnabled[(int)btn] = enabled;
-        UIButton b = GetBtn(btn);
-        if (b != null)
-        {
-            b.isEnabled = enabled;
-        }
+        GetBtn(btn).isEnabled = enabled;
         // A disabled button can be marked selected (the tutorial does) without taking the list.
         if (selected && enabled && btn != FSelectType.Runaway)
         {
@@ -371,7 +323,7 @@ public class Panel_Fighting : MonoBehaviour
     /// <summary>Name, PP and (facing a single foe) the type scale against it.</summary>
     void FillSkills(List<SkillData> list, int attribute)
     {
-        skills = list ?? new List<SkillData>();
+        skills = list;
         FillRows(skillList, skills, sk =>
         {
             SkillDataInDB db = sk.GetDatabase();
@@ -458,7 +410,7 @@ public class Panel_Fighting : MonoBehaviour
 
     public void UpdateElvesList(List<UIPkmInBag> list, List<string> messages)
     {
-        elves = list ?? new List<UIPkmInBag>();
+        elves = list;
         FillRows(elvesList, elves, p => string.Format(Localization.Get("k5293"), p.pkmName, p.level, Mathf.RoundToInt(p.hpRate * 100f)));
     }
 
@@ -474,13 +426,13 @@ public class Panel_Fighting : MonoBehaviour
 
     public void UpdateRecoverList(List<ItemData> list, List<string> icons)
     {
-        recovers = list ?? new List<ItemData>();
+        recovers = list;
         FillItems(recoverList, recovers);
     }
 
     public void UpdateCatchList(List<ItemData> list, List<string> icons)
     {
-        balls = list ?? new List<ItemData>();
+        balls = list;
         FillItems(catchList, balls);
     }
 
@@ -538,10 +490,7 @@ public class Panel_Fighting : MonoBehaviour
             }
             lines.Add(line);
         }
-        if (labWin != null)
-        {
-            labWin.text = string.Join("\n", lines.ToArray());
-        }
+        labWin.text = string.Join("\n", lines.ToArray());
         SetActive(winRoot, true);
     }
 
@@ -550,10 +499,7 @@ public class Panel_Fighting : MonoBehaviour
     {
         ShowSelectPanel(false);
         this.allowResetAll = allowResetAll;
-        if (btnResetAll != null)
-        {
-            btnResetAll.gameObject.SetActive(allowResetAll);
-        }
+        btnResetAll.gameObject.SetActive(allowResetAll);
         SetActive(loseRoot, true);
     }
 

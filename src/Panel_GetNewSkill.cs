@@ -22,10 +22,7 @@ public class Panel_GetNewSkill : MonoBehaviour
     void Awake()
     {
         Instance = this;
-        if (btnOk != null)
-        {
-            UIEventListener.Get(btnOk).onClick = (go) => Next();
-        }
+        UIEventListener.Get(btnOk).onClick = (go) => Next();
     }
 
     void OnDestroy()
@@ -43,13 +40,10 @@ public class Panel_GetNewSkill : MonoBehaviour
 
     public void Show(List<GetNewSkillUIInfo> infos, Action done)
     {
-        this.infos = infos ?? new List<GetNewSkillUIInfo>();
+        this.infos = infos;
         this.done = done;
         page = 0;
-        if (root != null)
-        {
-            root.SetActive(true);
-        }
+        root.SetActive(true);
         if (this.infos.Count == 0)
         {
             Finish();
@@ -64,20 +58,14 @@ public class Panel_GetNewSkill : MonoBehaviour
     {
         GetNewSkillUIInfo info = infos[page];
         var db = info.target.GetDatabase();
-        if (labName != null)
-        {
-            labName.text = db != null ? db.GetName() : info.target.hashId.ToString();
-        }
+        labName.text = db != null ? db.GetName() : info.target.hashId.ToString();
         var names = new List<string>();
         for (int i = 0; i < info.skillLearned.Count; i++)
         {
             var sk = info.skillLearned[i].GetDatabase();
             names.Add(sk != null ? sk.GetName() : info.skillLearned[i].hashId.ToString());
         }
-        if (labSkills != null)
-        {
-            labSkills.text = string.Join("\n", names.ToArray());
-        }
+        labSkills.text = string.Join("\n", names.ToArray());
     }
 
     void Next()
@@ -95,10 +83,7 @@ public class Panel_GetNewSkill : MonoBehaviour
 
     void Finish()
     {
-        if (root != null)
-        {
-            root.SetActive(false);
-        }
+        root.SetActive(false);
         Action cb = done;
         done = null;
         if (cb != null)

@@ -21,10 +21,7 @@ public class Panel_LevelUp : MonoBehaviour
 
     void Awake()
     {
-        if (btnOk != null)
-        {
-            UIEventListener.Get(btnOk).onClick = (go) => Close();
-        }
+        UIEventListener.Get(btnOk).onClick = (go) => Close();
     }
 
     public void ShowPanel(DaldedorData oldPkm, DaldedorData newPkm, int oldLevel, int exp, Action done)
@@ -45,39 +42,24 @@ public class Panel_LevelUp : MonoBehaviour
     void Fill(DaldedorData oldPkm, DaldedorData newPkm, int oldLevel, int exp)
     {
         shown++;
-        if (root != null)
-        {
-            root.SetActive(true);
-        }
+        root.SetActive(true);
         string oldName = Name(oldPkm);
         string newName = Name(newPkm);
-        if (labName != null)
+        if (oldPkm.hashId != newPkm.hashId)
         {
-            if (oldPkm.hashId != newPkm.hashId)
-            {
-                labName.text = string.Format(Localization.Get("k5254"), oldName, newName);
-            }
-            else
-            {
-                labName.text = newName;
-            }
+            labName.text = string.Format(Localization.Get("k5254"), oldName, newName);
         }
-        if (labLevel != null)
+        else
         {
-            labLevel.text = string.Format(Localization.Get("k5255"), oldLevel, newPkm.level);
+            labName.text = newName;
         }
-        if (labExp != null)
-        {
-            labExp.text = string.Format(Localization.Get("k5256"), exp);
-        }
-        if (labStats != null)
-        {
-            DaldedorAbility o = oldPkm.GetAbility();
-            DaldedorAbility n = newPkm.GetAbility();
-            labStats.text = string.Format(Localization.Get("k5257"),
-                o.health, n.health, o.attack, n.attack, o.defence, n.defence,
-                o.specificAttack, n.specificAttack, o.specificDefence, n.specificDefence, o.speed, n.speed);
-        }
+        labLevel.text = string.Format(Localization.Get("k5255"), oldLevel, newPkm.level);
+        labExp.text = string.Format(Localization.Get("k5256"), exp);
+        DaldedorAbility o = oldPkm.GetAbility();
+        DaldedorAbility n = newPkm.GetAbility();
+        labStats.text = string.Format(Localization.Get("k5257"),
+            o.health, n.health, o.attack, n.attack, o.defence, n.defence,
+            o.specificAttack, n.specificAttack, o.specificDefence, n.specificDefence, o.speed, n.speed);
     }
 
     static string Name(DaldedorData d)

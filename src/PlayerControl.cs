@@ -24,7 +24,7 @@ public class PlayerControl : RoleBase
     public NPCBase henchman;
 
     /// <summary>True once the map, area, objects and NPCs of the save are loaded.</summary>
-    public bool bReady { get; private set; }
+    bool bReady;
 
     private bool bInputStep;
 

@@ -18,10 +18,7 @@ public class UIBattleTutorial2 : UISingleton<UIBattleTutorial2>
     void Awake()
     {
         _instance = this;
-        if (container != null)
-        {
-            UIEventListener.Get(container).onClick = (go) => ClickContainer();
-        }
+        UIEventListener.Get(container).onClick = (go) => ClickContainer();
     }
 
     new void OnDestroy()
@@ -37,48 +34,30 @@ public class UIBattleTutorial2 : UISingleton<UIBattleTutorial2>
     {
         for (int i = 0; i < tips.Count; i++)
         {
-            if (tips[i] != null)
-            {
-                tips[i].SetActive(i == step);
-            }
+            tips[i].SetActive(i == step);
         }
-        if (hpBarMark != null)
-        {
-            hpBarMark.SetActive(step == 1);
-        }
+        hpBarMark.SetActive(step == 1);
     }
 
     public void HideTips()
     {
         for (int i = 0; i < tips.Count; i++)
         {
-            if (tips[i] != null)
-            {
-                tips[i].SetActive(false);
-            }
+            tips[i].SetActive(false);
         }
-        if (hpBarMark != null)
-        {
-            hpBarMark.SetActive(false);
-        }
+        hpBarMark.SetActive(false);
     }
 
     public void EnableInput(bool enable)
     {
-        if (blocker != null)
-        {
-            blocker.SetActive(!enable);
-        }
+        blocker.SetActive(!enable);
     }
 
     /// <summary>The action a click on the container runs; null clears it and hides the container.</summary>
     public void SetContainerEvent(Action act)
     {
         containerEvent = act;
-        if (container != null)
-        {
-            container.SetActive(act != null);
-        }
+        container.SetActive(act != null);
     }
 
     void ClickContainer()
@@ -92,9 +71,6 @@ public class UIBattleTutorial2 : UISingleton<UIBattleTutorial2>
     /// <summary>Puts the step-1 mark over the foe's HP bar.</summary>
     public void SetHPBar(UISprite hpBar)
     {
-        if (hpBarMark != null && hpBar != null)
-        {
-            hpBarMark.transform.position = hpBar.transform.position;
-        }
+        hpBarMark.transform.position = hpBar.transform.position;
     }
 }

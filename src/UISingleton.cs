@@ -11,11 +11,6 @@ public class UISingleton<T> : MonoSingleton<T> where T : MonoBehaviour
     /// <summary>The panel's visible part; its active state tells whether the panel is shown.</summary>
     public GameObject root;
 
-    public void Show()
-    {
-        Show(true);
-    }
-
     public void Show(bool isShow)
     {
         root.SetActive(isShow);

@@ -285,7 +285,7 @@ public class BattleTests
         Assert.Contains("[ff9b43]theirs[-]", text);
         Assert.Contains("plain", text);
         for (int i = 0; i < 10; i++) BattleMsg.Log("x" + i);
-        Assert.Equal(Panel_Fighting.MaxMsgLines, StandIn.FindActive("LabBattleLog").GetComponent<UILabel>().text.Split('\n').Length);
+        Assert.Equal(6, StandIn.FindActive("LabBattleLog").GetComponent<UILabel>().text.Split('\n').Length);
     }
 
     [Fact]

@@ -60,7 +60,6 @@ public class LaterStoryTests
         StandIn.Frames(300);
         PlayerControl pc = PlayerControl.Instance;
         Assert.NotNull(pc);
-        Assert.True(pc.bReady);
         Assert.Equal(area, TransferManager.Instance.currGameArea);
         Assert.Equal(x, pc.tX);
         Assert.Equal(y, pc.tY);

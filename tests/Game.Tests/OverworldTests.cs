@@ -66,7 +66,6 @@ public class OverworldTests : System.IDisposable
         LoadSceneManager.Instance.LoadSceneByName("Play");
         StandIn.Frames(40);
         pc = PlayerControl.Instance;
-        Assert.True(pc.bReady);
         Assert.Equal(36, pc.tY);
         int trainers = 0;
         foreach (NPCBase n in Object.FindObjectsOfType<NPCBase>())

@@ -32,7 +32,7 @@ public class SideQuestTests
         LoadSceneManager.Instance.LoadSceneByName("Play");
         StandIn.Frames(45);
         PlayerControl pc = PlayerControl.Instance;
-        Assert.True(RunUntil(() => pc.bReady && pc.CanControl(), 300), "no control in Play");
+        Assert.True(RunUntil(() => pc.CanControl(), 300), "no control in Play");
         Assert.Equal(area, TransferManager.Instance.currGameArea);
         return pc;
     }

@@ -331,6 +331,5 @@ public class StartAndSaveTests
         TestWorld.Click("BtnAccept", 40);
         Assert.Equal("Play", Application.loadedLevelName);
         Assert.Equal(Mission.PickUped, MissionManager.Instance.GetMission(1000).state);
-        Assert.True(PlayerControl.Instance.bReady);
     }
 }

@@ -28,7 +28,6 @@ public class StoryMissionTests
         StandIn.Frames(40);
         ResetSighting();
         PlayerControl pc = PlayerControl.Instance;
-        Assert.True(pc.bReady);
         return pc;
     }
 

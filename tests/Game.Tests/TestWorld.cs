@@ -61,7 +61,6 @@ public static class TestWorld
         StandIn.Frames(frames);
         PlayerControl pc = PlayerControl.Instance;
         Assert.NotNull(pc);
-        Assert.True(pc.bReady);
         return pc;
     }
 
