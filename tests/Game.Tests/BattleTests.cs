@@ -169,10 +169,12 @@ public class BattleTests
         Assert.Equal(0.5f, BattleDataMgr.Instance.GetBADS(2, 1));
         Assert.Equal(1f, BattleDataMgr.Instance.GetBADS(11, 2));
 
-        // A skill that forces the critical always lands one, marked as forced.
+        // A skill that forces the critical (none in the shipped data) always lands one, marked as forced.
         BattlePkm wind = BattlePkm.GenerateDaldedor(NewPkm(10007, 20), false);
+        var forced = new SkillDataInDB { hashId = 9008, power = 40, times = 10, forceCritical = true };
+        SkillDataMgr.Instance.database.Add(forced);
         for (int i = 0; i < 20; i++)
-            Assert.Contains(DmgType.ForceCritical, BattleDataMgr.Instance.CaculateDamage(wood, SkillDataMgr.Instance.GetData(1008), wind).dmgTypes);
+            Assert.Contains(DmgType.ForceCritical, BattleDataMgr.Instance.CaculateDamage(wood, forced, wind).dmgTypes);
     }
 
     [Fact]
@@ -413,7 +415,9 @@ public class BattleTests
     public void ALowAccuracySkillMissesWithTheDodgeMessage()
     {
         GameData data = SetUp(5, seed: 11);
-        OnlySkill(data, 1007);   // accuracy rank 10: 30% in the table
+        // a skill of accuracy rank 10 (30% in the table), none in the shipped data
+        SkillDataMgr.Instance.database.Add(new SkillDataInDB { hashId = 9007, power = 40, times = 10, dexterityRank = 10 });
+        OnlySkill(data, 9007);
         StartWild(WildWater);
         for (int i = 0; i < 10 && !LogHas("k5082"); i++)
         {
