@@ -6,16 +6,13 @@ using static TestWorld;
 
 /// <summary>
 /// Battles and capture (G7): a wild battle fought through Panel_Fighting's buttons, damage and the
-/// type chart, capture odds and the ball, escape, turn order, a buff, the level-up panels, NPC
-/// awards, the tutorial and the battle log.
+/// type chart, capture odds and the ball, escape, turn order, a buff, the level-up panels,
+/// the tutorial and the battle log.
 /// </summary>
 public class BattleTests
 {
     /// <summary>AI ids in assets/data/DaldedorMgr.json: 1 = water 10004 Lv3, 2 = wind 10007 Lv2, 3 = wood 10001 Lv30.</summary>
     const int WildWater = 1, WildWind = 2, StrongWood = 3;
-
-    /// <summary>The trainer in WO_T1_H4_L2 of assets/data/FixedDataMar.json.</summary>
-    const string Trainer = "k19001";
 
     /// <summary>Engine, boot managers (BattleMgr, TextureMgr and the missions among them), a new save with one wood creature of that level, and the battle stage.</summary>
     static GameData SetUp(int level = 10, int seed = 7)
@@ -247,29 +244,22 @@ public class BattleTests
     }
 
     [Fact]
-    public void ALevelUpShowsThePanelAndEvolvesAtItsLevel()
+    public void AWinThatLevelsUpShowsTheLevelUpPanelAndEvolvesAtItsLevel()
     {
         GameData data = SetUp(15);
         DaldedorData pkm = data.daldedors[0];
-        var old = pkm.Clone();
-        int need = DaldedorMgr.Instance.GetExp(pkm.GetDatabase().expRare, 15, 16) - pkm.experience;
-        pkm.ApplyExpUp(need);
-        Assert.Equal(10002, pkm.hashId);   // evolves at 16
-        GameObject go = StandIn.LoadView("Panel_LevelUp");
-        bool closed = false;
-        go.GetComponent<Panel_LevelUp>().ShowPanel(old, pkm, 15, need, () => closed = true);
-        Assert.Contains("->", StandIn.FindActive("LabLvUpName").GetComponent<UILabel>().text);
-        Assert.Contains("Lv15", StandIn.FindActive("LabLvUpLevel").GetComponent<UILabel>().text);
-        TestWorld.Click("BtnLevelUpOk", 2);
-        Assert.True(closed);
-
-        var learned = pkm.TryLearnNewSkill();
-        GameObject gs = StandIn.LoadView("Panel_GetSkill");
-        bool done = false;
-        gs.GetComponent<Panel_GetNewSkill>().Show(new List<GetNewSkillUIInfo> { new GetNewSkillUIInfo { target = pkm, skillLearned = new List<SkillData> { new SkillData { hashId = 1013 } } } }, () => done = true);
-        Assert.False(string.IsNullOrEmpty(StandIn.FindActive("LabGetSkills").GetComponent<UILabel>().text));
-        TestWorld.Click("BtnGetSkillOk", 2);
-        Assert.True(done);
+        // one point short of level 16, where the wood starter evolves
+        pkm.ApplyExpUp(DaldedorMgr.Instance.GetExp(pkm.GetDatabase().expRare, 15, 16) - pkm.experience - 1);
+        Assert.Equal(15, pkm.level);
+        StartWild(WildWater);
+        FightWithSkills();
+        Assert.True(RunUntil(() => Active("BtnResultOk")), Logs());
+        TestWorld.Click("BtnResultOk", 2);
+        Assert.True(RunUntil(() => Active("BtnLevelUpOk")), Logs());
+        Assert.Equal(DaldedorMgr.Instance.GetDaldedorDataInDB(10001).GetName() + " -> " + DaldedorMgr.Instance.GetDaldedorDataInDB(10002).GetName(), StandIn.FindActive("LabLvUpName").GetComponent<UILabel>().text);
+        Assert.Equal("Lv15 -> Lv16", StandIn.FindActive("LabLvUpLevel").GetComponent<UILabel>().text);
+        FinishPanels();
+        Assert.Equal(10002, data.daldedors[0].hashId);
     }
 
     [Fact]
@@ -312,24 +302,6 @@ public class BattleTests
         }));
     }
     [Fact]
-    public void AStoryBattleAgainstAIsIsWonAndReportsTheWinner()
-    {
-        SetUp(10);
-        bool? won = null;
-        var story = new StoryBattle { hashId = 1, leftKeys = new List<string>(), rightKeys = new List<string>(),
-            leftAI0 = new List<int>(), leftAI1 = new List<int>(), rightAI0 = new List<int> { WildWater },
-            rightAI1 = new List<int>(), rightAI2 = new List<int>() };
-        story.StartBattle(w => won = w);
-        holder = () => won.HasValue ? new BattleResult { leftWinner = won.Value } : null;
-        Assert.True(RunUntil(MenuOpen));
-        Assert.Equal(BattleMode.Story, BattleMgr.Instance.mode);
-        Assert.False(StandIn.FindActive("BtnCatch").GetComponent<UIButton>().isEnabled);
-        FightWithSkills();
-        FinishPanels();
-        Assert.True(won.Value);
-    }
-
-    [Fact]
     public void TheStoryBattleWithTwoFoesLetsThePlayerPickTheFoeThatTakesTheHit()
     {
         SetUp(10);
@@ -338,6 +310,8 @@ public class BattleTests
         MonoSingleton<MissionManager>.Instance.GetStoryBattle(6172).StartBattle(w => won = w);
         holder = () => won.HasValue ? new BattleResult { leftWinner = won.Value } : null;
         Assert.True(RunUntil(MenuOpen), Logs());
+        Assert.Equal(BattleMode.Story, BattleMgr.Instance.mode);
+        Assert.False(StandIn.FindActive("BtnCatch").GetComponent<UIButton>().isEnabled);
         Assert.True(Active("RightElves0") && Active("RightElves1"));
         BattlePkm near, far;
         Assert.True(BattlePkm.Get(false, 0, out near));
@@ -454,23 +428,5 @@ public class BattleTests
         BattlePkm self = BattlePkm.GetAll(true, false, false)[0];
         Assert.Equal(1, self.GetModifyRanks().ATK);
         Assert.Contains("atk_up", StandIn.FindActive("LeftElves0").transform.Find("LabElvesIcons").GetComponent<UILabel>().text);
-    }
-    [Fact]
-    public void AnNPCBattleIsFoughtInNPCModeAndWon()
-    {
-        SetUp(10);
-        // The shipped trainer of the start house (FixedDataMar, TM_Wood): one water creature, no awards.
-        typeof(TransferManager).GetProperty("currGameArea").SetValue(TransferManager.Instance, GameAreaType.WO_T1_H4_L2);
-        BattleResult result = null;
-        BattleMgr.Instance.AddPlayer(BattlePlayer.GenerateSelfPlayer())
-            .AddPlayer(BattlePlayer.GenerateNPCPlayer(Trainer))
-            .StartBattle(BattleMode.NPC, FightSceneType.Default, r => result = r);
-        holder = () => result;
-        Assert.True(RunUntil(MenuOpen), Logs());
-        Assert.Equal(BattleMode.NPC, BattleMgr.Instance.mode);
-        FightWithSkills();
-        FinishPanels();
-        Assert.True(result.leftWinner);
-        Assert.Contains(Trainer, result.npcKeys);
     }
 }

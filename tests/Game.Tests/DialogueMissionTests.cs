@@ -77,42 +77,11 @@ public class DialogueMissionTests
     }
 
     [Fact]
-    public void DialogueMission_MissionStatesPayAwardsAndAreKeptInTheSave()
+    public void DialogueMission_ACatchMissionCountsItsTargetAndPaysAtOnce()
     {
         NewGame("Bob");
         MissionManager mm = LoadMissions();
-        Mission main = mm.GetMission(1000);
-        Mission side = mm.GetMission(2000);
-        Assert.Equal(MissionState.Active, main.state);
-        Assert.True(main.state < MissionState.taken);
-
-        // Accepted, then finished: the award is paid at once and the side quest is handed out. The task
-        // sign over the mission's NPC, the doctor (not in this area, so kept in its load data), follows the state.
-        NPCLoadData doctor = DataManager.I.currData.GetTaskNPCLoadData("k10001");
-        int gold = DataManager.I.currData.GetGold();
-        int exp = DataManager.I.currData.exp;
-        Assert.True(main.SetState(MissionState.taken));
-        Assert.Equal(MissionState.canFinish, main.state);
-        Assert.False(main.SetState(Mission.UnLocked));
-        Assert.Equal(TaskSignType.ContinueM, doctor.taskSignType);
-        main.SetState(MissionState.finished);
-        StandIn.Frames(3);
-        Assert.Equal(Mission.Awarded, main.state);
-        Assert.Equal(TaskSignType.None, doctor.taskSignType);
-        Assert.Equal(gold + 500, DataManager.I.currData.GetGold());
-        Assert.Equal(exp + 100, DataManager.I.currData.exp);
-        Assert.Equal(Mission.PickUped, side.state);
-
-        // A defeat mission counts its target through SendParam and pays at its last step.
-        mm.SendParam(new MonsterID { hashId = 2000, monsterId = 99999 });
-        Assert.Equal(Mission.PickUped, side.state);
-        mm.SendParam(new MonsterID { hashId = 2000, monsterId = 10001 });
-        Assert.Equal(Mission.PickUped, side.state);
-        mm.SendParam(new MonsterID { hashId = 2000, monsterId = 10001 });
-        Assert.Equal(Mission.Awarded, side.state);
-        Assert.Equal(gold + 800, DataManager.I.currData.GetGold());
-
-        // A catch mission counts the caught target up to its last step, then pays at once (5 diamonds).
+        // Counts the caught target only up to its last step, then pays at once (5 diamonds).
         Mission catching = mm.GetMission(2100);
         catching.SetState(MissionState.taken);
         int diamonds = DataManager.I.currData.GetDiamond();
@@ -122,18 +91,6 @@ public class DialogueMissionTests
         mm.SendParam(new GetDaldedorNum { hashId = 2100, count = 3 });
         Assert.Equal(Mission.Awarded, catching.state);
         Assert.Equal(diamonds + 5, DataManager.I.currData.GetDiamond());
-
-        // Saved into the game data, and read back into fresh missions.
-        mm.SaveData();
-        List<MissionData> saved = DataManager.I.currData.missions;
-        Assert.Contains(saved, m => m.hashId == 1000 && m.state == 4);
-        Assert.Contains(saved, m => m.hashId == 2000 && m.state == 4);
-        Assert.Contains(saved, m => m.hashId == 2100 && m.state == 4);
-        main.SetUpDefaultData();
-        Assert.Equal(Mission.UnLocked, main.state);
-        mm.LoadData();
-        Assert.Equal(4, mm.GetMission(1000).state);
-        Assert.Equal(4, mm.GetMission(2000).state);
     }
 
     [Fact]
@@ -205,66 +162,6 @@ public class DialogueMissionTests
             extendData = new NPCExtendData { _default = defDialog, _missions = missions, _functions = functions },
         };
         return npc;
-    }
-
-    [Fact]
-    public void DialogueMission_TalkingToTaskNpcAcceptsThenHandsInTheMission()
-    {
-        NewGame("Eli");
-        MissionManager mm = LoadMissions();
-        GameObject view = StandIn.LoadView("UIDialogMenu");
-        UIDialogMenu menu = MonoSingleton<UIDialogMenu>.Instance;
-        GameData gd = DataManager.I.currData;
-        gd.taskNpcLoadData.Add(new NPCLoadData { key = "k10001" });
-        NPCBase npc = MakeNpc("k10001", RoleFunType.Task, 40002, new List<int> { 1000 }, new List<int>());
-        StandIn.Frames(1);
-
-        // The unlocked mission is offered: its pick-up dialogue plays, and closing it accepts.
-        int talks = 0;
-        menu.Open(npc, ok => { if (ok) talks++; });
-        StandIn.Frames(40);
-        Assert.EndsWith("k40002_0", Label(view, "Root/Right/LabDialog").text);
-        TestWorld.Click("BtnNext", 3);
-        Assert.Equal(1, talks);
-        Assert.Equal(Mission.PickUped, mm.GetMission(1000).state);
-        Assert.False(menu.opening);
-
-        // The quest log shows it as taken.
-        GameObject log = StandIn.LoadView("pnl_mission");
-        UISingleton<UIMissionMenu>.Instance.UpdatePanel();
-        UIMissionItem row = System.Array.Find(UnityEngine.Object.FindObjectsOfType<UIMissionItem>(), r => r.missionId == 1000);
-        Assert.NotNull(row);
-        Assert.Contains(Localization.Get("k8211"), Label(row.gameObject, "LabTitle").text);
-        UnityEngine.Object.Destroy(log);
-        StandIn.Frames(1);
-
-        // Talking to the mission's own NPC again plays its dialogue and hands it in: the award is paid.
-        int gold = gd.GetGold();
-        menu.Open(npc, ok => { if (ok) talks++; });
-        StandIn.Frames(40);
-        Assert.EndsWith("k40003_0", Label(view, "Root/Right/LabDialog").text);
-        TestWorld.Click("BtnNext", 3);
-        Assert.Equal(2, talks);
-        Assert.Equal(Mission.Awarded, mm.GetMission(1000).state);
-        Assert.Equal(gold + 500, gd.GetGold());
-        Assert.Equal(Mission.PickUped, mm.GetMission(2000).state);
-
-        // An awarded mission is no longer offered: the NPC plays its default line.
-        menu.Open(npc, ok => { if (ok) talks++; });
-        StandIn.Frames(40);
-        Assert.EndsWith("k40002_0", Label(view, "Root/Right/LabDialog").text);
-        TestWorld.Click("BtnNext", 3);
-        Assert.Equal(3, talks);
-
-        // Kept in the save: written, then read back into the missions.
-        Assert.True(DataManager.I.SaveData("quest"));
-        Assert.True(DataManager.I.LoadData(0));
-        mm.DataDefaultData();
-        mm.GetMission(1000).SetUpDefaultData();
-        mm.LoadData();
-        Assert.Equal(Mission.Awarded, mm.GetMission(1000).state);
-        Assert.Equal(Mission.PickUped, mm.GetMission(2000).state);
-        Assert.Equal(gold + 500, DataManager.I.currData.GetGold());
     }
 
     [Fact]

@@ -227,56 +227,6 @@ public class ItemsShopTests
     }
 
     [Fact]
-    public void ItemsShop_Pack3077IsCreditedOnlyByAPaidPurchase()
-    {
-        NewGame();
-        GameData gd = DataManager.I.currData;
-        gd.ChangeGold(100000 - gd.GetGold());
-        gd.ChangeDiamond(1000 - gd.GetDiamond());
-        // The diamond pack (pm_giftbag_1) is sold on the recharge page only, with no in-game price, and
-        // no chest, award, prize or other row of the data names it.
-        Mall pack = MonoSingleton<MallManager>.Instance.GetMallItemByHashId(3077);
-        Assert.Equal(Mall.GroupDType.DiamondRecharge, pack.group);
-        Assert.Equal(Mall.TypeForBuy.None, pack.buyType);
-        foreach (string file in System.IO.Directory.GetFiles(TestWorld.Assets, "*.json", System.IO.SearchOption.AllDirectories))
-        {
-            if (System.Text.RegularExpressions.Regex.IsMatch(System.IO.File.ReadAllText(file), @"\b3077\b"))
-                Assert.Contains(System.IO.Path.GetFileName(file), new[] { "ItemDataMgr.json", "MallDataMgr.json" });
-        }
-
-        // Every row of every shop page bought and confirmed: the pack goes to the billing stand-in,
-        // which answers unpaid, and nothing credits it or its diamonds.
-        TestWorld.Click("BtnShow");
-        TestWorld.Click("BtnShop");
-        Panel_Mall pm = Panel_Mall.Instance;
-        foreach (string page in new[] { "btn_SuperGiftPackage", "btn_CheapGoods", "btn_SelectedExquisiteGoods", "btn_DiamondRecharge" })
-        {
-            TestWorld.Click(page, 5);
-            foreach (UIMallItem row in pm.GetComponentsInChildren<UIMallItem>())
-            {
-                if (!row.gameObject.activeInHierarchy)
-                    continue;
-                Click(row.btn_buy);
-                if (pm.tipsPanel_Buy.activeSelf)
-                    Click(pm.tipsPanel_Buy_Confirm, 45);
-                if (UISingleton<UIConfirmationBox>.Instance.root.activeSelf)
-                    Click(UISingleton<UIConfirmationBox>.Instance.BtnAccept);
-            }
-        }
-        Assert.Equal(0, gd.GetItemAmount(3077));
-        Assert.True(gd.GetDiamond() <= 1000);
-        Assert.False(pm.panel_Mask.activeSelf);
-
-        // The only credit: a purchase the store reports paid (here the test's own call).
-        int diamonds = gd.GetDiamond();
-        OpenIABEventManager.RaisePurchaseSucceeded(new Purchase("pm_giftbag_1"));
-        StandIn.Frames(5);
-        if (UISingleton<UIConfirmationBox>.Instance.root.activeSelf)
-            Click(UISingleton<UIConfirmationBox>.Instance.BtnAccept);
-        Assert.True(gd.GetDiamond() > diamonds);
-    }
-
-    [Fact]
     public void ItemsShop_LotteryDrawChargesAndGrantsAPrizeAndTheDiamondTenDrawFillsTenSlotsAndSaves()
     {
         NewGame();

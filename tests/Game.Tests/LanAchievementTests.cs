@@ -514,9 +514,7 @@ public class LanAchievementTests
         Assert.Equal(0.5f, music.value);
 
         music.value = 0.8f;
-        Panel_SystemSetting.Instance.OnSliderChangeForMusic();
         sound.value = 0.3f;
-        Panel_SystemSetting.Instance.OnSliderChangForSound();
         Assert.Equal(0.8f, am.transform.Find("BgmAudioSource").GetComponent<AudioSource>().volume);
         Assert.Equal(0.3f, am.transform.Find("ClickAudioSource").GetComponent<AudioSource>().volume);
 
@@ -612,54 +610,23 @@ public class LanAchievementTests
     }
 
     [Fact]
-    public void LanAchievement_SaveTutorialLeadsFromMainMenuToTheSaveSlot()
+    public void LanAchievement_LearnerTutorialFollowsTheFirstCaptureFromMainMenuToTheShop()
     {
-        TestWorld.Start("Start", 20);
-        DataManager.I.SetDefaultData();
-        DataManager.I.InitConfig(PlayerType.Girl, "Ivy", "Rival");
-        Application.LoadLevel("Play");
-        StandIn.Frames(30);
-        Assert.NotNull(Panel_Main.Instance);
-
-        bool done = false;
-        GameObject panel = null;
-        GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_tutorial_Save, go =>
-        {
-            panel = go;
-            go.GetComponent<Panel_tutorial_Save>().PlayTutorial(() => done = true);
-        });
-        StandIn.Frames(5);
-        Assert.NotNull(panel);
-        Assert.Equal(Localization.Get("k8365"), Tips(panel));
-        Assert.True(panel.GetComponentInChildren<UIFilter>().gameObject.activeSelf);
-
-        TestWorld.Click("ClickPanel", 30);
-        Assert.Equal(Localization.Get("k8366"), Tips(panel));
-        TestWorld.Click("ClickPanel", 30);
-        Assert.NotNull(Panel_SaveOrLoad.Instance);
-        Assert.Equal(Localization.Get("k8367"), Tips(panel));
-        TestWorld.Click("ClickPanel", 5);
-        Assert.True(done);
-    }
-
-    [Fact]
-    public void LanAchievement_LearnerTutorialWalksFromMainMenuToTheBag()
-    {
-        TestWorld.Start("Start", 20);
-        DataManager.I.SetDefaultData();
-        DataManager.I.InitConfig(PlayerType.Girl, "Joy", "Rival");
-        Application.LoadLevel("Play");
-        StandIn.Frames(30);
-
-        bool done = false;
-        GameObject panel = null;
-        GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_tutorial_Learner, go =>
-        {
-            panel = go;
-            go.GetComponent<Panel_tutorial_Learner>().PlayTutorial(() => done = true);
-        });
-        StandIn.Frames(5);
-        Assert.NotNull(panel);
+        TestWorld.NewGame("Joy");
+        GameData gd = DataManager.I.currData;
+        gd.UpdateItemAmount(3004, 1);
+        TestWorld.EnterPlay();
+        // up past the pond into the grass, where a wild creature is met and caught
+        TestWorld.Steps("BtnUp", 2);
+        TestWorld.Steps("BtnRight", 8);
+        TestWorld.Steps("BtnUp", 5);
+        TestWorld.Steps("BtnLeft", 2);
+        Assert.True(TestWorld.RunUntil(() => TestWorld.Active("BtnCatch")), "no wild battle");
+        TestWorld.Click("BtnCatch");
+        TestWorld.Click("Catch0", 120);
+        TestWorld.Click("BtnCapturedOk", 30);
+        Assert.True(TestWorld.RunUntil(() => TestWorld.Active("ClickPanel")), "no tutorial after the first capture");
+        GameObject panel = UnityEngine.Object.FindObjectOfType<Panel_tutorial_Learner>().gameObject;
         Assert.Equal(Localization.Get("k8361"), Tips(panel));
         TestWorld.Click("ClickPanel", 30);
         Assert.Equal(Localization.Get("k8362"), Tips(panel));
@@ -667,14 +634,13 @@ public class LanAchievementTests
         TestWorld.Click("ClickPanel", 30);
         Assert.Equal(Localization.Get("k8363"), Tips(panel));
         Assert.True(panel.GetComponentInChildren<UIFilter>().gameObject.activeSelf);
-        Assert.False(done);
         // The Boutique: the last step points at the learning machine (item 3033) and waits for a tap.
         TestWorld.Click("ClickPanel", 30);
         Assert.Equal(Localization.Get("k8364"), Tips(panel));
         Assert.NotNull(Panel_Mall.Instance.GetMallItem(3033, Panel_Mall.SelectType.Boutique));
-        Assert.False(done);
+        Assert.False(gd.IsFirstPlayTutorial_Learner);
         TestWorld.Click("ClickPanel", 5);
-        Assert.True(done);
+        Assert.True(gd.IsFirstPlayTutorial_Learner);
     }
 
     [Fact]

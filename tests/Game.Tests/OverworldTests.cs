@@ -603,6 +603,12 @@ public class OverworldTests : System.IDisposable
         Assert.Equal(Mission.Awarded, MissionManager.Instance.GetMission(1000).state);
         Assert.Equal(gold + 500, DataManager.I.currData.GetGold());
         Assert.Equal(TaskSignType.None, npc.loadData.taskSignType);
+        // handing it in starts mission 2000; the doctor offers it no more and says its default line
+        Assert.Equal(Mission.PickUped, MissionManager.Instance.GetMission(2000).state);
+        Step("BtnA", 40);
+        Assert.EndsWith("k40002_0", Text("LabDialog"));
+        Step("BtnNext", 20);
+        Assert.Equal(gold + 500, DataManager.I.currData.GetGold());
     }
 
     [Fact]
