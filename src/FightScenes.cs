@@ -28,10 +28,7 @@ public class FightScenes : MonoBehaviour
     void Awake()
     {
         Instance = this;
-        if (ball != null)
-        {
-            ball.SetActive(false);
-        }
+        ball.SetActive(false);
     }
 
     void OnDestroy()
@@ -46,20 +43,14 @@ public class FightScenes : MonoBehaviour
     public void Open(FightSceneType type, int leftSize, int rightSize)
     {
         Clear();
-        if (stage != null)
-        {
-            stage.SetActive(true);
-        }
+        stage.SetActive(true);
     }
 
     /// <summary>Hides the stage and removes the creatures of the last battle.</summary>
     public void Close()
     {
         Clear();
-        if (stage != null)
-        {
-            stage.SetActive(false);
-        }
+        stage.SetActive(false);
     }
 
     void Clear()
@@ -77,10 +68,6 @@ public class FightScenes : MonoBehaviour
     public FightElvesControl AddElvesControl(Texture image, UIPkmNotInBag info, int sceneIndex, bool left, Action entered)
     {
         Transform parent = left ? leftRoot : rightRoot;
-        if (parent == null)
-        {
-            parent = stage != null ? stage.transform : transform;
-        }
         GameObject go = (GameObject)Instantiate(elvesPrefab.gameObject);
         go.name = string.Format("{0}Elves{1}", left ? "Left" : "Right", sceneIndex);
         go.transform.parent = parent;
@@ -113,13 +100,10 @@ public class FightScenes : MonoBehaviour
 
     IEnumerator PlayCatch(FightElvesControl target, bool success, Action done)
     {
-        if (ball != null)
+        ball.SetActive(true);
+        if (target != null)
         {
-            ball.SetActive(true);
-            if (target != null)
-            {
-                ball.transform.position = target.GetElvesPos();
-            }
+            ball.transform.position = target.GetElvesPos();
         }
         // three shakes
         for (int i = 0; i < FightElvesControl.AnimFrames * 3; i++)
@@ -130,10 +114,7 @@ public class FightScenes : MonoBehaviour
         {
             target.gameObject.SetActive(!success);
         }
-        if (ball != null)
-        {
-            ball.SetActive(false);
-        }
+        ball.SetActive(false);
         if (done != null)
         {
             done();

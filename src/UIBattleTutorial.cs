@@ -24,17 +24,11 @@ public class UIBattleTutorial : UISingleton<UIBattleTutorial>
 
     public void ShowTips(bool show)
     {
-        if (tips != null)
-        {
-            tips.SetActive(show);
-        }
+        tips.SetActive(show);
     }
 
     public void EnableInput(bool enable)
     {
-        if (blocker != null)
-        {
-            blocker.SetActive(!enable);
-        }
+        blocker.SetActive(!enable);
     }
 }

@@ -18,10 +18,7 @@ public class UICapturedTip : UISingleton<UICapturedTip>
     void Awake()
     {
         _instance = this;
-        if (btnOk != null)
-        {
-            UIEventListener.Get(btnOk).onClick = (go) => Close();
-        }
+        UIEventListener.Get(btnOk).onClick = (go) => Close();
     }
 
     new void OnDestroy()
@@ -36,10 +33,7 @@ public class UICapturedTip : UISingleton<UICapturedTip>
     {
         this.onClose = onClose;
         Show(true);
-        if (labTitle != null)
-        {
-            labTitle.text = Localization.Get(title.ToString());
-        }
+        labTitle.text = Localization.Get(title.ToString());
         string pkmName = string.Empty;
         string pkmLevel = string.Empty;
         if (data != null)
@@ -48,14 +42,8 @@ public class UICapturedTip : UISingleton<UICapturedTip>
             pkmName = db != null ? db.GetName() : data.hashId.ToString();
             pkmLevel = string.Format(Localization.Get("k5258"), data.level);
         }
-        if (labName != null)
-        {
-            labName.text = pkmName;
-        }
-        if (labLevel != null)
-        {
-            labLevel.text = pkmLevel;
-        }
+        labName.text = pkmName;
+        labLevel.text = pkmLevel;
     }
 
     void Close()
