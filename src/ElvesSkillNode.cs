@@ -17,21 +17,15 @@ public class ElvesSkillNode : MonoBehaviour
     public void Show(int attribute, string nameKey, int power, int timesLeft, int timesMax, int n, DamageType type)
     {
         gameObject.SetActive(true);
-        if (attIcon != null && attribute >= 0 && attribute < AttIconName.names.Length)
+        if (attribute >= 0 && attribute < AttIconName.names.Length)
         {
             attIcon.spriteName = AttIconName.names[attribute];
         }
         string name = Localization.Get(nameKey);
         skillName.text = n >= 0 ? (n + ". " + name) : name;
         skillPower.text = power.ToString();
-        if (skillTimes != null)
-        {
-            skillTimes.text = timesLeft + "/" + timesMax;
-        }
-        if (skillType != null)
-        {
-            skillType.text = type.ToString();
-        }
+        skillTimes.text = timesLeft + "/" + timesMax;
+        skillType.text = type.ToString();
     }
 
     public void Hide()

@@ -19,10 +19,7 @@ public class LotteryItem : MonoBehaviour
             tex_icon.width = n;
             tex_icon.height = n;
         }
-        if (rareMark != null)
-        {
-            rareMark.SetActive(rare);
-        }
+        rareMark.SetActive(rare);
         tex_icon.gameObject.SetActive(!clear);
         lab_name.gameObject.SetActive(!clear);
     }

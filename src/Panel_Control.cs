@@ -92,8 +92,7 @@ public class Panel_Control : UISingleton<Panel_Control>
     /// <summary>Cross-key scheme on or off.</summary>
     public void UseCrossKey(bool use)
     {
-        if (crossKey != null)
-            crossKey.SetActive(use);
+        crossKey.SetActive(use);
     }
 
     public void ResetRunBtn(bool run)
@@ -124,9 +123,7 @@ public class Panel_Control : UISingleton<Panel_Control>
 
     private void ShowToggles()
     {
-        if (runOn != null)
-            runOn.SetActive(bRunBtn);
-        if (bicycleOn != null)
-            bicycleOn.SetActive(bBicycleBtn);
+        runOn.SetActive(bRunBtn);
+        bicycleOn.SetActive(bBicycleBtn);
     }
 }

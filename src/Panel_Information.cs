@@ -20,8 +20,7 @@ public class Panel_Information : UISingleton<Panel_Information>
 
     public void SetAreaName(string areaName)
     {
-        if (labAreaName != null)
-            labAreaName.text = areaName;
+        labAreaName.text = areaName;
     }
 
     public void Close_RootAll()

@@ -109,8 +109,6 @@ public class Panel_Main : UISingleton<Panel_Main>
 
     public void SetAchiMarkState()
     {
-        if (achiMark == null)
-            return;
         bool mark = false;
         foreach (AchievementTool.AchiData d in DataManager.I.currData.achiDataList)
         {

@@ -25,8 +25,7 @@ public class Panel_WindCityPlay : MonoBehaviour
                 Close();
             };
         }
-        if (btnClose != null)
-            UIEventListener.Get(btnClose).onClick = (go) => Close();
+        UIEventListener.Get(btnClose).onClick = (go) => Close();
     }
 
     public void Show(Action onClose)

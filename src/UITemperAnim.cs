@@ -17,15 +17,9 @@ public class UITemperAnim : MonoSingleton<UITemperAnim>
 
     private IEnumerator PlayAnim(Action done)
     {
-        if (effect != null)
-        {
-            effect.SetActive(true);
-        }
+        effect.SetActive(true);
         yield return new WaitForSeconds(duration);
-        if (effect != null)
-        {
-            effect.SetActive(false);
-        }
+        effect.SetActive(false);
         if (done != null)
         {
             done();
