@@ -397,7 +397,7 @@ public class Panel_Fighting : MonoBehaviour
 
     /// <summary>
     /// A skill that needs a choice (more than one creature it may be aimed at) shows those creatures
-    /// in place of the skill list; otherwise it goes to the first place of its side.
+    /// in place of the skill list; otherwise it goes with no target, which the skill's own default fills.
     /// </summary>
     void ClickSkill(int index)
     {
@@ -422,7 +422,7 @@ public class Panel_Fighting : MonoBehaviour
             return;
         }
         ShowSelectPanel(false);
-        skillClick(sk.hashId, info.selectLeft, 0);
+        skillClick(sk.hashId, info.selectLeft, -1);
     }
 
     /// <summary>A row for each place of that side with a creature on the field, in place order.</summary>

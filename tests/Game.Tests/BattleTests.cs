@@ -328,33 +328,57 @@ public class BattleTests
     }
 
     [Fact]
-    public void TheStoryBattleWithTwoFoesLetsThePlayerPickTheFoeThatTakesTheHit()
+    public void ZoesStoryBattleLetsThePlayerPickTheAllyThatTakesTheBuffAndTheFoeThatTakesTheHit()
     {
-        SetUp(10);
-        bool? won = null;
-        // Chapter 17's story battle in assets/data/MissionDataMgr.json: water Lv3 at place 0, wind Lv2 at place 1.
-        MonoSingleton<MissionManager>.Instance.GetStoryBattle(6172).StartBattle(w => won = w);
-        holder = () => won.HasValue ? new BattleResult { leftWinner = won.Value } : null;
-        Assert.True(RunUntil(MenuOpen), Logs());
-        Assert.True(Active("RightElves0") && Active("RightElves1"));
-        BattlePkm near, far;
-        Assert.True(BattlePkm.Get(false, 0, out near));
+        // Chapter 17's story battle (assets/data/MissionDataMgr.json), met by talking to Zoe in area 59: Zoe's wind Lv2
+        // beside the player, water Lv3 and wind Lv2 against them.
+        TestWorld.NewGame("Ann", 10004, 10);
+        GameData gd = DataManager.I.currData;
+        gd.missions.Add(new MissionData { hashId = 6172, state = Mission.PickUped });
+        NPCLoadData zoe = gd.GetTaskNPCLoadData("k10013");
+        zoe.areaType = (GameAreaType)59;
+        zoe.loadState = LoadState.LoadAndActive;
+        zoe.battleState = NPCBattleState.BattleAndSendMissionParam;
+        zoe.missionId = 6172;
+        gd.mapType = MapAreaType.TM_Wood;
+        gd.areaType = (GameAreaType)59;
+        gd.x = 52;
+        gd.y = 19;
+        gd.direction = RoleDir.up;
+        TestWorld.EnterPlay(300);
+        TestWorld.Click("BtnA", 40);
+        Assert.True(RunUntil(() =>
+        {
+            if (Active("BtnNext")) TestWorld.Click("BtnNext", 20);
+            return MenuOpen();
+        }), "no battle");
+        holder = () => BattleMgr.Instance.battling ? null : new BattleResult();
+        BattlePkm self, ally, far;
+        Assert.True(BattlePkm.Get(true, 0, out self));
+        Assert.True(BattlePkm.Get(true, 1, out ally));
         Assert.True(BattlePkm.Get(false, 1, out far));
 
-        // The skill asks for its foe; the skill list gives way to the two foes, in place order.
+        // The buff 1004 asks for its ally; the skill list gives way to the player's creature and Zoe's, in place order.
+        string buff = "Skill" + self.skillEquiped.FindIndex(sk => sk.hashId == 1004);
+        TestWorld.Click(buff, 2);
+        Assert.EndsWith("Lv10", StandIn.FindActive("Target0").GetComponent<UILabel>().text);
+        Assert.EndsWith("Lv2", StandIn.FindActive("Target1").GetComponent<UILabel>().text);
+        TestWorld.Click("Target1", 2);
+        Assert.True(RunUntil(MenuOpen), Logs());
+        Assert.Equal(1, ally.GetModifyRanks().ATK);
+        Assert.Equal(0, self.GetModifyRanks().ATK);
+
+        // A damaging skill asks for its foe (Zoe's creature hits one of its own choosing).
         TestWorld.Click("Skill0", 2);
-        Assert.False(Active("Skill0"));
         Assert.EndsWith("Lv3", StandIn.FindActive("Target0").GetComponent<UILabel>().text);
         Assert.EndsWith("Lv2", StandIn.FindActive("Target1").GetComponent<UILabel>().text);
         Assert.False(Active("Target2"));
         TestWorld.Click("Target1", 2);
-        Assert.False(Active("BattleSelect"));
         Assert.True(RunUntil(() => MenuOpen() || Active("BtnResultOk")), Logs());
         Assert.True(far.health < far.maxHealth);
-        Assert.Equal(near.maxHealth, near.health);
         FightWithSkills();
         FinishPanels();
-        Assert.True(won.Value);
+        Assert.True(RunUntil(() => MissionManager.Instance.GetMission(6172).state == Mission.Awarded));
     }
 
     [Fact]
