@@ -6,7 +6,7 @@ using static TestWorld;
 
 /// <summary>
 /// Mini-games: the animal lock, the digit lock, the quiz and the time-space tower (enter a layer, a battle
-/// layer, a chest layer, the revive offer and the way out).
+/// layer, a chest layer, the revive offer and the way out) and the game corner's celestial challenges.
 /// </summary>
 public class MiniGameTests
 {
@@ -446,5 +446,77 @@ public class MiniGameTests
         Assert.Null(UISingleton<UITimeSpaceLayer>.Instance);
         Assert.True(pkm.IsFullHpAndPP());
         Assert.Equal(25, gd.GetDiamond());
+    }
+
+    /// <summary>A new game at the game corner's row of celestial challenges (start map, row 35), facing the tile at x.</summary>
+    static DaldedorData AtTheCelestialTile(int x)
+    {
+        return NewGame(() => new FastTravelPoint { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1_H4_L2, x = x, y = 36, roleDir = RoleDir.down });
+    }
+
+    /// <summary>A on the tile opens the challenge; its begin button starts the battle, up to the first menu.</summary>
+    static void BeginChallenge()
+    {
+        Press("BtnA");
+        GameObject panel = Object.FindObjectOfType<Panel_CelestialMonstersChallange>().gameObject;
+        Click(Find(panel, "beginChallange"), 10);
+        Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
+        Assert.True(RunUntil(() => Active("BtnSkill") && Active("Skill0")), "no menu");
+    }
+
+    /// <summary>The battle menu's row of that skill, clicked once the menu is open.</summary>
+    static void UseSkill(int skillId)
+    {
+        Assert.True(RunUntil(() => Active("BtnSkill") && Active("Skill0")), "no menu");
+        BattlePkm self = BattlePkm.GetAll(true, false, false)[0];
+        TestWorld.Click("Skill" + self.skillEquiped.FindIndex(sk => sk.hashId == skillId), 2);
+    }
+
+    [Fact]
+    public void MiniGame_CelestialMachineFellsThePlayersSideFromTurn15()
+    {
+        DaldedorData pkm = AtTheCelestialTile(150);
+        pkm.level = 30;
+        pkm.ResetHpAndPP();
+        BeginChallenge();
+        BattleMgr mgr = MonoSingleton<BattleMgr>.Instance;
+        bool warned = false;
+        // Its 3000 HP outlast the player's blows, and the player's creature outlasts its plain ones.
+        for (int turn = 0; turn < 20 && !Active("BtnResultOk"); turn++)
+        {
+            TestWorld.Click(SkillWithPP(), 2);
+            Assert.True(RunUntil(() => (Active("BtnSkill") && Active("Skill0")) || Active("BtnResultOk")), "no menu and no result");
+            warned |= Active("DieingTip");
+        }
+        Assert.True(warned);
+        Assert.Equal(15, mgr.turns);
+        Assert.True(Active("BattleLose"));
+        Assert.True(FightToTheEnd());
+        Assert.False(DataManager.I.currData.isChallangeMachineCelestialMonster);
+    }
+
+    [Fact]
+    public void MiniGame_CelestialFireTakesOnlyTheSpecificSkillAndIsWon()
+    {
+        DaldedorData pkm = AtTheCelestialTile(153);
+        GameData gd = DataManager.I.currData;
+        gd.isChallangeWindCelestialMonster = true;
+        pkm.level = 100;
+        pkm.ResetHpAndPP();
+        BeginChallenge();
+        BattlePkm fire = BattlePkm.GetAll(false, false, false)[0];
+        Assert.Equal(10072, fire.hashId);
+        UseSkill(1011);   // Physical: no harm
+        Assert.True(RunUntil(() => Active("BtnSkill") && Active("Skill0")));
+        Assert.Equal(fire.maxHealth, fire.health);
+        for (int turn = 0; turn < 20 && !Active("BtnResultOk"); turn++)
+        {
+            UseSkill(1012);   // Specific, learned at level 5
+            Assert.True(RunUntil(() => (Active("BtnSkill") && Active("Skill0")) || Active("BtnResultOk")), "no menu and no result");
+        }
+        Assert.True(fire.deaded, "HP left: " + fire.health);
+        Assert.True(FightToTheEnd());
+        Assert.True(gd.isChallangeFireCelestialMonster);
+        Assert.Contains(gd.daldedors, d => d.hashId == 10072);
     }
 }
