@@ -278,7 +278,7 @@ public class ItemsShopTests
         gd.ChangeGold(1000);
         GameObject go = Open(GameUIType.Panel_SlotMachine);
         int tickets = gd.GetGameCenterTicket();
-        Click(Find(go, "root/bet50"), 1);
+        Click(Find(go, "root/playgame/bet50"), 1);
         Assert.Equal(950, gd.GetGold());
         // The third reel stops after six laps of eight steps of 0.1 s.
         StandIn.Frames(30 * 8);
@@ -293,7 +293,7 @@ public class ItemsShopTests
         }
         // A bet of 200 with 950 gold is taken too; a bet above the purse is refused.
         gd.ChangeGold(-gd.GetGold() + 100);
-        Click(Find(go, "root/bet200"), 1);
+        Click(Find(go, "root/playgame/bet200"), 1);
         Assert.Equal(100, gd.GetGold());
     }
 

@@ -236,7 +236,7 @@ public class MiniGameTests
         foreach (string b in new[] { "BtnDown", "BtnLeft", "BtnLeft", "BtnLeft", "BtnLeft", "BtnDown", "BtnA" }) Press(b);
         GameObject go = StandIn.FindActive("Panel_SlotMachine");
         UnityEngine.Random.seed = 14;
-        Click(Find(go, "root/bet50"), 30 * 8);
+        Click(Find(go, "root/playgame/bet50"), 30 * 8);
         int won = gd.GetGameCenterTicket() - tickets;
         Assert.True(won > 0, "no triple");
         string text = StandIn.FindActive("LabMsg").GetComponent<UILabel>().text;
