@@ -865,9 +865,11 @@ public class ItemsShopTests
 
         TestWorld.Click("BtnElves");
         Assert.NotNull(UISingleton<UIDaldedorMenu>.Instance);
-        TestWorld.Click("btnBack");
-        TestWorld.Click("BtnHandbook");
+        TestWorld.Click("btnHandBook");
         Assert.Equal("1", StandIn.FindActive("labOwned").GetComponent<UILabel>().text);
+        TestWorld.Click("btnBack");
+        Assert.NotNull(UISingleton<UIDaldedorMenu>.Instance);
+        TestWorld.Click("btnBack");
         TestWorld.Click("BtnShop");
         Assert.NotNull(Panel_Mall.Instance);
     }
