@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The on-screen pad of the Play scene: a click on BtnUp/BtnDown/BtnLeft/BtnRight steps the player
 /// one tile, btnA asks or talks to what is ahead, btnB turns running on and off, btnY gets on and off
-/// the bicycle. runOn/bicycleOn mark the toggled buttons.
+/// the bicycle. runOn/bicycleOn mark the toggled buttons. The settings swap the pad for a joystick.
 /// </summary>
 public class Panel_Control : UISingleton<Panel_Control>
 {
@@ -16,6 +16,8 @@ public class Panel_Control : UISingleton<Panel_Control>
     public GameObject btnRight;
     /// <summary>The D-pad root (cross-key scheme).</summary>
     public GameObject crossKey;
+    /// <summary>The joystick (the other scheme): a drag steps the player along its longer axis.</summary>
+    public GameObject joystick;
     public GameObject runOn;
     public GameObject bicycleOn;
 
@@ -39,6 +41,14 @@ public class Panel_Control : UISingleton<Panel_Control>
         BindDir(btnDown, RoleDir.down);
         BindDir(btnLeft, RoleDir.left);
         BindDir(btnRight, RoleDir.right);
+        UIEventListener.Get(joystick).onDrag = (go, delta) =>
+        {
+            if (Mathf.Abs(delta.x) > Mathf.Abs(delta.y))
+                PlayerControl.Instance.MoveStep(delta.x > 0 ? RoleDir.right : RoleDir.left);
+            else
+                PlayerControl.Instance.MoveStep(delta.y > 0 ? RoleDir.up : RoleDir.down);
+        };
+        UseCrossKey(Panel_SystemSetting.GetIsOldOperate());
         UIEventListener.Get(btnA).onClick = (go) =>
         {
             if (PlayerControl.Instance != null)
@@ -93,6 +103,7 @@ public class Panel_Control : UISingleton<Panel_Control>
     public void UseCrossKey(bool use)
     {
         crossKey.SetActive(use);
+        joystick.SetActive(!use);
     }
 
     public void ResetRunBtn(bool run)

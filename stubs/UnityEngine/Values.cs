@@ -140,6 +140,7 @@ namespace UnityEngine
     {
         public const float Deg2Rad = 0.0174532924f;
         public static int Abs(int v) { return Math.Abs(v); }
+        public static float Abs(float v) { return Math.Abs(v); }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return v < 0f ? 0f : v > 1f ? 1f : v; }

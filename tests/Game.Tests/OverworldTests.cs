@@ -485,6 +485,23 @@ public class OverworldTests : System.IDisposable
         Assert.Equal(165, pc.tX);
     }
 
+    /// <summary>The settings swap the pad for the joystick, whose drag steps the player along its longer axis.</summary>
+    [Fact]
+    public void Overworld_SettingsSwapThePadForTheJoystickThatWalks()
+    {
+        PlayerControl pc = StartWorld();
+        Step("BtnShow");
+        Step("BtnSetting");
+        Step("Btn_Operate");
+        Step("Btn_Return");
+        Step("BtnShow");
+        Assert.Null(StandIn.FindActive("BtnRight"));
+        NGUIStandIn.Drag(StandIn.FindActive("Joystick"), new Vector2(60, 10));
+        StandIn.Frames(15);
+        Assert.Equal(165, pc.tX);
+        Assert.Equal(37, pc.tY);
+    }
+
     /// <summary>DevelopTest's F6 opens the exchange-reward panel without the controls; its close hands them back.</summary>
     [Fact]
     public void Overworld_ExchangeRewardPanelOfF6GivesTheControlsBackOnClose()
