@@ -327,8 +327,8 @@ public class Panel_Fighting : MonoBehaviour
         FillRows(skillList, skills, sk =>
         {
             SkillDataInDB db = sk.GetDatabase();
-            string text = string.Format(Localization.Get("k5291"), db != null ? db.GetName() : sk.hashId.ToString(), sk.times, sk.MaxTimes());
-            if (attribute >= 0 && db != null && db.damageType != DamageType.Buff)
+            string text = string.Format(Localization.Get("k5291"), db.GetName(), sk.times, sk.MaxTimes());
+            if (attribute >= 0 && db.damageType != DamageType.Buff)
             {
                 text += string.Format(Localization.Get("k5292"), BattleDataMgr.Instance.GetBADS(db.attribute, attribute));
             }
@@ -362,12 +362,7 @@ public class Panel_Fighting : MonoBehaviour
         {
             return;
         }
-        SelectTargetInfo info = new SelectTargetInfo();
-        SkillDataInDB db = sk.GetDatabase();
-        if (db != null)
-        {
-            info = db.GetSelectTargetInfo();
-        }
+        SelectTargetInfo info = sk.GetDatabase().GetSelectTargetInfo();
         if (info.needSelect)
         {
             ShowTargetList(sk.hashId, info.selectLeft);
@@ -440,9 +435,7 @@ public class Panel_Fighting : MonoBehaviour
     {
         FillRows(rows, items, d =>
         {
-            Item item = d.Get();
-            string name = (item != null && item.database != null) ? item.GetName() : d.hashId.ToString();
-            return string.Format(Localization.Get("k5298"), name, d.amount);
+            return string.Format(Localization.Get("k5298"), d.Get().GetName(), d.amount);
         });
     }
 
@@ -483,7 +476,7 @@ public class Panel_Fighting : MonoBehaviour
                 line = string.Format(Localization.Get("k5295"), u.daldedorName, u.oldLevel, u.newLevel);
             }
             line += string.Format(Localization.Get("k5296"), u.curExp, u.expMax);
-            if (u.abilitiesUp != null && !DaldedorAbility.IsEmptyOrNull(u.abilitiesUp))
+            if (!DaldedorAbility.IsEmptyOrNull(u.abilitiesUp))
             {
                 line += string.Format(Localization.Get("k5297"), u.abilitiesUp.health, u.abilitiesUp.attack,
                     u.abilitiesUp.defence, u.abilitiesUp.specificAttack, u.abilitiesUp.specificDefence, u.abilitiesUp.speed);

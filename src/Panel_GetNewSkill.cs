@@ -57,13 +57,11 @@ public class Panel_GetNewSkill : MonoBehaviour
     void ShowPage()
     {
         GetNewSkillUIInfo info = infos[page];
-        var db = info.target.GetDatabase();
-        labName.text = db != null ? db.GetName() : info.target.hashId.ToString();
+        labName.text = info.target.GetDatabase().GetName();
         var names = new List<string>();
         for (int i = 0; i < info.skillLearned.Count; i++)
         {
-            var sk = info.skillLearned[i].GetDatabase();
-            names.Add(sk != null ? sk.GetName() : info.skillLearned[i].hashId.ToString());
+            names.Add(info.skillLearned[i].GetDatabase().GetName());
         }
         labSkills.text = string.Join("\n", names.ToArray());
     }

@@ -45,7 +45,7 @@ public class Panel_Handbook : MonoBehaviour
                 continue;
             }
             DaldedorDataInDB db = DaldedorMgr.Instance.GetDaldedorDataInDB(entries[i].hashId);
-            if (entries[i].flag == DaldedorOpen.Lock || db == null)
+            if (entries[i].flag == DaldedorOpen.Lock)
             {
                 nodes[i].ShowUnknownIcon();
             }
@@ -65,7 +65,7 @@ public class Panel_Handbook : MonoBehaviour
             return;
         }
         DaldedorDataInDB db = DaldedorMgr.Instance.GetDaldedorDataInDB(entries[index].hashId);
-        if (entries[index].flag == DaldedorOpen.Lock || db == null)
+        if (entries[index].flag == DaldedorOpen.Lock)
         {
             msgNode.ShowUnknownIcon();
             msgName.text = "???";

@@ -43,8 +43,8 @@ public class Panel_LevelUp : MonoBehaviour
     {
         shown++;
         root.SetActive(true);
-        string oldName = Name(oldPkm);
-        string newName = Name(newPkm);
+        string oldName = oldPkm.GetDatabase().GetName();
+        string newName = newPkm.GetDatabase().GetName();
         if (oldPkm.hashId != newPkm.hashId)
         {
             labName.text = string.Format(Localization.Get("k5254"), oldName, newName);
@@ -60,12 +60,6 @@ public class Panel_LevelUp : MonoBehaviour
         labStats.text = string.Format(Localization.Get("k5257"),
             o.health, n.health, o.attack, n.attack, o.defence, n.defence,
             o.specificAttack, n.specificAttack, o.specificDefence, n.specificDefence, o.speed, n.speed);
-    }
-
-    static string Name(DaldedorData d)
-    {
-        var db = d.GetDatabase();
-        return db != null ? db.GetName() : d.hashId.ToString();
     }
 
     void Close()

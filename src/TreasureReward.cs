@@ -41,8 +41,7 @@ public class TreasureReward
                 Reward rew = new Reward();
                 rew.rewardId = item.rewardId;
                 rew.amount = item.amount;
-                MissionAward ma = MissionManager.Instance != null ? MissionManager.Instance.GetAward(item.rewardId) : null;
-                rew.rewardName = ma != null ? Localization.Get(ma.titleKey) : item.rewardId.ToString();
+                rew.rewardName = Localization.Get(MissionManager.Instance.GetAward(item.rewardId).titleKey);
                 return rew;
             }
             roll -= w;

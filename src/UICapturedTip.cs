@@ -34,16 +34,8 @@ public class UICapturedTip : UISingleton<UICapturedTip>
         this.onClose = onClose;
         Show(true);
         labTitle.text = Localization.Get(title.ToString());
-        string pkmName = string.Empty;
-        string pkmLevel = string.Empty;
-        if (data != null)
-        {
-            DaldedorDataInDB db = data.GetDatabase();
-            pkmName = db != null ? db.GetName() : data.hashId.ToString();
-            pkmLevel = string.Format(Localization.Get("k5258"), data.level);
-        }
-        labName.text = pkmName;
-        labLevel.text = pkmLevel;
+        labName.text = data.GetDatabase().GetName();
+        labLevel.text = string.Format(Localization.Get("k5258"), data.level);
     }
 
     void Close()

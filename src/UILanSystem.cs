@@ -152,8 +152,7 @@ public class UILanSystem : UISingleton<UILanSystem>
         for (int i = 0, max = pkms.Count; i < max; ++i)
         {
             PkmNode pkm = pkms[i];
-            DaldedorDataInDB db = DaldedorMgr.Instance.GetDaldedorDataInDB(pkm.id);
-            string name = db == null ? string.Empty : db.GetName();
+            string name = DaldedorMgr.Instance.GetDaldedorDataInDB(pkm.id).GetName();
             this.pkmNodes[i].UpdatePanel(null, i + 1, name, pkm.curLv, pkm.curHp, pkm.maxHp, null, reset, gift);
         }
         this.pkmGrid.Reposition();
