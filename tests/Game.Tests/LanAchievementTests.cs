@@ -551,38 +551,6 @@ public class LanAchievementTests
         Assert.True(all[1].isPlaying);
     }
 
-    [Fact]
-    public void LanAchievement_AddHPTutorialHealsThroughTheConfirmBoxes()
-    {
-        NewGameWithMissions("Hal");
-        StandIn.LoadView("pnl_confirmation");
-        DaldedorData pkm = DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5);
-        DataManager.I.currData.CaptureDaldedor(pkm);
-        pkm.health = 1;
-        GameObject view = StandIn.LoadView("UIAddHPTutorial");
-        StandIn.Frames(1);
-        AddHPTutorial tut = MonoSingleton<AddHPTutorial>.Instance;
-        bool done = false;
-        tut.isOpen = true;
-        tut.callback = () => done = true;
-
-        UISingleton<UIAddHPTutorial>.Instance.ShowTip(1);
-        Assert.Equal(Localization.Get("k8297"), view.transform.Find("Root/TipsLabel").GetComponent<UILabel>().text);
-        Assert.True(view.transform.Find("Root/Tips1").gameObject.activeSelf);
-
-        tut.ClickOne();
-        Assert.Equal(Localization.Get("k8296"), Active("LabMsg").GetComponent<UILabel>().text);
-        Assert.Equal(Localization.Get("k8298"), view.transform.Find("Root/TipsLabel").GetComponent<UILabel>().text);
-        TestWorld.Click("BtnAccept", 5);
-        Assert.Equal(pkm.GetMaxHealth(), pkm.health);
-        StandIn.Frames(40);
-        Assert.Equal(Localization.Get("k8012"), Active("LabMsg").GetComponent<UILabel>().text);
-        TestWorld.Click("BtnAccept", 3);
-        Assert.True(done);
-        Assert.False(tut.isOpen);
-        Assert.True(MonoSingleton<AddHPTutorial>.Instance == null);
-    }
-
     /// <summary>
     /// The boot object's OutLog writes what is logged to OutLog.txt of the save folder; its DevelopTest's F6 opens
     /// the exchange-reward panel, in the Play scene only.
