@@ -11,9 +11,7 @@ public class ElvesSkillNode : MonoBehaviour
     public UILabel skillTimes;
     public UILabel skillType;
 
-    /// <summary>
-    /// Fills and shows the row. n is a slot number shown before the name; below zero none is shown.
-    /// </summary>
+    /// <summary>Fills and shows the row (its callers number no rows: n is -1).</summary>
     public void Show(int attribute, string nameKey, int power, int timesLeft, int timesMax, int n, DamageType type)
     {
         gameObject.SetActive(true);
@@ -21,10 +19,9 @@ public class ElvesSkillNode : MonoBehaviour
         {
             attIcon.spriteName = AttIconName.names[attribute];
         }
-        string name = Localization.Get(nameKey);
-        skillName.text = n >= 0 ? (n + ". " + name) : name;
+        skillName.text = Localization.Get(nameKey);
         skillPower.text = power.ToString();
-        skillTimes.text = timesLeft + "/" + timesMax;
+        skillTimes.text = string.Format(Localization.Get("k5029"), timesLeft, timesMax);
         skillType.text = type.ToString();
     }
 

@@ -105,13 +105,9 @@ public class FightElvesControl : MonoBehaviour
 
     void ShowInfo(UIPkmNotInBag info)
     {
-        if (info == null)
-        {
-            return;
-        }
         labName.text = info.pkmName;
         labLevel.text = string.Format(Localization.Get("k5258"), info.level);
-        labHp.text = string.Format("{0}/{1}", info.hp, info.maxHp);
+        labHp.text = string.Format(Localization.Get("k5029"), info.hp, info.maxHp);
         hpBar.fillAmount = info.maxHp > 0 ? 1f * info.hp / info.maxHp : 0f;
     }
 
@@ -120,7 +116,7 @@ public class FightElvesControl : MonoBehaviour
     {
         this.statusIcon.spriteName = statusIcon;
         this.statusIcon.gameObject.SetActive(!string.IsNullOrEmpty(statusIcon));
-        labIcons.text = icons == null ? string.Empty : string.Join(" ", icons.ToArray());
+        labIcons.text = string.Join(" ", icons.ToArray());
     }
 
     /// <summary>Steps toward the target (or forward) and back.</summary>

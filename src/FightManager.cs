@@ -26,29 +26,15 @@ public class FightManager : MonoSingleton<FightManager>
         {
             Panel_Information.Instance.Close_RootAll();
         }
-        if (FightScenes.Instance != null)
-        {
-            FightScenes.Instance.Open(scene, leftSize, rightSize);
-        }
-        Panel_Fighting ui = Panel_Fighting.Instance;
-        if (ui != null)
-        {
-            ui.Open();
-        }
+        FightScenes.Instance.Open(scene, leftSize, rightSize);
+        Panel_Fighting.Instance.Open();
         LogicHelper.WaitFor(loaded);
     }
 
     public void ExitFighting(Action done)
     {
-        Panel_Fighting ui = Panel_Fighting.Instance;
-        if (ui != null)
-        {
-            ui.Close();
-        }
-        if (FightScenes.Instance != null)
-        {
-            FightScenes.Instance.Close();
-        }
+        Panel_Fighting.Instance.Close();
+        FightScenes.Instance.Close();
         if (MapCameraControl.Instance != null)
         {
             MapCameraControl.Instance.ShowMap(true);

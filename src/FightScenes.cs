@@ -101,19 +101,13 @@ public class FightScenes : MonoBehaviour
     IEnumerator PlayCatch(FightElvesControl target, bool success, Action done)
     {
         ball.SetActive(true);
-        if (target != null)
-        {
-            ball.transform.position = target.GetElvesPos();
-        }
+        ball.transform.position = target.GetElvesPos();
         // three shakes
         for (int i = 0; i < FightElvesControl.AnimFrames * 3; i++)
         {
             yield return null;
         }
-        if (target != null)
-        {
-            target.gameObject.SetActive(!success);
-        }
+        target.gameObject.SetActive(!success);
         ball.SetActive(false);
         if (done != null)
         {
