@@ -16,7 +16,7 @@ public class Panel_Fighting : MonoBehaviour
     const int MaxMsgLines = 6;
 
     /// <summary>Frames the VS intro stays up.</summary>
-    public const int VSAnimFrames = 15;
+    const int VSAnimFrames = 15;
 
     [SerializeField] GameObject root;
 

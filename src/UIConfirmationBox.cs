@@ -12,7 +12,8 @@ public class UIConfirmationBox : UISingleton<UIConfirmationBox>
     private const string CancelKey = "k8007";
 
     public GameObject BtnAccept;
-    public GameObject BtnCancel;
+    [SerializeField]
+    private GameObject BtnCancel;
 
     [SerializeField]
     private UILabel labMsg;

@@ -117,12 +117,9 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Remembers the state it was told to play.</summary>
+    /// <summary>Plays nothing: no state it is told to play is read back.</summary>
     public class Animator : Behaviour
     {
-        public int currentStateHash { get; private set; }
-        public float normalizedTime { get; private set; }
-
-        public void Play(int stateNameHash, int layer, float normalizedTime) { currentStateHash = stateNameHash; this.normalizedTime = normalizedTime; }
+        public void Play(int stateNameHash, int layer, float normalizedTime) { }
     }
 }

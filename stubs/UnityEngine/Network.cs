@@ -40,7 +40,6 @@ namespace UnityEngine
     {
         internal int id;
         internal NetworkViewID(int id) { this.id = id; }
-        public static NetworkViewID unassigned { get { return new NetworkViewID(0); } }
         public static bool operator ==(NetworkViewID a, NetworkViewID b) { return a.id == b.id; }
         public static bool operator !=(NetworkViewID a, NetworkViewID b) { return a.id != b.id; }
         public override bool Equals(object o) { return o is NetworkViewID v && v.id == id; }

@@ -546,7 +546,7 @@ public class ItemsShopTests
         Click(Find(go, "inspireBtn"));
         Assert.Equal(10, gd.GetDiamond());
         Assert.Equal(Localization.Get("k8009"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
-        Click(UISingleton<UIConfirmationBox>.Instance.BtnCancel);
+        TestWorld.Click("BtnCancel", 5);
 
         // Storage from the challenge: the money bar shows, and back returns to the challenge.
         gd.allowOpenStoreInBag = true;
@@ -916,7 +916,7 @@ public class ItemsShopTests
         Click(Find(go, "UI3/goldRefreshBtn"));
         Assert.Equal(100, gd.GetGold());
         Assert.Equal(Localization.Get("k5209"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
-        Click(UISingleton<UIConfirmationBox>.Instance.BtnCancel);
+        TestWorld.Click("BtnCancel", 5);
 
         Click(Find(go, "UI3/battleStartBtn"), 10);
         Assert.True(MonoSingleton<BattleMgr>.Instance.battling);

@@ -393,7 +393,7 @@ public class LanAchievementTests
         Assert.Equal(7, so.identifer);
         Assert.True(so.isOwn);
         Assert.True(created.isOwn);
-        Assert.NotEqual(NetworkViewID.unassigned, so.networkView.viewID);
+        Assert.NotEqual(default(NetworkViewID), so.networkView.viewID);
 
         SyncManager.Instance.SyncDestroy(0, 7);
         StandIn.Frames(2);

@@ -72,9 +72,8 @@ public class MiniGameTests
 
     static void CancelBox(int frames = 5)
     {
-        UIConfirmationBox box = UISingleton<UIConfirmationBox>.Instance;
-        Assert.True(box.root.activeSelf, "no confirmation box");
-        Click(box.BtnCancel, frames);
+        Assert.True(UISingleton<UIConfirmationBox>.Instance.root.activeSelf, "no confirmation box");
+        TestWorld.Click("BtnCancel", frames);
     }
 
     static int ShownSymbol(GameObject panel, int block)
