@@ -167,7 +167,7 @@ public class Panel_Backpack_SelectPanel : MonoBehaviour
         onConfirm = null;
         // The items take the use as a change of the stack: -useAmount.
         item.ApplyUsingInPanel(-useAmount);
-        if (onPickedDaldedor == null && onConfirm == null && itemData != null)
+        if (onPickedDaldedor == null && onConfirm == null)
         {
             // Used at once (gold or diamond boxes, tools): nothing to pick.
             Close();
@@ -176,10 +176,6 @@ public class Panel_Backpack_SelectPanel : MonoBehaviour
 
     private void ClickAdd(GameObject go)
     {
-        if (itemData == null)
-        {
-            return;
-        }
         if (useAmount < DataManager.I.currData.GetItemAmount(itemData.hashId, false))
         {
             useAmount++;
@@ -189,10 +185,6 @@ public class Panel_Backpack_SelectPanel : MonoBehaviour
 
     private void ClickCut(GameObject go)
     {
-        if (itemData == null)
-        {
-            return;
-        }
         if (useAmount > 1)
         {
             useAmount--;
@@ -208,11 +200,7 @@ public class Panel_Backpack_SelectPanel : MonoBehaviour
         {
             DaldedorData data = party[i];
             rows[i].text = string.Format(Localization.Get("k5253"), data.GetDatabase().GetName(), data.level, data.GetHealthBarString());
-            Transform mark = rows[i].transform.Find("Mark");
-            if (mark != null)
-            {
-                mark.gameObject.SetActive(handIn.Contains(data));
-            }
+            rows[i].transform.Find("Mark").gameObject.SetActive(handIn.Contains(data));
         }
     }
 
@@ -305,10 +293,7 @@ public class Panel_Backpack_SelectPanel : MonoBehaviour
             Panel_Backpack.Instance.Refresh();
         }
         labSelectTips.text = msg;
-        if (UISingleton<UIConfirmationBox>.Instance != null)
-        {
-            UISingleton<UIConfirmationBox>.Instance.Show(msg);
-        }
+        UISingleton<UIConfirmationBox>.Instance.Show(msg);
         int left = DataManager.I.currData.GetItemAmount(hashId, false);
         if (icount.isGiftPage || left <= 0)
         {

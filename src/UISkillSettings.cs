@@ -28,11 +28,6 @@ public class UISkillSettings : UISingleton<UISkillSettings>
 
     public void UpdatePanel()
     {
-        if (current == null)
-        {
-            Debug.LogWarning("[Error] current == null");
-            return;
-        }
         labName.text = current.GetDatabase().GetName();
         List<SkillData> equiped = current.skillEquiped;
         for (int i = 0; i < equipedNodes.Count; i++)
