@@ -41,36 +41,31 @@ public class Panel_Control : UISingleton<Panel_Control>
         BindDir(btnRight, RoleDir.right);
         UIEventListener.Get(btnA).onClick = (go) =>
         {
-            if (PlayerControl.Instance != null)
-                PlayerControl.Instance.Interact();
+            PlayerControl.Instance.Interact();
         };
         UIEventListener.Get(btnB).onClick = (go) =>
         {
-            if (PlayerControl.Instance != null && PlayerControl.Instance.CanControl())
+            if (PlayerControl.Instance.CanControl())
                 ResetRunBtn(!bRunBtn);
         };
         UIEventListener.Get(btnY).onClick = (go) =>
         {
             PlayerControl pc = PlayerControl.Instance;
-            if (pc == null || !pc.CanControl())
+            if (!pc.CanControl())
                 return;
             if (!bBicycleBtn && (pc.bSwim || !TransferManager.Instance.IsAllowBicycle()))
                 return;
             ResetBicycleBtn(!bBicycleBtn);
         };
-        if (PlayerControl.Instance != null)
-            bRunBtn = PlayerControl.Instance.bRun;
+        bRunBtn = PlayerControl.Instance.bRun;
         ShowToggles();
     }
 
     private void BindDir(GameObject btn, RoleDir dir)
     {
-        if (btn == null)
-            return;
         UIEventListener.Get(btn).onClick = (go) =>
         {
-            if (PlayerControl.Instance != null)
-                PlayerControl.Instance.MoveStep(dir);
+            PlayerControl.Instance.MoveStep(dir);
         };
     }
 
@@ -82,10 +77,9 @@ public class Panel_Control : UISingleton<Panel_Control>
     /// <summary>Shows the B and Y buttons only where they can be used (not swimming; Y where bicycles are allowed).</summary>
     public void CheckButtonAction()
     {
-        PlayerControl pc = PlayerControl.Instance;
-        bool swim = pc != null && pc.bSwim;
+        bool swim = PlayerControl.Instance.bSwim;
         btnB.SetActive(!swim);
-        btnY.SetActive(!swim && TransferManager.Instance != null && TransferManager.Instance.IsAllowBicycle());
+        btnY.SetActive(!swim && TransferManager.Instance.IsAllowBicycle());
         btnA.SetActive(true);
     }
 
@@ -100,8 +94,7 @@ public class Panel_Control : UISingleton<Panel_Control>
         bRunBtn = run;
         if (run)
             bBicycleBtn = false;
-        if (PlayerControl.Instance != null)
-            PlayerControl.Instance.SetRun(run);
+        PlayerControl.Instance.SetRun(run);
         ShowToggles();
     }
 
@@ -110,14 +103,10 @@ public class Panel_Control : UISingleton<Panel_Control>
         bBicycleBtn = ride;
         if (ride)
             bRunBtn = false;
-        PlayerControl pc = PlayerControl.Instance;
-        if (pc != null)
-        {
-            if (ride)
-                pc.SetBicycle(true);
-            else
-                pc.CancelBicycle();
-        }
+        if (ride)
+            PlayerControl.Instance.SetBicycle(true);
+        else
+            PlayerControl.Instance.CancelBicycle();
         ShowToggles();
     }
 
