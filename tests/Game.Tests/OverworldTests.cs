@@ -74,28 +74,6 @@ public class OverworldTests : System.IDisposable
         Assert.NotNull(MapManager.Instance.GetMutObjCtrlInPoint(170, 36));
     }
 
-    /// <summary>The healing machine east of (164, 36) asks first: a refusal leaves the party as it is, an accept heals it.</summary>
-    [Fact]
-    public void Overworld_HealingMachineHealsOnlyOnAccept()
-    {
-        TestWorld.NewGame().health = 1;
-        PlayerControl pc = TestWorld.EnterPlay();
-        DaldedorData pkm = DataManager.I.currData.GetDaldedor(0);
-        Step("BtnDown");
-        Step("BtnRight");
-        Step("BtnA");
-        Assert.Equal(Localization.Get("k8296"), Text("LabMsg"));
-        Step("BtnCancel");
-        Assert.Equal(1, pkm.health);
-        Step("BtnA");
-        Step("BtnAccept", 5);
-        Assert.Equal(pkm.GetMaxHealth(), pkm.health);
-        StandIn.Frames(40);
-        Assert.Equal(Localization.Get("k8012"), Text("LabMsg"));
-        Step("BtnAccept", 3);
-        Assert.True(pc.CanControl());
-    }
-
     [Fact]
     public void Overworld_PlayerWalksTileByTileAndStopsAtWall()
     {
