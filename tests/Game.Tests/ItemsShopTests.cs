@@ -6,7 +6,7 @@ using static TestWorld;
 
 /// <summary>
 /// Items, shop and mini-games: the backpack's item use through Panel_Backpack_SelectPanel, the ability caps,
-/// the mall with gold and its unpaid recharge, the lottery and the slot machine.
+/// the mall with gold and its unpaid recharge and the lottery.
 /// </summary>
 public class ItemsShopTests
 {
@@ -267,34 +267,6 @@ public class ItemsShopTests
         }
         Assert.True(DataManager.I.LoadData(0));
         Assert.Equal(30, DataManager.I.currData.GetDiamond());
-    }
-
-    [Fact]
-    public void ItemsShop_SlotMachineTakesTheBetAndPaysTriplesInTickets()
-    {
-        NewGame();
-        UnityEngine.Random.seed = 11;
-        GameData gd = DataManager.I.currData;
-        gd.ChangeGold(1000);
-        GameObject go = Open(GameUIType.Panel_SlotMachine);
-        int tickets = gd.GetGameCenterTicket();
-        Click(Find(go, "root/playgame/bet50"), 1);
-        Assert.Equal(950, gd.GetGold());
-        // The third reel stops after six laps of eight steps of 0.1 s.
-        StandIn.Frames(30 * 8);
-        if (UISingleton<UIConfirmationBox>.Instance.root.activeSelf)
-        {
-            Assert.True(gd.GetGameCenterTicket() > tickets);
-            Click(UISingleton<UIConfirmationBox>.Instance.BtnAccept.gameObject);
-        }
-        else
-        {
-            Assert.Equal(tickets, gd.GetGameCenterTicket());
-        }
-        // A bet of 200 with 950 gold is taken too; a bet above the purse is refused.
-        gd.ChangeGold(-gd.GetGold() + 100);
-        Click(Find(go, "root/playgame/bet200"), 1);
-        Assert.Equal(100, gd.GetGold());
     }
 
     static void AcceptBox(int frames = 5)

@@ -224,7 +224,7 @@ public class MiniGameTests
         Assert.Null(Object.FindObjectOfType<UIAnswerQuestion>());
     }
 
-    /// <summary>The game corner's slot machine (A at (160, 36) facing down): a triple shows the tickets won in the box.</summary>
+    /// <summary>The game corner's slot machine (A at (160, 36) facing down) takes the bet; a triple shows the tickets won in the box.</summary>
     [Fact]
     public void MiniGame_SlotMachineTripleShowsTheTicketsWonInTheBox()
     {
@@ -241,6 +241,11 @@ public class MiniGameTests
         string text = StandIn.FindActive("LabMsg").GetComponent<UILabel>().text;
         Assert.Equal(string.Format(Localization.Get("k6032"), won), text);
         Assert.NotEqual(Localization.Get("k6032"), text);
+        // The bet was taken; a bet above the purse is refused.
+        Assert.Equal(0, gd.GetGold());
+        AcceptBox();
+        Click(Find(go, "root/playgame/bet200"), 1);
+        Assert.Equal(0, gd.GetGold());
     }
 
     /// <summary>A D-pad or A press on the map, then the frames of one step.</summary>
