@@ -90,28 +90,6 @@ public class BattleTests
     }
 
     [Fact]
-    public void WildBattleIsWonThroughTheButtonsAndPaysExpAndEffort()
-    {
-        GameData data = SetUp(10);
-        DaldedorData pkm = data.daldedors[0];
-        int oldExp = pkm.experience, oldLevel = pkm.level, oldEffort = pkm.struggling.Total();
-        StartWild(WildWater);
-        Assert.True(RunUntil(MenuOpen), "command menu never opened");
-        Assert.True(Active("LeftElves0") && Active("RightElves0"));
-        Assert.True(LogHas(string.Format(Localization.Get("k5086"), 1)));   // the turn line of the battle log
-        FightWithSkills();
-        Assert.True(RunUntil(() => Active("BtnResultOk")), "no result panel; log: " + Logs());
-        Assert.False(string.IsNullOrEmpty(StandIn.FindActive("LabWin").GetComponent<UILabel>().text));
-        FinishPanels();
-        BattleResult r = holder();
-        Assert.True(r.leftWinner);
-        Assert.True(pkm.level > oldLevel || pkm.experience > oldExp);
-        Assert.True(pkm.struggling.Total() > oldEffort || DaldedorMgr.Instance.GetDaldedorDataInDB(10004).strugglingAbilityGetWhenDead.Total() == 0);
-        Assert.False(Panel_Fighting.Instance.transform.Find("Root").gameObject.activeSelf);   // HUD hidden after the battle
-        Assert.False(Active("LeftElves0"));
-    }
-
-    [Fact]
     public void ACaptureWithAFullPartyGoesToTheBox()
     {
         GameData data = SetUp(10);

@@ -699,6 +699,8 @@ public class OverworldTests : System.IDisposable
         // the water starter of the walkthrough, a few levels up, so the fight cannot be lost to bad rolls
         gd.daldedors.Clear();
         gd.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(8));
+        DaldedorData pkm = gd.daldedors[0];
+        int oldExp = pkm.experience, oldLevel = pkm.level, oldEffort = pkm.struggling.Total();
         UnityEngine.Random.seed = 7;
         Steps("BtnUp", 2);
         Steps("BtnRight", 8);
@@ -732,6 +734,10 @@ public class OverworldTests : System.IDisposable
         Assert.Equal("Win", Text("LabWinTitle"));
         Step("BtnResultOk", 30);
         Assert.False(BattleMgr.Instance.battling);
+        // the win pays experience and the foe's effort points; the battle HUD is gone
+        Assert.True(pkm.level > oldLevel || pkm.experience > oldExp);
+        Assert.True(pkm.struggling.Total() > oldEffort);
+        Assert.False(Panel_Fighting.Instance.transform.Find("Root").gameObject.activeSelf);
 
         Step("BtnRight");
         Step("BtnLeft", 60);
