@@ -384,11 +384,13 @@ public class LaterStoryTests
         }), "no result");
         Assert.True(Active("BattleLose"));
 
-        // the nearest born point of area 59 is the start: the player is taken there and can walk back to Zoe
+        // the nearest born point of area 59 is the start: the player is taken there, healed, and can walk back to Zoe
         TestWorld.Click("BtnResultOk", 2);
         Assert.True(RunUntil(() => TransferManager.Instance.currGameArea == GameAreaType.WO_T1_H4_L2 && pc.CanControl()), "not back at the start");
         Assert.Equal(164, pc.tX);
         Assert.Equal(37, pc.tY);
+        Assert.False(MapManager.goingToBornPoint);
+        Assert.True(gd.daldedors[0].health > 0);
         Assert.Equal(Mission.PickUped, M(M17_2).state);
         Assert.Equal(TaskSignType.FinishM, gd.GetTaskNPCLoadData("k10013").taskSignType);
     }

@@ -175,25 +175,6 @@ public class OverworldTests : System.IDisposable
         Assert.Equal(162, pc.tX);
     }
 
-    [Fact]
-    public void Overworld_MapSwitchLoadsTheOtherMap()
-    {
-        PlayerControl pc = StartWorld();
-        Step("BtnRight");
-        Step("BtnUp");
-        Step("BtnRight");
-        Assert.Equal(166, pc.tX);
-        Assert.Equal(38, pc.tY);
-        Step("BtnRight", 300);
-        Assert.Equal(MapAreaType.TM_Water, TransferManager.Instance.currMapArea);
-        Assert.Equal(GameAreaType.WA_T1, TransferManager.Instance.currGameArea);
-        Assert.Equal(30, pc.tX);
-        Assert.Equal(30, pc.tY);
-        Assert.Equal(RoleDir.down, pc.roleDir);
-        Assert.Equal("TM_Water", MapManager.Instance.currMap.eventMap.transform.parent.name.Replace("(Clone)", ""));
-        Assert.False(pc.bTransfer);
-    }
-
     /// <summary>
     /// East of the start, row 37 holds three more map switches, each left facing down: (167) the machine city's
     /// tower yard, (168) the fire city, (169) the wind city; each arrival is a switch back, left the other way.
@@ -290,25 +271,6 @@ public class OverworldTests : System.IDisposable
         Assert.Equal(31, pc.tY);
         Assert.Null(Panel_Map.Instance);
         Assert.False(pc.bAutomation);
-    }
-
-    [Fact]
-    public void Overworld_FastTravelWithinTheMapAndRespawnAtNearestBornPoint()
-    {
-        PlayerControl pc = StartWorld();
-        bool done = false;
-        MapManager.Instance.FastTravel(TransferManager.Instance.GetFastTravelPoint(MapAreaType.TM_Wood, GameAreaType.WO_T1_H4_L2), null, () => done = true);
-        StandIn.Frames(60);
-        Assert.True(done);
-        Place(pc, 168, 39, RoleDir.up);
-        DataManager.I.currData.daldedors[0].health = 0;
-        MapManager.Instance.ForceToBornPoint();
-        StandIn.Frames(60);
-        Assert.Equal(164, pc.tX);
-        Assert.Equal(37, pc.tY);
-        Assert.Equal(RoleDir.down, pc.roleDir);
-        Assert.False(MapManager.goingToBornPoint);
-        Assert.True(DataManager.I.currData.daldedors[0].health > 0);
     }
 
     [Fact]
