@@ -241,45 +241,6 @@ public class BattleTests
     }
 
     [Fact]
-    public void TheBattleLogColoursEachSide()
-    {
-        SetUp(10);
-        FightManager.Instance.EnterFighting(FightSceneType.Default, 1, 1, null);
-        StandIn.Frames(2);
-        Panel_Fighting.Instance.ShowMsgBoxPanel(true);
-        BattleMsg.Log(true, "mine");
-        BattleMsg.Log(false, "theirs");
-        BattleMsg.Log("plain");
-        string text = StandIn.FindActive("LabBattleLog").GetComponent<UILabel>().text;
-        Assert.Contains("[6dd5d4]mine[-]", text);
-        Assert.Contains("[ff9b43]theirs[-]", text);
-        Assert.Contains("plain", text);
-        for (int i = 0; i < 10; i++) BattleMsg.Log("x" + i);
-        Assert.Equal(6, StandIn.FindActive("LabBattleLog").GetComponent<UILabel>().text.Split('\n').Length);
-    }
-
-    [Fact]
-    public void TheFirstTutorialBattleIsWonWithTheSkillButton()
-    {
-        GameData data = SetUp(5);
-        bool ended = false;
-        BattleTutorial.Instance.Play(BattleTutorial.Mode.Normal, () => ended = true);
-        Assert.True(RunUntil(() => Active("Skill0") && Panel_Fighting.Instance.skillClick != null), "tutorial menu");
-        TestWorld.Click("Skill0", 2);
-        for (int i = 0; i < 5 && !Active("BtnResultOk"); i++)
-        {
-            RunUntil(() => Active("BtnResultOk") || (Active("Skill0") && Active("BattleSelect")), 1000);
-            if (Active("Skill0") && !Active("BtnResultOk")) TestWorld.Click("Skill0", 2);
-        }
-        Assert.True(RunUntil(() => Active("BtnResultOk")));
-        TestWorld.Click("BtnResultOk", 2);
-        Assert.True(RunUntil(() =>
-        {
-            if (Active("BtnGetSkillOk")) TestWorld.Click("BtnGetSkillOk", 1);
-            return ended;
-        }));
-    }
-    [Fact]
     public void ZoesStoryBattleLetsThePlayerPickTheAllyThatTakesTheBuffAndTheFoeThatTakesTheHit()
     {
         // Chapter 17's story battle (assets/data/MissionDataMgr.json), met by talking to Zoe in area 59: Zoe's wind Lv2

@@ -678,9 +678,15 @@ public class OverworldTests : System.IDisposable
         StandIn.Frames(60);
         Assert.Equal(169, pc.tX);
         Assert.True(BattleMgr.Instance.battling);
+        // the log colours the player's side and the foe's
+        Assert.StartsWith("[6dd5d4]", Text("LabBattleLog"));
+        Assert.Contains("[ff9b43]", Text("LabBattleLog"));
         // each turn the first skill with PP left, until the result shows
         for (int turn = 0; turn < 12 && StandIn.FindActive("LabWinTitle") == null; turn++)
         {
+            // of the turns' lines the log keeps the last six
+            if (turn > 0)
+                Assert.Equal(6, Text("LabBattleLog").Split('\n').Length);
             string skill = null;
             for (int i = 0; i < 4 && skill == null; i++)
             {
