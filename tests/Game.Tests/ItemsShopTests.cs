@@ -570,54 +570,6 @@ public class ItemsShopTests
     }
 
     [Fact]
-    public void ItemsShop_WaterBlockPuzzleQuickPassShowsHintsAndExitCallsBack()
-    {
-        NewGame();
-        GameData gd = DataManager.I.currData;
-        gd.ChangeDiamond(20 - gd.GetDiamond());
-        GameObject go = OpenNP(GameUIType.Panel_RemovStar);
-        bool exited = false;
-        go.GetComponent<UIRemoveGame>().cbExit = () => exited = true;
-        StandIn.Frames(2);
-        Assert.True(Find(go, "board/blockParent").transform.childCount > 0);
-        Assert.Equal("4", Text(go, "stepLabel"));
-        Click(Find(go, "quickPassBtn"));
-        AcceptBox();
-        Assert.Equal(10, gd.GetDiamond());
-        Assert.True(Find(go, "TipLeft").activeSelf || Find(go, "TipRight").activeSelf);
-        Click(Find(go, "exitBtn"));
-        Assert.True(exited);
-        Assert.Null(Object.FindObjectOfType<UIRemoveGame>());
-    }
-
-    /// <summary>The block at (row, column) of the block puzzle, dragged one cell to the right as NGUI raises a drag.</summary>
-    static void DragRight(int row, int column)
-    {
-        RemoveBlock block = System.Array.Find(Object.FindObjectsOfType<RemoveBlock>(), b => b.row == row && b.column == column);
-        Assert.NotNull(block);
-        NGUIStandIn.Drag(block.gameObject, new Vector2(60, 0));
-        StandIn.Frames(30);
-    }
-
-    [Fact]
-    public void ItemsShop_WaterBlockPuzzleIsWonByTheFourHintedDrags()
-    {
-        NewGame();
-        GameObject go = OpenNP(GameUIType.Panel_RemovStar);
-        DragRight(2, 1);
-        Assert.Equal("3", Text(go, "stepLabel"));
-        DragRight(1, 3);
-        DragRight(0, 1);
-        Assert.False(DataManager.I.currData.GetPassState(MapAreaType.TM_Water));
-        // The last swap starts the runs that clear the whole board.
-        DragRight(3, 1);
-        Assert.True(RunUntil(() => DataManager.I.currData.GetPassState(MapAreaType.TM_Water), 300));
-        Assert.Empty(Object.FindObjectsOfType<RemoveBlock>());
-        AcceptBox();
-        Assert.Null(Object.FindObjectOfType<UIRemoveGame>());
-    }
-
-    [Fact]
     public void ItemsShop_FiveColourBeadPanelIsReleasedWhenTheMoneyBarGoesToTheShop()
     {
         NewGame();

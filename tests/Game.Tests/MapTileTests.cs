@@ -150,12 +150,15 @@ public class MapTileTests
 
     /// <summary>
     /// The water city's gate (layer 9 code 30 at (30, 28) of TM_Water, two steps south of the arrival from
-    /// TM_Wood): MapManager.OpenLevel puts GetAwardsManager.CheckPoint on the tile and loads Panel_RemovStar.
+    /// TM_Wood): MapManager.OpenLevel puts GetAwardsManager.CheckPoint on the tile and loads Panel_RemovStar,
+    /// whose exit sends the player back off the gate until the puzzle is solved.
     /// </summary>
     [Fact]
     public void MapTile_WaterCityGateOpensTheBlockPuzzle()
     {
         PlayerControl pc = NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.ChangeDiamond(20 - gd.GetDiamond());
         Press("BtnRight");
         Press("BtnUp");
         Press("BtnRight");
@@ -163,13 +166,44 @@ public class MapTileTests
         Assert.Equal(MapAreaType.TM_Water, TransferManager.Instance.currMapArea);
         Assert.Equal(30, pc.tX);
         Assert.Equal(30, pc.tY);
-        Assert.False(DataManager.I.currData.GetPassState(MapAreaType.TM_Water));
+        Assert.False(gd.GetPassState(MapAreaType.TM_Water));
         Press("BtnDown");
         Assert.Null(StandIn.FindActive("Panel_RemovStar"));
         Press("BtnDown");
         Assert.Equal(28, pc.tY);
         Panel("Panel_RemovStar");
         Assert.NotNull(MonoSingleton<UIRemoveGame>.Instance);
+        // A quick pass for ten diamonds shows the hints; leaving unsolved steps the player back off the gate.
+        Assert.Equal("4", Panel("stepLabel").GetComponent<UILabel>().text);
+        Press("quickPassBtn");
+        Press("BtnAccept");
+        Assert.Equal(10, gd.GetDiamond());
+        Assert.True(StandIn.FindActive("TipLeft") != null || StandIn.FindActive("TipRight") != null);
+        Press("exitBtn", 30);
+        Assert.Null(Object.FindObjectOfType<UIRemoveGame>());
+        Assert.Equal(29, pc.tY);
+        // Back on the gate, the four hinted drags clear the board and pass the city.
+        Press("BtnDown");
+        Panel("Panel_RemovStar");
+        DragRight(2, 1);
+        Assert.Equal("3", Panel("stepLabel").GetComponent<UILabel>().text);
+        DragRight(1, 3);
+        DragRight(0, 1);
+        Assert.False(gd.GetPassState(MapAreaType.TM_Water));
+        DragRight(3, 1);
+        Assert.True(TestWorld.RunUntil(() => gd.GetPassState(MapAreaType.TM_Water), 300));
+        Assert.Empty(Object.FindObjectsOfType<RemoveBlock>());
+        Press("BtnAccept");
+        Assert.Null(Object.FindObjectOfType<UIRemoveGame>());
+    }
+
+    /// <summary>The block at (row, column) of the block puzzle, dragged one cell to the right as NGUI raises a drag.</summary>
+    static void DragRight(int row, int column)
+    {
+        RemoveBlock block = System.Array.Find(Object.FindObjectsOfType<RemoveBlock>(), b => b.row == row && b.column == column);
+        Assert.NotNull(block);
+        NGUIStandIn.Drag(block.gameObject, new Vector2(60, 0));
+        StandIn.Frames(30);
     }
 
     /// <summary>
