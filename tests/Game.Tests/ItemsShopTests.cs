@@ -313,31 +313,6 @@ public class ItemsShopTests
         Assert.Equal(2000 - 20 * digs, gd.GetGold());
     }
 
-    [Fact]
-    public void ItemsShop_BrainPuzzleQuickPassForTenDiamondsSolvesTheFireGate()
-    {
-        NewGame();
-        GameData gd = DataManager.I.currData;
-        gd.ChangeDiamond(15 - gd.GetDiamond());
-        GameObject go = null;
-        GameUIControl.Instance.LoadUINP(GameUIType.Panel_BrainGame, g => go = g);
-        StandIn.Frames(5);
-        Assert.Equal(7, gd.brainGameData.Count);
-        Click(Find(go, "QuickPass_btn"));
-        AcceptBox();
-        Assert.Equal(5, gd.GetDiamond());
-        Assert.True(Find(go, "Tips").activeSelf);
-        int[] steps = { 4, 2, 1, 3, 5, 6, 4, 2, 0, 1, 3, 5, 4, 2, 3 };
-        foreach (int step in steps)
-        {
-            Assert.False(gd.isPassFireCity);
-            Click(Find(go, "block" + step), 2);
-        }
-        Assert.True(gd.isPassFireCity);
-        StandIn.Frames(2);
-        Assert.Null(Object.FindObjectOfType<BrainGame>());
-    }
-
     static string Text(GameObject root, string path)
     {
         return Find(root, path).GetComponent<UILabel>().text;

@@ -222,7 +222,7 @@ public class MapTileTests
         return pc;
     }
 
-    /// <summary>The fire city's gate (layer 9 code 30 at (10, 13) of TM_Fire), three steps south of the arrival.</summary>
+    /// <summary>The fire city's gate (layer 9 code 30 at (10, 13) of TM_Fire), three steps south of the arrival, opens the brain game.</summary>
     [Fact]
     public void MapTile_FireCityGateOpensTheBrainGame()
     {
@@ -235,6 +235,22 @@ public class MapTileTests
         Press("BtnDown");
         Assert.Equal(13, pc.tY);
         Assert.NotNull(Panel("Panel_BrainGame").GetComponent<BrainGame>());
+        // A quick pass for ten diamonds shows the tips; the hinted presses solve the gate.
+        GameData gd = DataManager.I.currData;
+        gd.ChangeDiamond(15 - gd.GetDiamond());
+        Assert.Equal(7, gd.brainGameData.Count);
+        Press("QuickPass_btn");
+        Press("BtnAccept");
+        Assert.Equal(5, gd.GetDiamond());
+        Panel("Tips");
+        foreach (int step in new[] { 4, 2, 1, 3, 5, 6, 4, 2, 0, 1, 3, 5, 4, 2, 3 })
+        {
+            Assert.False(gd.isPassFireCity);
+            Press("block" + step, 2);
+        }
+        Assert.True(gd.isPassFireCity);
+        StandIn.Frames(2);
+        Assert.Null(Object.FindObjectOfType<BrainGame>());
     }
 
     /// <summary>West of the gate's row, the fire city's villager k12131 at (10, 10) speaks its default line.</summary>
