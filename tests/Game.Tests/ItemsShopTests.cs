@@ -1,4 +1,3 @@
-using System.Reflection;
 using OnePF;
 using UnityEngine;
 using Xunit;
@@ -769,57 +768,6 @@ public class ItemsShopTests
         Assert.Equal("1", StandIn.FindActive("labOwned").GetComponent<UILabel>().text);
         TestWorld.Click("BtnShop");
         Assert.NotNull(Panel_Mall.Instance);
-    }
-
-    [Fact]
-    public void ItemsShop_ChaosStreakDrawsTeamsRerollsForGoldOrDiamondsAndStartsTheBattle()
-    {
-        DaldedorData pkm = NewGame();
-        UnityEngine.Random.seed = 11;
-        GameData gd = DataManager.I.currData;
-        gd.ChangeGold(600 - gd.GetGold());
-        gd.ChangeDiamond(10 - gd.GetDiamond());
-        GameObject go = OpenNP(GameUIType.Panel_DaldedorChoasBattleStart);
-        Panel_DaldedorChoasBattleStart start = go.GetComponent<Panel_DaldedorChoasBattleStart>();
-        start.Show(true);
-        StandIn.Frames(2);
-        Assert.True(Find(go, "UI1").activeSelf);
-        Assert.False(Find(go, "UI3").activeSelf);
-
-        // Fewer than three creatures at level 60: refused.
-        Click(Find(go, "UI1/gotoChoasbattleBtn"));
-        Assert.Equal(Localization.Get("k5207"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
-        AcceptBox();
-        pkm.level = 60;
-        for (int i = 0; i < 2; i++)
-        {
-            gd.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(60));
-        }
-        Click(Find(go, "UI1/gotoChoasbattleBtn"));
-        Assert.True(Find(go, "UI2").activeSelf);
-        StandIn.Frames(70);
-        Assert.True(Find(go, "UI3").activeSelf);
-        Assert.NotEqual(string.Empty, Find(go, "UI3/selfPokeAttribute0").GetComponent<UISprite>().spriteName);
-        Assert.NotEqual(string.Empty, Find(go, "UI3/enemyPokeAttribute2").GetComponent<UISprite>().spriteName);
-
-        var selfIds = (System.Collections.Generic.List<int>)typeof(Panel_DaldedorChoasBattleStart)
-            .GetField("selfpokeid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(start);
-        Click(Find(go, "UI3/goldRefreshBtn"));
-        Assert.Equal(100, gd.GetGold());
-        Assert.Equal(3, selfIds.Count);
-        Click(Find(go, "UI3/diamondRefreshBtn"));
-        Assert.Equal(0, gd.GetDiamond());
-        Assert.Equal(3, selfIds.Count);
-        Assert.InRange(selfIds[0], 4029, 4032);
-        // Too little gold for another reroll: the mall is offered.
-        Click(Find(go, "UI3/goldRefreshBtn"));
-        Assert.Equal(100, gd.GetGold());
-        Assert.Equal(Localization.Get("k5209"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
-        TestWorld.Click("BtnCancel", 5);
-
-        Click(Find(go, "UI3/battleStartBtn"), 10);
-        Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
-        Assert.Null(Object.FindObjectOfType<Panel_DaldedorChoasBattleStart>());
     }
 
     [Fact]

@@ -137,15 +137,50 @@ public class MapTileTests
         Assert.True(TestWorld.RunUntil(() => TestWorld.Active("LabDialog") && Panel("LabDialog").GetComponent<UILabel>().text.Contains("k40345_0"), 200));
     }
 
+    /// <summary>
+    /// The chaos streak's start panel refuses a party short of three level-60 creatures, draws both teams, rerolls
+    /// them for gold or (with a special creature first) diamonds, offers the mall when the gold is short, and starts the battle.
+    /// </summary>
     [Fact]
     public void MapTile_ChaosStreakBattleOpensItsStartPanel()
     {
         WalkToCorner(154);
+        GameData gd = DataManager.I.currData;
+        gd.ChangeGold(600 - gd.GetGold());
+        gd.ChangeDiamond(10 - gd.GetDiamond());
+        UnityEngine.Random.seed = 11;
         GameObject p = AskFor("Panel_DaldedorChoasBattleStart");
         Assert.True(p.transform.Find("UI1").gameObject.activeSelf);
         Assert.False(p.transform.Find("UI2").gameObject.activeSelf);
         // the first win of a streak has its reward row
         Assert.Contains(4001, MonoSingleton<DaldedorChoasBattleMgr>.Instance.GetReward(1).id);
+
+        Press("gotoChoasbattleBtn");
+        Assert.Equal(Localization.Get("k5207"), Panel("LabMsg").GetComponent<UILabel>().text);
+        Press("BtnAccept");
+        gd.daldedors[0].level = 60;
+        for (int i = 0; i < 2; i++)
+            gd.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(60));
+        Press("gotoChoasbattleBtn");
+        Panel("UI2");
+        StandIn.Frames(70);
+        Panel("UI3");
+        Assert.NotEqual(string.Empty, Panel("selfPokeAttribute0").GetComponent<UISprite>().spriteName);
+        Assert.NotEqual(string.Empty, Panel("enemyPokeAttribute2").GetComponent<UISprite>().spriteName);
+        Press("goldRefreshBtn");
+        Assert.Equal(100, gd.GetGold());
+        Press("diamondRefreshBtn");
+        Assert.Equal(0, gd.GetDiamond());
+        Press("goldRefreshBtn");
+        Assert.Equal(100, gd.GetGold());
+        Assert.Equal(Localization.Get("k5209"), Panel("LabMsg").GetComponent<UILabel>().text);
+        Press("BtnCancel", 5);
+
+        Press("battleStartBtn", 10);
+        Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
+        Assert.Null(Object.FindObjectOfType<Panel_DaldedorChoasBattleStart>());
+        Assert.Equal(3, BattlePkm.GetAll(true).Count);
+        Assert.InRange(BattlePkm.GetAll(true)[0].hashId, 4029, 4032);
     }
 
     /// <summary>
