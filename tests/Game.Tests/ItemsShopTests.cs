@@ -468,55 +468,6 @@ public class ItemsShopTests
     }
 
     [Fact]
-    public void ItemsShop_CelestialChallengeInspiresForDiamondsOpensStorageAndItsWonBattleSetsTheChallengeFlags()
-    {
-        DaldedorData pkm = NewGame();
-        GameData gd = DataManager.I.currData;
-        pkm.level = 100;
-        pkm.struggling.attack = 252;
-        pkm.individual.attack = 31;
-        pkm.ResetHpAndPP();
-        gd.ChangeDiamond(50 - gd.GetDiamond());
-        GameObject go = OpenNP(GameUIType.Panel_CelestialMonstersChallange);
-        go.GetComponent<Panel_CelestialMonstersChallange>().InitChallangePanel("Wood");
-        StandIn.Frames(2);
-        Assert.Equal("[b]0%[/b]", Text(go, "currentUpAttributeLab"));
-        Click(Find(go, "inspireBtn"));
-        Assert.Equal(30, gd.GetDiamond());
-        Assert.Equal(1, gd.woodInspire);
-        Assert.Equal("[b]5%[/b]", Text(go, "currentUpAttributeLab"));
-        Click(Find(go, "inspireBtn"));
-        Assert.Equal(2, gd.woodInspire);
-        Assert.Equal("[b]10%[/b]", Text(go, "currentUpAttributeLab"));
-        // Too few diamonds: the box offers the mall, nothing is spent.
-        Click(Find(go, "inspireBtn"));
-        Assert.Equal(10, gd.GetDiamond());
-        Assert.Equal(Localization.Get("k8009"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
-        TestWorld.Click("BtnCancel", 5);
-
-        // Storage from the challenge: the money bar shows, and back returns to the challenge.
-        gd.allowOpenStoreInBag = true;
-        gd.store.Add(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(3));
-        Click(Find(go, "pokeStoreBtn"));
-        Assert.False(go.activeSelf);
-        Assert.True(UISingleton<Panel_Money>.Instance.root.activeSelf);
-        Click(Find(UISingleton<UIStoreMenu>.Instance.gameObject, "root/btnBack"));
-        Assert.True(go.activeSelf);
-        Assert.False(UISingleton<Panel_Money>.Instance.root.activeSelf);
-
-        // The challenge battle, fought with the first skill that has PP until it is over.
-        UnityEngine.Random.seed = 11;
-        Click(Find(go, "beginChallange"), 10);
-        Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
-        Assert.True(FightToTheEnd(), "battle did not end");
-        Assert.True(gd.isChallangeWoodCelestialMonster);
-        Assert.Equal(1, gd.challangeCelestialMonsterCount);
-        // The won creature is the one whose flag the code checks for wood (BattleMgr.GetCelestial).
-        Assert.Contains(gd.daldedors, d => d.hashId == 10073);
-        Assert.True(pkm.IsFullHpAndPP());
-    }
-
-    [Fact]
     public void ItemsShop_AutoHpShopSellsRefillsForGold()
     {
         NewGame();

@@ -98,16 +98,60 @@ public class MapTileTests
         Assert.NotNull(Object.FindObjectOfType<UILanSystem>());
     }
 
+    /// <summary>
+    /// The Wood challenge: inspiring costs diamonds (the mall is offered when they are short), storage opens from it
+    /// with the money bar and comes back, and its won battle sets the challenge flags and gives the creature.
+    /// </summary>
     [Fact]
     public void MapTile_CelestialChallengeOpensTheWoodChallenge()
     {
         WalkToCorner(155);
+        GameData gd = DataManager.I.currData;
+        DaldedorData pkm = gd.daldedors[0];
+        pkm.level = 100;
+        pkm.struggling.attack = 252;
+        pkm.individual.attack = 31;
+        pkm.ResetHpAndPP();
+        gd.ChangeDiamond(50 - gd.GetDiamond());
         GameObject p = AskFor("Panel_CelestialMonstersChallange");
         Assert.NotNull(p.GetComponent<Panel_CelestialMonstersChallange>());
         bool wood = false;
         foreach (UISprite s in p.GetComponentsInChildren<UISprite>(true))
             wood |= s.spriteName == "WoodTitleLab";
         Assert.True(wood, "not the Wood challenge");
+
+        Assert.Equal("[b]0%[/b]", Panel("currentUpAttributeLab").GetComponent<UILabel>().text);
+        Press("inspireBtn");
+        Assert.Equal(30, gd.GetDiamond());
+        Assert.Equal(1, gd.woodInspire);
+        Assert.Equal("[b]5%[/b]", Panel("currentUpAttributeLab").GetComponent<UILabel>().text);
+        Press("inspireBtn");
+        Assert.Equal(2, gd.woodInspire);
+        Assert.Equal("[b]10%[/b]", Panel("currentUpAttributeLab").GetComponent<UILabel>().text);
+        Press("inspireBtn");
+        Assert.Equal(10, gd.GetDiamond());
+        Assert.Equal(Localization.Get("k8009"), Panel("LabMsg").GetComponent<UILabel>().text);
+        Press("BtnCancel", 5);
+
+        gd.allowOpenStoreInBag = true;
+        gd.store.Add(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(3));
+        Press("pokeStoreBtn");
+        Assert.False(p.activeSelf);
+        Assert.True(UISingleton<Panel_Money>.Instance.root.activeSelf);
+        StandIn.Click(UISingleton<UIStoreMenu>.Instance.transform.Find("root/btnBack").gameObject);
+        StandIn.Frames(5);
+        Assert.True(p.activeSelf);
+        Assert.False(UISingleton<Panel_Money>.Instance.root.activeSelf);
+
+        UnityEngine.Random.seed = 11;
+        Press("beginChallange", 10);
+        Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
+        Assert.True(TestWorld.FightToTheEnd(), "battle did not end");
+        Assert.True(gd.isChallangeWoodCelestialMonster);
+        Assert.Equal(1, gd.challangeCelestialMonsterCount);
+        // The won creature is the one whose flag the code checks for wood (BattleMgr.GetCelestial).
+        Assert.Contains(gd.daldedors, d => d.hashId == 10073);
+        Assert.True(pkm.IsFullHpAndPP());
     }
 
     /// <summary>
