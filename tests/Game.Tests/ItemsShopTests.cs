@@ -458,15 +458,6 @@ public class ItemsShopTests
         Assert.Null(Object.FindObjectOfType<AwardPanel>());
     }
 
-    static GameObject OpenNP(GameUIType type, int frames = 5)
-    {
-        GameObject loaded = null;
-        GameUIControl.Instance.LoadUINP(type, go => loaded = go);
-        StandIn.Frames(frames);
-        Assert.True(loaded != null, "view not loaded: " + type);
-        return loaded;
-    }
-
     [Fact]
     public void ItemsShop_AutoHpShopSellsRefillsForGold()
     {
@@ -664,38 +655,6 @@ public class ItemsShopTests
             Assert.Equal(Localization.Get("item" + id), pb.itemName.text);
             Assert.False(pb.btnSell.activeSelf);
         }
-    }
-
-    [Fact]
-    public void ItemsShop_TimeSpaceScreenAndItsFragmentExchange()
-    {
-        NewGame();
-        GameData gd = DataManager.I.currData;
-        if (gd.tsLayerData == null) gd.tsLayerData = new TSLayerData();
-        gd.tsLayerData.maxLayer = 6;
-        gd.UpdateItemAmount(3101, 12);
-        GameObject ts = OpenNP(GameUIType.pnl_timespace);
-        Assert.Equal("1", Text(ts, "root/lv0/labNum"));
-        Assert.Equal("6", Text(ts, "root/lv1/labNum"));
-        Assert.Equal(string.Empty, Text(ts, "root/lv2/labNum"));
-
-        Click(Find(ts, "root/btnExchange"), 10);
-        Assert.NotNull(Panel_ST_Exchange.Instance);
-        GameObject ex = Panel_ST_Exchange.Instance.gameObject;
-        Assert.Equal("[b]12", Text(ex, "root/lab_Amount"));
-        ST_Exchange_Element row = ex.GetComponentInChildren<ST_Exchange_Element>();
-        Assert.NotNull(row);
-        int balls = gd.GetItemAmount(3001);
-        Click(Find(row.gameObject, "btn_Exchange"));
-        Assert.Equal(balls + 1, gd.GetItemAmount(3001));
-        Assert.Equal(10, gd.GetItemAmount(3101));
-
-        // The creature at the top costs 10 fragments.
-        int owned = gd.daldedors.Count + gd.store.Count;
-        Click(Find(ex, "root/btn_Exchange"), 10);
-        Assert.Equal(owned + 1, gd.daldedors.Count + gd.store.Count);
-        Assert.Equal(0, gd.GetItemAmount(3101));
-        Assert.Equal("[b]0", Text(ex, "root/lab_Amount"));
     }
 
     [Fact]

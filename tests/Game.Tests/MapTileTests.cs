@@ -383,7 +383,7 @@ public class MapTileTests
         Assert.Equal(GameAreaType.WI_T2, TransferManager.Instance.currGameArea);
     }
 
-    /// <summary>The machine city's switch lands in the tower yard (139, 118); up to the stairs (139, 124) opens the tower menu.</summary>
+    /// <summary>The machine city's switch lands in the tower yard (139, 118); up to the stairs (139, 124) opens the tower menu and its exchange.</summary>
     [Fact]
     public void MapTile_MachineCityStairsOpenTheTower()
     {
@@ -394,8 +394,30 @@ public class MapTileTests
         for (int y = 119; y <= 123; y++)
             Press("BtnUp");
         Assert.Null(UISingleton<UITimeSpace>.Instance);
+        GameData gd = DataManager.I.currData;
+        gd.tsLayerData.maxLayer = 6;
+        gd.UpdateItemAmount(3101, 12);
         Press("BtnUp", 30);
         Assert.Equal(124, pc.tY);
         Assert.NotNull(UISingleton<UITimeSpace>.Instance);
+        // The level screen lists the first layer and the highest reached; its exchange trades the tower's fragments.
+        GameObject ts = UISingleton<UITimeSpace>.Instance.gameObject;
+        Assert.Equal("1", ts.transform.Find("root/lv0/labNum").GetComponent<UILabel>().text);
+        Assert.Equal("6", ts.transform.Find("root/lv1/labNum").GetComponent<UILabel>().text);
+        Assert.Equal(string.Empty, ts.transform.Find("root/lv2/labNum").GetComponent<UILabel>().text);
+        Press("btnExchange", 10);
+        GameObject ex = Panel_ST_Exchange.Instance.gameObject;
+        Assert.Equal("[b]12", ex.transform.Find("root/lab_Amount").GetComponent<UILabel>().text);
+        int balls = gd.GetItemAmount(3001);
+        StandIn.Click(ex.GetComponentInChildren<ST_Exchange_Element>().transform.Find("btn_Exchange").gameObject);
+        Assert.Equal(balls + 1, gd.GetItemAmount(3001));
+        Assert.Equal(10, gd.GetItemAmount(3101));
+        // The creature at the top costs 10 fragments.
+        int owned = gd.daldedors.Count + gd.store.Count;
+        StandIn.Click(ex.transform.Find("root/btn_Exchange").gameObject);
+        StandIn.Frames(10);
+        Assert.Equal(owned + 1, gd.daldedors.Count + gd.store.Count);
+        Assert.Equal(0, gd.GetItemAmount(3101));
+        Assert.Equal("[b]0", ex.transform.Find("root/lab_Amount").GetComponent<UILabel>().text);
     }
 }
