@@ -275,43 +275,6 @@ public class ItemsShopTests
         Click(box.BtnAccept, frames);
     }
 
-    [Fact]
-    public void ItemsShop_DigTheChestCostsTwentyAHintsDistanceAndPaysTickets()
-    {
-        NewGame();
-        UnityEngine.Random.seed = 11;
-        GameData gd = DataManager.I.currData;
-        gd.ChangeGold(2000);
-        GameObject go = Open(GameUIType.Panel_DigTheChest);
-        Assert.Equal("0/3", Find(go, "root/digChestCountlab").GetComponent<UILabel>().text);
-        int tickets = gd.GetGameCenterTicket();
-        int digs = 0;
-        bool found = false;
-        for (int i = 0; i < 66 && !found; i++)
-        {
-            GameObject cell = Find(go, "root/b" + i);
-            Click(cell, 40);
-            digs++;
-            Assert.Equal(2000 - 20 * digs, gd.GetGold());
-            if (cell.GetComponent<UISprite>().spriteName == "4x4A")
-            {
-                found = true;
-                AcceptBox();
-                Assert.Equal(":1/3", Find(go, "root/digChestCountlab").GetComponent<UILabel>().text);
-                Assert.Contains(gd.GetGameCenterTicket() - tickets, new[] { 5, 10, 15, 20 });
-            }
-            else
-            {
-                int hint = int.Parse(cell.GetComponentInChildren<UILabel>().text);
-                Assert.InRange(hint, 1, 10);
-            }
-        }
-        Assert.True(found);
-        // A dug cell is not dug again.
-        Click(Find(go, "root/b0"), 40);
-        Assert.Equal(2000 - 20 * digs, gd.GetGold());
-    }
-
     static string Text(GameObject root, string path)
     {
         return Find(root, path).GetComponent<UILabel>().text;
@@ -483,18 +446,6 @@ public class ItemsShopTests
         Assert.False(Find(go, "root/yesBtn").GetComponent<UIButton>().isEnabled);
         Click(Find(go, "root/yesBtn"));
         Assert.Equal(1000, gd.GetGold());
-    }
-
-    [Fact]
-    public void ItemsShop_FiveColourBeadPanelIsReleasedWhenTheMoneyBarGoesToTheShop()
-    {
-        NewGame();
-        GameObject go = Open(GameUIType.Panel_FiveColorBead);
-        Assert.NotNull(UISingleton<FiveColorBead>.Instance);
-        UISingleton<Panel_Money>.Instance.Show(true);
-        Click(Find(UISingleton<Panel_Money>.Instance.gameObject, "MoneyRoot/BtnToBuyDiamond"), 10);
-        Assert.Null(Object.FindObjectOfType<FiveColorBead>());
-        Assert.NotNull(Panel_Mall.Instance);
     }
 
     [Fact]

@@ -68,11 +68,42 @@ public class MapTileTests
         Press("BtnDown");
         Assert.Equal(159, pc.tX);
         Assert.NotNull(AskFor("Panel_FiveColorBead"));
-        Press("btnClose");
-        Assert.Null(StandIn.FindActive("Panel_FiveColorBead"));
+        // The money bar's diamond button takes the player to the shop and releases the bead panel.
+        Press("BtnToBuyDiamond");
+        Assert.Null(Object.FindObjectOfType<FiveColorBead>());
+        Assert.NotNull(Panel_Mall.Instance);
+        Press("btn_back");
+        Assert.Null(Panel_Mall.Instance);
         Press("BtnLeft");
         Press("BtnDown");
-        Assert.NotNull(AskFor("Panel_DigTheChest"));
+        // Dig the chest: each dig costs 20 gold and shows the distance to the chest or, on it, pays tickets.
+        GameData gd = DataManager.I.currData;
+        gd.ChangeGold(2000 - gd.GetGold());
+        UnityEngine.Random.seed = 11;
+        GameObject go = AskFor("Panel_DigTheChest");
+        Assert.Equal("0/3", go.transform.Find("root/digChestCountlab").GetComponent<UILabel>().text);
+        int tickets = gd.GetGameCenterTicket();
+        int digs = 0;
+        bool found = false;
+        for (int i = 0; i < 66 && !found; i++)
+        {
+            GameObject cell = go.transform.Find("root/b" + i).gameObject;
+            StandIn.Click(cell);
+            StandIn.Frames(40);
+            digs++;
+            Assert.Equal(2000 - 20 * digs, gd.GetGold());
+            found = cell.GetComponent<UISprite>().spriteName == "4x4A";
+            if (!found)
+                Assert.InRange(int.Parse(cell.GetComponentInChildren<UILabel>().text), 1, 10);
+        }
+        Assert.True(found);
+        Press("BtnAccept");
+        Assert.Equal(":1/3", go.transform.Find("root/digChestCountlab").GetComponent<UILabel>().text);
+        Assert.Contains(gd.GetGameCenterTicket() - tickets, new[] { 5, 10, 15, 20 });
+        // A dug cell is not dug again.
+        StandIn.Click(go.transform.Find("root/b0").gameObject);
+        StandIn.Frames(40);
+        Assert.Equal(2000 - 20 * digs, gd.GetGold());
     }
 
     [Fact]
