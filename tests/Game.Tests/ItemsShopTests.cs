@@ -20,13 +20,21 @@ public class ItemsShopTests
         return pkm;
     }
 
-    static GameObject Open(GameUIType type, int frames = 5)
+    /// <summary>The main menu's button (the menu opened first unless it is open), as the player opens a panel.</summary>
+    static void Menu(string button)
     {
-        GameObject loaded = null;
-        GameUIControl.Instance.LoadUIToPoolNP(type, go => loaded = go);
-        StandIn.Frames(frames);
-        Assert.True(loaded != null, "view not loaded: " + type);
-        return loaded;
+        if (StandIn.FindActive(button) == null)
+            TestWorld.Click("BtnShow");
+        TestWorld.Click(button);
+    }
+
+    /// <summary>The first creature's ability screen: party menu, its slot, then the details' ability button.</summary>
+    static GameObject OpenAbility()
+    {
+        Menu("BtnElves");
+        Click(Find(UISingleton<UIDaldedorMenu>.Instance.gameObject, "root/slot0"));
+        TestWorld.Click("abilityBtn");
+        return UISingleton<UIAbilityMenu>.Instance.gameObject;
     }
 
     static void Click(GameObject go, int frames = 5)
@@ -46,7 +54,8 @@ public class ItemsShopTests
     /// <summary>Opens the backpack on the page of the item and picks it, then presses use.</summary>
     static GameObject UseFromBag(int itemId, int page)
     {
-        GameObject bag = Open(GameUIType.Panel_Backpack);
+        Menu("BtnBag");
+        GameObject bag = Panel_Backpack.Instance.gameObject;
         Panel_Backpack pb = bag.GetComponent<Panel_Backpack>();
         Click(pb.selFordList[page].gameObject);
         ItemNode node = pb.itemNodeList.Find(n => n.data != null && n.data.hashId == itemId);
@@ -143,7 +152,7 @@ public class ItemsShopTests
         pkm.ResetHealth();
         Click(PartyRow(select, 0));
         Assert.Equal(1, gd.GetItemAmount(3005));
-        Panel_Backpack.Instance.Close();
+        Click(Find(Panel_Backpack.Instance.gameObject, "btnReturn"));
         StandIn.Frames(3);
 
         // The exp machine (equipment page) is held by the creature and leaves the bag's free count.
@@ -289,7 +298,8 @@ public class ItemsShopTests
         Assert.True(gd.CaptureDaldedor(second));
         gd.ChangeDiamond(150 - gd.GetDiamond());
 
-        GameObject elves = Open(GameUIType.pnl_elves);
+        Menu("BtnElves");
+        GameObject elves = UISingleton<UIDaldedorMenu>.Instance.gameObject;
         UISingleton<UIDaldedorMenu>.Instance.OpenMenu();
         Assert.Equal(second.GetDatabase().GetName(), Text(elves, "root/slot1/labName"));
 
@@ -353,7 +363,8 @@ public class ItemsShopTests
         DaldedorData pkm = NewGame();
         GameData gd = DataManager.I.currData;
         gd.exp = 100000;
-        GameObject elves = Open(GameUIType.pnl_elves);
+        Menu("BtnElves");
+        GameObject elves = UISingleton<UIDaldedorMenu>.Instance.gameObject;
         UISingleton<UIDaldedorMenu>.Instance.OpenMenu();
         Click(Find(elves, "root/slot0"));
         GameObject details = Panel_Details.Instance.gameObject;
@@ -427,7 +438,9 @@ public class ItemsShopTests
         NewGame();
         GameData gd = DataManager.I.currData;
         gd.ChangeGold(6000 - gd.GetGold());
-        GameObject go = Open(GameUIType.pnl_autohppp);
+        Menu("BtnElves");
+        TestWorld.Click("btnReset");
+        GameObject go = UISingleton<UiDaldedorAutoHPPP>.Instance.gameObject;
         int hp = gd.autoHPCount;
         Assert.Equal(hp.ToString(), Text(go, "root/autoHPCount"));
         Assert.Equal("X 5000", Text(go, "root/price"));
@@ -455,7 +468,8 @@ public class ItemsShopTests
         GameData gd = DataManager.I.currData;
         gd.ChangeGold(1000 - gd.GetGold());
         gd.ChangeGCTicket(60 - gd.GetGameCenterTicket());
-        GameObject go = Open(GameUIType.Panel_ActMall);
+        Menu("BtnActMall");
+        GameObject go = Panel_ActMall.Instance.gameObject;
         Assert.NotNull(Panel_ActMall.Instance);
         UIActMallItem[] rows = go.GetComponentsInChildren<UIActMallItem>();
         Assert.Equal(4, rows.Length);
@@ -496,9 +510,7 @@ public class ItemsShopTests
         gd.UpdateItemAmount(3018, 3);
         gd.UpdateItemAmount(3025, 1);
         gd.ChangeDiamond(100 - gd.GetDiamond());
-        UIAbilityMenu.SetCurrent(pkm);
-        GameObject ability = Open(GameUIType.pnl_ability);
-        UISingleton<UIAbilityMenu>.Instance.UpdatePanel();
+        GameObject ability = OpenAbility();
 
         // At the individual cap of 31 the fruit is refused with the award tip, and kept.
         Assert.Equal("31", Text(ability, "root/ind1"));
@@ -552,7 +564,8 @@ public class ItemsShopTests
         GameData gd = DataManager.I.currData;
         gd.UpdateItemAmount(3055, 5);
         int gold = gd.GetGold();
-        GameObject bag = Open(GameUIType.Panel_Backpack);
+        Menu("BtnBag");
+        GameObject bag = Panel_Backpack.Instance.gameObject;
         Panel_Backpack pb = bag.GetComponent<Panel_Backpack>();
         ItemNode node = pb.itemNodeList.Find(n => n.data != null && n.data.hashId == 3055);
         Click(node.gameObject);
@@ -598,7 +611,8 @@ public class ItemsShopTests
         GameData gd = DataManager.I.currData;
         gd.UpdateItemAmount(3051, 1);
         gd.UpdateItemAmount(3048, 1);
-        Panel_Backpack pb = Open(GameUIType.Panel_Backpack).GetComponent<Panel_Backpack>();
+        Menu("BtnBag");
+        Panel_Backpack pb = Panel_Backpack.Instance;
         Click(pb.selFordList[2].gameObject);
         foreach (int id in new[] { 3051, 3048 })
         {
@@ -618,7 +632,7 @@ public class ItemsShopTests
         Assert.NotNull(Panel_Backpack.Instance);
         Click(Panel_Backpack.Instance.selFordList[0].gameObject);
         Assert.Contains(Panel_Backpack.Instance.itemNodeList, n => n.data != null && n.data.hashId == 3005 && n.number.text == "2");
-        Panel_Backpack.Instance.Close();
+        Click(Find(Panel_Backpack.Instance.gameObject, "btnReturn"));
         StandIn.Frames(3);
         Assert.Null(Panel_Backpack.Instance);
 
@@ -640,9 +654,7 @@ public class ItemsShopTests
         pkm.struggling.speed = 0;
         gd.UpdateItemAmount(3104, 1);
         gd.ChangeDiamond(30 - gd.GetDiamond());
-        UIAbilityMenu.SetCurrent(pkm);
-        GameObject ability = Open(GameUIType.pnl_ability);
-        UISingleton<UIAbilityMenu>.Instance.UpdatePanel();
+        GameObject ability = OpenAbility();
 
         Click(Find(ability, "root/btn_show"));
         Assert.True(Find(ability, "abilityChange/root").activeSelf);
