@@ -18,10 +18,7 @@ public class FiveColorBead : UISingleton<FiveColorBead>
         UIEventListener.Get(btnClose).onClick = go =>
         {
             Release();
-            if (UISingleton<Panel_Money>.Instance != null)
-            {
-                UISingleton<Panel_Money>.Instance.Show(false);
-            }
+            UISingleton<Panel_Money>.Instance.Show(false);
         };
     }
 

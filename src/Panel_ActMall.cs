@@ -37,10 +37,7 @@ public class Panel_ActMall : MonoBehaviour
     private void ClickClose(GameObject go)
     {
         GameUIControl.Instance.DeletePanel(gameObject);
-        if (UISingleton<Panel_Money>.Instance != null)
-        {
-            UISingleton<Panel_Money>.Instance.Show(false);
-        }
+        UISingleton<Panel_Money>.Instance.Show(false);
     }
 
     void OnDestroy()
