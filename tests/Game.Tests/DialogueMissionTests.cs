@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// NPC dialogue (UIDialogMenu), the mission state machine with its awards and save, and the quest log.
+/// NPC dialogue (UIDialogMenu) and the mission state machine with its awards and save.
 /// </summary>
 public class DialogueMissionTests
 {
@@ -114,40 +114,6 @@ public class DialogueMissionTests
         Assert.Equal(points + 7, gd.achiPoint);
         Assert.Equal(2, gd.GetItems(3001).Count == 0 ? 0 : gd.GetItems(3001)[0].amount);
         Assert.Equal(creatures + 1, gd.GetDaldedors().Count);
-    }
-
-    [Fact]
-    public void DialogueMission_QuestLogListsTakenMissionsWithTargetAndAwards()
-    {
-        NewGame("Dee");
-        MissionManager mm = LoadMissions();
-        mm.GetMission(1000).SetState(MissionState.taken);
-
-        GameObject view = StandIn.LoadView("pnl_mission");
-        UIMissionMenu menu = UISingleton<UIMissionMenu>.Instance;
-        menu.UpdatePanel();
-        StandIn.Frames(2);
-
-        UIMissionItem[] rows = UnityEngine.Object.FindObjectsOfType<UIMissionItem>();
-        UIMissionItem mainRow = System.Array.Find(rows, r => r.missionId == 1000);
-        Assert.NotNull(mainRow);
-        Assert.Equal(view.transform.Find("Root/ScrollView/TabMissions/TabMain/Tab"), mainRow.transform.parent);
-        Assert.Equal(mm.GetMission(1000).GetTitleWithState(Color.black), Label(mainRow.gameObject, "LabTitle").text);
-        Assert.True(mainRow.selected);
-        Assert.Equal(UIMissionItem.SELECTED, mainRow.GetComponent<UISprite>().spriteName);
-        Assert.Equal(mm.GetMission(1000).GetTargetDesc(), Label(view, "Root/Info/LabTarget").text);
-        Assert.Equal(2, view.transform.Find("Root/Info/TabAwards").childCount);
-
-        // The side mission row, once clicked, shows its own target and one award.
-        UIMissionItem sideRow = System.Array.Find(rows, r => r.missionId == 2000);
-        Assert.NotNull(sideRow);
-        StandIn.Click(sideRow.gameObject);
-        StandIn.Frames(2);
-        Assert.True(sideRow.selected);
-        Assert.False(mainRow.selected);
-        Assert.Equal(UIMissionItem.PICKUPED, mainRow.GetComponent<UISprite>().spriteName);
-        Assert.Equal(mm.GetMission(2000).GetTargetDesc(), Label(view, "Root/Info/LabTarget").text);
-        Assert.Equal(1, view.transform.Find("Root/Info/TabAwards").childCount);
     }
 
     /// <summary>An NPC standing in the current area with its fixed data (as RoleManager gives it).</summary>

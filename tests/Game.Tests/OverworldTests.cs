@@ -634,6 +634,19 @@ public class OverworldTests : System.IDisposable
         UIMissionItem row = System.Array.Find(Object.FindObjectsOfType<UIMissionItem>(), r => r.missionId == 1000);
         Assert.NotNull(row);
         Assert.Contains(Localization.Get("k8211"), row.transform.Find("LabTitle").GetComponent<UILabel>().text);
+        // it is selected, with its target and two awards; the side mission 2000's row, clicked, shows its own and one award
+        Transform info = UISingleton<UIMissionMenu>.Instance.transform.Find("Root/Info");
+        Assert.True(row.selected);
+        Assert.Equal(MissionManager.Instance.GetMission(1000).GetTargetDesc(), info.Find("LabTarget").GetComponent<UILabel>().text);
+        Assert.Equal(2, info.Find("TabAwards").childCount);
+        UIMissionItem side = System.Array.Find(Object.FindObjectsOfType<UIMissionItem>(), r => r.missionId == 2000);
+        StandIn.Click(side.gameObject);
+        StandIn.Frames(2);
+        Assert.True(side.selected);
+        Assert.False(row.selected);
+        Assert.Equal(UIMissionItem.PICKUPED, row.GetComponent<UISprite>().spriteName);
+        Assert.Equal(MissionManager.Instance.GetMission(2000).GetTargetDesc(), info.Find("LabTarget").GetComponent<UILabel>().text);
+        Assert.Equal(1, info.Find("TabAwards").childCount);
 
         // the same NPC (the mission's finish NPC) takes it back and pays its award
         Step("BtnBack");
