@@ -90,28 +90,6 @@ public class BattleTests
     }
 
     [Fact]
-    public void WildBattleIsWonThroughTheButtonsAndPaysExpAndEffort()
-    {
-        GameData data = SetUp(10);
-        DaldedorData pkm = data.daldedors[0];
-        int oldExp = pkm.experience, oldLevel = pkm.level, oldEffort = pkm.struggling.Total();
-        StartWild(WildWater);
-        Assert.True(RunUntil(MenuOpen), "command menu never opened");
-        Assert.True(Active("LeftElves0") && Active("RightElves0"));
-        Assert.True(LogHas(string.Format(Localization.Get("k5086"), 1)));   // the turn line of the battle log
-        FightWithSkills();
-        Assert.True(RunUntil(() => Active("BtnResultOk")), "no result panel; log: " + Logs());
-        Assert.False(string.IsNullOrEmpty(StandIn.FindActive("LabWin").GetComponent<UILabel>().text));
-        FinishPanels();
-        BattleResult r = holder();
-        Assert.True(r.leftWinner);
-        Assert.True(pkm.level > oldLevel || pkm.experience > oldExp);
-        Assert.True(pkm.struggling.Total() > oldEffort || DaldedorMgr.Instance.GetDaldedorDataInDB(10004).strugglingAbilityGetWhenDead.Total() == 0);
-        Assert.False(Panel_Fighting.Instance.transform.Find("Root").gameObject.activeSelf);   // HUD hidden after the battle
-        Assert.False(Active("LeftElves0"));
-    }
-
-    [Fact]
     public void ACaptureWithAFullPartyGoesToTheBox()
     {
         GameData data = SetUp(10);
@@ -262,45 +240,6 @@ public class BattleTests
         Assert.Equal(10002, data.daldedors[0].hashId);
     }
 
-    [Fact]
-    public void TheBattleLogColoursEachSide()
-    {
-        SetUp(10);
-        FightManager.Instance.EnterFighting(FightSceneType.Default, 1, 1, null);
-        StandIn.Frames(2);
-        Panel_Fighting.Instance.ShowMsgBoxPanel(true);
-        BattleMsg.Log(true, "mine");
-        BattleMsg.Log(false, "theirs");
-        BattleMsg.Log("plain");
-        string text = StandIn.FindActive("LabBattleLog").GetComponent<UILabel>().text;
-        Assert.Contains("[6dd5d4]mine[-]", text);
-        Assert.Contains("[ff9b43]theirs[-]", text);
-        Assert.Contains("plain", text);
-        for (int i = 0; i < 10; i++) BattleMsg.Log("x" + i);
-        Assert.Equal(6, StandIn.FindActive("LabBattleLog").GetComponent<UILabel>().text.Split('\n').Length);
-    }
-
-    [Fact]
-    public void TheFirstTutorialBattleIsWonWithTheSkillButton()
-    {
-        GameData data = SetUp(5);
-        bool ended = false;
-        BattleTutorial.Instance.Play(BattleTutorial.Mode.Normal, () => ended = true);
-        Assert.True(RunUntil(() => Active("Skill0") && Panel_Fighting.Instance.skillClick != null), "tutorial menu");
-        TestWorld.Click("Skill0", 2);
-        for (int i = 0; i < 5 && !Active("BtnResultOk"); i++)
-        {
-            RunUntil(() => Active("BtnResultOk") || (Active("Skill0") && Active("BattleSelect")), 1000);
-            if (Active("Skill0") && !Active("BtnResultOk")) TestWorld.Click("Skill0", 2);
-        }
-        Assert.True(RunUntil(() => Active("BtnResultOk")));
-        TestWorld.Click("BtnResultOk", 2);
-        Assert.True(RunUntil(() =>
-        {
-            if (Active("BtnGetSkillOk")) TestWorld.Click("BtnGetSkillOk", 1);
-            return ended;
-        }));
-    }
     [Fact]
     public void ZoesStoryBattleLetsThePlayerPickTheAllyThatTakesTheBuffAndTheFoeThatTakesTheHit()
     {

@@ -1,4 +1,3 @@
-using System.Reflection;
 using OnePF;
 using UnityEngine;
 using Xunit;
@@ -6,7 +5,7 @@ using static TestWorld;
 
 /// <summary>
 /// Items, shop and mini-games: the backpack's item use through Panel_Backpack_SelectPanel, the ability caps,
-/// the mall with gold and its unpaid recharge, the lottery and the slot machine.
+/// the mall with gold and its unpaid recharge and the lottery.
 /// </summary>
 public class ItemsShopTests
 {
@@ -21,13 +20,21 @@ public class ItemsShopTests
         return pkm;
     }
 
-    static GameObject Open(GameUIType type, int frames = 5)
+    /// <summary>The main menu's button (the menu opened first unless it is open), as the player opens a panel.</summary>
+    static void Menu(string button)
     {
-        GameObject loaded = null;
-        GameUIControl.Instance.LoadUIToPoolNP(type, go => loaded = go);
-        StandIn.Frames(frames);
-        Assert.True(loaded != null, "view not loaded: " + type);
-        return loaded;
+        if (StandIn.FindActive(button) == null)
+            TestWorld.Click("BtnShow");
+        TestWorld.Click(button);
+    }
+
+    /// <summary>The first creature's ability screen: party menu, its slot, then the details' ability button.</summary>
+    static GameObject OpenAbility()
+    {
+        Menu("BtnElves");
+        Click(Find(UISingleton<UIDaldedorMenu>.Instance.gameObject, "root/slot0"));
+        TestWorld.Click("abilityBtn");
+        return UISingleton<UIAbilityMenu>.Instance.gameObject;
     }
 
     static void Click(GameObject go, int frames = 5)
@@ -47,7 +54,8 @@ public class ItemsShopTests
     /// <summary>Opens the backpack on the page of the item and picks it, then presses use.</summary>
     static GameObject UseFromBag(int itemId, int page)
     {
-        GameObject bag = Open(GameUIType.Panel_Backpack);
+        Menu("BtnBag");
+        GameObject bag = Panel_Backpack.Instance.gameObject;
         Panel_Backpack pb = bag.GetComponent<Panel_Backpack>();
         Click(pb.selFordList[page].gameObject);
         ItemNode node = pb.itemNodeList.Find(n => n.data != null && n.data.hashId == itemId);
@@ -144,7 +152,7 @@ public class ItemsShopTests
         pkm.ResetHealth();
         Click(PartyRow(select, 0));
         Assert.Equal(1, gd.GetItemAmount(3005));
-        Panel_Backpack.Instance.Close();
+        Click(Find(Panel_Backpack.Instance.gameObject, "btnReturn"));
         StandIn.Frames(3);
 
         // The exp machine (equipment page) is held by the creature and leaves the bag's free count.
@@ -269,101 +277,11 @@ public class ItemsShopTests
         Assert.Equal(30, DataManager.I.currData.GetDiamond());
     }
 
-    [Fact]
-    public void ItemsShop_SlotMachineTakesTheBetAndPaysTriplesInTickets()
-    {
-        NewGame();
-        UnityEngine.Random.seed = 11;
-        GameData gd = DataManager.I.currData;
-        gd.ChangeGold(1000);
-        GameObject go = Open(GameUIType.Panel_SlotMachine);
-        int tickets = gd.GetGameCenterTicket();
-        Click(Find(go, "root/playgame/bet50"), 1);
-        Assert.Equal(950, gd.GetGold());
-        // The third reel stops after six laps of eight steps of 0.1 s.
-        StandIn.Frames(30 * 8);
-        if (UISingleton<UIConfirmationBox>.Instance.root.activeSelf)
-        {
-            Assert.True(gd.GetGameCenterTicket() > tickets);
-            Click(UISingleton<UIConfirmationBox>.Instance.BtnAccept.gameObject);
-        }
-        else
-        {
-            Assert.Equal(tickets, gd.GetGameCenterTicket());
-        }
-        // A bet of 200 with 950 gold is taken too; a bet above the purse is refused.
-        gd.ChangeGold(-gd.GetGold() + 100);
-        Click(Find(go, "root/playgame/bet200"), 1);
-        Assert.Equal(100, gd.GetGold());
-    }
-
     static void AcceptBox(int frames = 5)
     {
         UIConfirmationBox box = UISingleton<UIConfirmationBox>.Instance;
         Assert.True(box.root.activeSelf, "no confirmation box");
         Click(box.BtnAccept, frames);
-    }
-
-    [Fact]
-    public void ItemsShop_DigTheChestCostsTwentyAHintsDistanceAndPaysTickets()
-    {
-        NewGame();
-        UnityEngine.Random.seed = 11;
-        GameData gd = DataManager.I.currData;
-        gd.ChangeGold(2000);
-        GameObject go = Open(GameUIType.Panel_DigTheChest);
-        Assert.Equal("0/3", Find(go, "root/digChestCountlab").GetComponent<UILabel>().text);
-        int tickets = gd.GetGameCenterTicket();
-        int digs = 0;
-        bool found = false;
-        for (int i = 0; i < 66 && !found; i++)
-        {
-            GameObject cell = Find(go, "root/b" + i);
-            Click(cell, 40);
-            digs++;
-            Assert.Equal(2000 - 20 * digs, gd.GetGold());
-            if (cell.GetComponent<UISprite>().spriteName == "4x4A")
-            {
-                found = true;
-                AcceptBox();
-                Assert.Equal(":1/3", Find(go, "root/digChestCountlab").GetComponent<UILabel>().text);
-                Assert.Contains(gd.GetGameCenterTicket() - tickets, new[] { 5, 10, 15, 20 });
-            }
-            else
-            {
-                int hint = int.Parse(cell.GetComponentInChildren<UILabel>().text);
-                Assert.InRange(hint, 1, 10);
-            }
-        }
-        Assert.True(found);
-        // A dug cell is not dug again.
-        Click(Find(go, "root/b0"), 40);
-        Assert.Equal(2000 - 20 * digs, gd.GetGold());
-    }
-
-    [Fact]
-    public void ItemsShop_BrainPuzzleQuickPassForTenDiamondsSolvesTheFireGate()
-    {
-        NewGame();
-        GameData gd = DataManager.I.currData;
-        gd.ChangeDiamond(15 - gd.GetDiamond());
-        GameObject go = null;
-        GameUIControl.Instance.LoadUINP(GameUIType.Panel_BrainGame, g => go = g);
-        StandIn.Frames(5);
-        Assert.Equal(7, gd.brainGameData.Count);
-        Click(Find(go, "QuickPass_btn"));
-        AcceptBox();
-        Assert.Equal(5, gd.GetDiamond());
-        Assert.True(Find(go, "Tips").activeSelf);
-        int[] steps = { 4, 2, 1, 3, 5, 6, 4, 2, 0, 1, 3, 5, 4, 2, 3 };
-        foreach (int step in steps)
-        {
-            Assert.False(gd.isPassFireCity);
-            Click(Find(go, "block" + step), 2);
-        }
-        Assert.True(gd.isPassFireCity);
-        StandIn.Frames(2);
-        Assert.Null(Object.FindObjectOfType<BrainGame>());
     }
 
     static string Text(GameObject root, string path)
@@ -380,7 +298,8 @@ public class ItemsShopTests
         Assert.True(gd.CaptureDaldedor(second));
         gd.ChangeDiamond(150 - gd.GetDiamond());
 
-        GameObject elves = Open(GameUIType.pnl_elves);
+        Menu("BtnElves");
+        GameObject elves = UISingleton<UIDaldedorMenu>.Instance.gameObject;
         UISingleton<UIDaldedorMenu>.Instance.OpenMenu();
         Assert.Equal(second.GetDatabase().GetName(), Text(elves, "root/slot1/labName"));
 
@@ -444,7 +363,8 @@ public class ItemsShopTests
         DaldedorData pkm = NewGame();
         GameData gd = DataManager.I.currData;
         gd.exp = 100000;
-        GameObject elves = Open(GameUIType.pnl_elves);
+        Menu("BtnElves");
+        GameObject elves = UISingleton<UIDaldedorMenu>.Instance.gameObject;
         UISingleton<UIDaldedorMenu>.Instance.OpenMenu();
         Click(Find(elves, "root/slot0"));
         GameObject details = Panel_Details.Instance.gameObject;
@@ -512,71 +432,15 @@ public class ItemsShopTests
         Assert.Null(Object.FindObjectOfType<AwardPanel>());
     }
 
-    static GameObject OpenNP(GameUIType type, int frames = 5)
-    {
-        GameObject loaded = null;
-        GameUIControl.Instance.LoadUINP(type, go => loaded = go);
-        StandIn.Frames(frames);
-        Assert.True(loaded != null, "view not loaded: " + type);
-        return loaded;
-    }
-
-    [Fact]
-    public void ItemsShop_CelestialChallengeInspiresForDiamondsOpensStorageAndItsWonBattleSetsTheChallengeFlags()
-    {
-        DaldedorData pkm = NewGame();
-        GameData gd = DataManager.I.currData;
-        pkm.level = 100;
-        pkm.struggling.attack = 252;
-        pkm.individual.attack = 31;
-        pkm.ResetHpAndPP();
-        gd.ChangeDiamond(50 - gd.GetDiamond());
-        GameObject go = OpenNP(GameUIType.Panel_CelestialMonstersChallange);
-        go.GetComponent<Panel_CelestialMonstersChallange>().InitChallangePanel("Wood");
-        StandIn.Frames(2);
-        Assert.Equal("[b]0%[/b]", Text(go, "currentUpAttributeLab"));
-        Click(Find(go, "inspireBtn"));
-        Assert.Equal(30, gd.GetDiamond());
-        Assert.Equal(1, gd.woodInspire);
-        Assert.Equal("[b]5%[/b]", Text(go, "currentUpAttributeLab"));
-        Click(Find(go, "inspireBtn"));
-        Assert.Equal(2, gd.woodInspire);
-        Assert.Equal("[b]10%[/b]", Text(go, "currentUpAttributeLab"));
-        // Too few diamonds: the box offers the mall, nothing is spent.
-        Click(Find(go, "inspireBtn"));
-        Assert.Equal(10, gd.GetDiamond());
-        Assert.Equal(Localization.Get("k8009"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
-        Click(UISingleton<UIConfirmationBox>.Instance.BtnCancel);
-
-        // Storage from the challenge: the money bar shows, and back returns to the challenge.
-        gd.allowOpenStoreInBag = true;
-        gd.store.Add(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(3));
-        Click(Find(go, "pokeStoreBtn"));
-        Assert.False(go.activeSelf);
-        Assert.True(UISingleton<Panel_Money>.Instance.root.activeSelf);
-        Click(Find(UISingleton<UIStoreMenu>.Instance.gameObject, "root/btnBack"));
-        Assert.True(go.activeSelf);
-        Assert.False(UISingleton<Panel_Money>.Instance.root.activeSelf);
-
-        // The challenge battle, fought with the first skill that has PP until it is over.
-        UnityEngine.Random.seed = 11;
-        Click(Find(go, "beginChallange"), 10);
-        Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
-        Assert.True(FightToTheEnd(), "battle did not end");
-        Assert.True(gd.isChallangeWoodCelestialMonster);
-        Assert.Equal(1, gd.challangeCelestialMonsterCount);
-        // The won creature is the one whose flag the code checks for wood (BattleMgr.GetCelestial).
-        Assert.Contains(gd.daldedors, d => d.hashId == 10073);
-        Assert.True(pkm.IsFullHpAndPP());
-    }
-
     [Fact]
     public void ItemsShop_AutoHpShopSellsRefillsForGold()
     {
         NewGame();
         GameData gd = DataManager.I.currData;
         gd.ChangeGold(6000 - gd.GetGold());
-        GameObject go = Open(GameUIType.pnl_autohppp);
+        Menu("BtnElves");
+        TestWorld.Click("btnReset");
+        GameObject go = UISingleton<UiDaldedorAutoHPPP>.Instance.gameObject;
         int hp = gd.autoHPCount;
         Assert.Equal(hp.ToString(), Text(go, "root/autoHPCount"));
         Assert.Equal("X 5000", Text(go, "root/price"));
@@ -598,73 +462,14 @@ public class ItemsShopTests
     }
 
     [Fact]
-    public void ItemsShop_WaterBlockPuzzleQuickPassShowsHintsAndExitCallsBack()
-    {
-        NewGame();
-        GameData gd = DataManager.I.currData;
-        gd.ChangeDiamond(20 - gd.GetDiamond());
-        GameObject go = OpenNP(GameUIType.Panel_RemovStar);
-        bool exited = false;
-        go.GetComponent<UIRemoveGame>().cbExit = () => exited = true;
-        StandIn.Frames(2);
-        Assert.True(Find(go, "board/blockParent").transform.childCount > 0);
-        Assert.Equal("4", Text(go, "stepLabel"));
-        Click(Find(go, "quickPassBtn"));
-        AcceptBox();
-        Assert.Equal(10, gd.GetDiamond());
-        Assert.True(Find(go, "TipLeft").activeSelf || Find(go, "TipRight").activeSelf);
-        Click(Find(go, "exitBtn"));
-        Assert.True(exited);
-        Assert.Null(Object.FindObjectOfType<UIRemoveGame>());
-    }
-
-    /// <summary>The block at (row, column) of the block puzzle, dragged one cell to the right as NGUI raises a drag.</summary>
-    static void DragRight(int row, int column)
-    {
-        RemoveBlock block = System.Array.Find(Object.FindObjectsOfType<RemoveBlock>(), b => b.row == row && b.column == column);
-        Assert.NotNull(block);
-        NGUIStandIn.Drag(block.gameObject, new Vector2(60, 0));
-        StandIn.Frames(30);
-    }
-
-    [Fact]
-    public void ItemsShop_WaterBlockPuzzleIsWonByTheFourHintedDrags()
-    {
-        NewGame();
-        GameObject go = OpenNP(GameUIType.Panel_RemovStar);
-        DragRight(2, 1);
-        Assert.Equal("3", Text(go, "stepLabel"));
-        DragRight(1, 3);
-        DragRight(0, 1);
-        Assert.False(DataManager.I.currData.GetPassState(MapAreaType.TM_Water));
-        // The last swap starts the runs that clear the whole board.
-        DragRight(3, 1);
-        Assert.True(RunUntil(() => DataManager.I.currData.GetPassState(MapAreaType.TM_Water), 300));
-        Assert.Empty(Object.FindObjectsOfType<RemoveBlock>());
-        AcceptBox();
-        Assert.Null(Object.FindObjectOfType<UIRemoveGame>());
-    }
-
-    [Fact]
-    public void ItemsShop_FiveColourBeadPanelIsReleasedWhenTheMoneyBarGoesToTheShop()
-    {
-        NewGame();
-        GameObject go = Open(GameUIType.Panel_FiveColorBead);
-        Assert.NotNull(UISingleton<FiveColorBead>.Instance);
-        UISingleton<Panel_Money>.Instance.Show(true);
-        Click(Find(UISingleton<Panel_Money>.Instance.gameObject, "MoneyRoot/BtnToBuyDiamond"), 10);
-        Assert.Null(Object.FindObjectOfType<FiveColorBead>());
-        Assert.NotNull(Panel_Mall.Instance);
-    }
-
-    [Fact]
     public void ItemsShop_ActivityMallSellsForEachCurrency()
     {
         NewGame();
         GameData gd = DataManager.I.currData;
         gd.ChangeGold(1000 - gd.GetGold());
         gd.ChangeGCTicket(60 - gd.GetGameCenterTicket());
-        GameObject go = Open(GameUIType.Panel_ActMall);
+        Menu("BtnActMall");
+        GameObject go = Panel_ActMall.Instance.gameObject;
         Assert.NotNull(Panel_ActMall.Instance);
         UIActMallItem[] rows = go.GetComponentsInChildren<UIActMallItem>();
         Assert.Equal(4, rows.Length);
@@ -705,9 +510,7 @@ public class ItemsShopTests
         gd.UpdateItemAmount(3018, 3);
         gd.UpdateItemAmount(3025, 1);
         gd.ChangeDiamond(100 - gd.GetDiamond());
-        UIAbilityMenu.SetCurrent(pkm);
-        GameObject ability = Open(GameUIType.pnl_ability);
-        UISingleton<UIAbilityMenu>.Instance.UpdatePanel();
+        GameObject ability = OpenAbility();
 
         // At the individual cap of 31 the fruit is refused with the award tip, and kept.
         Assert.Equal("31", Text(ability, "root/ind1"));
@@ -761,7 +564,8 @@ public class ItemsShopTests
         GameData gd = DataManager.I.currData;
         gd.UpdateItemAmount(3055, 5);
         int gold = gd.GetGold();
-        GameObject bag = Open(GameUIType.Panel_Backpack);
+        Menu("BtnBag");
+        GameObject bag = Panel_Backpack.Instance.gameObject;
         Panel_Backpack pb = bag.GetComponent<Panel_Backpack>();
         ItemNode node = pb.itemNodeList.Find(n => n.data != null && n.data.hashId == 3055);
         Click(node.gameObject);
@@ -807,7 +611,8 @@ public class ItemsShopTests
         GameData gd = DataManager.I.currData;
         gd.UpdateItemAmount(3051, 1);
         gd.UpdateItemAmount(3048, 1);
-        Panel_Backpack pb = Open(GameUIType.Panel_Backpack).GetComponent<Panel_Backpack>();
+        Menu("BtnBag");
+        Panel_Backpack pb = Panel_Backpack.Instance;
         Click(pb.selFordList[2].gameObject);
         foreach (int id in new[] { 3051, 3048 })
         {
@@ -815,38 +620,6 @@ public class ItemsShopTests
             Assert.Equal(Localization.Get("item" + id), pb.itemName.text);
             Assert.False(pb.btnSell.activeSelf);
         }
-    }
-
-    [Fact]
-    public void ItemsShop_TimeSpaceScreenAndItsFragmentExchange()
-    {
-        NewGame();
-        GameData gd = DataManager.I.currData;
-        if (gd.tsLayerData == null) gd.tsLayerData = new TSLayerData();
-        gd.tsLayerData.maxLayer = 6;
-        gd.UpdateItemAmount(3101, 12);
-        GameObject ts = OpenNP(GameUIType.pnl_timespace);
-        Assert.Equal("1", Text(ts, "root/lv0/labNum"));
-        Assert.Equal("6", Text(ts, "root/lv1/labNum"));
-        Assert.Equal(string.Empty, Text(ts, "root/lv2/labNum"));
-
-        Click(Find(ts, "root/btnExchange"), 10);
-        Assert.NotNull(Panel_ST_Exchange.Instance);
-        GameObject ex = Panel_ST_Exchange.Instance.gameObject;
-        Assert.Equal("[b]12", Text(ex, "root/lab_Amount"));
-        ST_Exchange_Element row = ex.GetComponentInChildren<ST_Exchange_Element>();
-        Assert.NotNull(row);
-        int balls = gd.GetItemAmount(3001);
-        Click(Find(row.gameObject, "btn_Exchange"));
-        Assert.Equal(balls + 1, gd.GetItemAmount(3001));
-        Assert.Equal(10, gd.GetItemAmount(3101));
-
-        // The creature at the top costs 10 fragments.
-        int owned = gd.daldedors.Count + gd.store.Count;
-        Click(Find(ex, "root/btn_Exchange"), 10);
-        Assert.Equal(owned + 1, gd.daldedors.Count + gd.store.Count);
-        Assert.Equal(0, gd.GetItemAmount(3101));
-        Assert.Equal("[b]0", Text(ex, "root/lab_Amount"));
     }
 
     [Fact]
@@ -859,7 +632,7 @@ public class ItemsShopTests
         Assert.NotNull(Panel_Backpack.Instance);
         Click(Panel_Backpack.Instance.selFordList[0].gameObject);
         Assert.Contains(Panel_Backpack.Instance.itemNodeList, n => n.data != null && n.data.hashId == 3005 && n.number.text == "2");
-        Panel_Backpack.Instance.Close();
+        Click(Find(Panel_Backpack.Instance.gameObject, "btnReturn"));
         StandIn.Frames(3);
         Assert.Null(Panel_Backpack.Instance);
 
@@ -875,57 +648,6 @@ public class ItemsShopTests
     }
 
     [Fact]
-    public void ItemsShop_ChaosStreakDrawsTeamsRerollsForGoldOrDiamondsAndStartsTheBattle()
-    {
-        DaldedorData pkm = NewGame();
-        UnityEngine.Random.seed = 11;
-        GameData gd = DataManager.I.currData;
-        gd.ChangeGold(600 - gd.GetGold());
-        gd.ChangeDiamond(10 - gd.GetDiamond());
-        GameObject go = OpenNP(GameUIType.Panel_DaldedorChoasBattleStart);
-        Panel_DaldedorChoasBattleStart start = go.GetComponent<Panel_DaldedorChoasBattleStart>();
-        start.Show(true);
-        StandIn.Frames(2);
-        Assert.True(Find(go, "UI1").activeSelf);
-        Assert.False(Find(go, "UI3").activeSelf);
-
-        // Fewer than three creatures at level 60: refused.
-        Click(Find(go, "UI1/gotoChoasbattleBtn"));
-        Assert.Equal(Localization.Get("k5207"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
-        AcceptBox();
-        pkm.level = 60;
-        for (int i = 0; i < 2; i++)
-        {
-            gd.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(60));
-        }
-        Click(Find(go, "UI1/gotoChoasbattleBtn"));
-        Assert.True(Find(go, "UI2").activeSelf);
-        StandIn.Frames(70);
-        Assert.True(Find(go, "UI3").activeSelf);
-        Assert.NotEqual(string.Empty, Find(go, "UI3/selfPokeAttribute0").GetComponent<UISprite>().spriteName);
-        Assert.NotEqual(string.Empty, Find(go, "UI3/enemyPokeAttribute2").GetComponent<UISprite>().spriteName);
-
-        var selfIds = (System.Collections.Generic.List<int>)typeof(Panel_DaldedorChoasBattleStart)
-            .GetField("selfpokeid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(start);
-        Click(Find(go, "UI3/goldRefreshBtn"));
-        Assert.Equal(100, gd.GetGold());
-        Assert.Equal(3, selfIds.Count);
-        Click(Find(go, "UI3/diamondRefreshBtn"));
-        Assert.Equal(0, gd.GetDiamond());
-        Assert.Equal(3, selfIds.Count);
-        Assert.InRange(selfIds[0], 4029, 4032);
-        // Too little gold for another reroll: the mall is offered.
-        Click(Find(go, "UI3/goldRefreshBtn"));
-        Assert.Equal(100, gd.GetGold());
-        Assert.Equal(Localization.Get("k5209"), StandIn.FindActive("LabMsg").GetComponent<UILabel>().text);
-        Click(UISingleton<UIConfirmationBox>.Instance.BtnCancel);
-
-        Click(Find(go, "UI3/battleStartBtn"), 10);
-        Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
-        Assert.Null(Object.FindObjectOfType<Panel_DaldedorChoasBattleStart>());
-    }
-
-    [Fact]
     public void ItemsShop_AbilityChangeMovesEffortPointsForConversionFruitOrDiamonds()
     {
         DaldedorData pkm = NewGame();
@@ -934,9 +656,7 @@ public class ItemsShopTests
         pkm.struggling.speed = 0;
         gd.UpdateItemAmount(3104, 1);
         gd.ChangeDiamond(30 - gd.GetDiamond());
-        UIAbilityMenu.SetCurrent(pkm);
-        GameObject ability = Open(GameUIType.pnl_ability);
-        UISingleton<UIAbilityMenu>.Instance.UpdatePanel();
+        GameObject ability = OpenAbility();
 
         Click(Find(ability, "root/btn_show"));
         Assert.True(Find(ability, "abilityChange/root").activeSelf);

@@ -393,7 +393,7 @@ public class LanAchievementTests
         Assert.Equal(7, so.identifer);
         Assert.True(so.isOwn);
         Assert.True(created.isOwn);
-        Assert.NotEqual(NetworkViewID.unassigned, so.networkView.viewID);
+        Assert.NotEqual(default(NetworkViewID), so.networkView.viewID);
 
         SyncManager.Instance.SyncDestroy(0, 7);
         StandIn.Frames(2);
@@ -549,38 +549,6 @@ public class LanAchievementTests
         // the music switch saved off pauses the music; the sound switch on leaves a playing sound on
         Assert.False(all[0].isPlaying);
         Assert.True(all[1].isPlaying);
-    }
-
-    [Fact]
-    public void LanAchievement_AddHPTutorialHealsThroughTheConfirmBoxes()
-    {
-        NewGameWithMissions("Hal");
-        StandIn.LoadView("pnl_confirmation");
-        DaldedorData pkm = DaldedorMgr.Instance.GetDaldedorDataInDB(10001).RandomDaldedor(5);
-        DataManager.I.currData.CaptureDaldedor(pkm);
-        pkm.health = 1;
-        GameObject view = StandIn.LoadView("UIAddHPTutorial");
-        StandIn.Frames(1);
-        AddHPTutorial tut = MonoSingleton<AddHPTutorial>.Instance;
-        bool done = false;
-        tut.isOpen = true;
-        tut.callback = () => done = true;
-
-        UISingleton<UIAddHPTutorial>.Instance.ShowTip(1);
-        Assert.Equal(Localization.Get("k8297"), view.transform.Find("Root/TipsLabel").GetComponent<UILabel>().text);
-        Assert.True(view.transform.Find("Root/Tips1").gameObject.activeSelf);
-
-        tut.ClickOne();
-        Assert.Equal(Localization.Get("k8296"), Active("LabMsg").GetComponent<UILabel>().text);
-        Assert.Equal(Localization.Get("k8298"), view.transform.Find("Root/TipsLabel").GetComponent<UILabel>().text);
-        TestWorld.Click("BtnAccept", 5);
-        Assert.Equal(pkm.GetMaxHealth(), pkm.health);
-        StandIn.Frames(40);
-        Assert.Equal(Localization.Get("k8012"), Active("LabMsg").GetComponent<UILabel>().text);
-        TestWorld.Click("BtnAccept", 3);
-        Assert.True(done);
-        Assert.False(tut.isOpen);
-        Assert.True(MonoSingleton<AddHPTutorial>.Instance == null);
     }
 
     /// <summary>

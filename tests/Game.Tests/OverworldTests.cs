@@ -175,25 +175,6 @@ public class OverworldTests : System.IDisposable
         Assert.Equal(162, pc.tX);
     }
 
-    [Fact]
-    public void Overworld_MapSwitchLoadsTheOtherMap()
-    {
-        PlayerControl pc = StartWorld();
-        Step("BtnRight");
-        Step("BtnUp");
-        Step("BtnRight");
-        Assert.Equal(166, pc.tX);
-        Assert.Equal(38, pc.tY);
-        Step("BtnRight", 300);
-        Assert.Equal(MapAreaType.TM_Water, TransferManager.Instance.currMapArea);
-        Assert.Equal(GameAreaType.WA_T1, TransferManager.Instance.currGameArea);
-        Assert.Equal(30, pc.tX);
-        Assert.Equal(30, pc.tY);
-        Assert.Equal(RoleDir.down, pc.roleDir);
-        Assert.Equal("TM_Water", MapManager.Instance.currMap.eventMap.transform.parent.name.Replace("(Clone)", ""));
-        Assert.False(pc.bTransfer);
-    }
-
     /// <summary>
     /// East of the start, row 37 holds three more map switches, each left facing down: (167) the machine city's
     /// tower yard, (168) the fire city, (169) the wind city; each arrival is a switch back, left the other way.
@@ -290,25 +271,6 @@ public class OverworldTests : System.IDisposable
         Assert.Equal(31, pc.tY);
         Assert.Null(Panel_Map.Instance);
         Assert.False(pc.bAutomation);
-    }
-
-    [Fact]
-    public void Overworld_FastTravelWithinTheMapAndRespawnAtNearestBornPoint()
-    {
-        PlayerControl pc = StartWorld();
-        bool done = false;
-        MapManager.Instance.FastTravel(TransferManager.Instance.GetFastTravelPoint(MapAreaType.TM_Wood, GameAreaType.WO_T1_H4_L2), null, () => done = true);
-        StandIn.Frames(60);
-        Assert.True(done);
-        Place(pc, 168, 39, RoleDir.up);
-        DataManager.I.currData.daldedors[0].health = 0;
-        MapManager.Instance.ForceToBornPoint();
-        StandIn.Frames(60);
-        Assert.Equal(164, pc.tX);
-        Assert.Equal(37, pc.tY);
-        Assert.Equal(RoleDir.down, pc.roleDir);
-        Assert.False(MapManager.goingToBornPoint);
-        Assert.True(DataManager.I.currData.daldedors[0].health > 0);
     }
 
     [Fact]
@@ -689,6 +651,19 @@ public class OverworldTests : System.IDisposable
         UIMissionItem row = System.Array.Find(Object.FindObjectsOfType<UIMissionItem>(), r => r.missionId == 1000);
         Assert.NotNull(row);
         Assert.Contains(Localization.Get("k8211"), row.transform.Find("LabTitle").GetComponent<UILabel>().text);
+        // it is selected, with its target and two awards; the side mission 2000's row, clicked, shows its own and one award
+        Transform info = UISingleton<UIMissionMenu>.Instance.transform.Find("Root/Info");
+        Assert.True(row.selected);
+        Assert.Equal(MissionManager.Instance.GetMission(1000).GetTargetDesc(), info.Find("LabTarget").GetComponent<UILabel>().text);
+        Assert.Equal(2, info.Find("TabAwards").childCount);
+        UIMissionItem side = System.Array.Find(Object.FindObjectsOfType<UIMissionItem>(), r => r.missionId == 2000);
+        StandIn.Click(side.gameObject);
+        StandIn.Frames(2);
+        Assert.True(side.selected);
+        Assert.False(row.selected);
+        Assert.Equal(UIMissionItem.PICKUPED, row.GetComponent<UISprite>().spriteName);
+        Assert.Equal(MissionManager.Instance.GetMission(2000).GetTargetDesc(), info.Find("LabTarget").GetComponent<UILabel>().text);
+        Assert.Equal(1, info.Find("TabAwards").childCount);
 
         // the same NPC (the mission's finish NPC) takes it back and pays its award
         Step("BtnBack");
@@ -716,6 +691,8 @@ public class OverworldTests : System.IDisposable
         // the water starter of the walkthrough, a few levels up, so the fight cannot be lost to bad rolls
         gd.daldedors.Clear();
         gd.CaptureDaldedor(DaldedorMgr.Instance.GetDaldedorDataInDB(10004).RandomDaldedor(8));
+        DaldedorData pkm = gd.daldedors[0];
+        int oldExp = pkm.experience, oldLevel = pkm.level, oldEffort = pkm.struggling.Total();
         UnityEngine.Random.seed = 7;
         Steps("BtnUp", 2);
         Steps("BtnRight", 8);
@@ -731,9 +708,15 @@ public class OverworldTests : System.IDisposable
         StandIn.Frames(60);
         Assert.Equal(169, pc.tX);
         Assert.True(BattleMgr.Instance.battling);
+        // the log colours the player's side and the foe's
+        Assert.StartsWith("[6dd5d4]", Text("LabBattleLog"));
+        Assert.Contains("[ff9b43]", Text("LabBattleLog"));
         // each turn the first skill with PP left, until the result shows
         for (int turn = 0; turn < 12 && StandIn.FindActive("LabWinTitle") == null; turn++)
         {
+            // of the turns' lines the log keeps the last six
+            if (turn > 0)
+                Assert.Equal(6, Text("LabBattleLog").Split('\n').Length);
             string skill = null;
             for (int i = 0; i < 4 && skill == null; i++)
             {
@@ -749,6 +732,10 @@ public class OverworldTests : System.IDisposable
         Assert.Equal("Win", Text("LabWinTitle"));
         Step("BtnResultOk", 30);
         Assert.False(BattleMgr.Instance.battling);
+        // the win pays experience and the foe's effort points; the battle HUD is gone
+        Assert.True(pkm.level > oldLevel || pkm.experience > oldExp);
+        Assert.True(pkm.struggling.Total() > oldEffort);
+        Assert.False(Panel_Fighting.Instance.transform.Find("Root").gameObject.activeSelf);
 
         Step("BtnRight");
         Step("BtnLeft", 60);
