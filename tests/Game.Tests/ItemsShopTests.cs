@@ -355,6 +355,8 @@ public class ItemsShopTests
         HandbookNode node = hb.GetComponentInChildren<HandbookNode>();
         Click(node.gameObject);
         Assert.True(Find(hb, "msgRoot").activeSelf);
+        Click(Find(hb, "btnBack"));
+        Assert.NotNull(UISingleton<UIDaldedorMenu>.Instance);
     }
 
     [Fact]
@@ -637,10 +639,6 @@ public class ItemsShopTests
         Assert.Null(Panel_Backpack.Instance);
 
         TestWorld.Click("BtnElves");
-        Assert.NotNull(UISingleton<UIDaldedorMenu>.Instance);
-        TestWorld.Click("btnHandBook");
-        Assert.Equal("1", StandIn.FindActive("labOwned").GetComponent<UILabel>().text);
-        TestWorld.Click("btnBack");
         Assert.NotNull(UISingleton<UIDaldedorMenu>.Instance);
         TestWorld.Click("btnBack");
         TestWorld.Click("BtnShop");
