@@ -160,15 +160,15 @@ public class Panel_Fighting : MonoBehaviour
     /// <summary>Shows the HUD for a battle (FightManager).</summary>
     public void Open()
     {
-        SetActive(root, true);
+        root.SetActive(true);
         msgLines.Clear();
         labMsg.text = string.Empty;
         labRise.text = string.Empty;
-        SetActive(vsRoot, false);
-        SetActive(msgRoot, false);
-        SetActive(dieingTip, false);
-        SetActive(winRoot, false);
-        SetActive(loseRoot, false);
+        vsRoot.SetActive(false);
+        msgRoot.SetActive(false);
+        dieingTip.SetActive(false);
+        winRoot.SetActive(false);
+        loseRoot.SetActive(false);
         ShowSelectPanel(false);
     }
 
@@ -176,20 +176,15 @@ public class Panel_Fighting : MonoBehaviour
     public void Close()
     {
         ShowSelectPanel(false);
-        SetActive(winRoot, false);
-        SetActive(loseRoot, false);
-        SetActive(root, false);
-    }
-
-    static void SetActive(GameObject go, bool active)
-    {
-        go.SetActive(active);
+        winRoot.SetActive(false);
+        loseRoot.SetActive(false);
+        root.SetActive(false);
     }
 
     #region intro and log
     public void PlayVSAnim(VSAnimInfo info, Action done)
     {
-        SetActive(vsRoot, true);
+        vsRoot.SetActive(true);
         labVSLeft.text = info.leftName;
         labVSRight.text = info.rightName;
         StartCoroutine(VSAnim(done));
@@ -201,7 +196,7 @@ public class Panel_Fighting : MonoBehaviour
         {
             yield return null;
         }
-        SetActive(vsRoot, false);
+        vsRoot.SetActive(false);
         if (done != null)
         {
             done();
@@ -210,7 +205,7 @@ public class Panel_Fighting : MonoBehaviour
 
     public void ShowMsgBoxPanel(bool show)
     {
-        SetActive(msgRoot, show);
+        msgRoot.SetActive(show);
     }
 
     /// <summary>Adds one line (NGUI colour markup kept) to the battle log.</summary>
@@ -240,17 +235,17 @@ public class Panel_Fighting : MonoBehaviour
         riseTextMar.PlayRiseText(pos, text);
     }
 
-    /// <summary>Warns that the foe will fall at the end of this turn.</summary>
+    /// <summary>Warns that, from this turn on, the celestial Machine's blow fells the player's creature at the end of each turn.</summary>
     public void ShowDieingMessage()
     {
-        SetActive(dieingTip, true);
+        dieingTip.SetActive(true);
     }
     #endregion
 
     #region command menu
     public void ShowSelectPanel(bool show)
     {
-        SetActive(selectRoot, show);
+        selectRoot.SetActive(show);
         if (show)
         {
             ShowList(selected);
@@ -293,11 +288,11 @@ public class Panel_Fighting : MonoBehaviour
 
     void ShowList(FSelectType type)
     {
-        SetActive(skillListRoot, type == FSelectType.Fight);
-        SetActive(elvesListRoot, type == FSelectType.Elves);
-        SetActive(recoverListRoot, type == FSelectType.Recover);
-        SetActive(catchListRoot, type == FSelectType.Catch);
-        SetActive(targetListRoot, false);
+        skillListRoot.SetActive(type == FSelectType.Fight);
+        elvesListRoot.SetActive(type == FSelectType.Elves);
+        recoverListRoot.SetActive(type == FSelectType.Recover);
+        catchListRoot.SetActive(type == FSelectType.Catch);
+        targetListRoot.SetActive(false);
     }
 
     void ClickRunaway()
@@ -389,8 +384,8 @@ public class Panel_Fighting : MonoBehaviour
             }
         }
         FillRows(targetList, names, name => name);
-        SetActive(skillListRoot, false);
-        SetActive(targetListRoot, true);
+        skillListRoot.SetActive(false);
+        targetListRoot.SetActive(true);
     }
 
     void ClickTarget(int index)
@@ -484,7 +479,7 @@ public class Panel_Fighting : MonoBehaviour
             lines.Add(line);
         }
         labWin.text = string.Join("\n", lines.ToArray());
-        SetActive(winRoot, true);
+        winRoot.SetActive(true);
     }
 
     /// <summary>With allowResetAll the panel also offers to heal the whole party (HP and PP).</summary>
@@ -493,13 +488,13 @@ public class Panel_Fighting : MonoBehaviour
         ShowSelectPanel(false);
         this.allowResetAll = allowResetAll;
         btnResetAll.gameObject.SetActive(allowResetAll);
-        SetActive(loseRoot, true);
+        loseRoot.SetActive(true);
     }
 
     void CloseResult(bool resetAll)
     {
-        SetActive(winRoot, false);
-        SetActive(loseRoot, false);
+        winRoot.SetActive(false);
+        loseRoot.SetActive(false);
         if (resetAll && allowResetAll)
         {
             DataManager.I.currData.ResetAllHpAndPP();
