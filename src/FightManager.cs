@@ -3,25 +3,19 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Switches between the map and the battle stage: hides the map, its pad and info panel, opens the stage
+/// Switches between the map and the battle stage: hides the map, its controls and info panel, opens the stage
 /// and the battle HUD, and calls back on the next frame (and the reverse on exit).
 /// </summary>
 public class FightManager : MonoSingleton<FightManager>
 {
-    /// <summary>The map pad hidden for the battle (kept: a hidden panel is not found again).</summary>
-    Panel_Control hiddenPad;
-
     public void EnterFighting(FightSceneType scene, int leftSize, int rightSize, Action loaded)
     {
         if (MapCameraControl.Instance != null)
         {
             MapCameraControl.Instance.ShowMap(false);
         }
-        hiddenPad = Panel_Control.Instance;
-        if (hiddenPad != null)
-        {
-            hiddenPad.ShowUI(false);
-        }
+        // counted, so controls a talk before the battle hid stay hidden until that talk gives them back
+        GameUIControl.Instance.NotAllowControl();
         if (Panel_Information.Instance != null)
         {
             Panel_Information.Instance.Close_RootAll();
@@ -39,11 +33,7 @@ public class FightManager : MonoSingleton<FightManager>
         {
             MapCameraControl.Instance.ShowMap(true);
         }
-        if (hiddenPad != null)
-        {
-            hiddenPad.ShowUI(true);
-        }
-        hiddenPad = null;
+        GameUIControl.Instance.AllowControl();
         if (Panel_Information.Instance != null)
         {
             Panel_Information.Instance.Open_RootAll();

@@ -708,6 +708,8 @@ public class OverworldTests : System.IDisposable
         StandIn.Frames(60);
         Assert.Equal(169, pc.tX);
         Assert.True(BattleMgr.Instance.battling);
+        // the main menu's button goes with the map for the battle
+        Assert.Null(StandIn.FindActive("BtnShow"));
         // the log colours the player's side and the foe's
         Assert.StartsWith("[6dd5d4]", Text("LabBattleLog"));
         Assert.Contains("[ff9b43]", Text("LabBattleLog"));
@@ -736,6 +738,7 @@ public class OverworldTests : System.IDisposable
         Assert.True(pkm.level > oldLevel || pkm.experience > oldExp);
         Assert.True(pkm.struggling.Total() > oldEffort);
         Assert.False(Panel_Fighting.Instance.transform.Find("Root").gameObject.activeSelf);
+        Assert.NotNull(StandIn.FindActive("BtnShow"));
 
         Step("BtnRight");
         Step("BtnLeft", 60);
