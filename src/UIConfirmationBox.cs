@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Shared message box (view pnl_confirmation): a message with an accept button and, for questions, a
-/// cancel button. Either button closes the box and runs the action given for it.
+/// cancel button, shown only where the caller gives a cancel action or text. Either button closes the
+/// box and runs the action given for it.
 /// </summary>
 public class UIConfirmationBox : UISingleton<UIConfirmationBox>
 {
@@ -37,10 +38,10 @@ public class UIConfirmationBox : UISingleton<UIConfirmationBox>
         Open(msg, Localization.Get(AcceptKey), null, null, null);
     }
 
-    /// <summary>A question with OK and cancel buttons.</summary>
+    /// <summary>A notice whose OK runs accept or, when the caller gives a cancel, a question with OK and cancel.</summary>
     public void Show(string msg, Action accept, Action cancel = null)
     {
-        Open(msg, Localization.Get(AcceptKey), Localization.Get(CancelKey), accept, cancel);
+        Open(msg, Localization.Get(AcceptKey), cancel != null ? Localization.Get(CancelKey) : null, accept, cancel);
     }
 
     /// <summary>A message with one button labelled acceptText.</summary>

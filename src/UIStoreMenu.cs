@@ -32,9 +32,10 @@ public class UIStoreMenu : UISingleton<UIStoreMenu>
             rows[i].text = string.Format(Localization.Get("k5259"), data.GetDatabase().GetName(), data.level);
         }
         labCount.text = store.Count.ToString();
-        if (selected != null && !store.Contains(selected))
+        if (selected == null || !store.Contains(selected))
         {
             selected = null;
+            labTips.text = string.Empty;
         }
         root.SetActive(true);
     }
@@ -69,7 +70,6 @@ public class UIStoreMenu : UISingleton<UIStoreMenu>
         if (DataManager.I.currData.TakeDaldedorFromStore(selected))
         {
             selected = null;
-            labTips.text = string.Empty;
             UpdatePanel();
         }
         else

@@ -345,6 +345,7 @@ public class ItemsShopTests
         Assert.Same(second, gd.daldedors[0]);
         Assert.Same(first, gd.store[0]);
         Assert.Null(UIStoreMenu.selected);
+        Assert.Equal(string.Empty, Text(store, "root/labTips"));
 
         // Back to the party menu, then the handbook lists both as owned.
         Click(Find(store, "root/btnBack"));

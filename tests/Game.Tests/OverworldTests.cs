@@ -284,6 +284,8 @@ public class OverworldTests : System.IDisposable
         Assert.Equal(37, pc.tY);
         Step("BtnA", 30);
         Assert.NotNull(StandIn.FindActive("LabMsg"));
+        // A notice: its one button gives the controls back.
+        Assert.Null(StandIn.FindActive("BtnCancel"));
         Step("BtnAccept", 10);
         Assert.Equal(gold + 2, gd.GetGold());
         Assert.Equal(LoadState.DoNotLoad, gd.GetItemLoadData(1, MapAreaType.TM_Wood, GameAreaType.WO_T1_H4_L2).loadState);
@@ -336,6 +338,7 @@ public class OverworldTests : System.IDisposable
         Assert.Equal(1, d.health);
         Step("BtnCancel");
         Assert.Equal(1, d.health);
+        Assert.NotNull(StandIn.FindActive("BtnA"));
         Step("BtnA", 10);
         Step("BtnAccept", 60);
         Assert.True(d.health > 1);
