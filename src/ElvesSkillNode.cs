@@ -15,10 +15,7 @@ public class ElvesSkillNode : MonoBehaviour
     public void Show(int attribute, string nameKey, int power, int timesLeft, int timesMax, int n, DamageType type)
     {
         gameObject.SetActive(true);
-        if (attribute >= 0 && attribute < AttIconName.names.Length)
-        {
-            attIcon.spriteName = AttIconName.names[attribute];
-        }
+        attIcon.spriteName = AttIconName.names[attribute];
         skillName.text = Localization.Get(nameKey);
         skillPower.text = power.ToString();
         skillTimes.text = string.Format(Localization.Get("k5029"), timesLeft, timesMax);

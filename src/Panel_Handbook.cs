@@ -20,11 +20,9 @@ public class Panel_Handbook : MonoBehaviour
 
     private List<HandbookNode> nodes = new List<HandbookNode>();
     private List<DaldedorOpen> entries = new List<DaldedorOpen>();
-    private bool inited;
 
     public void Init()
     {
-        inited = true;
         GameData gd = DataManager.I.currData;
         labOwned.text = gd.GetDaldedorOpenInFlagOwned().ToString();
         labMet.text = gd.GetDaldedorOpenInFlagUnLocked().ToString();
@@ -87,15 +85,6 @@ public class Panel_Handbook : MonoBehaviour
             UISingleton<UIDaldedorMenu>.Instance.OpenMenu();
             GameUIControl.Instance.DeletePanel(gameObject);
         });
-    }
-
-    /// <summary>Opened straight from the main menu, nobody calls Init: fill it here.</summary>
-    void Start()
-    {
-        if (!inited)
-        {
-            Init();
-        }
     }
 
     private void Awake()

@@ -241,62 +241,6 @@ public class BattleTests
     }
 
     [Fact]
-    public void ZoesStoryBattleLetsThePlayerPickTheAllyThatTakesTheBuffAndTheFoeThatTakesTheHit()
-    {
-        // Chapter 17's story battle (assets/data/MissionDataMgr.json), met by talking to Zoe in area 59: Zoe's wind Lv2
-        // beside the player, water Lv3 and wind Lv2 against them.
-        TestWorld.NewGame("Ann", 10004, 10);
-        GameData gd = DataManager.I.currData;
-        gd.missions.Add(new MissionData { hashId = 6172, state = Mission.PickUped });
-        NPCLoadData zoe = gd.GetTaskNPCLoadData("k10013");
-        zoe.areaType = (GameAreaType)59;
-        zoe.loadState = LoadState.LoadAndActive;
-        zoe.battleState = NPCBattleState.BattleAndSendMissionParam;
-        zoe.missionId = 6172;
-        gd.mapType = MapAreaType.TM_Wood;
-        gd.areaType = (GameAreaType)59;
-        gd.x = 52;
-        gd.y = 19;
-        gd.direction = RoleDir.up;
-        TestWorld.EnterPlay(300);
-        TestWorld.Click("BtnA", 40);
-        Assert.True(RunUntil(() =>
-        {
-            if (Active("BtnNext")) TestWorld.Click("BtnNext", 20);
-            return MenuOpen();
-        }), "no battle");
-        holder = () => BattleMgr.Instance.battling ? null : new BattleResult();
-        Assert.Equal(BattleMode.Story, BattleMgr.Instance.mode);
-        Assert.False(StandIn.FindActive("BtnCatch").GetComponent<UIButton>().isEnabled);
-        BattlePkm self, ally, far;
-        Assert.True(BattlePkm.Get(true, 0, out self));
-        Assert.True(BattlePkm.Get(true, 1, out ally));
-        Assert.True(BattlePkm.Get(false, 1, out far));
-
-        // The buff 1004 asks for its ally; the skill list gives way to the player's creature and Zoe's, in place order.
-        string buff = "Skill" + self.skillEquiped.FindIndex(sk => sk.hashId == 1004);
-        TestWorld.Click(buff, 2);
-        Assert.EndsWith("Lv10", StandIn.FindActive("Target0").GetComponent<UILabel>().text);
-        Assert.EndsWith("Lv2", StandIn.FindActive("Target1").GetComponent<UILabel>().text);
-        TestWorld.Click("Target1", 2);
-        Assert.True(RunUntil(MenuOpen), Logs());
-        Assert.Equal(1, ally.GetModifyRanks().ATK);
-        Assert.Equal(0, self.GetModifyRanks().ATK);
-
-        // A damaging skill asks for its foe (Zoe's creature hits one of its own choosing).
-        TestWorld.Click("Skill0", 2);
-        Assert.EndsWith("Lv3", StandIn.FindActive("Target0").GetComponent<UILabel>().text);
-        Assert.EndsWith("Lv2", StandIn.FindActive("Target1").GetComponent<UILabel>().text);
-        Assert.False(Active("Target2"));
-        TestWorld.Click("Target1", 2);
-        Assert.True(RunUntil(() => MenuOpen() || Active("BtnResultOk")), Logs());
-        Assert.True(far.health < far.maxHealth);
-        FightWithSkills();
-        FinishPanels();
-        Assert.True(RunUntil(() => MissionManager.Instance.GetMission(6172).state == Mission.Awarded));
-    }
-
-    [Fact]
     public void ALostBattleShowsTheLosePanelAndReportsTheLoss()
     {
         GameData data = SetUp(2);

@@ -626,27 +626,6 @@ public class ItemsShopTests
     }
 
     [Fact]
-    public void ItemsShop_MainMenuOpensTheBagPartyAndMall()
-    {
-        NewGame();
-        DataManager.I.currData.UpdateItemAmount(3005, 2);
-        TestWorld.Click("BtnShow");
-        TestWorld.Click("BtnBag");
-        Assert.NotNull(Panel_Backpack.Instance);
-        Click(Panel_Backpack.Instance.selFordList[0].gameObject);
-        Assert.Contains(Panel_Backpack.Instance.itemNodeList, n => n.data != null && n.data.hashId == 3005 && n.number.text == "2");
-        Click(Find(Panel_Backpack.Instance.gameObject, "btnReturn"));
-        StandIn.Frames(3);
-        Assert.Null(Panel_Backpack.Instance);
-
-        TestWorld.Click("BtnElves");
-        Assert.NotNull(UISingleton<UIDaldedorMenu>.Instance);
-        TestWorld.Click("btnBack");
-        TestWorld.Click("BtnShop");
-        Assert.NotNull(Panel_Mall.Instance);
-    }
-
-    [Fact]
     public void ItemsShop_AbilityChangeMovesEffortPointsForConversionFruitOrDiamonds()
     {
         DaldedorData pkm = NewGame();

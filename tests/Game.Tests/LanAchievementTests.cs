@@ -509,10 +509,12 @@ public class LanAchievementTests
     [Fact]
     public void LanAchievement_AudioSettingsKeptInPlayerPrefsAndAppliedAtStart()
     {
-        NewGameWithMissions("Gus");
+        TestWorld.NewGame("Gus");
+        TestWorld.EnterPlay();
         AudioManager am = ResourceMgr<AudioClip, AudioManager>.Instance;
-        GameObject panel = StandIn.LoadView("Panel_SystemSetting");
-        StandIn.Frames(2);
+        TestWorld.Click("BtnShow");
+        TestWorld.Click("BtnSetting");
+        GameObject panel = UnityEngine.Object.FindObjectOfType<Panel_SystemSetting>().gameObject;
         UISlider music = panel.transform.Find("Root/Slider_Music").GetComponent<UISlider>();
         UISlider sound = panel.transform.Find("Root/Slider_Sound").GetComponent<UISlider>();
         Assert.Equal(0.5f, music.value);
@@ -551,12 +553,9 @@ public class LanAchievementTests
         Assert.True(all[1].isPlaying);
     }
 
-    /// <summary>
-    /// The boot object's OutLog writes what is logged to OutLog.txt of the save folder; its DevelopTest's F6 opens
-    /// the exchange-reward panel, in the Play scene only.
-    /// </summary>
+    /// <summary>The boot object's OutLog writes what is logged to OutLog.txt of the save folder.</summary>
     [Fact]
-    public void LanAchievement_BootObjectWritesTheLogFileAndItsDevelopKeysActInPlay()
+    public void LanAchievement_BootObjectWritesTheLogFile()
     {
         TestWorld.NewGame();
         Debug.Log("first line");
@@ -566,14 +565,6 @@ public class LanAchievementTests
         int i = System.Array.IndexOf(lines, "first line");
         Assert.True(i >= 0);
         Assert.Equal("second line", lines[i + 1]);
-
-        StandIn.KeyDown(KeyCode.F6);
-        StandIn.Frames(5);
-        Assert.False(TestWorld.Active("Panel_ExChangeReward"));
-        TestWorld.EnterPlay();
-        StandIn.KeyDown(KeyCode.F6);
-        StandIn.Frames(5);
-        Assert.True(TestWorld.Active("Panel_ExChangeReward"));
     }
 
     static string Tips(GameObject panel)

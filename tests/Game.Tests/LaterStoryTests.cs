@@ -317,6 +317,30 @@ public class LaterStoryTests
         int gold = gd.GetGold();
         TestWorld.Click("BtnA", 40);
         ReadDialog();
+        // Zoe's wind Lv2 beside the player, water Lv3 and wind Lv2 against them: no catching in a story battle.
+        Assert.True(RunUntil(() => Active("BtnSkill") && Active("Skill0")), "no battle menu");
+        Assert.Equal(BattleMode.Story, BattleMgr.Instance.mode);
+        Assert.False(StandIn.FindActive("BtnCatch").GetComponent<UIButton>().isEnabled);
+        BattlePkm self, ally, far;
+        Assert.True(BattlePkm.Get(true, 0, out self));
+        Assert.True(BattlePkm.Get(true, 1, out ally));
+        Assert.True(BattlePkm.Get(false, 1, out far));
+        // The buff 1004 asks for its ally; the skill list gives way to the player's creature and Zoe's, in place order.
+        TestWorld.Click("Skill" + self.skillEquiped.FindIndex(sk => sk.hashId == 1004), 2);
+        Assert.EndsWith("Lv30", StandIn.FindActive("Target0").GetComponent<UILabel>().text);
+        Assert.EndsWith("Lv2", StandIn.FindActive("Target1").GetComponent<UILabel>().text);
+        TestWorld.Click("Target1", 2);
+        Assert.True(RunUntil(() => Active("BtnSkill") && Active("Skill0")), "no menu after the buff");
+        Assert.Equal(1, ally.GetModifyRanks().ATK);
+        Assert.Equal(0, self.GetModifyRanks().ATK);
+        // A damaging skill asks for its foe, and the chosen one takes the hit.
+        TestWorld.Click("Skill0", 2);
+        Assert.EndsWith("Lv3", StandIn.FindActive("Target0").GetComponent<UILabel>().text);
+        Assert.EndsWith("Lv2", StandIn.FindActive("Target1").GetComponent<UILabel>().text);
+        Assert.False(Active("Target2"));
+        TestWorld.Click("Target1", 2);
+        Assert.True(RunUntil(() => (Active("BtnSkill") && Active("Skill0")) || Active("BtnResultOk")), "no menu after the hit");
+        Assert.True(far.health < far.maxHealth);
         WinBattle();
         Assert.Equal(Mission.Awarded, M(M17_2).state);
         Assert.Equal(gold + 1000, gd.GetGold());

@@ -421,6 +421,10 @@ public class OverworldTests : System.IDisposable
         Step("BtnNext", 30);
         Assert.True(BattleMgr.Instance.battling);
         Assert.Equal(10004, BattlePkm.GetAll(false)[0].hashId);
+        Assert.True(TestWorld.FightToTheEnd());
+        StandIn.Frames(30);
+        Assert.Equal(PlayState.idle, pc.playState);
+        Assert.NotNull(StandIn.FindActive("BtnA"));
     }
 
     /// <summary>A cast ended too early hands the direction pad and the A/B/Y buttons back, and the player walks on.</summary>
@@ -428,9 +432,6 @@ public class OverworldTests : System.IDisposable
     public void Overworld_FishingEndedTooEarlyGivesTheControlsBack()
     {
         PlayerControl pc = StartWorld();
-        // A fishing battle an earlier test left unfinished keeps the saved A handler in a static; a new program
-        // starts without it.
-        typeof(Panel_ControlExtends).GetField("btnAEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         DataManager.I.currData.UpdateItemAmount(3051, 1);
         Place(pc, 164, 40, RoleDir.up);
         Step("BtnShow");
