@@ -69,7 +69,6 @@ public class UIStoreMenu : UISingleton<UIStoreMenu>
         }
         if (DataManager.I.currData.TakeDaldedorFromStore(selected))
         {
-            selected = null;
             UpdatePanel();
         }
         else

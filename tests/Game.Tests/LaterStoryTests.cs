@@ -321,9 +321,10 @@ public class LaterStoryTests
         Assert.True(RunUntil(() => Active("BtnSkill") && Active("Skill0")), "no battle menu");
         Assert.Equal(BattleMode.Story, BattleMgr.Instance.mode);
         Assert.False(StandIn.FindActive("BtnCatch").GetComponent<UIButton>().isEnabled);
-        BattlePkm self, ally, far;
+        BattlePkm self, ally, near, far;
         Assert.True(BattlePkm.Get(true, 0, out self));
         Assert.True(BattlePkm.Get(true, 1, out ally));
+        Assert.True(BattlePkm.Get(false, 0, out near));
         Assert.True(BattlePkm.Get(false, 1, out far));
         // The buff 1004 asks for its ally; the skill list gives way to the player's creature and Zoe's, in place order.
         TestWorld.Click("Skill" + self.skillEquiped.FindIndex(sk => sk.hashId == 1004), 2);
@@ -333,14 +334,17 @@ public class LaterStoryTests
         Assert.True(RunUntil(() => Active("BtnSkill") && Active("Skill0")), "no menu after the buff");
         Assert.Equal(1, ally.GetModifyRanks().ATK);
         Assert.Equal(0, self.GetModifyRanks().ATK);
-        // A damaging skill asks for its foe, and the chosen one takes the hit.
+        // A damaging skill asks for its foe, and the chosen one takes the first hit: the player's Lv30 moves before Zoe's Lv2.
         TestWorld.Click("Skill0", 2);
         Assert.EndsWith("Lv3", StandIn.FindActive("Target0").GetComponent<UILabel>().text);
         Assert.EndsWith("Lv2", StandIn.FindActive("Target1").GetComponent<UILabel>().text);
         Assert.False(Active("Target2"));
-        TestWorld.Click("Target1", 2);
+        int nearHp = near.health, farHp = far.health;
+        TestWorld.Click("Target1", 0);
+        Assert.True(RunUntil(() => near.health < nearHp || far.health < farHp), "no hit");
+        Assert.True(far.health < farHp);
+        Assert.Equal(nearHp, near.health);
         Assert.True(RunUntil(() => (Active("BtnSkill") && Active("Skill0")) || Active("BtnResultOk")), "no menu after the hit");
-        Assert.True(far.health < far.maxHealth);
         WinBattle();
         Assert.Equal(Mission.Awarded, M(M17_2).state);
         Assert.Equal(gold + 1000, gd.GetGold());
