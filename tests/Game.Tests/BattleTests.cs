@@ -58,8 +58,6 @@ public class BattleTests
 
     static Func<BattleResult> holder;
 
-    static bool MenuOpen() { return Active("BtnSkill") && Active("Skill0"); }
-
     /// <summary>Clicks through result, level-up, new-skill and capture panels until the battle ends.</summary>
     static void FinishPanels()
     {

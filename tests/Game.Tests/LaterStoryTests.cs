@@ -188,7 +188,7 @@ public class LaterStoryTests
         Assert.True(RunUntil(() => BattleMgr.Instance.battling), "no battle");
         for (int turn = 0; turn < 30; turn++)
         {
-            Assert.True(RunUntil(() => (Active("BtnSkill") && Active("Skill0")) || Active("BtnResultOk")), "no menu and no result");
+            Assert.True(RunUntil(() => MenuOpen() || Active("BtnResultOk")), "no menu and no result");
             if (Active("BtnResultOk")) break;
             string row = SkillWithPP();
             Assert.NotNull(row);
@@ -318,7 +318,7 @@ public class LaterStoryTests
         TestWorld.Click("BtnA", 40);
         ReadDialog();
         // Zoe's wind Lv2 beside the player, water Lv3 and wind Lv2 against them: no catching in a story battle.
-        Assert.True(RunUntil(() => Active("BtnSkill") && Active("Skill0")), "no battle menu");
+        Assert.True(RunUntil(MenuOpen), "no battle menu");
         Assert.Equal(BattleMode.Story, BattleMgr.Instance.mode);
         Assert.False(StandIn.FindActive("BtnCatch").GetComponent<UIButton>().isEnabled);
         BattlePkm self, ally, near, far;
@@ -331,7 +331,7 @@ public class LaterStoryTests
         Assert.EndsWith("Lv30", StandIn.FindActive("Target0").GetComponent<UILabel>().text);
         Assert.EndsWith("Lv2", StandIn.FindActive("Target1").GetComponent<UILabel>().text);
         TestWorld.Click("Target1", 2);
-        Assert.True(RunUntil(() => Active("BtnSkill") && Active("Skill0")), "no menu after the buff");
+        Assert.True(RunUntil(MenuOpen), "no menu after the buff");
         Assert.Equal(1, ally.GetModifyRanks().ATK);
         Assert.Equal(0, self.GetModifyRanks().ATK);
         // A damaging skill asks for its foe, and the chosen one takes the first hit: the player's Lv30 moves before Zoe's Lv2.
@@ -344,7 +344,7 @@ public class LaterStoryTests
         Assert.True(RunUntil(() => near.health < nearHp || far.health < farHp), "no hit");
         Assert.True(far.health < farHp);
         Assert.Equal(nearHp, near.health);
-        Assert.True(RunUntil(() => (Active("BtnSkill") && Active("Skill0")) || Active("BtnResultOk")), "no menu after the hit");
+        Assert.True(RunUntil(() => MenuOpen() || Active("BtnResultOk")), "no menu after the hit");
         WinBattle();
         Assert.Equal(Mission.Awarded, M(M17_2).state);
         Assert.Equal(gold + 1000, gd.GetGold());
@@ -407,7 +407,7 @@ public class LaterStoryTests
         Assert.True(RunUntil(() =>
         {
             if (Active("Target0")) TestWorld.Click("Target0", 2);
-            else if (Active("BtnSkill") && Active("Skill0")) TestWorld.Click("Skill0", 2);
+            else if (MenuOpen()) TestWorld.Click("Skill0", 2);
             return Active("BtnResultOk");
         }), "no result");
         Assert.True(Active("BattleLose"));

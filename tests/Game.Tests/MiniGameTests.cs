@@ -484,13 +484,13 @@ public class MiniGameTests
         GameObject panel = Object.FindObjectOfType<Panel_CelestialMonstersChallange>().gameObject;
         Click(Find(panel, "beginChallange"), 10);
         Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
-        Assert.True(RunUntil(() => Active("BtnSkill") && Active("Skill0")), "no menu");
+        Assert.True(RunUntil(MenuOpen), "no menu");
     }
 
     /// <summary>The battle menu's row of that skill, clicked once the menu is open.</summary>
     static void UseSkill(int skillId)
     {
-        Assert.True(RunUntil(() => Active("BtnSkill") && Active("Skill0")), "no menu");
+        Assert.True(RunUntil(MenuOpen), "no menu");
         BattlePkm self = BattlePkm.GetAll(true, false, false)[0];
         TestWorld.Click("Skill" + self.skillEquiped.FindIndex(sk => sk.hashId == skillId), 2);
     }
@@ -508,7 +508,7 @@ public class MiniGameTests
         for (int turn = 0; turn < 20 && !Active("BtnResultOk"); turn++)
         {
             TestWorld.Click(SkillWithPP(), 2);
-            Assert.True(RunUntil(() => (Active("BtnSkill") && Active("Skill0")) || Active("BtnResultOk")), "no menu and no result");
+            Assert.True(RunUntil(() => MenuOpen() || Active("BtnResultOk")), "no menu and no result");
             warned |= Active("DieingTip");
         }
         Assert.True(warned);
@@ -529,10 +529,10 @@ public class MiniGameTests
         BattlePkm fire = BattlePkm.GetAll(false, false, false)[0];
         Assert.Equal(10072, fire.hashId);
         UseSkill(1011);   // Physical: no harm
-        Assert.True(RunUntil(() => Active("BtnSkill") && Active("Skill0")));
+        Assert.True(RunUntil(MenuOpen));
         Assert.Equal(fire.maxHealth, fire.health);
         UseSkill(1012);   // Specific, learned at level 5
-        Assert.True(RunUntil(() => (Active("BtnSkill") && Active("Skill0")) || Active("BtnResultOk")), "no menu and no result");
+        Assert.True(RunUntil(() => MenuOpen() || Active("BtnResultOk")), "no menu and no result");
         Assert.True(fire.health < fire.maxHealth);
     }
 }

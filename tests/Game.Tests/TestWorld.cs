@@ -77,6 +77,9 @@ public static class TestWorld
 
     public static bool Active(string name) { return StandIn.FindActive(name) != null; }
 
+    /// <summary>The battle menu is up, waiting for the player's skill.</summary>
+    public static bool MenuOpen() { return Active("BtnSkill") && Active("Skill0"); }
+
     /// <summary>The first skill row of the battle menu that still has PP, or null.</summary>
     public static string SkillWithPP()
     {
