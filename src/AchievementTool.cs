@@ -327,10 +327,12 @@ public class AchievementTool : MonoSingleton<AchievementTool>
 	}
 
 	/// <summary>
-	/// Evolution skips the ultra and level checks; evolutionNum itself is never raised here.
+	/// Evolution skips the ultra and level checks; each call raises evolutionNum by one.
 	/// </summary>
 	public void EvolutionPM(DaldedorData pmData)
 	{
+		evolutionNum++;
+		DataManager.I.currData.toolData = SaveData();
 		CheckPMNum(pmData);
 		CheckPMAttr(pmData);
 		CheckPMRare(pmData);
