@@ -32,7 +32,8 @@ public class AddHPTutorial : MonoSingleton<AddHPTutorial>
                 gu.transform.localPosition = Vector3.zero;
                 gu.transform.localScale = Vector3.one;
                 
-                DataManager.I.currData.ResetAllHpAndPP();
+                if (DataManager.I != null && DataManager.I.currData != null)
+                    DataManager.I.currData.ResetAllHpAndPP();
 
                 StartCoroutine(RemoveZhiliaoyiqi(gu));
             });
