@@ -109,7 +109,7 @@ public class AudioManager : ResourceMgr<AudioClip, AudioManager>
         MusicMute = PlayerPrefs.HasKey("BackGround_Music_Switch") ? PlayerPrefs.GetInt("BackGround_Music_Switch") : -1;		//当前开关
         SoundMute = PlayerPrefs.HasKey("BackGround_Sound_Switch") ? PlayerPrefs.GetInt("BackGround_Sound_Switch") : -1;		//当前开关
         
-        // Restores the last area BGM name, so entering that same area again does not reload it.
+        // Restores the last area BGM name.
         logBgmName = PlayerPrefs.HasKey(bgmName) ? PlayerPrefs.GetString(bgmName) : null;
         
         //设置初始音量
@@ -181,7 +181,7 @@ public class AudioManager : ResourceMgr<AudioClip, AudioManager>
     /// <param name="battlesound">Battlesound.</param>
     public void BattleBGMPlay(BattleSound battlesound)
     {
-        if (SoundMute == 0 || SoundVolume == 0)
+        if (MusicMute == 0 || MusicVolume == 0)
         { 
             return;
         }
@@ -413,7 +413,7 @@ public class AudioManager : ResourceMgr<AudioClip, AudioManager>
         }
         
         // 如果播放曲目跟上次一样则不播放
-        if (logBgmName == currentBgmName)
+        if (logBgmName == currentBgmName && BgmAudioSource.clip != null)
         {
             return;
         }
@@ -481,9 +481,10 @@ public class AudioManager : ResourceMgr<AudioClip, AudioManager>
             BgmAudioSource.mute = false;
             BattleBgmSource.mute = false;
 
-            // Turning music on reloads the last BGM only when no clip is present.
+            // Turning music on loads the current area BGM only when no clip is present.
             if (BgmAudioSource.clip == null)
             {
+                logBgmName = currentBgmName;
                 LoadUncompressed(logBgmName, uiBgmAudioGroup, clip =>
                 {
                     BgmAudioSource.clip = clip;
@@ -586,7 +587,8 @@ public class AudioManager : ResourceMgr<AudioClip, AudioManager>
                 }
             }
 
-            callback();
+            StartCoroutine(FadeIn());
         }
+        callback();
     }
 }
