@@ -429,10 +429,9 @@ public class BattleAction
                                 int hpSum = enemy.health;
                                 int dmgSum = 0;
                                 bool deaded = false;
-                                // A default of 1 means an enemy that survives every hit counts as
-                                // needing only one hit. Only the enemies that do faint can raise
-                                // the maximum.
-                                deadCounter.Add(1);
+                                // A default of hitTimes means an enemy that survives every hit
+                                // counts as needing every hit, so the hit count is kept whole.
+                                deadCounter.Add(hitTimes);
                                 for (int j = 0; j < hitTimes; j++)
                                 {
                                     DmgInfo info = dMgr.CaculateDamage(actioner, db, enemy);
