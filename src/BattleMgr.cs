@@ -414,6 +414,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
                                     {
                                         // In other modes, escaping skips the win or loss panels
                                         // and ends the battle directly.
+                                        leftWinner = false;
                                         ForceEndBattle();
                                     }
                                 }
@@ -1150,6 +1151,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
                 if(result.IsCaptureTooMore())
                 {
                     Debug.LogWarning("[Error] 哈哈哈哈哈");
+                    allUIEnd();
                     return;
                 }
             
@@ -1488,13 +1490,16 @@ public class BattleMgr : MonoSingleton<BattleMgr>
                                     }
                                 }
 
-                                // Called once per NPC with the accumulated lists, so when several
-                                // NPCs are on the right, earlier awards are passed in again.
-                                MonoSingleton<MissionManager>.Instance.ApplyAwards(
-                                    result.awardIds, result.awardAmounts
-                                );
                             }
                         }
+                    }
+
+                    // Called once after all NPCs, with the accumulated lists.
+                    if (result.npcKeys.Count > 0)
+                    {
+                        MonoSingleton<MissionManager>.Instance.ApplyAwards(
+                            result.awardIds, result.awardAmounts
+                        );
                     }
                 }
                 #endregion

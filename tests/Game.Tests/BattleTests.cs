@@ -200,6 +200,7 @@ public class BattleTests
             RunUntil(() => MenuOpen() || holder() != null);
         }
         Assert.NotNull(holder());
+        Assert.False(holder().leftWinner);
         Assert.True(BattleMgr.Instance.isEscape);
         Assert.False(Active("BtnResultOk"));
     }
