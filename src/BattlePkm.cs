@@ -218,7 +218,7 @@ public class BattlePkm : MonoBehaviour
     }
     public static void WaitForAllPkmDead(Action callback)
     {
-        // Every living fighter on the field plays its defeat; the callback waits for all
+        // Every fainted fighter still on the field plays its defeat; the callback waits for all
         // animations.
         var sus = BattlePkm.GetAll(false, true);
         for (int i=0,size=sus.Count;i<size;i++)
@@ -682,6 +682,8 @@ public class BattlePkm : MonoBehaviour
         bp.abnormal = AbnormalState.None;
         bp.ability = data.GetAIAbility(bp.level);
 
+        bp.maxHealth = bp.ability.health;
+        bp.health = bp.ability.health;
         int pkmHashId = bp.hashId;
         // These ids replace the computed max health with fixed values; other ids keep the value
         // left by earlier code.
@@ -694,7 +696,7 @@ public class BattlePkm : MonoBehaviour
                 break;
             case 10070:
                 // This id's health depends on how many times the player has beaten this challenge;
-                // a count of 0 leaves health unset here.
+                // a count of 0 keeps the computed health.
                 int challangeCount = DataManager.I.currData.successChallangeWaterCelestialMonsterCount;
                 if (challangeCount == 1)
                 {
