@@ -28,8 +28,10 @@ public class Buff_ChangeSkillAttrLimitRound : BattleBuff {
         BattlePkm targetPoke = Target();
         for (int i = 0; i < targetPoke.skillEquiped.Count; i++)
         {
-            BattleProp OrginalSkillAttr = (BattleProp)targetPoke.skillEquiped[i].GetDatabase().attribute;
             int hashid = targetPoke.skillEquiped[i].GetDatabase().hashId;
+            BattleProp OrginalSkillAttr = targetPoke.changgeSkillAttr.ContainsKey(hashid)
+                ? targetPoke.changgeSkillAttr[hashid]
+                : (BattleProp)targetPoke.skillEquiped[i].GetDatabase().attribute;
             // Add throws on a duplicate key, so two equipped skills with the same hashId would
             // stop the loop partway through.
             beforeChanggeSkillAttr.Add(hashid, OrginalSkillAttr);
@@ -50,8 +52,8 @@ public class Buff_ChangeSkillAttrLimitRound : BattleBuff {
         var enumerator = beforeChanggeSkillAttr.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            // This restores each skill to the value stored in the map, which is the skill's base
-            // attribute unless another buff has since rewritten the entry.
+            // This restores each skill to the value stored in the map, which is the skill's attribute
+            // from before this buff unless another buff has since rewritten the entry.
             targetPoke.changgeSkillAttr[enumerator.Current.Key] = enumerator.Current.Value;
         }
 
@@ -73,8 +75,10 @@ public class Buff_ChangeSkillAttrLimitRound : BattleBuff {
         LBattlePkm targetPoke = LTarget();
         for (int i = 0; i < targetPoke.skills.Count; i++)
         {
-            BattleProp OrginalSkillAttr = (BattleProp)targetPoke.skills[i].GetDatabase().attribute;
             int hashid = targetPoke.skills[i].GetDatabase().hashId;
+            BattleProp OrginalSkillAttr = targetPoke.changgeSkillAttr.ContainsKey(hashid)
+                ? targetPoke.changgeSkillAttr[hashid]
+                : (BattleProp)targetPoke.skills[i].GetDatabase().attribute;
             beforeChanggeSkillAttr.Add(hashid, OrginalSkillAttr);
             targetPoke.changgeSkillAttr[targetPoke.skills[i].GetDatabase().hashId] = afterProp;
         }
