@@ -31,7 +31,7 @@ public class Buff_ModifyFilterAttr : BattleBuff
         // The boost is applied only to a target whose own attribute matches battleProp, and even
         // then only with chance buffOdds; Random.value can equal 1, so a buffOdds of 1 always
         // succeeds.
-        if (targetPoke.attribute == (int)battleProp && Random.value <= buffOdds)
+        if (targetPoke != null && targetPoke.attribute == (int)battleProp && Random.value <= buffOdds)
             targetPoke.ModifyRanksAddValue(modifyRanks);
     }
 
@@ -40,7 +40,7 @@ public class Buff_ModifyFilterAttr : BattleBuff
     {
         base.LAffect();       
         LBattlePkm targetPoke = LTarget();
-        if (targetPoke.attribute == (int)battleProp && Random.value <= buffOdds)
+        if (targetPoke != null && targetPoke.attribute == (int)battleProp && Random.value <= buffOdds)
             targetPoke.ModifyRanksAddValue(modifyRanks);
     }
 }
