@@ -12,8 +12,8 @@ public class Buff_ToAbnormalState : BattleBuff
     {
         BattlePkm targetPoke = Target();
 
-        // Unlike the online version, this does not check targetPoke for null.
-        if(targetPoke.CanToAbnormalState(abnormalState))
+        // Like the online version, this checks targetPoke for null.
+        if(targetPoke != null && targetPoke.CanToAbnormalState(abnormalState))
             targetPoke.SetAbnormalState(abnormalState);
 
     }
