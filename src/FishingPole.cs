@@ -106,6 +106,7 @@ public class FishingPole : Item
                     RemoveListener();
                 });
             });
+            Panel_ControlExtends.SetupBtnAState(Panel_Control.Instance, false);
         }
     }
 
