@@ -61,12 +61,13 @@ public class GetAwardsManager : MonoSingleton<GetAwardsManager>
         {
             if (Panel_GetAwards.Instance == null)
             {
-                // The panel loads asynchronously, so pg can still be null on the next line until
-                // the load finishes.
+                // The panel loads asynchronously, so the tip is shown once the load finishes.
                 GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_GetAwards, (go) =>
                 {
                     pg = go.GetComponent<Panel_GetAwards>();
+                    pg.ShowUITipsPanel(text);
                 });
+                return;
             }
             else
                 pg = Panel_GetAwards.Instance;
@@ -180,7 +181,7 @@ public class GetAwardsManager : MonoSingleton<GetAwardsManager>
                 if (MonoSingleton<UIAchievement>.Instance != null || MonoSingleton<Panel_ExChangeReward>.Instance != null)
                 {
                     yield return new WaitForSeconds(0.2f);
-                    if (item.Count > 0)
+                    if (item.Count > 0 && pg != null)
                     {
                         ItemAwards ia = item[0];
                         item.RemoveAt(0);
@@ -197,7 +198,7 @@ public class GetAwardsManager : MonoSingleton<GetAwardsManager>
                         if (!MonoSingleton<BattleMgr>.Instance.battling)
                         {
                             UIMissionTipAnim umi = FindObjectOfType<UIMissionTipAnim>();
-                            if (umi == null && !In)
+                            if (umi == null && !In && pg != null)
                             {
                                 In = true;
                                 while (item.Count > 0)
