@@ -47,20 +47,21 @@ public class GoldPackage : Item
 
 
     /// <summary>
-    /// Adds getGoldCount once per confirmation, not multiplied by useAmount.
+    /// Adds getGoldCount for each package used; the backpack passes useAmount as a negative stack change.
     /// </summary>
     string EndSelect(ICount icount)
     {
         icount.isGiftPage = true;
         icount.count = useAmount;
 
-        DataManager.I.currData.ChangeGold(getGoldCount);
+        DataManager.I.currData.ChangeGold(getGoldCount * Mathf.Abs(useAmount));
         return string.Format(Localization.Get("k4009"), GetName());
     }
 
     //在抽奖界面使用
     public override void ApplyUsingInLottery(int amount)
     {
+        this.useAmount = amount;
         EndSelect(new ICount());
     }
 

@@ -179,6 +179,14 @@ public class ItemsShopTests
         Assert.Equal(gold + 10000, gd.GetGold());
         Assert.Equal(1, gd.GetItemAmount(3039));
         Assert.Null(Panel_Backpack_SelectPanel.Instance);
+
+        // Two packages opened at once give the gold of both.
+        gd.UpdateItemAmount(3039, 1);
+        select = UseFromBag(3039, 1);
+        Click(Find(select, "btnUseAdd"));
+        Click(Find(select, "btnSelectConfirm"));
+        Assert.Equal(gold + 30000, gd.GetGold());
+        Assert.Equal(0, gd.GetItemAmount(3039));
     }
 
     [Fact]
