@@ -794,11 +794,10 @@ public class MapManager : MonoBehaviour
                 UnityEngine.Debug.LogWarning("物体" + moname + "加载失败！");
             }
             // A pending unload (bDeleteMObj set by DestroyAreaMutObjIn) stops the load after the
-            // current object, clears the flag and falls through to the cleanup below, so the
-            // waiting unload can run as soon as bLoadingMObj drops.
+            // current object and falls through to the cleanup below, leaving the flag for the
+            // unload to clear, so the waiting unload can run as soon as bLoadingMObj drops.
             if (bDeleteMObj)
             {
-                bDeleteMObj = false;
                 break;
             }
         }
@@ -2130,6 +2129,7 @@ public class MapManager : MonoBehaviour
         else
         {
             Debug.LogWarning("[Error] find nearest born point failed...");
+            GameUIControl.Instance.AllowControl();
         }
     }
 
