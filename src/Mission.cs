@@ -201,13 +201,13 @@ public class Mission : MonoBehaviour, IComparable<Mission>
             }
             else
             {
-                // Throws if the NPC has no load data for that area, since loadData is used
-                // unchecked.
+                // May be null if the NPC has no load data for that area.
                 loadData = DataManager.I.currData.GetNPCLoadData(item.npcNameKey, (GameAreaType)item.gameArea);
             }
             // Marks the NPC DoNotLoad whether or not it is in the scene, so it stays gone after an
             // area reload.
-            loadData.loadState = LoadState.DoNotLoad;
+            if (loadData != null)
+                loadData.loadState = LoadState.DoNotLoad;
         }
     }
 
@@ -510,8 +510,10 @@ public class Mission : MonoBehaviour, IComparable<Mission>
 
         if (targetIdInPanel > 0)
         {
-            // GetMission may return null here, and callers dereference the result directly.
+            // GetMission may return null here; this mission is used instead.
             rt = MonoSingleton<MissionManager>.Instance.GetMission(targetIdInPanel);
+            if (rt == null)
+                rt = this;
         }
         else
         {
