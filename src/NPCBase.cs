@@ -89,6 +89,10 @@ public class NPCBase : RoleBase
 
 	public void RemoveTaskSign()
 	{
+		if (loadData == null)
+		{
+			loadData = DataManager.I.currData.GetTaskNPCLoadData(nameKey);
+		}
 		loadData.taskSignType = TaskSignType.None;
 		if (taskSign != null)
 		{
