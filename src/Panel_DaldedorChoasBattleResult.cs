@@ -67,6 +67,10 @@ public class Panel_DaldedorChoasBattleResult : MonoBehaviour
         DaldedorChoasBattleMgr pcbmgr = MonoSingleton<DaldedorChoasBattleMgr>.Instance;
         int winvictoryindex = pcbmgr.victory + 1;
         DaldedorChoasBattleReward winReward = pcbmgr.GetReward(winvictoryindex);
+        if (winReward == null)
+        {
+            return;
+        }
         GameData curdate = DataManager.I.currData;
         
         for (int i = 0, imax = winReward.id.Count; i < imax; i++)
