@@ -62,8 +62,7 @@ public class Panel_NoviceGuide : MonoBehaviour
     public GameObject SideCharacter;
 
     /// <summary>
-    /// Static, and Start only ever increments it, so a second run of this panel in one session
-    /// begins past 30001.
+    /// Static; Start resets it to 30001 before loading, then increments it.
     /// </summary>
     private static int dialogid = 30001;
     private DialogDataInDB diaindb;
@@ -109,6 +108,8 @@ public class Panel_NoviceGuide : MonoBehaviour
         System.DateTime nowTime = System.DateTime.Now;
         DataManager.I.currData.logBeginPlayGameTime = string.Format("{0}年{1}月{2}日", nowTime.Year, nowTime.Month, nowTime.Day);
         DataManager.I.currData.GetStrPlayTime();
+        dialogid = 30001;
+        dialogindex = 0;
 
         // Loads ten dialogue lines: id 30001 gives lines 0-3, then each id bump resets the item
         // index, so 30002 gives line 4, 30003 lines 5-6, 30004 lines 7-8 and 30005 line 9.
@@ -150,6 +151,8 @@ public class Panel_NoviceGuide : MonoBehaviour
         randomname = GetComponent<RandomName>();
         DialogStep = 0;
         ChoiceStep = 0;
+        nowindex = 0;
+        preindex = 0;
         Lab_Name.text = Localization.Get("k5202");
         
         UIEventListener.Get(Dialog_Box).onClick = DialogBoxClick;
