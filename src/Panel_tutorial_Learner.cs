@@ -149,7 +149,7 @@ public class Panel_tutorial_Learner : MonoBehaviour
 
     void ThirdStep()
     {
-        // If the mall is not open, the tutorial stops here without calling Close or the callback.
+        // If the mall is not open, the tutorial ends here through Close.
         if (Panel_Mall.Instance != null)
         {
             sp_finger.SetActive(true);
@@ -176,6 +176,10 @@ public class Panel_tutorial_Learner : MonoBehaviour
                 StartCoroutine(SetMethodPause(0.3f, FourthStep));
 
             };
+        }
+        else
+        {
+            Close();
         }
 
     }
