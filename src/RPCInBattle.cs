@@ -344,12 +344,7 @@ public class RPCInBattle : MonoSingleton<RPCInBattle>
     [RPC]
     private void ReceiveActionOnServer(NetworkPlayer id, string baStr)
     {
-        this.ReceiveAction(id, JsonConvert.DeserializeObject<LBattleAction>(baStr));
-    }
-
-    private void ReceiveAction(NetworkPlayer id, LBattleAction ba)
-    {
-        ba.SetPlayer(id);
+        LBattleAction ba = JsonConvert.DeserializeObject<LBattleAction>(baStr);
         if(this.tmpDic.ContainsKey(id))
         {
             LBattleActionTemp temp = this.tmpDic[id];
@@ -368,6 +363,12 @@ public class RPCInBattle : MonoSingleton<RPCInBattle>
             for (int index = 0, imax = ba.abnTargets.Count; index < imax; index++)
                 ba.abnTargets[index].SetPlayerId2(temp.tmps2[index]);
         }
+        this.ReceiveAction(id, ba);
+    }
+
+    private void ReceiveAction(NetworkPlayer id, LBattleAction ba)
+    {
+        ba.SetPlayer(id);
         this.acList.Add(ba);
         this.SyncCallback();
     }
