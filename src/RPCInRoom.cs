@@ -18,7 +18,7 @@ public class RPCInRoom : MonoSingleton<RPCInRoom> {
     /// <summary>
     /// 緩存玩家準備送出去的禮物索引
     /// </summary>
-    int cacheGift;
+    int cacheGift = -1;
     /// <summary>
     /// 査看指定玩家精靈
     /// </summary>
@@ -188,6 +188,7 @@ public class RPCInRoom : MonoSingleton<RPCInRoom> {
         }
         this.refreshPlayers = null;
         this.tryReceiveGift = null;
+        this.cacheGift = -1;
         this.CleanPlayerNodes();
     }
     /// <summary>
@@ -402,6 +403,10 @@ public class RPCInRoom : MonoSingleton<RPCInRoom> {
             if (callback != null) { callback(false, Localization.Get("k5181")); }
             return;
         }
+        if (this.cacheGift >= 0) {//上一個禮物還在等待回覆
+            if (callback != null) { callback(false, Localization.Get("k5182")); }
+            return;
+        }
         DataManager dataM = DataManager.I;
         DaldedorData pkm = dataM.currData.GetDaldedors()[gift].Clone();
         pkm.abnormal = AbnormalState.None;
@@ -478,6 +483,7 @@ public class RPCInRoom : MonoSingleton<RPCInRoom> {
             case 4: info = Localization.Get("k5186"); break;
             default: info = Localization.Get("k5187"); break;
         }
+        this.cacheGift = -1;
         if (this.sendGiftFinish == null) {
             Debug.LogWarning("[Error] " + info);
         } else {
@@ -490,10 +496,12 @@ public class RPCInRoom : MonoSingleton<RPCInRoom> {
     /// </summary>
     [RPC]
     void ReceiveGiftSuccess() {
+        if (this.cacheGift < 0) { return; }
         DataManager dataM = DataManager.I;
         DaldedorData daldedor = dataM.currData.daldedors[this.cacheGift];
         daldedor.UnEquipItem();
         dataM.currData.daldedors.RemoveAt(this.cacheGift);
+        this.cacheGift = -1;
         System.Action trySaveGameFinish = () => {
             if (this.sendGiftFinish != null) {
                 this.sendGiftFinish(true, string.Empty);

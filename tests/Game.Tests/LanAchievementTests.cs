@@ -299,6 +299,13 @@ public class LanAchievementTests
             // A gift: the other player's box asks, and once accepted the creature is in its bag.
             StandIn.Click(PlayerRow(cara).transform.Find("BtnSendGift").gameObject);
             TestWorld.Click("BtnGift", 2);
+            // A second gift while the first waits for its answer is refused here, so the bag keeps it.
+            string second = DaldedorMgr.Instance.GetDaldedorDataInDB(10004).GetName();
+            foreach (UIPkmNode node in UnityEngine.Object.FindObjectsOfType<UIPkmNode>())
+                if (node.gameObject.activeInHierarchy && node.transform.Find("LabName").GetComponent<UILabel>().text == second)
+                    StandIn.Click(node.transform.Find("BtnGift").gameObject);
+            Assert.Equal(Localization.Get("k5182"), Active("LabMsg").GetComponent<UILabel>().text);
+            TestWorld.Click("BtnAccept", 2);
             Assert.True(Together(host, () => host.Type("show").Contains("LabMsg: Dee: ")));
             host.Type("click BtnAccept");
             Assert.True(Together(host, () => DataManager.I.currData.GetDaldedorSize() == 1));
