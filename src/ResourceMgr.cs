@@ -142,19 +142,20 @@ public class ResourceMgr<T, U> : MonoBehaviour where T:Object where U:ResourceMg
 				}
 				ab = www.assetBundle;
 			}
-			// This loop never ends if the bundle stays null, and blocks every later batch.
-			while(ab == null)
+			// A null bundle only skips this name; the batch goes on.
+			if(ab == null)
 			{
-				yield return 1;
 				Debug.LogWarning("[Error] not find assetbundle, resName = " + resName + ", url = " + url);
+				continue;
 			}
 			AssetBundleRequest rq = ab.LoadAsync(resName, typeof(T));
 			yield return rq;
-			// Same as above: an asset missing from the bundle stalls the batch forever.
-			while(rq.asset == null)
+			// Same as above: an asset missing from the bundle only skips this name.
+			if(rq.asset == null)
 			{
-				yield return 1;
 				Debug.LogWarning("[Error] rq not asset in, resName = " + resName + ", url = " + url);
+				ab.Unload(false);
+				continue;
 			}
 			T res = rq.asset as T;
 			if(res != null)
