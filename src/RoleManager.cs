@@ -205,6 +205,7 @@ public class RoleManager : MonoBehaviour
     private Transform preContainer;
     private bool bLoadingNPC;
     private bool bDeleteNPC;
+    private int npcDeleteCount;
 
     private Dictionary<NPCType, GameObject> rolePres;
     /// <summary>
@@ -593,6 +594,7 @@ public class RoleManager : MonoBehaviour
     private IEnumerator DestroyAreaNPCIn(NPCArea area, MapAreaType mArea, GameAreaType gArea)
     {
         bDeleteNPC = true;
+        npcDeleteCount++;
         while (bLoadingNPC)
         {
             yield return null;
@@ -635,11 +637,16 @@ public class RoleManager : MonoBehaviour
     /// </summary>
     private IEnumerator HandleAreaNPCLoad(NPCArea area, Action fl)
     {
+        int deleteCount = npcDeleteCount;
         foreach (NPCCData nData in area.npccDatas)
         {
             while (bDeleteNPC)
             {
                 yield return null;
+            }
+            if (deleteCount != npcDeleteCount)
+            {
+                yield break;
             }
 
             if (!rolePres.ContainsKey(nData.type))
@@ -660,6 +667,10 @@ public class RoleManager : MonoBehaviour
                     yield return null;
                 }
                 bLoadingNPC = false;
+                if (deleteCount != npcDeleteCount)
+                {
+                    yield break;
+                }
             }
 
             GameObject go2 = Instantiate(rolePres[nData.type]) as GameObject;
