@@ -44,9 +44,9 @@ public class RoleReflection : MonoBehaviour
         tkSAnimFishing = GetAnimatorAndHide("fishing");
         tkSAnimFishingFinish = GetAnimatorAndHide("fishing_finish");
         tkSAnimSwim = GetAnimatorAndHide("swim");
-        // playState is copied straight in, without calling SetAObjActive, so no animator child is
-        // shown until ChangePlayState runs.
+        // playState is copied from the target and its animator child is shown.
         playState = target.playState;
+        SetAObjActive(true);
         SetDirection(target.roleDir);
         SetPos();
     }
