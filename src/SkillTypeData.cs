@@ -98,8 +98,7 @@ public static class SkillTypeData
 	};
 	
 	/// <summary>
-	/// An unknown effect name throws KeyNotFoundException, because the fallback line indexes the
-	/// dictionary just like the found branch does.
+	/// An unknown effect name returns BattleProp.None.
 	/// </summary>
 	public static BattleProp GetSkilTypeData(string skillNum)
 	{
@@ -107,7 +106,7 @@ public static class SkillTypeData
 		{
 			return skillData[skillNum];
 		}
-		return skillData[skillNum];
+		return BattleProp.None;
 	}
 	
 	/// <summary>
