@@ -32,12 +32,12 @@ public class SpecialTemperPackage : Item
 		// fresh ICount and never sees it.
 		icount.count = this.useAmount;
 		icount.isGiftPage = true;
-		// One card per entry regardless of useAmount, so opening several bundles at once still
-		// grants one set.
+		// One card per entry for each bundle opened; the backpack passes useAmount as a negative
+		// stack change.
 		for (int i = 0; i < this.temperList.Count; i++)
 		{
 			TemperCard temperCard = this.temperList[i];
-			currData.UpdateItemAmount(temperCard.database.hashId, 1);
+			currData.UpdateItemAmount(temperCard.database.hashId, Mathf.Abs(this.useAmount));
 		}
 		return string.Format(Localization.Get("k4009", true), this.GetName());
 	}
@@ -63,6 +63,9 @@ public class SpecialTemperPackage : Item
 	}
 	public override void ApplyUsingInLottery(int amount)
 	{
+		int savedUseAmount = this.useAmount;
+		this.useAmount = 1;
 		this.EndSelect(new ICount());
+		this.useAmount = savedUseAmount;
 	}
 }
