@@ -17,7 +17,7 @@ public class TSLayerData
 	public int maxLayer;
 
 	/// <summary>
-	/// 所读档已用的复活次数
+	/// 所读档的复活机会
 	/// </summary>
 	public int reviveTimes;
 

@@ -120,7 +120,7 @@ public class TimeSpaceMgr : MonoSingleton<TimeSpaceMgr>
             {
                 DataManager.I.currData.tsLayerData = new TSLayerData();
                 DataManager.I.currData.tsLayerData.maxLayer = 1;
-                DataManager.I.currData.tsLayerData.reviveTimes = 0;
+                DataManager.I.currData.tsLayerData.reviveTimes = MaxReviveTimes;
             }
 
             System.Action<GameObject> loadPrefabEnd = (obj) =>
@@ -293,7 +293,7 @@ public class TimeSpaceMgr : MonoSingleton<TimeSpaceMgr>
                 {
                     DataManager.I.currData.tsLayerData.lockState = Clean;
                 }
-                else if (DataManager.I.currData.tsLayerData.reviveTimes < MaxReviveTimes
+                else if (DataManager.I.currData.tsLayerData.reviveTimes > 0
                     && DataManager.I.currData.GetDiamond() >= DiamondPay)
                 {
                     UpdateSceneObjs();
@@ -302,7 +302,7 @@ public class TimeSpaceMgr : MonoSingleton<TimeSpaceMgr>
                     () =>
                     {
                         DataManager.I.currData.ChangeDiamond(-DiamondPay);
-                        DataManager.I.currData.tsLayerData.reviveTimes++;
+                        DataManager.I.currData.tsLayerData.reviveTimes--;
                         DataManager.I.currData.ResetAllHpAndPP();
                     },
                     () =>
@@ -365,10 +365,10 @@ public class TimeSpaceMgr : MonoSingleton<TimeSpaceMgr>
     void Exit()
     {
         DataManager.I.currData.ResetAllHpAndPP();
-        DataManager.I.currData.tsLayerData.reviveTimes = 0;
+        DataManager.I.currData.tsLayerData.reviveTimes = MaxReviveTimes;
         DataManager.I.currData.tsLayerData.inLayer = 0;
         DataManager.I.currData.tsLayerData.lockState = 0;
-        DataManager.I.currData.tsLayerData.reviveTimes = 0;
+        DataManager.I.currData.tsLayerData.reviveTimes = MaxReviveTimes;
 
         if (UISingleton<UITimeSpaceLayer>.Instance != null)
         {

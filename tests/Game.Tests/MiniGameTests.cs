@@ -344,7 +344,7 @@ public class MiniGameTests
         Assert.True(FightToTheEnd(), "battle did not end");
         Assert.True(gd.tsLayerData.IsCleaned());
         Assert.True(UISingleton<UITimeSpaceLayer>.Instance.root.activeSelf);
-        Assert.Equal(0, gd.tsLayerData.reviveTimes);
+        Assert.Equal(TimeSpaceMgr.MaxReviveTimes, gd.tsLayerData.reviveTimes);
 
         // Walking up the stairs (event 71, beside the guards) leads to layer 2 with three new guards.
         foreach (string b in new[] { "BtnLeft", "BtnLeft", "BtnUp", "BtnUp" }) Press(b);
@@ -447,7 +447,7 @@ public class MiniGameTests
         Assert.Equal(3, FloorObjects().Count);
         AcceptBox();
         Assert.Equal(25, gd.GetDiamond());
-        Assert.Equal(1, gd.tsLayerData.reviveTimes);
+        Assert.Equal(TimeSpaceMgr.MaxReviveTimes - 1, gd.tsLayerData.reviveTimes);
         Assert.True(pkm.IsFullHpAndPP());
         Assert.Equal(1, gd.tsLayerData.inLayer);
 
@@ -464,7 +464,7 @@ public class MiniGameTests
         Assert.Equal(139, pc.tX);
         Assert.Equal(123, pc.tY);
         Assert.False(MonoSingleton<TimeSpaceMgr>.Instance.IsInTS());
-        Assert.Equal(0, gd.tsLayerData.reviveTimes);
+        Assert.Equal(TimeSpaceMgr.MaxReviveTimes, gd.tsLayerData.reviveTimes);
         Assert.Equal(1, gd.tsLayerData.maxLayer);
         Assert.Null(UISingleton<UITimeSpaceLayer>.Instance);
         Assert.True(pkm.IsFullHpAndPP());
