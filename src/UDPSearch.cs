@@ -201,6 +201,8 @@ public class UDPSearch : MonoBehaviour
                     }
                 }
             }
+            catch (FormatException) { continue; }
+            catch (OverflowException) { continue; }
             catch 
             { 
                 break;
