@@ -171,6 +171,7 @@ public class UIAchievement : MonoSingleton<UIAchievement>
 		foreach (AchievementItem item in list)
 		{
 			item.transform.parent = transform;
+			item.transform.SetAsLastSibling();
 			item.transform.localScale = new Vector3(1f, 1f, 1f);
 		}
 		uiGrid.Reposition();

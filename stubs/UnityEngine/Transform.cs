@@ -33,6 +33,7 @@ namespace UnityEngine
         public Transform root { get { Transform t = this; while (t._parent != null) t = t._parent; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
+        public void SetAsLastSibling() { if (_parent != null && _parent.children.Remove(this)) _parent.children.Add(this); }
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
