@@ -101,6 +101,7 @@ public class UIAnswerQuestion : MonoSingleton<UIAnswerQuestion>
     {
         cancleObj.SetActive(false);
         one.SetActive(true);
+        answerNumber = 0;
     }
 
     /// <summary>

@@ -212,6 +212,19 @@ public class MiniGameTests
         Click(Find(go, "three/closeThreeBtn"));
         Assert.Equal(1, Find(go, "three/grid").transform.childCount);
 
+        // A run quit after a right answer leaves the next run to count from its first question.
+        Click(Find(go, "one/start"));
+        string first = Text(go, "two/question");
+        foreach (string x in new[] { "A", "B", "C", "D" })
+            if (Text(go, "two/" + x + "/lab") == first + "_a") { Click(Find(go, "two/" + x)); break; }
+        Assert.Equal("2", Text(go, "two/number"));
+        Click(Find(go, "two/closeAQBtn"));
+        Click(Find(go, "cancleObj/cancleObjYes"));
+        Click(Find(go, "one/start"));
+        Assert.Equal("1", Text(go, "two/number"));
+        Click(Find(go, "two/closeAQBtn"));
+        Click(Find(go, "cancleObj/cancleObjYes"));
+
         // A run that ends on the first question pays nothing.
         Click(Find(go, "one/start"));
         string q1 = Text(go, "two/question");
