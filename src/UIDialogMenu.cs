@@ -453,9 +453,9 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
                                         this.root.SetActive(true);
 
                                         DialogDataInDB defDialog = data.GetDialog(NPCDialogType.Default);
-                                        // Uses the default dialogue without a null check, unlike
-                                        // the function-only NPC branch further down.
-                                        DialogItem defDialogItem = defDialog.GetDialogItem(0);
+                                        // Leaves the name and line empty when no default dialogue
+                                        // is set.
+                                        DialogItem defDialogItem = defDialog != null ? defDialog.GetDialogItem(0) : null;
 
                                         this.texLeftImage.mainTexture = ResourceMgr<Texture, TextureMgr>.Instance.Get2("bust_" + data.type, TexGroupId);
 
@@ -464,8 +464,8 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
                                             this.texLeftImage.MakePixelPerfect();
                                         }
 
-                                        this.labLeftName.text = defDialogItem.GetNameWithColon();
-                                        this.labLeftDialog.text = string.Format("[3f2a2a]{0}[-]", defDialogItem.GetContent());
+                                        this.labLeftName.text = defDialogItem != null ? defDialogItem.GetNameWithColon() : string.Empty;
+                                        this.labLeftDialog.text = defDialogItem != null ? string.Format("[3f2a2a]{0}[-]", defDialogItem.GetContent()) : string.Empty;
 
                                         this.leftRoot.SetActive(true);
 
@@ -903,9 +903,12 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 
         this.Release();
 
-        if (this.onClose != null)
+        Action callback = this.onClose;
+        this.onClose = null;
+
+        if (callback != null)
         {
-            this.onClose();
+            callback();
         }
     }
 
