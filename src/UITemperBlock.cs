@@ -119,6 +119,10 @@ public class UITemperBlock : MonoSingleton<UITemperBlock>
 		// Runs only after the player confirms; the id and amount are read then, not at click time.
 		System.Action act = () =>
 		{
+			if (index >= itemIds.Count)
+			{
+				return;
+			}
 			int id = itemIds[index];
 			if (id > 0 && DataManager.I.currData.GetItemAmount(id) > 0)
 			{
@@ -134,16 +138,12 @@ public class UITemperBlock : MonoSingleton<UITemperBlock>
 						DataManager.I.currData.UpdateItemAmount(id, -1);
 					}
 				}
-				var dataItems = DataManager.I.currData.GetTemperItems();
-				// Any item at zero removes the clicked row, once per such item, not the row of
-				// that item.
-				for (int i = 0, imax = dataItems.Count; i < imax; i++)
+				// The clicked row and its id are removed once its own item reaches zero.
+				if (DataManager.I.currData.GetItemAmount(id) <= 0)
 				{
-					if (dataItems[i].amount <= 0)
-					{
-						Destroy(parent);
-						items.Remove(item);
-					}
+					Destroy(parent);
+					items.Remove(item);
+					itemIds.Remove(id);
 				}
 				if (useTemper)
 				{
