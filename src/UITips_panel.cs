@@ -13,7 +13,7 @@ public class UITips_panel : MonoBehaviour {
 		ta.ResetToBeginning();
 		tp.ResetToBeginning();
 	
-		tp.SetOnFinished(new EventDelegate(delegate(){
+		tp.AddOnFinished(new EventDelegate(delegate(){
 			Destroy(this.gameObject);
 		}));
 	}
@@ -22,7 +22,7 @@ public class UITips_panel : MonoBehaviour {
 		lab_content.text = text;
 		ta.PlayForward();
 		tp.PlayForward();
-		// The caller's delegate is added after the destroy handler and runs when the tween ends.
+		// The caller's delegate is kept alongside the destroy handler and runs when the tween ends.
 		tp.AddOnFinished(ed);
 	}
 }
