@@ -31,7 +31,7 @@ public class LBattleMgr : MonoSingleton<LBattleMgr>
         playerList.Clear(); playerList = null;
         pkmList.Clear(); pkmList = null;
         if(ResourceMgr<Texture, TextureMgr>.Instance != null) 
-            ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(99891);
+            ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(LBattlePkm.TexGroupId);
     }
 
     #region 战斗开始时出场动画处理
@@ -730,7 +730,7 @@ public class LBattleMgr : MonoSingleton<LBattleMgr>
         MonoSingleton<RPCInBattle>.Instance.CleanLists();
 
         if (ResourceMgr<Texture, TextureMgr>.Instance != null)
-            ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(99891);
+            ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(LBattlePkm.TexGroupId);
 
         // The page or room change runs only after the fight scene has exited.
         FightManager.Instance.ExitFighting(releaseAction);

@@ -280,7 +280,7 @@ public class TimeSpaceMgr : MonoSingleton<TimeSpaceMgr>
             }
 
             if (ResourceMgr<Texture, TextureMgr>.Instance != null)
-                ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(11122);
+                ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(TSSceneObj.GroupId);
 
             tsbd.StartBattle(index, (BattleResult result) => {
 
@@ -339,7 +339,7 @@ public class TimeSpaceMgr : MonoSingleton<TimeSpaceMgr>
                     }
                 }
                 if (ResourceMgr<Texture, TextureMgr>.Instance != null)
-                    ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(11122);
+                    ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(TSSceneObj.GroupId);
             });
         }
     }
@@ -359,7 +359,7 @@ public class TimeSpaceMgr : MonoSingleton<TimeSpaceMgr>
         }
 
         if (ResourceMgr<Texture, TextureMgr>.Instance != null)
-            ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(11122);
+            ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(TSSceneObj.GroupId);
     }
 
     void Exit()
@@ -414,7 +414,7 @@ public class TimeSpaceMgr : MonoSingleton<TimeSpaceMgr>
             }
 
             if (ResourceMgr<Texture, TextureMgr>.Instance != null)
-                ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(11122);
+                ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(TSSceneObj.GroupId);
 
             FadeInOutAndUpdateSceneObjs();
         }
