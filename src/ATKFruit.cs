@@ -44,12 +44,12 @@ public class ATKFruit : Item
         string name = pkm.GetDatabase().GetName();
         // Refused at the total effort cap of 510 or the attack cap of 255; count 0 means nothing
         // is consumed.
-        if (pkm.struggling.Total() >= 510)
+        if (pkm.struggling.Total() >= DaldedorAbility.StrugglingTotalMax)
         {
             icount.count = 0;
             return string.Format(Tips0, name);
         }
-        else if (pkm.struggling.attack >= 255)
+        else if (pkm.struggling.attack >= DaldedorAbility.StrugglingMax)
         {
             icount.count = 0;
             return string.Format(Tips1, name);

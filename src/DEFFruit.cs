@@ -42,12 +42,12 @@ public class DEFFruit : Item
     private string EndSelect(DaldedorData pkm, ICount icount)
     {
         string name = pkm.GetDatabase().GetName();
-        if (pkm.struggling.Total() >= 510)
+        if (pkm.struggling.Total() >= DaldedorAbility.StrugglingTotalMax)
         {
             icount.count = 0;
             return string.Format(Tips0, name);
         }
-        else if (pkm.struggling.defence >= 255)
+        else if (pkm.struggling.defence >= DaldedorAbility.StrugglingMax)
         {
             icount.count = 0;
             return string.Format(Tips1, name);

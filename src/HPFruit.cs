@@ -21,12 +21,12 @@ public class HPFruit : Item
         string petName = pkm.GetDatabase().GetName();
         // Stops when the total of effort values is already 510 or more, or health effort is 255 or
         // more; each case reports zero consumed. Otherwise one fruit is used.
-        if (pkm.struggling.Total() >= 510)
+        if (pkm.struggling.Total() >= DaldedorAbility.StrugglingTotalMax)
         {
             icount.count = 0;
             return string.Format(Tips0, petName);
         }
-        if (pkm.struggling.health >= 255)
+        if (pkm.struggling.health >= DaldedorAbility.StrugglingMax)
         {
             icount.count = 0;
             return string.Format(Tips1, petName);

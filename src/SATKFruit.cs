@@ -35,12 +35,12 @@ public class SATKFruit : Item
 		string name = pkm.GetDatabase().GetName();
 		// The effort total is capped at 510 and one stat at 255; at either cap the fruit is not
 		// consumed.
-		if (pkm.struggling.Total() >= 510)
+		if (pkm.struggling.Total() >= DaldedorAbility.StrugglingTotalMax)
 		{
 			icount.count = 0;
 			return string.Format(SATKFruit.Tips0, name);
 		}
-		if (pkm.struggling.specificAttack >= 255)
+		if (pkm.struggling.specificAttack >= DaldedorAbility.StrugglingMax)
 		{
 			icount.count = 0;
 			return string.Format(SATKFruit.Tips1, name);

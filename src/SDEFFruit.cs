@@ -33,12 +33,12 @@ public class SDEFFruit : Item
 	private string EndSelect(DaldedorData pkm, ICount icount)
 	{
 		string name = pkm.GetDatabase().GetName();
-		if (pkm.struggling.Total() >= 510)
+		if (pkm.struggling.Total() >= DaldedorAbility.StrugglingTotalMax)
 		{
 			icount.count = 0;
 			return string.Format(SDEFFruit.Tips0, name);
 		}
-		if (pkm.struggling.specificDefence >= 255)
+		if (pkm.struggling.specificDefence >= DaldedorAbility.StrugglingMax)
 		{
 			icount.count = 0;
 			return string.Format(SDEFFruit.Tips1, name);

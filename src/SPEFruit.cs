@@ -33,12 +33,12 @@ public class SPEFruit : Item
 	private string EndSelect(DaldedorData pkm, ICount icount)
 	{
 		string name = pkm.GetDatabase().GetName();
-		if (pkm.struggling.Total() >= 510)
+		if (pkm.struggling.Total() >= DaldedorAbility.StrugglingTotalMax)
 		{
 			icount.count = 0;
 			return string.Format(SPEFruit.Tips0, name);
 		}
-		if (pkm.struggling.speed >= 255)
+		if (pkm.struggling.speed >= DaldedorAbility.StrugglingMax)
 		{
 			icount.count = 0;
 			return string.Format(SPEFruit.Tips1, name);
