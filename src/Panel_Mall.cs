@@ -507,38 +507,38 @@ public class Panel_Mall : MonoBehaviour
 		{
 		case "pm_giftbag4":
 			diamond = diamond + 2988;
-			if (9999999 >= diamond)
+			if (GameData.MAXNUMBER >= diamond)
 				return true;
 			else return false;
 		case "pm_giftbag_3":
 			diamond = diamond + 1988;
             gold = gold + 100000;
-			if (9999999 >= diamond && 9999999 >= gold)
+			if (GameData.MAXNUMBER >= diamond && GameData.MAXNUMBER >= gold)
 				return true;
 			else return false;
 		case "pm_giftbag_2":
 			diamond = diamond + 988;
-			if (9999999 >= diamond)
+			if (GameData.MAXNUMBER >= diamond)
 			    return true;
 			else return false;
 		case "pm_giftbag_1":
 			diamond = diamond + 298;
-			if (9999999 >= diamond)
+			if (GameData.MAXNUMBER >= diamond)
 				return true;
 			else return false;
 		case "pm_diamond_item1":
 			diamond = diamond + 68;
-			if (9999999 >= diamond)
+			if (GameData.MAXNUMBER >= diamond)
 				return true;
 			else return false;
 		case "pm_diamond_item2":
 			diamond = diamond + 138;
-			if (9999999 >= diamond)
+			if (GameData.MAXNUMBER >= diamond)
 				return true;
 			else return false;
 		case "pm_diamond_item3":
 			diamond = diamond + 208;
-			if (9999999 >= diamond)
+			if (GameData.MAXNUMBER >= diamond)
 				return true;
 			else return false;
 
