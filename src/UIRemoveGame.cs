@@ -141,13 +141,13 @@ public class UIRemoveGame:MonoSingleton<UIRemoveGame>
 		{
 			TipLeft.gameObject.SetActive(true);
 			TipRight.gameObject.SetActive(false);
-			TipLeft.transform.localPosition = new Vector3(list1[1] * 102, list1[0] * 105, 0);
+			TipLeft.transform.localPosition = new Vector3(list1[1] * RemoveBlock.offx, list1[0] * RemoveBlock.offy, 0);
 		}
 		else
 		{
 			TipLeft.gameObject.SetActive(false);
 			TipRight.gameObject.SetActive(true);
-			TipRight.transform.localPosition = new Vector3(list1[1] * 102, list1[0] * 105, 0);
+			TipRight.transform.localPosition = new Vector3(list1[1] * RemoveBlock.offx, list1[0] * RemoveBlock.offy, 0);
 		}
 		
 	}
