@@ -119,7 +119,7 @@ public class UIActMallItem : MonoBehaviour {
 	            {
 	                // Item 3101 is both the balance checked here and the amount Pay deducts for
 	                // ST_fragment.
-	                if (DataManager.I.currData.GetItemAmount(3101) < Price)
+	                if (DataManager.I.currData.GetItemAmount(Panel_ST_Exchange.ST_Item) < Price)
                     {
 	                    MonoSingleton<GetAwardsManager>.Instance.SetMallTips(Localization.Get("k4008"));
                         Debug.LogWarning("时空之尘不足");
@@ -227,7 +227,7 @@ public class UIActMallItem : MonoBehaviour {
         }
         else if (type == Act_Mall.ActMall_PayType.ST_fragment)
         {
-            DataManager.I.currData.UpdateItemAmount(3101,(int)-Price);
+            DataManager.I.currData.UpdateItemAmount(Panel_ST_Exchange.ST_Item,(int)-Price);
         }
     }
 }
