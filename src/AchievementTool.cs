@@ -251,7 +251,7 @@ public class AchievementTool : MonoSingleton<AchievementTool>
 		int level = pmData.level;
 		// Counts events, not individuals: the same monster reported at level 100 by both CatchPM
 		// and UpLevelPM adds 2.
-		if (level >= 100)
+		if (level >= DaldedorData.MaxLevel)
 		{
 			fullLevelNum++;
 			ProcessAchi(AchievementMan.Instance.fullLevelList, fullLevelNum);

@@ -1516,7 +1516,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
                     var pkm_i = allPkm[i];
                     // Creatures at level 100 or above get no exp share and do not count toward the
                     // divisor.
-                    if (pkm_i.level >= 100) continue;
+                    if (pkm_i.level >= DaldedorData.MaxLevel) continue;
 
                     if (pkm_i.battled)
                         colectList3.Add(pkm_i);

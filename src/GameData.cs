@@ -59,7 +59,7 @@ public class GameData
 		this.tsLayerData = new TSLayerData();
 		this.tsLayerData.inLayer = 0;
 		this.tsLayerData.maxLayer = 1;
-		this.tsLayerData.reviveTimes = 3;
+		this.tsLayerData.reviveTimes = TimeSpaceMgr.MaxReviveTimes;
 		this.v1 = DESUtils.Encrypt("0", e);
 		this.v2 = DESUtils.Encrypt("0", e);
 		this.v3 = DESUtils.Encrypt("0", e);
@@ -1154,7 +1154,7 @@ public class GameData
 		{
 			this.tsLayerData = new TSLayerData();
 			this.tsLayerData.maxLayer = 1;
-			this.tsLayerData.reviveTimes = 3;
+			this.tsLayerData.reviveTimes = TimeSpaceMgr.MaxReviveTimes;
 		}
 	}
 	
