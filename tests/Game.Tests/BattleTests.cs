@@ -5,7 +5,7 @@ using Xunit;
 using static TestWorld;
 
 /// <summary>
-/// Battles and capture (G7): a wild battle fought through Panel_Fighting's buttons, damage and the
+/// Battles and capture: a wild battle fought through Panel_Fighting's buttons, damage and the
 /// type chart, capture odds and the ball, escape, turn order, a buff, the level-up panels,
 /// the tutorial and the battle log.
 /// </summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G13's plain slips: each test shows the wrong result the slip gave, through the game's own code. The healing
+/// Plain slips in the game's code: each test shows the wrong result the slip gave, through the game's own code. The healing
 /// machine, S_28's hand-over, the speed temper card and the tower's revive offer are shown in their jobs' tests.
 /// </summary>
 public class SlipTests
