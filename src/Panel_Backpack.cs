@@ -121,9 +121,9 @@ public class Panel_Backpack : MonoBehaviour {
 
     int groupId = 205;
 
-    bool flag3 = false;
+    bool openingMall = false;
 
-    bool flag2 = false;
+    bool pageEmpty = false;
 
     /// <summary>
     /// Placeholder icon names for empty categories, by page index.
@@ -194,7 +194,7 @@ public class Panel_Backpack : MonoBehaviour {
             GameUIControl.Instance.LoadUIToPoolNP(GameUIType.panel_Mall,delegate(GameObject go1) {
                 Panel_Mall mall = go1.GetComponent<Panel_Mall>();
                 mall.Show(Mall.GroupDType.Boutique,Panel_Mall.SelectType.Boutique);
-                flag3 = true;
+                openingMall = true;
                 CloseIn(go);
                 UISingleton<Panel_Money>.Instance.gameObject.SetActive(true);
             });
@@ -303,8 +303,8 @@ public class Panel_Backpack : MonoBehaviour {
         // The cleared lists are rebuilt by RefreshItemListForDaldeDor, which every redraw calls.
         itemDatas.Clear();
         GameUIControl.Instance.DeletePanel(this.gameObject);
-        UISingleton<Panel_Money>.Instance.Show(flag3,0);
-        flag3 = false;
+        UISingleton<Panel_Money>.Instance.Show(openingMall,0);
+        openingMall = false;
     }
 
 	/// <summary>
@@ -436,15 +436,15 @@ public class Panel_Backpack : MonoBehaviour {
 			sp_iconDes.gameObject.SetActive(true);
 			sp_iconDes.spriteName = GetTypeIcon(currPage);
 			itemDes.text = Localization.Get("k8354");
-			flag2 = true;
+			pageEmpty = true;
 		}
 		else{
 			itemDes.text = string.Empty;
 			iconDes.gameObject.SetActive(true);
 			sp_iconDes.gameObject.SetActive(false);
-			flag2 = false;
+			pageEmpty = false;
 		}
-		btnMall.SetActive (flag2);
+		btnMall.SetActive (pageEmpty);
 
         int showCount1 = items.Count;
         int showCount = showCount1;
@@ -651,7 +651,7 @@ public class Panel_Backpack : MonoBehaviour {
         itemNumber.text = string.Empty;
         iconDes.spriteName = string.Empty;
         // For an empty category the name label shows the category title instead.
-        if (!flag2)
+        if (!pageEmpty)
         {
             itemDes.text = string.Empty;
             itemName.text = string.Empty;

@@ -97,11 +97,11 @@ public class Panel_lottery : MonoBehaviour
     AudioManager audioMgr;
     #endregion
     #region 英汉
-    int str1 = 10070;
-    int str2 = 10071;
-    int str3 = 10072;
-    int str4 = 10073;
-    int str5 = 10089;
+    int prizeId1 = 10070;
+    int prizeId2 = 10071;
+    int prizeId3 = 10072;
+    int prizeId4 = 10073;
+    int prizeId5 = 10089;
     #endregion
      private void Awake()
     {
@@ -313,7 +313,7 @@ public class Panel_lottery : MonoBehaviour
                     {
                         currentAward = new LotteryAward()
                         {
-                            hashId = str1,
+                            hashId = prizeId1,
                             amount = 1,
                             boxAwardId = 4
                         };
@@ -322,7 +322,7 @@ public class Panel_lottery : MonoBehaviour
                     {
                         currentAward = new LotteryAward()
                         {
-                            hashId = str2,
+                            hashId = prizeId2,
                             amount = 1,
                             boxAwardId = 4
                         };
@@ -331,7 +331,7 @@ public class Panel_lottery : MonoBehaviour
                     {
                         currentAward = new LotteryAward()
                         {
-                            hashId = str3,
+                            hashId = prizeId3,
                             amount = 1,
                             boxAwardId = 4
                         };
@@ -340,7 +340,7 @@ public class Panel_lottery : MonoBehaviour
                     {
                         currentAward = new LotteryAward()
                         {
-                            hashId = str4,
+                            hashId = prizeId4,
                             amount = 1,
                             boxAwardId = 4
                         };
@@ -349,7 +349,7 @@ public class Panel_lottery : MonoBehaviour
                     {
                         currentAward = new LotteryAward()
                         {
-                            hashId = str5,
+                            hashId = prizeId5,
                             amount = 1,
                             boxAwardId = 4
                         };
@@ -487,7 +487,7 @@ public class Panel_lottery : MonoBehaviour
                                 {
                                     currentList.Add(new LotteryAward()
                                     {
-                                        hashId = str1,
+                                        hashId = prizeId1,
                                         amount = 1,
                                         boxAwardId = 4
                                     });
@@ -496,7 +496,7 @@ public class Panel_lottery : MonoBehaviour
                                 {
                                     currentList.Add(new LotteryAward()
                                     {
-                                        hashId = str2,
+                                        hashId = prizeId2,
                                         amount = 1,
                                         boxAwardId = 4
                                     });
@@ -505,7 +505,7 @@ public class Panel_lottery : MonoBehaviour
                                 {
                                     currentList.Add(new LotteryAward()
                                     {
-                                        hashId = str3,
+                                        hashId = prizeId3,
                                         amount = 1,
                                         boxAwardId = 4
                                     });
@@ -514,7 +514,7 @@ public class Panel_lottery : MonoBehaviour
                                 {
                                     currentList.Add(new LotteryAward()
                                     {
-                                        hashId = str4,
+                                        hashId = prizeId4,
                                         amount = 1,
                                         boxAwardId = 4
                                     });
@@ -523,7 +523,7 @@ public class Panel_lottery : MonoBehaviour
                                 {
                                     currentList.Add(new LotteryAward()
                                     {
-                                        hashId = str5,
+                                        hashId = prizeId5,
                                         amount = 1,
                                         boxAwardId = 4
                                     });

@@ -119,20 +119,20 @@ public class UIAchievement : MonoSingleton<UIAchievement>
 	/// <summary>
 	/// Sorts into claimable (target reached, not got), in progress, and claimed buckets.
 	/// </summary>
-	private void FilterAchievementItem(AchievementItem aItem, List<AchievementItem> tempList1, List<AchievementItem> tempList2, List<AchievementItem> tempList3)
+	private void FilterAchievementItem(AchievementItem aItem, List<AchievementItem> claimable, List<AchievementItem> inProgress, List<AchievementItem> claimed)
 	{
 		Achievement achievement = aItem.achievement;
 		if (achievement.isGet)
 		{
-			tempList3.Add(aItem);
+			claimed.Add(aItem);
 		}
 		else if (achievement.curNum >= achievement.totalNum)
 		{
-			tempList1.Add(aItem);
+			claimable.Add(aItem);
 		}
 		else
 		{
-			tempList2.Add(aItem);
+			inProgress.Add(aItem);
 		}
 	}
 
@@ -143,8 +143,8 @@ public class UIAchievement : MonoSingleton<UIAchievement>
 	private void CreatItem()
 	{
 		List<AchievementItem> list = new List<AchievementItem>();
-		List<AchievementItem> list2 = new List<AchievementItem>();
-		List<AchievementItem> list3 = new List<AchievementItem>();
+		List<AchievementItem> inProgress = new List<AchievementItem>();
+		List<AchievementItem> claimed = new List<AchievementItem>();
 		curItemIndex = 0;
 		Transform transform = uiGrid.transform;
 		using (List<List<Achievement>>.Enumerator enumerator = curItemList.GetEnumerator())
@@ -160,14 +160,14 @@ public class UIAchievement : MonoSingleton<UIAchievement>
 					{
 						AchievementItem achiItem = GetAchiItem(true);
 						achiItem.SetData(achievement);
-						FilterAchievementItem(achiItem, list, list2, list3);
+						FilterAchievementItem(achiItem, list, inProgress, claimed);
 					}
 				}
 			}
 		}
 		// Bucket order sets the on-screen order after Reposition.
-		list.AddRange(list2);
-		list.AddRange(list3);
+		list.AddRange(inProgress);
+		list.AddRange(claimed);
 		foreach (AchievementItem item in list)
 		{
 			item.transform.parent = transform;
