@@ -23,8 +23,8 @@ public class UIRemoveGame:MonoSingleton<UIRemoveGame>
 
 	int curTipStep = 0;
 
-	List<int> list1;
-	List<int> list2;
+	List<int> tipFrom;
+	List<int> tipTo;
 
 	[HideInInspector]
 	public bool tipMode = false;
@@ -131,23 +131,23 @@ public class UIRemoveGame:MonoSingleton<UIRemoveGame>
 			return;
 		}
 		tipMode = true;
-		list1 = RemoveGameData.GetQuick(curTipStep);
+		tipFrom = RemoveGameData.GetQuick(curTipStep);
 		curTipStep ++;
-		list2 = RemoveGameData.GetQuick(curTipStep);
+		tipTo = RemoveGameData.GetQuick(curTipStep);
 		curTipStep ++;
 		// The arrow follows drag direction: target column greater means drag right, shown by
 		// TipLeft. Positions are column*102 by row*105, e.g. (2,1) gives (102,210).
-		if(list1[1] < list2[1])
+		if(tipFrom[1] < tipTo[1])
 		{
 			TipLeft.gameObject.SetActive(true);
 			TipRight.gameObject.SetActive(false);
-			TipLeft.transform.localPosition = new Vector3(list1[1] * RemoveBlock.offx, list1[0] * RemoveBlock.offy, 0);
+			TipLeft.transform.localPosition = new Vector3(tipFrom[1] * RemoveBlock.offx, tipFrom[0] * RemoveBlock.offy, 0);
 		}
 		else
 		{
 			TipLeft.gameObject.SetActive(false);
 			TipRight.gameObject.SetActive(true);
-			TipRight.transform.localPosition = new Vector3(list1[1] * RemoveBlock.offx, list1[0] * RemoveBlock.offy, 0);
+			TipRight.transform.localPosition = new Vector3(tipFrom[1] * RemoveBlock.offx, tipFrom[0] * RemoveBlock.offy, 0);
 		}
 		
 	}
@@ -166,12 +166,8 @@ public class UIRemoveGame:MonoSingleton<UIRemoveGame>
 
 	public bool JudgeMatch(int row1, int column1, int row2, int column2)
 	{
-		bool _isMatch = true;
-		bool _li1 = false;
-		bool _li2 = false;
-		_li1 = (list1[0] == row1 && list1[1] == column1);
-		_li2 = (list2[0] == row2 && list2[1] == column2);
-		// == binds tighter than &&, so this is _li1 && (_li2 == true).
-		return _li1 && _li2 == _isMatch;
+		bool fromMatches = (tipFrom[0] == row1 && tipFrom[1] == column1);
+		bool toMatches = (tipTo[0] == row2 && tipTo[1] == column2);
+		return fromMatches && toMatches;
 	}
 }
