@@ -299,16 +299,16 @@ public class AchievementTool : MonoSingleton<AchievementTool>
 	}
 
 	/// <summary>
-	/// Saves the snapshot first, then raises a tip once for each achievement in list1 with totalNum
+	/// Saves the snapshot first, then raises a tip once for each achievement in achievements with totalNum
 	/// at or below num that is not yet got, tipped or shown; isTip is recorded so the same tip
 	/// never fires twice.
 	/// </summary>
-	private void ProcessAchi(List<Achievement> list1, int num)
+	private void ProcessAchi(List<Achievement> achievements, int num)
 	{
 		// The snapshot shares the live lists, not copies, so later changes to pmType and the
 		// others also appear in the saved data.
 		DataManager.I.currData.toolData = SaveData();
-		foreach (Achievement item in list1)
+		foreach (Achievement item in achievements)
 		{
 			AchiData achiDataByID = GetAchiDataByID(item.hashID);
 			if (!achiDataByID.isGet && item.totalNum <= num && !achiDataByID.isTip && !achiDataByID.isShow)
@@ -501,11 +501,11 @@ public class AchievementTool : MonoSingleton<AchievementTool>
 		bool result = false;
 		for (int i = 0; i < list.Count; i++)
 		{
-			List<Achievement> list2 = list[i];
-			for (int j = 0; j < list2.Count; j++)
+			List<Achievement> achievements = list[i];
+			for (int j = 0; j < achievements.Count; j++)
 			{
-				int num = MonoSingleton<AchievementTool>.Instance.ChooseAchievementType(list2[j]);
-				if (num >= list2[j].totalNum && !list2[j].isGet && list2[j].isShow == 1)
+				int num = MonoSingleton<AchievementTool>.Instance.ChooseAchievementType(achievements[j]);
+				if (num >= achievements[j].totalNum && !achievements[j].isGet && achievements[j].isShow == 1)
 				{
 					result = true;
 				}

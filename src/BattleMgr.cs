@@ -1239,12 +1239,12 @@ public class BattleMgr : MonoSingleton<BattleMgr>
     {
         GameUIControl.Instance.LoadUINP(GameUIType.Panel_LevelUp, (go1) =>
         {
-            var go11 = go1.GetComponent<Panel_LevelUp>();
+            var levelUp = go1.GetComponent<Panel_LevelUp>();
             var oldPkm = result.uiInfos3[index].oldPkm;
             int o2 = result.uiInfos3[index].oldPkm.level;
             var newPkm = result.uiInfos3[index].newPkm;
             int exp = result.uiInfos3[index].expUped;
-            go11.ShowPanel(oldPkm, newPkm, o2, exp, () =>
+            levelUp.ShowPanel(oldPkm, newPkm, o2, exp, () =>
             {
                 index++;
                 if(index >= result.uiInfos3.Count)
@@ -1950,9 +1950,9 @@ public class BattleMgr : MonoSingleton<BattleMgr>
 
         Action poisoningEnd = () =>
         {
-            if (SelectAbnormalDaldedors(AbnormalState.Burn, out List<BattlePkm> list2))
+            if (SelectAbnormalDaldedors(AbnormalState.Burn, out List<BattlePkm> burning))
             {
-                PlayAbnormalAnim(AbnormalState.Burn, list2, checkEnter);
+                PlayAbnormalAnim(AbnormalState.Burn, burning, checkEnter);
             }
             else
             {
@@ -1960,9 +1960,9 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             }
         };
 
-        if (SelectAbnormalDaldedors(AbnormalState.Poisoning, out List<BattlePkm> list))
+        if (SelectAbnormalDaldedors(AbnormalState.Poisoning, out List<BattlePkm> poisoned))
         {
-            PlayAbnormalAnim(AbnormalState.Poisoning, list, poisoningEnd);
+            PlayAbnormalAnim(AbnormalState.Poisoning, poisoned, poisoningEnd);
         }
         else
         {

@@ -173,10 +173,10 @@ public class RPCInBattle : MonoSingleton<RPCInBattle>
         this.pkmTotalSize = this.pkms.Count;
         base.networkView.RPC("SetPkmTotalSize", RPCMode.Others, new object[] { this.pkmTotalSize });
         this.SetSyncCallback(new System.Action(this.RecevivePkmFromServerEnd));
-        Dictionary<NetworkPlayer, int> dictionary = new Dictionary<NetworkPlayer, int>();
-        int num = 0;
-        Dictionary<NetworkPlayer, int> dictionary2 = new Dictionary<NetworkPlayer, int>();
-        int num2 = 0;
+        Dictionary<NetworkPlayer, int> leftSceneIndexes = new Dictionary<NetworkPlayer, int>();
+        int leftCount = 0;
+        Dictionary<NetworkPlayer, int> rightSceneIndexes = new Dictionary<NetworkPlayer, int>();
+        int rightCount = 0;
         for (int i = 0; i < this.pkmTotalSize; i++)
         {
             LPkmData data = this.pkms[i];
@@ -189,26 +189,26 @@ public class RPCInBattle : MonoSingleton<RPCInBattle>
 
             if (MonoSingleton<RPCInRoom>.Instance.GetPlayerNode(itor).left)
             {
-                if (!dictionary.ContainsKey(itor))
+                if (!leftSceneIndexes.ContainsKey(itor))
                 {
-                    dictionary.Add(itor, num);
-                    data.sceneIndex = num;
-                    num++;
+                    leftSceneIndexes.Add(itor, leftCount);
+                    data.sceneIndex = leftCount;
+                    leftCount++;
                 }
                 else
                 {
-                    data.sceneIndex = dictionary[itor];
+                    data.sceneIndex = leftSceneIndexes[itor];
                 }
             }
-            else if (!dictionary2.ContainsKey(itor))
+            else if (!rightSceneIndexes.ContainsKey(itor))
             {
-                dictionary2.Add(itor, num2);
-                data.sceneIndex = num2;
-                num2++;
+                rightSceneIndexes.Add(itor, rightCount);
+                data.sceneIndex = rightCount;
+                rightCount++;
             }
             else
             {
-                data.sceneIndex = dictionary2[itor];
+                data.sceneIndex = rightSceneIndexes[itor];
             }
             base.networkView.RPC("RecevivePkmFromServer", RPCMode.Others, new object[] { itor, Newtonsoft.Json.JsonConvert.SerializeObject(data) });
         }
@@ -1053,10 +1053,10 @@ public class RPCInBattle : MonoSingleton<RPCInBattle>
                 return false;
             };
             this.SetSyncCallback(new System.Action(this.RecevieForceEnterActionEnd));
-            List<NetworkPlayer> list2 = MonoSingleton<LBattleMgr>.Instance.GetPlayers();
-            for (int i = 0, iMax = list2.Count; i < iMax; i++)
+            List<NetworkPlayer> allPlayers = MonoSingleton<LBattleMgr>.Instance.GetPlayers();
+            for (int i = 0, iMax = allPlayers.Count; i < iMax; i++)
             {
-                NetworkPlayer player = list2[i];
+                NetworkPlayer player = allPlayers[i];
                 int waiting = func(player) ? 1 : 0;
                 if (player == Network.player)
                 {
