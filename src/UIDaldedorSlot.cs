@@ -104,7 +104,7 @@ public class UIDaldedorSlot : MonoBehaviour
 		// A fainted monster always shows index 8, whatever its status.
 		if (pd.health<=0)
 		{
-			abnormaliconname=abnormals[(int)8];
+			abnormaliconname=abnormals[8];
 		}
 		spAbnormal.spriteName = abnormaliconname;
 	}
