@@ -621,8 +621,7 @@ public class BattlePlayer : MonoBehaviour {
 			// Catch and flee are allowed only in wild battles. Story, NPC and GodMonster battles
 			// then force the runaway button on.
 			bool isCatch = BattleMgr.Instance.mode == BattleMode.FieldMonster;
-			var isNpc = isCatch;
-			bt.SetSelectBtnState(FSelectType.Catch, isNpc, false);
+			bt.SetSelectBtnState(FSelectType.Catch, isCatch, false);
 			bt.SetSelectBtnState(FSelectType.Recover, true, false);
 			bt.SetSelectBtnState(FSelectType.Runaway, isCatch, false);
 			bt.SetSelectBtnState(FSelectType.Elves, true, false);

@@ -446,8 +446,8 @@ public class Panel_Backpack : MonoBehaviour {
 		}
 		btnMall.SetActive (pageEmpty);
 
-        int showCount1 = items.Count;
-        int showCount = showCount1;
+        int itemCount = items.Count;
+        int showCount = itemCount;
         
         // Above 16 items the count is rounded up to a full row of 4, e.g. 18 becomes 20; at 16 or
         // fewer the 16 fixed slots are used.
@@ -465,7 +465,7 @@ public class Panel_Backpack : MonoBehaviour {
         for (int i = 0; i < showCount; i++) 
         {
             tempNode = itemNodeList[i];
-            if (i < showCount1)
+            if (i < itemCount)
             {
                 tempData = items[i];
                 // Items whose stack size is one show no count.
