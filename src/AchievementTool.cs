@@ -332,7 +332,6 @@ public class AchievementTool : MonoSingleton<AchievementTool>
 	public void EvolutionPM(DaldedorData pmData)
 	{
 		evolutionNum++;
-		DataManager.I.currData.toolData = SaveData();
 		CheckPMNum(pmData);
 		CheckPMAttr(pmData);
 		CheckPMRare(pmData);

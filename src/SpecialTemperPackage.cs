@@ -63,9 +63,7 @@ public class SpecialTemperPackage : Item
 	}
 	public override void ApplyUsingInLottery(int amount)
 	{
-		int savedUseAmount = this.useAmount;
 		this.useAmount = 1;
 		this.EndSelect(new ICount());
-		this.useAmount = savedUseAmount;
 	}
 }
