@@ -451,7 +451,9 @@ public class Panel_lottery : MonoBehaviour
                 }
 
                 int countWeight = 0;
-                currentList = new List<LotteryAward>();
+                // Each ten-draw fills a list of its own, so a second draw started before this one
+                // ends neither adds to it nor takes from it.
+                List<LotteryAward> currentList = new List<LotteryAward>();
                 bool isImpor = false;
                 // t is never incremented; the loop ends only through the count check below, so it
                 // runs until ten prizes have been added.

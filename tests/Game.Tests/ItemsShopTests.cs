@@ -285,6 +285,31 @@ public class ItemsShopTests
         Assert.Equal(30, DataManager.I.currData.GetDiamond());
     }
 
+    [Fact]
+    public void ItemsShop_LotteryAgainPressedTwiceGivesEachPaidTenDrawItsOwnTenPrizes()
+    {
+        NewGame();
+        GameData gd = DataManager.I.currData;
+        gd.ChangeGold(28000 - gd.GetGold());
+        TestWorld.Click("BtnShow");
+        TestWorld.Click("BtnLottery");
+        GameObject go = StandIn.FindActive("Panel_lottery");
+        // The gold ten-draw's prizes from the creature pool alone, one creature a prize.
+        Lottery_box box = LotteryManager.Instance.GetBox(2);
+        System.Collections.Generic.List<int> pools = box.boxAwardIds;
+        box.boxAwardIds = new System.Collections.Generic.List<int> { 4 };
+        try
+        {
+            Click(Find(go, "root/btn_gold_ten"), 60);
+            int creatures = gd.daldedors.Count + gd.store.Count;
+            Click(Find(go, "root2/pan2/btn_pan2_again"), 2);
+            Click(Find(go, "root2/pan2/btn_pan2_again"), 60);
+            Assert.Equal(1000, gd.GetGold());
+            Assert.Equal(creatures + 20, gd.daldedors.Count + gd.store.Count);
+        }
+        finally { box.boxAwardIds = pools; }
+    }
+
     static void AcceptBox(int frames = 5)
     {
         UIConfirmationBox box = UISingleton<UIConfirmationBox>.Instance;
