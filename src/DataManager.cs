@@ -226,6 +226,15 @@ public class DataManager
         FileUtils.DeleteFile(path);
 
         infoList.RemoveAt(index);
+        // Shift currIndex so it still refers to the same entry after the removal.
+        if (currIndex == index)
+        {
+            currIndex = -1;
+        }
+        else if (currIndex > index)
+        {
+            currIndex--;
+        }
 
         //持久化
         try
@@ -236,15 +245,6 @@ public class DataManager
         {
             Debug.LogWarning(e.Message);
             return false;
-        }
-        // Shift currIndex so it still refers to the same entry after the removal.
-        if (currIndex == index)
-        {
-            currIndex = -1;
-        }
-        else if (currIndex > index)
-        {
-            currIndex--;
         }
         return true;
     }
@@ -295,8 +295,6 @@ public class DataManager
         // AfterSave runs even if the write fails, so BeforeSave and AfterSave stay paired.
         currData.BeforeSave();
 
-        //更改当前索引
-        currIndex = 0;
         //生成新索引
         int genIndex = MakeDataIndex();
 
@@ -319,6 +317,8 @@ public class DataManager
         }
 
         infoList.Insert(0, GameDataInfo.CreateInstance(currData, genIndex));
+        //更改当前索引
+        currIndex = 0;
 
         //持久化
         try

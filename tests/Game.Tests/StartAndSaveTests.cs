@@ -250,6 +250,38 @@ public class StartAndSaveTests
     }
 
     [Fact]
+    public void StartAndSave_AFailedWriteLeavesTheLoadedSlotSelected()
+    {
+        TestWorld.Start();
+        StartTitle();
+        SaveNewGame("A", "a");
+        SaveNewGame("B", "b");
+        SaveNewGame("C", "c");
+        // While a file stands where the save folder was, every write under it throws.
+        string folder = SaveDir.TrimEnd('/');
+        System.Action block = () => { Directory.Move(folder, folder + "_aside"); File.WriteAllText(folder, string.Empty); };
+        System.Action unblock = () => { File.Delete(folder); Directory.Move(folder + "_aside", folder); };
+        System.Func<int, string> player = n => JCUtils.Deserialize<GameData>(File.ReadAllText(SaveDir + "gdata_" + n + ".unity3d")).playerName;
+
+        // b (file 2) loaded, c deleted above it: the next save of b goes to b's file, not a's.
+        Assert.True(DataManager.I.LoadData(1));
+        block();
+        Assert.False(DataManager.I.DeleteData(0));
+        unblock();
+        Assert.True(DataManager.I.ReplaceData());
+        Assert.Equal("A", player(1));
+        Assert.Equal("B", player(2));
+
+        // a (file 1) loaded, its save to a new slot failed: the next save of a goes to a's file, not b's.
+        Assert.True(DataManager.I.LoadData(1));
+        block();
+        Assert.False(DataManager.I.SaveData("e"));
+        unblock();
+        Assert.True(DataManager.I.ReplaceData());
+        Assert.Equal("B", player(2));
+    }
+
+    [Fact]
     public void StartAndSave_LegacyDesSavesAreMigratedOnce()
     {
         TestWorld.Start();
