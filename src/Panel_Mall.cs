@@ -394,11 +394,13 @@ public class Panel_Mall : MonoBehaviour
         // packs.
         if (notEnough == NotEnoughType.Diamond)
         {
+            currentBtn = btn_DiamondRecharge;
             ChangeColorForBtn(btn_DiamondRecharge);
             ShowPanel(Mall.GroupDType.DiamondRecharge, SelectType.DiamondRecharge);
         }
         else if (notEnough == NotEnoughType.Gold) 
         {
+            currentBtn = btn_SuperGiftPackage;
             ChangeColorForBtn(btn_SuperGiftPackage);
             ShowPanel(Mall.GroupDType.GiftPackage, SelectType.GiftPackage);
         }
