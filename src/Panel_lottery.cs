@@ -81,7 +81,6 @@ public class Panel_lottery : MonoBehaviour
         get; private set;
     }
     LotteryAward currentAward;
-    List<LotteryAward> currentList;
 
     GameData currentData;
     DataManager dataMgr;
@@ -111,7 +110,6 @@ public class Panel_lottery : MonoBehaviour
     
      private void Start()
     {
-        currentList = new List<LotteryAward>();
         audioMgr =ResourceMgr<AudioClip,AudioManager>.Instance;
         UnifiedChange.ResetShader(ps1.transform);
         UnifiedChange.ResetShader(ps2.transform);
